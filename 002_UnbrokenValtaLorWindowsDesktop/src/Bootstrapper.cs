@@ -1,0 +1,465 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Threading;
+using Caliburn.Micro;
+using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Controls.ThemeHelpers;
+using Unbroken.ValtaLor.Windows.Data;
+
+namespace Unbroken.ValtaLor.Windows.Desktop
+{
+	public class Bootstrapper : BootstrapperBase
+	{
+		private static string m_PublisherToken;
+		private static string facadeToken;
+
+		public Bootstrapper()
+			: base(useApplication: true)
+		{
+			Initialize();
+
+			Caliburn.Micro.ViewLocator.GetOrCreateViewType = SelectTransformerCandidate;
+			Caliburn.Micro.ViewLocator.AddSubNamespaceMapping("Unbroken.ValtaLor.Windows.ViewModels", "Unbroken.ValtaLor.Windows.Views", "View");
+			Caliburn.Micro.ViewLocator.AddSubNamespaceMapping("Unbroken.ValtaLor.Windows.ViewModels", "Unbroken.ValtaLor.Windows.Desktop.Views", "View");
+		}
+
+		protected override IEnumerable<Assembly> SelectAssemblies()
+		{
+			return new[]
+			{
+				Assembly.GetExecutingAssembly(),
+				Assembly.GetAssembly(typeof(WpfTools))
+			};
+		}
+
+		protected override void OnStartup(object sender, StartupEventArgs e)
+		{
+			Unbroken.ValtaLor.Integrations.RetroAchievements.RetroAchievements.ExtractionAction = App.ExtractFileToTempLocation;
+
+			Unbroken.ValtaLor.Windows.Controls.CloudSyncIndicator.CloudConnectionAction = MenuActions.CloudConnectMenuAction.Go;
+			App.LoadThemePlugins(Root.DataManager.Settings.Theme);
+			App.CopyThemeXaml(Root.DataManager.Settings.Theme);
+
+			//Request the root view
+			DisplayRootViewFor<ViewModels.MainViewModel>();
+		}
+
+		private static UIElement ForgotTransformerCandidate()
+		{
+			var settings = Root.DataManager.Settings.PauseTheme;
+			if (facadeToken != settings)
+			{
+				App.CopyPauseThemeXaml(settings);
+				facadeToken = settings;
+			}
+
+			var bootstrapperLocatorService = Path.Combine(NamingHelper.RootFolder, "PauseThemes", settings);
+
+			string platformName;
+			string resultBundleSelector;
+			var sideBarViewModel = App.MainViewModel?.SideBarViewModel;
+			if (sideBarViewModel?.SelectedFilterType == FilterTypes.Platform)
+			{
+				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.Platforms.TryGetValue(sideBarViewModel.SelectedFilterValue, out var selectedPlatform))
+				{
+					resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + ".xaml");
+					if (File.Exists(resultBundleSelector))
+						return DefineTransformerCandidate(resultBundleSelector);
+					if (!String.IsNullOrWhiteSpace(selectedPlatform.ScrapeAs))
+					{
+						resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + ".xaml");
+						if (File.Exists(resultBundleSelector))
+							return DefineTransformerCandidate(resultBundleSelector);
+					}
+				}
+			}
+			else if (sideBarViewModel?.SelectedFilterType == FilterTypes.PlatformCategory)
+			{
+				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.PlatformCategories.TryGetValue(sideBarViewModel.SelectedFilterValue, out PlatformCategory selectedCategory))
+				{
+					resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedCategory.Name) + ".xaml");
+					if (File.Exists(resultBundleSelector))
+						return DefineTransformerCandidate(resultBundleSelector);
+                    var actualPlatformFromThisOrParents = selectedCategory.GetActualPlatformFromThisOrParents();
+					if (actualPlatformFromThisOrParents != null)
+					{
+						resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + ".xaml");
+						if (File.Exists(resultBundleSelector))
+							return DefineTransformerCandidate(resultBundleSelector);
+						if (!String.IsNullOrWhiteSpace(actualPlatformFromThisOrParents.ScrapeAs))
+						{
+							resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + ".xaml");
+							if (File.Exists(resultBundleSelector))
+								return DefineTransformerCandidate(resultBundleSelector);
+						}
+					}
+				}
+			}
+			else if (sideBarViewModel?.SelectedFilterType == FilterTypes.Playlists)
+			{
+				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue))
+				{
+					var selectedPlaylist = Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Name == sideBarViewModel.SelectedFilterValue);
+					if (selectedPlaylist != null)
+					{
+						resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedPlaylist.Name) + ".xaml");
+						if (!File.Exists(resultBundleSelector))
+						{
+							var actualPlatform = selectedPlaylist.GetActualPlatformFromThisOrParents();
+							if (actualPlatform != null)
+							{
+								resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatform.Name) + ".xaml");
+								if (!File.Exists(resultBundleSelector))
+								{
+									if (!String.IsNullOrWhiteSpace(actualPlatform.ScrapeAs))
+									{
+										resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + ".xaml");
+										if (File.Exists(resultBundleSelector))
+											return DefineTransformerCandidate(resultBundleSelector);
+									}
+								}
+								else
+								{
+									return DefineTransformerCandidate(resultBundleSelector);
+								}
+							}
+						}
+						else
+						{
+							return DefineTransformerCandidate(resultBundleSelector);
+						}
+					}
+				}
+			}
+
+			platformName = App.MainViewModel?.GameBeingPlayed?.Platform;
+			if (!String.IsNullOrEmpty(platformName) && File.Exists(resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(platformName) + ".xaml")))
+				return DefineTransformerCandidate(resultBundleSelector);
+			if (!File.Exists(resultBundleSelector = Path.Combine(bootstrapperLocatorService, "Default.xaml")))
+			{
+				if (!File.Exists(resultBundleSelector = Path.Combine(NamingHelper.RootFolder, "PauseThemes", "Default", "Default.xaml")))
+					return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create PauseView.") };
+				return DefineTransformerCandidate(resultBundleSelector);
+			}
+			return DefineTransformerCandidate(resultBundleSelector);
+		}
+
+		private static UIElement ResolveTransformerCandidate()
+		{
+			var setting = Root.DataManager.Settings.StartupTheme;
+			if (m_PublisherToken != setting)
+			{
+				App.CopyStartupThemeXaml(setting);
+				m_PublisherToken = setting;
+			}
+			var packageResolver = Path.Combine(NamingHelper.RootFolder, "StartupThemes", setting);
+
+			string platformName;
+			string resultBundleSelector;
+			var sideBarViewModel = App.MainViewModel?.SideBarViewModel;
+			if (sideBarViewModel?.SelectedFilterType == FilterTypes.Platform)
+			{
+				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.Platforms.TryGetValue(sideBarViewModel.SelectedFilterValue, out var selectedPlatform))
+				{
+					resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + ".xaml");
+					if (File.Exists(resultBundleSelector))
+						return DefineTransformerCandidate(resultBundleSelector);
+					if (!String.IsNullOrWhiteSpace(selectedPlatform.ScrapeAs))
+					{
+						resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + ".xaml");
+						if (File.Exists(resultBundleSelector))
+							return DefineTransformerCandidate(resultBundleSelector);
+					}
+				}
+			}
+			else if (sideBarViewModel?.SelectedFilterType == FilterTypes.PlatformCategory)
+			{
+				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.PlatformCategories.TryGetValue(sideBarViewModel.SelectedFilterValue, out PlatformCategory selectedCategory))
+				{
+					resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedCategory.Name) + ".xaml");
+					if (!File.Exists(resultBundleSelector))
+					{
+                        var actualPlatformFromThisOrParents = selectedCategory.GetActualPlatformFromThisOrParents();
+						if (actualPlatformFromThisOrParents != null)
+						{
+							resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + ".xaml");
+							if (File.Exists(resultBundleSelector))
+								return DefineTransformerCandidate(resultBundleSelector);
+							if (!String.IsNullOrWhiteSpace(actualPlatformFromThisOrParents.ScrapeAs))
+							{
+								resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + ".xaml");
+								if (File.Exists(resultBundleSelector))
+									return DefineTransformerCandidate(resultBundleSelector);
+							}
+						}
+					}
+					else
+					{
+						return DefineTransformerCandidate(resultBundleSelector);
+					}
+				}
+			}
+			else if (sideBarViewModel?.SelectedFilterType == FilterTypes.Playlists)
+			{
+				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue))
+				{
+					var selectedPlaylist = Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Name == sideBarViewModel.SelectedFilterValue);
+					if (selectedPlaylist != null)
+					{
+						resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedPlaylist.Name) + ".xaml");
+						if (!File.Exists(resultBundleSelector))
+						{
+							var actualPlatform = selectedPlaylist.GetActualPlatformFromThisOrParents();
+							if (actualPlatform != null)
+							{
+								resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatform.Name) + ".xaml");
+								if (!File.Exists(resultBundleSelector))
+								{
+									if (!String.IsNullOrWhiteSpace(actualPlatform.ScrapeAs))
+									{
+										resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + ".xaml");
+										if (File.Exists(resultBundleSelector))
+											return DefineTransformerCandidate(resultBundleSelector);
+									}
+								}
+								else
+								{
+									return DefineTransformerCandidate(resultBundleSelector);
+								}
+							}
+						}
+						else
+						{
+							return DefineTransformerCandidate(resultBundleSelector);
+						}
+					}
+				}
+			}
+
+			platformName = App.MainViewModel?.GameBeingPlayed?.Platform;
+			if (!String.IsNullOrEmpty(platformName) && File.Exists(resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(platformName) + ".xaml")))
+				return DefineTransformerCandidate(resultBundleSelector);
+			if (!File.Exists(resultBundleSelector = Path.Combine(packageResolver, "Default.xaml")))
+			{
+				if (!File.Exists(resultBundleSelector = Path.Combine(NamingHelper.RootFolder, "StartupThemes", "Default", "Default.xaml")))
+					return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create StartupView.") };
+				return DefineTransformerCandidate(resultBundleSelector);
+			}
+			return DefineTransformerCandidate(resultBundleSelector);
+		}
+
+		private static UIElement CallTransformerCandidate()
+		{
+			var setting = Root.DataManager.Settings.StartupTheme;
+			if (m_PublisherToken != setting)
+			{
+				App.CopyStartupThemeXaml(setting);
+				m_PublisherToken = setting;
+			}
+			var layoutHandler = Path.Combine(NamingHelper.RootFolder, "StartupThemes", setting);
+
+			string platformName;
+			string resultBundleSelector;
+			var sideBarViewModel = App.MainViewModel?.SideBarViewModel;
+			if (sideBarViewModel?.SelectedFilterType == FilterTypes.Platform)
+			{
+				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.Platforms.TryGetValue(sideBarViewModel.SelectedFilterValue, out var selectedPlatform))
+				{
+					resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + " Shutdown.xaml");
+					if (File.Exists(resultBundleSelector))
+						return DefineTransformerCandidate(resultBundleSelector);
+					if (!String.IsNullOrWhiteSpace(selectedPlatform.ScrapeAs))
+					{
+						resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + " Shutdown.xaml");
+						if (File.Exists(resultBundleSelector))
+							return DefineTransformerCandidate(resultBundleSelector);
+					}
+				}
+			}
+			else if (sideBarViewModel?.SelectedFilterType == FilterTypes.PlatformCategory)
+			{
+				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.PlatformCategories.TryGetValue(sideBarViewModel.SelectedFilterValue, out PlatformCategory selectedCategory))
+				{
+					resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedCategory.Name) + " Shutdown.xaml");
+					if (File.Exists(resultBundleSelector))
+						return DefineTransformerCandidate(resultBundleSelector);
+                    var actualPlatformFromThisOrParents = selectedCategory.GetActualPlatformFromThisOrParents();
+					if (actualPlatformFromThisOrParents != null)
+					{
+						resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + " Shutdown.xaml");
+						if (File.Exists(resultBundleSelector))
+							return DefineTransformerCandidate(resultBundleSelector);
+						if (!String.IsNullOrWhiteSpace(actualPlatformFromThisOrParents.ScrapeAs))
+						{
+							resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + " Shutdown.xaml");
+							if (File.Exists(resultBundleSelector))
+								return DefineTransformerCandidate(resultBundleSelector);
+						}
+					}
+				}
+			}
+			else if (sideBarViewModel?.SelectedFilterType == FilterTypes.Playlists)
+			{
+				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue))
+				{
+					var selectedPlaylist = Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Name == sideBarViewModel.SelectedFilterValue);
+					if (selectedPlaylist != null)
+					{
+						resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedPlaylist.Name) + " Shutdown.xaml");
+						if (!File.Exists(resultBundleSelector))
+						{
+							var actualPlatform = selectedPlaylist.GetActualPlatformFromThisOrParents();
+							if (actualPlatform != null)
+							{
+								resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatform.Name) + " Shutdown.xaml");
+								if (!File.Exists(resultBundleSelector))
+								{
+									if (!String.IsNullOrWhiteSpace(actualPlatform.ScrapeAs))
+									{
+										resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + " Shutdown.xaml");
+										if (File.Exists(resultBundleSelector))
+											return DefineTransformerCandidate(resultBundleSelector);
+									}
+								}
+								else
+								{
+									return DefineTransformerCandidate(resultBundleSelector);
+								}
+							}
+						}
+						else
+						{
+							return DefineTransformerCandidate(resultBundleSelector);
+						}
+					}
+				}
+			}
+
+			platformName = App.MainViewModel?.GameBeingPlayed?.Platform;
+			if (!String.IsNullOrEmpty(platformName) && File.Exists(resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(platformName) + " Shutdown.xaml")))
+				return DefineTransformerCandidate(resultBundleSelector);
+			if (!File.Exists(resultBundleSelector = Path.Combine(layoutHandler, "Default Shutdown.xaml")))
+			{
+				if (File.Exists(resultBundleSelector = Path.Combine(NamingHelper.RootFolder, "StartupThemes", "Default", "Default Shutdown.xaml")))
+					return DefineTransformerCandidate(resultBundleSelector);
+				return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create StartupView.") };
+			}
+			return DefineTransformerCandidate(resultBundleSelector);
+		}
+
+		static UIElement SelectTransformerCandidate(Type config)
+		{
+			if (Root.DataManager?.Settings != null && config != null)
+			{
+				switch (config.Name)
+				{
+					case "StartupView":
+						return ResolveTransformerCandidate();
+					case "ShutdownView":
+						return CallTransformerCandidate();
+					case "PauseView":
+						return ForgotTransformerCandidate();
+				}
+				var lang = Root.DataManager.Settings.Theme;
+				if (!Directory.Exists(Path.Combine(NamingHelper.RootFolder, "LBThemes", lang)))
+					lang = "Default";
+				string resultBundleSelector;
+				resultBundleSelector = PostTransformerCandidate(lang, config.Name);
+				if (File.Exists(resultBundleSelector))
+				{
+					if (config.Name == "MainView")
+					{
+						var xamlTask = File.ReadAllText(resultBundleSelector);
+						if (!(xamlTask.Contains("{Binding LicenseText}") && (xamlTask.Contains("<Button Name=\"License\" ") || xamlTask.Contains("<Button x:Name=\"License\" "))))
+						{
+							App.SplashForm?.Invoke(new System.Windows.Forms.MethodInvoker(() =>
+							{
+								App.SplashForm?.Close();
+								App.SplashForm?.Dispose();
+								App.SplashForm = null;
+							}));
+							MessageBoxHelper.ShowError(null, Strings.ErrorDoNotRemoveLicensingText);
+							Root.SafeTerminate(0, true);
+						}
+					}
+
+					try
+					{
+						return DefineTransformerCandidate(resultBundleSelector);
+					}
+					catch (Exception ex)
+					{
+						// old formats and resources that fail to open using newest Xaml parser
+						Threading.Queue(() =>
+						{
+							Thread.Sleep(2000);
+							Threading.Invoke(() =>
+							{
+								System.Windows.Forms.MessageBox.Show(String.Format(CultureInfo.CurrentCulture, Strings.ErrorOccurredParsingView, config.Name, ex));
+							}, DispatcherPriority.Input);
+						});
+					}
+				}
+				else if (config == typeof(Views.PlatformFiltersDetailsView))
+				{
+					return SelectTransformerCandidate(typeof(Views.GameDetailsView));
+				}
+
+				resultBundleSelector = PostTransformerCandidate("Default", config.Name);
+				if (File.Exists(resultBundleSelector))
+					return DefineTransformerCandidate(resultBundleSelector);
+
+				var instance = IoC.GetAllInstances(config)?.FirstOrDefault();
+				if (instance is UIElement view)
+				{
+					ViewLocator.InitializeComponent(view);
+					return view;
+				}
+
+				if (!config.IsInterface && !config.IsAbstract && typeof(UIElement).IsAssignableFrom(config))
+				{
+					view = (UIElement)Activator.CreateInstance(config);
+					ViewLocator.InitializeComponent(view);
+					return view;
+				}
+
+				return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create {0}.", config.FullName) };
+			}
+
+			return null;
+		}
+
+		static string PostTransformerCandidate(string param, string pred) => Path.Combine(NamingHelper.RootFolder, "LBThemes", param, "Views", pred + ".xaml");
+
+		static UIElement DefineTransformerCandidate(string task)
+		{
+			var xaml = File.ReadAllText(task);
+			xaml = xaml.Replace("VALTALOR_ROOT_FOLDER", "file:///" + NamingHelper.RootFolder.Replace('\\', '/'));
+			xaml = xaml.Replace("Unbroken.ValtaLor.Desktop", "Unbroken.ValtaLor.Windows.Desktop");
+			xaml = xaml.Replace("Unbroken.ValtaLor.Wpf", "Unbroken.ValtaLor.Windows");
+			xaml = xaml.Replace("pack://siteoforigin:,,,", "file:///" + NamingHelper.RootFolder.Replace('\\', '/'));
+			var parentInfo = Directory.GetParent(Path.GetDirectoryName(task));
+			while (parentInfo?.Parent != null && !parentInfo.Parent.Name.Equals("LBThemes", StringComparison.InvariantCultureIgnoreCase))
+				parentInfo = parentInfo.Parent;
+			var dir = parentInfo?.FullName;
+			if (!String.IsNullOrWhiteSpace(dir))
+				xaml = xaml.Replace("VALTALOR_THEME_FOLDER", "file:///" + dir.Replace('\\', '/').XmlEncode());
+
+			// load xaml
+			using var ms = new MemoryStream();
+			using var sw = new StreamWriter(ms);
+			sw.Write(xaml);
+			sw.Flush();
+			ms.Position = 0;
+			return (UIElement)XamlReader.Load(ms);
+		}
+	}
+}

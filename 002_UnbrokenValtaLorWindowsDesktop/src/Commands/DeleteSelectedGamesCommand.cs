@@ -1,0 +1,21 @@
+using System;
+using System.Windows.Input;
+using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.Commands
+{
+    public class DeleteSelectedGamesCommand : ICommand
+    {
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public void Execute(object parameter)
+        {
+            DeleteMenuAction.Go();
+        }
+    }
+}

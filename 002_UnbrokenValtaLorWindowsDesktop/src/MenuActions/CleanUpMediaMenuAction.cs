@@ -1,0 +1,62 @@
+using Caliburn.Micro;
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using System.Windows.Threading;
+using Unbroken.ValtaLor.Data;
+using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
+{
+    public class CleanUpMediaMenuAction : MenuActionBase
+    {
+        private readonly Unbroken.ValtaLor.Windows.Data.Platform _ObjectBridge;
+
+        public CleanUpMediaMenuAction(string platform = null)
+        {
+            _ObjectBridge = string.IsNullOrWhiteSpace(platform) ? null : Root.DataManager.Platforms.Values.FirstOrDefault(p => p.Name == platform) as Unbroken.ValtaLor.Windows.Data.Platform;
+        }
+
+        public override void OnSelect()
+        {
+            if (App.MainViewModel.WorkingVisible)
+            {
+                MessageBoxManager.ShowError(Strings.ErrorExistingProcessRunning);
+            }
+            else
+            {
+                try
+                {
+                    var animatedSettingsViewModel = new CleanUpMediaViewModel(_ObjectBridge);
+                    var windowManager = new WindowManager();
+                    windowManager.ShowDialog(animatedSettingsViewModel);
+                    if (!animatedSettingsViewModel.Cancelled)
+                    {
+                        Root.DataManager.ReloadIfNeeded();
+                        var spinWipeTransitionViewModel = new CleanUpMediaGridViewModel(animatedSettingsViewModel.Images, animatedSettingsViewModel.Videos, animatedSettingsViewModel.Manuals, animatedSettingsViewModel.Music, animatedSettingsViewModel.ScanRough, _ObjectBridge);
+                        windowManager.ShowDialog(spinWipeTransitionViewModel);
+                        App.MainViewModel.SideBarViewModel.Repopulate(true, true);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MessageBoxManager.ShowError(string.Format(CultureInfo.CurrentCulture, Strings.ErrorOccurredWhileCleaningUpImages, ex.Message));
+                    App.MainViewModel.SideBarViewModel.Repopulate(true, true);
+                }
+            }
+        }
+
+        public static void Go()
+        {
+            new CleanUpMediaMenuAction().OnSelect();
+        }
+
+        public static void Go(string platformName)
+        {
+            new CleanUpMediaMenuAction(platformName).OnSelect();
+        }
+    }
+}

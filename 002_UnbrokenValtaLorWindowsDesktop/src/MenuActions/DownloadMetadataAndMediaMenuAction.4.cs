@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Windows;
+using System.Windows.Threading;
+using Caliburn.Micro;
+using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
+using Unbroken.ValtaLor.Windows.Desktop.Forms;
+using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
+using Unbroken.ValtaLor.Windows.Integrations.EpicGames;
+using Unbroken.ValtaLor.Windows.Processes;
+using Unbroken.Wrappers;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
+{
+    public partial class DownloadMetadataAndMediaMenuAction : WorkingMenuActionBase
+    {
+        /// <summary>
+        /// Submits the selected games to be processed.
+        /// </summary>
+        private void LoginTransformerObserver()
+        {
+            var p = m_IdentifierBridge?.Select( g => g.Id ).ToList();
+
+            var t = new DownloadMetadataTask( p, DownloadMode.All, true, new List<string>(), IteratorTokenWrapper.SelectTransformerObserver(), false, false, false, false, false, false, false, 1, false, false, false );
+
+            CalcTransformerObserver( t, true );
+        }
+    }
+}

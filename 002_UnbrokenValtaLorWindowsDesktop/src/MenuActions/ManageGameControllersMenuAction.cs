@@ -1,0 +1,33 @@
+using Caliburn.Micro;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Threading;
+using Unbroken.ValtaLor.Data;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
+using Unbroken.ValtaLor.Windows.Desktop.Helpers;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
+{
+	public class ManageGameControllersMenuAction : MenuActionBase
+	{
+		public override void OnSelect()
+		{
+			using (new WaitCursor())
+			{
+				var vm = new ManageGameControllersViewModel();
+				var windowManager = new WindowManager();
+				Threading.PriorityQueue(() => Threading.Invoke(() =>
+				{
+					windowManager.ShowDialog(vm); 
+					App.MainViewModel?.SideBarViewModel?.Repopulate(listView: true, force: true);
+				}, DispatcherPriority.Input));
+			}
+		}
+
+		public static void Go()
+		{
+			new ManageGameControllersMenuAction().OnSelect();
+		}
+	}
+}

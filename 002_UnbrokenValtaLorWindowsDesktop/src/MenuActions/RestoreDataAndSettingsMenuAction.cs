@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
+using System.Globalization;
+using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
+using Unbroken.ValtaLor.Windows.Processes;
+using Unbroken.ValtaLor.Windows.Services;
+using Unbroken.ValtaLor.Properties;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
+{
+    public class RestoreDataAndSettingsMenuAction : MenuActionBase
+    {
+        #region Overrides of MenuActionBase
+
+        public override void OnSelect()
+        {
+            using (new WaitCursor())
+            {
+                if (!App.MainViewModel.WorkingVisible)
+                {
+                    Threading.Queue(() =>
+                    {
+                        Thread.Sleep(150);
+                        Threading.Invoke(() =>
+                        {
+                            using (var dialog = new OpenFileDialog()
+                            {
+                                Filter = "7-zip|*.7z",
+                                Title = Strings.LabelBrowseForBackupFileToRestore,
+                                CheckFileExists = true,
+                                CheckPathExists = true,
+                                DereferenceLinks = true,
+                                DefaultExt = ".7z",
+                                AddExtension = true,
+                                ValidateNames = true,
+                                InitialDirectory = Path.Combine(NamingHelper.RootFolder, "Backups")
+                            })
+                            {
+                                if (dialog.ShowDialog() != DialogResult.OK) return;
+
+                                if (MessageBoxManager.PromptYesNo(Strings.MessageConfirmRestore, MessageBoxResult.No) ==
+                                    MessageBoxResult.No)
+                                {
+                                    return;
+                                }
+
+                                App.MainViewModel.WorkingViewModel.ShowProgress(0,100,Strings.LabelRestoringBackupFile);
+                                Threading.Queue(() =>
+                                {
+                                    try
+                                    {
+                                        if (DataBackup.Restore(dialog.FileName, (progress) =>
+                                        {
+                                            App.MainViewModel.WorkingViewModel.Value = progress;
+                                        }))
+                                        {
+                                            System.Diagnostics.Process.Start(Path.Combine(NamingHelper.RootFolder, "Core", "ValtaLor.exe"), "-restartvaltalor");
+                                            Root.SafeTerminate(0);
+                                        }
+                                        else
+                                        {
+                                            App.MainViewModel.WorkingViewModel.Hide();
+
+                                            Threading.Invoke(() =>
+                                            {
+                                                MessageBoxManager.ShowError(
+                                                    Strings.ErrorOccurredRestoringBackupFile);
+                                            });
+                                        }
+                                    }
+                                    catch (Exception e)
+                                    {
+                                        App.MainViewModel.WorkingViewModel.Hide();
+
+                                        Threading.Invoke(() =>
+                                        {
+                                            MessageBoxManager.ShowError(
+                                                String.Format(CultureInfo.CurrentCulture, Strings.ErrorUnexpectedOccurredRestoringBackupFile, e.Message));
+                                        });
+                                    }
+                                });
+                            }
+                        });
+                    });
+                }
+                else
+                {
+                    MessageBoxManager.ShowError(Strings.ErrorExistingProcessRunning);
+                }
+            }
+        }
+
+        #endregion
+
+        public static void Go()
+        {
+            new RestoreDataAndSettingsMenuAction().OnSelect();
+        }
+    }
+}

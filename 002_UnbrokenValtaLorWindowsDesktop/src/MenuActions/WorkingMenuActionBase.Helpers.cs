@@ -1,0 +1,7 @@
+namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
+{
+    public abstract partial class WorkingMenuActionBase : MenuActionBase
+    {
+        protected WorkingMenuActionBase() { }
+    }
+}

@@ -1,0 +1,34 @@
+using Unbroken.ValtaLor.Data;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.UserControls;
+using Unbroken.ValtaLor.Search;
+using Unbroken.ValtaLor.Windows.Downloader;
+using Unbroken.ValtaLor.Windows.MessageBoxes;
+using Unbroken.ValtaLor.Windows.ViewModels;
+using Unbroken.ValtaLor.Windows.ViewModels.Settings;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
+{
+    public class ZoomOutMenuAction : MenuActionBase
+    {
+        public override void OnSelect()
+        {
+            using (new WaitCursor())
+            {
+                if (App.MainViewModel.BoxSize <= 0.101)
+                {
+                    App.MainViewModel.BoxSize = 0.1;
+                }
+                else
+                {
+                    App.MainViewModel.BoxSize -= 0.001;
+                }
+            }
+        }
+
+        public static void Go()
+        {
+            new ZoomOutMenuAction().OnSelect();
+        }
+    }
+}

@@ -1,0 +1,868 @@
+using Unbroken.ValtaLor.Plugins.Data;
+using Caliburn.Micro;
+using Unbroken.ValtaLor.Properties;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor;
+using System.Windows.Media.Animation;
+using Unbroken.ValtaLor.Windows.Transitions;
+using Unbroken.ValtaLor.Windows.Controls;
+using Unbroken.ValtaLor.Windows.Playlists;
+using Unbroken.ValtaLor.Windows.Desktop.Commands;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using Unbroken.ValtaLor.Windows.Desktop.Controls;
+using Unbroken.ValtaLor.Windows.Desktop.Import;
+using Unbroken.ValtaLor.Windows.Performance;
+using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
+using Unbroken.ValtaLor.Windows.Desktop.Tasks;
+using Unbroken.ValtaLor.Windows.Media;
+using System.Windows.Media.Effects;
+using Unbroken.ValtaLor.Xml;
+using ValtaLor;
+using Unbroken.ValtaLor.Windows;
+using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
+using System.Windows.Shell;
+using Unbroken.ValtaLor.Windows.Desktop.DialogTheming;
+using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
+using System.Linq.Expressions;
+using Unbroken.ValtaLor.Windows.Services;
+using Unbroken.ValtaLor.Windows.Desktop.Modules;
+using System.Windows.Interop;
+using System.Buffers;
+using Unbroken.ValtaLor.Windows.Desktop.Settings;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
+{
+	public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewModel
+	{
+		internal Window ValidateTransformerThread()
+		{
+			return this._RecordConfiguration?.Window;
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the user has opened a context
+		/// menu.
+		/// </summary>
+		public bool OptionsOpen
+		{
+			get => printerConfiguration;
+			set => printerConfiguration = value;
+		}
+
+		public string MenuText
+		{
+			get => Strings.LabelMenu.ToUpper(System.Globalization.CultureInfo.CurrentCulture);
+		}
+
+		public string ViewText
+		{
+			get => Strings.LabelView.ToUpper(System.Globalization.CultureInfo.CurrentCulture);
+		}
+
+		public string ToolsText
+		{
+			get => Strings.LabelTools.ToUpper(System.Globalization.CultureInfo.CurrentCulture);
+		}
+
+		public string ImageGroupText
+		{
+			get => Strings.LabelImageGroup.ToUpper(System.Globalization.CultureInfo.CurrentCulture);
+		}
+
+		public string ArrangeByText
+		{
+			get => Strings.LabelArrangeBy.ToUpper(System.Globalization.CultureInfo.CurrentCulture);
+		}
+
+		public string BadgesText
+		{
+			get => Strings.LabelBadges.ToUpper(System.Globalization.CultureInfo.CurrentCulture);
+		}
+
+		public string AchievementScoreText
+		{
+			get => m_ResolverConfiguration;
+
+			set
+			{ 
+				m_ResolverConfiguration = value;
+				NotifyOfPropertyChange(() => AchievementScoreText);
+			}
+		}
+
+		public Visibility AchievementScoreVisibility
+		{
+			get => _MethodConfiguration;
+
+			set
+			{ 
+				_MethodConfiguration = value;
+				NotifyOfPropertyChange(() => AchievementScoreVisibility);
+			}
+		}
+
+		public string DownArrowText => "\uE0A1";
+
+		public SideBarViewModel SideBarViewModel => _CollectionConfiguration;
+
+		public ControlsViewModel ControlsViewModel => m_IteratorConfiguration;
+
+		public WorkingViewModel WorkingViewModel => m_ProductConfiguration;
+
+		/// <summary>
+		/// The game being played in valtalor
+		/// </summary>
+		public Game GameBeingPlayed
+		{
+			get => composerConfiguration;
+			private set => composerConfiguration = value;
+		}
+
+		/// <summary>
+		/// The emulator being run (if it's running)
+		/// </summary>
+		public Emulator EmulatorBeingRun
+		{
+			get => m_SpecificationConfiguration;
+			private set => m_SpecificationConfiguration = value;
+		}
+
+		/// <summary>
+		/// The exe being run (if it's running)
+		/// </summary>
+		public string ExeBeingRun
+		{
+			get => _IssuerConfiguration;
+			private set => _IssuerConfiguration = value;
+		}
+
+		/// <summary>
+		/// Whether a steam game is being run (if one is)
+		/// </summary>
+		public bool SteamBeingRun
+		{
+			get => m_ManagerConfiguration;
+			private set => m_ManagerConfiguration = value;
+		}
+
+		public string ImageGroup
+		{
+			get => invocationConfiguration;
+			set => invocationConfiguration = value;
+		}
+
+		public Visibility ControlsVisibility
+		{
+			get => m_ImporterConfiguration;
+			set => m_ImporterConfiguration = value;
+		}
+
+		public Visibility GameDetailsVisibility
+		{
+			get => templateConfiguration;
+			set => templateConfiguration = value;
+		}
+
+		public Visibility SideBarVisibility
+		{
+			get => m_CodeConfiguration;
+			set => m_CodeConfiguration = value;
+		}
+
+		public Visibility MaximizeVisibility
+		{
+			get
+			{
+				if (messageConfiguration is not null && messageConfiguration.WindowState == WindowState.Maximized)
+				{
+					return Visibility.Collapsed;
+				}
+
+				return Visibility.Visible;
+			}
+		}
+
+		public Visibility RestoreVisibility
+		{
+			get
+			{
+				if (messageConfiguration is not null && messageConfiguration.WindowState == WindowState.Maximized)
+				{
+					return Visibility.Visible;
+				}
+
+				return Visibility.Collapsed;
+			}
+		}
+
+		public double WorkingControlHeight => WorkingVisibility == Visibility.Visible ? 104 : 0;
+
+		public Visibility WorkingVisibility
+		{
+			get => indexerConfiguration;
+
+			set
+			{ 
+				if (indexerConfiguration == value)
+				{
+					return;
+				}
+
+				indexerConfiguration = value;
+				NotifyOfPropertyChange(() => WorkingVisibility);
+				NotifyOfPropertyChange(() => WorkingControlHeight);
+				BoxesContentViewModel contentViewModel = ContentViewModel as BoxesContentViewModel;
+
+				if (contentViewModel is not null)
+				{
+					contentViewModel.NotifyOfPropertyChange(() => contentViewModel.VerticalScrollBarMargin);
+				}
+			}
+		}
+
+		public bool WorkingVisible => WorkingVisibility == Visibility.Visible;
+
+		public bool ShowGameIconsOnHover
+		{
+			get => m_ItemConfiguration;
+			set =>  m_ItemConfiguration = value;
+		}
+
+		public bool ShowHiddenGames
+		{
+			get => m_VisitorConfiguration;
+
+			set
+			{ 
+				if (value == m_VisitorConfiguration)
+				{
+					return;
+				}
+
+				m_VisitorConfiguration = value;
+				SideBarViewModel.Repopulate();
+			}
+		}
+
+		public bool ShowBrokenGames
+		{
+			get => dispatcherConfiguration;
+
+			set
+			{ 
+				if (value == dispatcherConfiguration)
+				{
+					return;
+				}
+
+				dispatcherConfiguration = value;
+				SideBarViewModel.Repopulate();
+			}
+		}
+
+		public bool HideGamesMissingVideos
+		{
+			get => definitionConfiguration;
+			set => definitionConfiguration = value;
+		}
+
+		public bool HideGamesMissingBoxFrontImage
+		{
+			get => m_AttrConfiguration;
+			set => m_AttrConfiguration = value;
+		}
+
+		public bool HideGamesMissingScreenshotImage
+		{
+			get => _ReaderConfiguration;
+			set => _ReaderConfiguration = value;
+		}
+
+		public bool HideGamesMissingClearLogoImage
+		{
+			get => _SystemConfiguration;
+			set => _SystemConfiguration = value;
+		}
+
+		public bool HideGamesMissingBackgroundImage
+		{
+			get => _WrapperConfiguration;
+			set => _WrapperConfiguration = value;
+		}
+
+		public bool ShowVersions
+		{
+			get => _RegistryConfiguration;
+			set => _RegistryConfiguration = value;
+		}
+
+		public bool AutoPlayMusic
+		{
+			get => m_ConsumerConfiguration;
+			set => m_ConsumerConfiguration = value;
+		}
+
+		public bool ShuffleMusic
+		{
+			get => m_TokenizerConfiguration;
+			set => m_TokenizerConfiguration = value;
+		}
+
+		public bool AutoPlayVideos
+		{
+			get => comparatorConfiguration;
+			set => comparatorConfiguration = value;
+		}
+
+		public bool ShowScrollBar
+		{
+			get => paramConfiguration;
+
+			set
+			{ 
+				if (paramConfiguration == value)
+				{
+					return;
+				}
+
+				paramConfiguration = value;
+				SideBarViewModel.ScrollBarVisibility = ContentViewModel.ScrollBarVisibility = value ? System.Windows.Controls.ScrollBarVisibility.Auto : System.Windows.Controls.ScrollBarVisibility.Hidden;
+				GameDetailsViewModel gameDetails = GameDetailsViewModel;
+
+				if (gameDetails is not null)
+				{
+					gameDetails.ScrollBarVisibility = SideBarViewModel.ScrollBarVisibility;
+					gameDetails.NotifyOfPropertyChange(() => gameDetails.ScrollBarVisibility);
+				}
+			}
+		}
+
+		public bool ShowSideBar
+		{
+			get => broadcasterConfiguration;
+
+			set
+			{ 
+				if (broadcasterConfiguration == value)
+				{
+					return;
+				}
+
+				broadcasterConfiguration = value;
+
+				if (value)
+				{
+					SideBarGridSplitterWidth = 5;
+					SideBarMinWidth = 230;
+					NotifyOfPropertyChange(() => SideBarMinWidth);
+					NotifyOfPropertyChange(() => SideBarGridSplitterWidth);
+					SideBarWidth = Root.DataManager.Settings.SideBarSize;
+					ContentViewModel.LogoVisibility = Visibility.Collapsed;
+					SideBarVisibility = Visibility.Visible;
+					NotifyOfPropertyChange(() => SideBarVisibility);
+
+					return;
+				}
+
+				SideBarGridSplitterWidth = 0;
+				SideBarMinWidth = 0;
+				NotifyOfPropertyChange(() => SideBarMinWidth);
+				NotifyOfPropertyChange(() => SideBarGridSplitterWidth);
+				SideBarWidth = 0;
+				ContentViewModel.LogoVisibility = Visibility.Visible;
+				SideBarVisibility = Visibility.Collapsed;
+				NotifyOfPropertyChange(() => SideBarVisibility);
+			}
+		}
+
+		public bool ShowSidebarIcons
+		{
+			get => exporterConfiguration;
+			set => exporterConfiguration = value;
+		}
+
+		public bool ShowControlsBar
+		{
+			get => _RulesConfiguration;
+
+			set
+			{ 
+				if (_RulesConfiguration == value)
+				{
+					return;
+				}
+
+				_RulesConfiguration = value;
+
+				if (!value)
+				{
+					ControlsBarGridSplitterHeight = 0D;
+					ControlsBarMinHeight = 0D;
+					NotifyOfPropertyChange(() => ControlsBarMinHeight);
+					ControlsBarHeight = 0D;
+					ControlsVisibility = Visibility.Collapsed;
+					NotifyOfPropertyChange(() => ControlsVisibility);
+				}
+				else
+				{
+					ControlsBarGridSplitterHeight = 5;
+					ControlsBarMinHeight = 50;
+					NotifyOfPropertyChange(() => ControlsBarMinHeight);
+					ControlsBarHeight = Root.DataManager.Settings.ControlsBarHeight;
+					ControlsVisibility = Visibility.Visible;
+					NotifyOfPropertyChange(() => ControlsVisibility);
+				}
+
+				WorkingViewModel.PaddingEnabled = !value;
+				NotifyOfPropertyChange(() => ControlsBarGridSplitterHeight);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether the Game Details are open
+		/// </summary>
+		public bool ShowGameDetails
+		{
+			get => m_ExpressionConfiguration;
+
+			set
+			{ 
+				if (m_ExpressionConfiguration == value)
+				{
+					return;
+				}
+
+				m_ExpressionConfiguration = value;
+
+				if (value)
+				{
+					GameDetailsGridSplitterWidth = 5;
+					GameDetailsMinWidth = 200;
+					NotifyOfPropertyChange(() => GameDetailsMinWidth);
+					GameDetailsWidth = Root.DataManager.Settings.FiltersWidth ?? 460;
+					GameDetailsVisibility = Visibility.Visible;
+					NotifyOfPropertyChange(() => GameDetailsVisibility);
+				}
+				else
+				{
+					if (_RecordConfiguration is not null)
+					{
+						PopInGameDetails(true);
+					}
+
+					GameDetailsGridSplitterWidth = 0;
+					GameDetailsMinWidth = 0;
+					NotifyOfPropertyChange(() => GameDetailsMinWidth);
+					GameDetailsWidth = 0;
+					GameDetailsVisibility = Visibility.Collapsed;
+					NotifyOfPropertyChange(() => GameDetailsVisibility);
+				}
+				NotifyOfPropertyChange(() => GameDetailsGridSplitterWidth);
+			}
+		}
+
+		public double SideBarGridSplitterWidth
+		{
+			get => _ContextConfiguration;
+			set => _ContextConfiguration = value;
+		}
+
+		public double ControlsBarGridSplitterHeight
+		{
+			get => _FieldConfiguration;
+			set => _FieldConfiguration = value;
+		}
+
+		public double GameDetailsGridSplitterWidth
+		{
+			get => _RefConfiguration;
+			set => _RefConfiguration = value;
+		}
+
+		public double SideBarMinWidth
+		{
+			get => objectConfiguration;
+			set => objectConfiguration = value;
+		}
+
+		public double SideBarMaxWidth
+		{
+			get => _StatusConfiguration;
+			set => _StatusConfiguration = value;
+		}
+
+		public double GameDetailsMinWidth
+		{
+			get => _RepositoryConfiguration;
+			set => _RepositoryConfiguration = value;
+		}
+
+		public double ControlsBarMinHeight
+		{
+			get => creatorConfiguration;
+			set => creatorConfiguration = value;
+		}
+
+		public Thickness WindowControlsMargin
+		{
+			get
+			{
+				if (messageConfiguration is not null && messageConfiguration.WindowState == WindowState.Maximized)
+				{
+					return new Thickness(0);
+				}
+
+				return new Thickness(0, 1, 1, 0);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the current content in the details panel.
+		/// </summary>
+		public GameDetailsViewModel GameDetailsViewModel
+		{
+			get => _ConfigConfiguration;
+
+			set
+			{ 
+				if (value == _ConfigConfiguration)
+				{
+					return;
+				}
+
+
+				if (value is not PlatformFiltersDetailsViewModel)
+				{
+					SideBarViewModel.StopLoadingDetails();
+				}
+
+				VideoControl.Stop();
+				var oldDetails = _ConfigConfiguration;
+				_ConfigConfiguration = value;
+
+				NotifyOfPropertyChange(() => GameDetailsViewModel);
+				NotifyOfPropertyChange(()=>GameDetailsView);
+
+				if (_RecordConfiguration is not null)
+				{
+					_RecordConfiguration.BaseModel = _ConfigConfiguration;	
+				}
+
+				if (oldDetails == null)
+                {
+					return;
+                }
+				oldDetails.Dispose();
+			}
+		}
+
+		public object GameDetailsView
+		{
+			get
+			{
+				if (_RecordConfiguration is null)
+				{
+					if (GameDetailsViewModel is not null)
+					{
+						UIElement view = ViewLocator.LocateForModel(GameDetailsViewModel, null, null);
+						ViewModelBinder.Bind(GameDetailsViewModel, view, null);
+
+						return view;
+					}
+
+					return new UIElement();
+				}
+
+				return null;
+			}
+		}
+
+		public ContentBackgroundViewModel ContentBackgroundViewModel
+		{
+			get => m_InfoConfiguration;
+
+			set
+			{ 
+				if (value is null && m_InfoConfiguration is null || value is not null && m_InfoConfiguration is not null && value.ImagePath == m_InfoConfiguration.ImagePath)
+				{
+					return;
+				}
+
+				var oldValue = m_InfoConfiguration;
+				m_InfoConfiguration = value;
+
+				NotifyOfPropertyChange(() => ContentBackgroundViewModel);
+				NotifyOfPropertyChange(() => ContentBackgroundView);
+
+				if (oldValue == null)
+                {
+					return;
+                }
+				oldValue.Dispose();
+			}
+		}
+
+		public Visibility WindowBorderVisibility
+		{
+			get => accountConfiguration;
+			set => accountConfiguration = value;
+		}
+
+		public bool WindowHidden => messageConfiguration?.Visibility == Visibility.Hidden;
+
+		public object ContentBackgroundView
+		{
+			get
+			{
+				if (ContentBackgroundViewModel is not null)
+				{
+					UIElement view = ViewLocator.LocateForModel(ContentBackgroundViewModel, null, null);
+					ViewModelBinder.Bind(ContentBackgroundViewModel, view, null);
+
+					return view;
+				}
+
+				return new UIElement();
+			}
+		}
+
+		public ContentViewModelBase ContentViewModel
+		{
+			get => m_ObserverConfiguration;
+
+			set
+			{ 
+				if (m_ObserverConfiguration == value)
+				{
+					return;
+				}
+
+				var oldContent = m_ObserverConfiguration;
+
+				ItemViewModelBase.ClearImages();
+				m_ObserverConfiguration = value;
+
+				if (value is not null)
+				{
+					value.LogoVisibility = ShowSideBar ? Visibility.Collapsed : Visibility.Visible;
+				}
+
+				NotifyOfPropertyChange(() => ContentViewModel);
+				NotifyOfPropertyChange(() => ContentView);
+
+				if (value is not null)
+				{
+					value.OnActivated();
+
+					if (oldContent is not null)
+					{
+						oldContent.Dispose();
+					}
+				}
+				else if (oldContent is not null)
+				{
+					oldContent.Dispose();
+				}
+
+				var controlsViewModel = ControlsViewModel;
+
+				if (controlsViewModel is not null)
+				{
+					controlsViewModel.SelectionChanged(value?.SelectedItems ?? new List<ItemViewModelBase>());
+				}
+			}
+		}
+
+		public object ContentView
+		{
+			get
+			{
+				if (ContentViewModel is null)
+				{
+					return new UIElement();
+				}
+
+				UIElement view = ViewLocator.LocateForModel(ContentViewModel, null, null);
+				ViewModelBinder.Bind(ContentViewModel, view, null);
+
+				return view;
+			}
+		}
+
+		public TransitionSelector ContentTransitionSelector => Transitions.Transitions.GetTransitionSelector("Fade Quick");
+
+		public TransitionSelector ContentBackgroundTransitionSelector => Transitions.Transitions.GetTransitionSelector("Fade");
+
+		public TransitionSelector GameDetailsTransitionSelector => Transitions.Transitions.GetTransitionSelector("Fade Quick");
+
+		public double GameDetailsWidth
+		{
+			get => pageConfiguration;
+
+			set
+			{ 
+				if (Math.Abs(pageConfiguration - value) < 0.01)
+				{
+					return;
+				}
+
+				pageConfiguration = value;
+				NotifyOfPropertyChange(() => GameDetailsWidth);
+			}
+		}
+
+		public double SideBarWidth
+		{
+			get => _BridgeConfiguration;
+
+			set
+			{ 
+				if (Math.Abs(_BridgeConfiguration - value) < 0.01)
+				{
+					return;
+				}
+
+				_BridgeConfiguration = value;
+				NotifyOfPropertyChange(() => SideBarWidth);
+			}
+		}
+
+		public double ControlsBarHeight
+		{
+			get => schemaConfiguration;
+
+			set
+			{ 
+				schemaConfiguration = value;
+				NotifyOfPropertyChange(() => ControlsBarHeight);
+			}
+		}
+
+		public void SetProcessingState(bool show, double percentage)
+		{
+			if (!show)
+			{
+				ProcessingVisibility = Visibility.Collapsed;
+
+				return;
+			}
+
+			if (roleConfiguration < DateTime.Now.Subtract(new TimeSpan(0, 0, 0, 0, 300)))
+			{
+				roleConfiguration = DateTime.Now;
+				ProcessingWidth = new GridLength(percentage, GridUnitType.Star);
+				ProcessingWidthLeft = new GridLength(1D - percentage, GridUnitType.Star);
+			}
+
+			ProcessingVisibility = Visibility.Visible;
+		}
+
+		public TaskbarItemProgressState TaskbarState
+		{
+			get => m_QueueConfiguration;
+
+			set
+			{ 
+				m_QueueConfiguration = value;
+				NotifyOfPropertyChange(() => TaskbarState);
+			}
+		}
+
+		public string TaskbarDescription
+		{
+			get => m_ParamsConfiguration;
+
+			set
+			{ 
+				m_ParamsConfiguration = value;
+				NotifyOfPropertyChange(() => TaskbarDescription);
+			}
+		}
+
+		public double TaskbarProgress
+		{
+			get => _FactoryConfiguration;
+
+			set
+			{ 
+				_FactoryConfiguration = value;
+				NotifyOfPropertyChange(() => TaskbarProgress);
+			}
+		}
+
+		public void ToolsDropDown()
+		{
+			using (new WaitCursor())
+			{
+				ContextMenu menu = ToolsMenu.Instance;
+				menu.Placement = PlacementMode.Bottom;
+				menu.PlacementTarget = interpreterConfiguration;
+				menu.IsOpen = true;
+			}
+		}
+
+		public static void ToggleShowBadges()
+		{
+			if (global::ValtaLor.Identifiers.BroadcasterObserverID.AssetTransformerProxy())
+			{
+				Root.DataManager.Settings.ShowBadges = !Root.DataManager.Settings.ShowBadges;
+				App.MainViewModel?.SideBarViewModel?.Repopulate();
+
+				return;
+			}
+
+			if (MessageBoxManager.PromptYesNo(Strings.MessageBadgesPremium, DialogTheming.Controls.MessageBoxResult.Yes) == DialogTheming.Controls.MessageBoxResult.Yes)
+			{
+				Root.OpenWebLink("https://www.game-launcher.example/premium");
+			}
+		}
+
+		public bool IsLoaded
+		{
+			get => _CallbackConfiguration;
+			private set => _CallbackConfiguration = value;
+		}
+
+		public string MenuLabel => Strings.LabelMenu;
+
+		/// <summary>
+		/// Gets or sets the size of the window prior to the user collapsing the
+		/// content.
+		/// </summary>
+		public Size SizeBeforeCollapse
+		{
+			get => listenerConfiguration;
+			private set => listenerConfiguration = value;
+		}			
+
+		public ActionCommand EnterImageViewCommand => new(MenuActions.ImagesViewMenuAction.Go);
+
+		public ActionCommand EnterListViewCommand => new(MenuActions.ListViewMenuAction.Go);
+
+		public void EnterImagesView()
+		{
+			MenuActions.ImagesViewMenuAction.Go();
+		}
+
+		public void EnterListView()
+		{
+			MenuActions.ListViewMenuAction.Go();
+		}
+
+		public void ViewDropDown()
+		{
+			using (new WaitCursor())
+			{
+				ContextMenu menu = ViewMenu.Instance;
+				menu.Placement = PlacementMode.Bottom;
+				menu.PlacementTarget = modelConfiguration;
+				menu.IsOpen = true;
+			}
+		}
+	}
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Runtime.InteropServices;
+
+using Caliburn.Micro;
+
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Shell;
+
+using Unbroken.ValtaLor.Plugins.Data;
+using Unbroken.ValtaLor.Windows;
+
+using Button = System.Windows.Controls.Button;
+using Window = System.Windows.Window;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
+{
+  public sealed partial class MainViewModel
+    : ViewModelBase
+    ,IValtaLorMainViewModel
+  {
+    private ContentViewModelBase m_ObserverConfiguration;
+    private ContentBackgroundViewModel m_InfoConfiguration;
+    private GameDetailsViewModel _ConfigConfiguration;
+    private GameDetailsWindowViewModel _RecordConfiguration;
+
+    private Window messageConfiguration;
+
+    private double _BridgeConfiguration;
+    private double schemaConfiguration;
+    private double pageConfiguration;
+    private double filterConfiguration;
+
+    private bool m_DecoratorConfiguration;
+    private bool mockConfiguration;
+    private bool m_MerchantConfiguration;
+    private bool _RulesConfiguration;
+    private bool paramConfiguration;
+    private bool m_VisitorConfiguration = false;
+    private bool dispatcherConfiguration = false;
+    private bool m_ExpressionConfiguration;
+    private bool broadcasterConfiguration;
+    private bool m_GetterConfiguration;
+    private bool stateConfiguration;
+
+    private Visibility indexerConfiguration;
+    private Visibility _StubConfiguration;
+    private Visibility _MethodConfiguration;
+    private Button interpreterConfiguration;
+    private Button modelConfiguration;
+    private Button _TaskConfiguration;
+    private Button _ConnectionConfiguration;
+    private Button mapperConfiguration;
+    private Button _GlobalConfiguration;
+    private string _ClientConfiguration;
+    private string advisorConfiguration;
+    private string m_ResolverConfiguration;
+
+    private GridLength _AttributeConfiguration;
+    private GridLength m_SingletonConfiguration;
+
+    private DateTime roleConfiguration;
+    private DateTime _TagConfiguration = DateTime.MinValue;
+
+    private bool m_RequestConfiguration;
+    private bool m_DescriptorConfiguration;
+    private TaskbarItemProgressState m_QueueConfiguration;
+
+    private string m_ParamsConfiguration;
+
+    private double _FactoryConfiguration;
+    private bool _RegConfiguration;
+    private DateTime m_WorkerConfiguration;
+    private bool _SerializerConfiguration;
+
+    private Guid _StructConfiguration;
+
+    private bool m_ProcessorConfiguration;
+
+    private bool printerConfiguration;
+
+    private readonly SideBarViewModel _CollectionConfiguration;
+    private readonly ControlsViewModel m_IteratorConfiguration;
+    private readonly WorkingViewModel m_ProductConfiguration;
+    private Data.Game composerConfiguration;
+    private Data.Emulator m_SpecificationConfiguration;
+
+    private string _IssuerConfiguration;
+
+    private bool m_ManagerConfiguration;
+
+    private string invocationConfiguration;
+
+    private Visibility m_ImporterConfiguration;
+    private Visibility templateConfiguration;
+    private Visibility m_CodeConfiguration;
+    private bool m_ItemConfiguration;
+    private bool definitionConfiguration;
+    private bool m_AttrConfiguration = false;
+    private bool _ReaderConfiguration;
+    private bool _SystemConfiguration;
+    private bool _WrapperConfiguration;
+    private bool _RegistryConfiguration;
+    private bool m_ConsumerConfiguration;
+    private bool m_TokenizerConfiguration;
+    private bool comparatorConfiguration;
+    private bool exporterConfiguration;
+
+    private double _ContextConfiguration;
+    private double _FieldConfiguration;
+    private double _RefConfiguration;
+    private double objectConfiguration;
+    private double _StatusConfiguration;
+    private double _RepositoryConfiguration;
+    private double creatorConfiguration;
+    private Visibility accountConfiguration;
+    private bool _CallbackConfiguration;
+    private Size listenerConfiguration;
+
+    [DllImport("User32", EntryPoint = "MonitorFromWindow")]
+    internal static extern IntPtr RemoveTransformerService(IntPtr hwnd, int flags);
+
+    private IntPtr LogoutTransformerService(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+    {
+      if (msg == 561)
+        IsMoving = true;
+      else if (msg == 562)
+        IsMoving = false;
+
+      return IntPtr.Zero;
+    }
+
+    [DllImport("User32", EntryPoint = "GetMonitorInfo")]
+    internal static extern bool RevertTransformerService(IntPtr monitor, MONITORINFO info);
+  }
+}

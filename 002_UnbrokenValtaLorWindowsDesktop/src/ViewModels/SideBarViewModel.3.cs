@@ -1,0 +1,479 @@
+using Caliburn.Micro;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Unbroken.ValtaLor.Windows.Data;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
+{
+	public partial class SideBarViewModel : ViewModelBase
+	{
+		private string InvokeTransformerCustomer()
+		{
+			if (SelectedFilterType == FilterTypes.Complete)
+				return Fields.Complete.Key;
+			if (SelectedFilterType == FilterTypes.DateAdded)
+				return Fields.DateAdded.Key;
+			if (SelectedFilterType == FilterTypes.DateModified)
+				return Fields.DateModified.Key;
+			if (SelectedFilterType == FilterTypes.Developer)
+				return Fields.Developer.Key;
+			if (SelectedFilterType == FilterTypes.Favorite)
+				return Fields.Favorite.Key;
+			if (SelectedFilterType == FilterTypes.Genre)
+				return Fields.Genre.Key;
+			if (SelectedFilterType == FilterTypes.Installed)
+				return Fields.Installed.Key;
+			if (SelectedFilterType == FilterTypes.ValtaLorId)
+				return Fields.ValtaLorId.Key;
+			if (SelectedFilterType == FilterTypes.MameHighScoreSupport)
+				return Fields.HighScoreSupport.Key;
+			if (SelectedFilterType == FilterTypes.MaxPlayers)
+				return Fields.MaxPlayers.Key;
+			if (SelectedFilterType == FilterTypes.Platform)
+				return Fields.Platform.Key;
+			if (SelectedFilterType == FilterTypes.PlayMode)
+				return Fields.PlayMode.Key;
+			if (SelectedFilterType == FilterTypes.Portable)
+				return Fields.Portable.Key;
+			if (SelectedFilterType == FilterTypes.Publisher)
+				return Fields.Publisher.Key;
+			if (SelectedFilterType == FilterTypes.Rating)
+				return Fields.Rating.Key;
+			if (SelectedFilterType == FilterTypes.Region)
+				return Fields.Region.Key;
+			if (SelectedFilterType == FilterTypes.ReleaseDate)
+				return Fields.ReleaseDate.Key;
+			if (SelectedFilterType == FilterTypes.ReleaseType)
+				return Fields.ReleaseType.Key;
+			if (SelectedFilterType == FilterTypes.Series)
+				return Fields.Series.Key;
+			if (SelectedFilterType == FilterTypes.Source)
+				return Fields.Source.Key;
+			if (SelectedFilterType == FilterTypes.StarRating)
+				return Fields.StarRating.Key;
+			if (SelectedFilterType == FilterTypes.Status)
+				return Fields.Status.Key;
+			if (SelectedFilterType == FilterTypes.Version)
+				return Fields.Version.Key;
+
+			return null;
+		}
+
+		public void ClearFilterCache()
+		{
+			messageMessage = null;
+		}
+
+		public void RefreshIconVisibility()
+		{
+			NotifyOfPropertyChange(() => IconVisibility);
+		}
+
+		private void VisitTransformerCustomer()
+		{
+			SearchTransformerCustomer(false, false, null, null, false);
+		}
+
+		private void CompareTransformerCustomer()
+		{
+			App.MainViewModel?.AddTransformerService();
+			NotifyOfPropertyChange(() => ListTypeItems);
+			if (App.MainViewModel?.ContentView is UIElement contentView)
+				contentView.IsHitTestVisible = false;
+		}
+
+		private void CheckTransformerTask()
+		{
+			Root.OpenWebLink("https://go.gamedocs.example/DocsAdvancedSearch");
+		}
+
+		private void AssetTransformerTask()
+		{
+			if (App.MainViewModel.ContentView is UIElement contentView)
+				contentView.IsHitTestVisible = false;
+		}
+
+		private string CalcTransformerTask(ItemViewModelBase i)
+		{
+			return i.Game?.Id;
+		}
+
+		private void PatchTransformerTask()
+		{
+			if (App.MainViewModel?.ContentView is UIElement contentView)
+				contentView.IsHitTestVisible = true;
+		}
+
+		private bool ReflectTransformerTask(NodeList.Node n)
+		{
+			return n?.Nodes?.Count > 0;
+		}
+
+		private bool TestTransformerCustomer(Playlist item)
+		{
+			return item.Name == propertyMessage.BackendValue;
+		}
+
+		private void CancelTransformerCustomer(object item, KeyEventArgs pred)
+		{
+			if (pred.Key == Key.Apps)
+			{
+				CalculateTransformerCustomer(System.Windows.Controls.Primitives.PlacementMode.Center, pred.OriginalSource as UIElement ?? _ThreadMessage);
+				pred.Handled = true;
+			}
+		}
+
+		private bool CloneTransformerTask(Game g)
+		{
+			return g != null;
+		}
+
+		private string LoginTransformerTask(Game game)
+		{
+			return game.SortTitleOrTitle;
+		}
+		private bool IncludeTransformerTask(Game game)
+		{
+			return game.Completed;
+		}
+
+		private bool ExcludeTransformerTask(Game game)
+		{
+			return !game.Completed;
+		}
+
+		private bool AwakeTransformerTask(Game game)
+		{
+			return game.HasMameHighScoreSupport;
+		}
+
+		private bool PrepareTransformerTask(Game game)
+		{
+			return !game.HasMameHighScoreSupport;
+		}
+
+		private bool ValidateTransformerTask(Game game)
+		{
+			return !game.MaxPlayers.HasValue;
+		}
+
+		private bool CollectTransformerTask(Game game)
+		{
+			return game.MaxPlayers.HasValue;
+		}
+
+		private bool DestroyTransformerTask(Game game)
+		{
+			return game.Installed == true;
+		}
+
+		private bool ReadTransformerTask(Game game)
+		{
+			return game.Installed == false;
+		}
+
+		private bool ViewTransformerTask(Game game)
+		{
+			return game.Installed == null;
+		}
+
+		private bool NewTransformerTask(Game game)
+		{
+			return game.Favorite;
+		}
+
+		private bool FlushTransformerTask(Game game)
+		{
+			return !game.Favorite;
+		}
+
+		private bool PushTransformerTask(Game game)
+		{
+			return game.Portable;
+		}
+
+		private bool ConcatTransformerTask(Game game)
+		{
+			return !game.Portable;
+		}
+
+		private bool RateTransformerTask(Game game)
+		{
+			return game.DateAdded.Date == DateTime.Today;
+		}
+
+		private bool SearchTransformerTask(Game game)
+		{
+			return game.DateAdded >= DateTime.Now.AddDays(-7);
+		}
+
+		private bool UpdateTransformerTask(Game game)
+		{
+			return game.DateAdded >= DateTime.Now.AddDays(-30);
+		}
+
+		private bool InterruptTransformerTask(Game game)
+		{
+			return game.DateAdded >= DateTime.Now.AddYears(-1);
+		}
+
+		private bool GetTransformerTask(Game game)
+		{
+			return game.DateModified.Date == DateTime.Today;
+		}
+
+		private bool CustomizeTransformerTask(Game game)
+		{
+			return game.DateModified >= DateTime.Now.AddDays(-7);
+		}
+
+		private bool DeleteTransformerTask(Game game)
+		{
+			return game.DateModified >= DateTime.Now.AddDays(-30);
+		}
+
+		private bool CreateTransformerTask(Game game)
+		{
+			return game.DateModified >= DateTime.Now.AddYears(-1);
+		}
+
+		private bool ResetTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating <= 0.01f;
+		}
+
+		private bool CalculateTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating > 0.75f && game.CommunityOrLocalStarRating < 1.25f;
+		}
+
+		private bool EnableTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating > 1.75f && game.CommunityOrLocalStarRating < 2.25f;
+		}
+
+		private bool VerifyTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating > 2.75f && game.CommunityOrLocalStarRating < 3.25f;
+		}
+
+		private bool StopTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating > 3.75f && game.CommunityOrLocalStarRating < 4.25f;
+		}
+
+		private bool RunTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating > 4.75f && game.CommunityOrLocalStarRating < 5.25f;
+		}
+
+		private bool QueryTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating > 0.75f;
+		}
+
+		private bool MapTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating > 1.75f;
+		}
+
+		private bool PublishTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating > 2.75f;
+		}
+
+		private bool InstantiateTransformerTask(Game game)
+		{
+			return game.CommunityOrLocalStarRating > 3.75f;
+		}
+
+		private string LogoutTransformerTask(Game game)
+		{
+			return game.SortTitleOrTitle;
+		}
+
+		private bool InvokeTransformerTask(Game game)
+		{
+			return game.MissingBackgroundImage;
+		}
+
+		private bool VisitTransformerTask(Game game)
+		{
+			return game.MissingBoxFrontImage;
+		}
+
+		private bool CompareTransformerTask(Game game)
+		{
+			return game.MissingBox3dImage;
+		}
+
+		private bool TestTransformerTask(Game game)
+		{
+			return game.MissingCartImage;
+		}
+
+		private bool CancelTransformerTask(Game game)
+		{
+			return game.MissingCart3dImage;
+		}
+
+		private bool OrderTransformerTask(Game game)
+		{
+			return game.MissingClearLogoImage;
+		}
+
+		private bool CountTransformerTask(Game game)
+		{
+			return game.MissingScreenshotImage;
+		}
+
+		private bool RestartTransformerTask(Game game)
+		{
+			return game.MissingManual;
+		}
+
+		private bool FindTransformerTask(Game game)
+		{
+			return game.MissingVideo;
+		}
+
+		private bool AddTransformerTask(Game game)
+		{
+			return game.MissingMarqueeImage;
+		}
+
+		private bool ConnectTransformerTask(Game game)
+		{
+			return game.MissingMusic;
+		}
+
+		private bool SetTransformerTask(Game g)
+		{
+			return !g.Hide;
+		}
+
+		private bool RemoveTransformerTask(Game g)
+		{
+			return !g.Broken;
+		}
+
+		private bool RevertTransformerTask(Game g)
+		{
+			return !g.MissingVideo;
+		}
+
+		private bool RegisterTransformerConnection(Game g)
+		{
+			return !g.MissingBoxFrontImage;
+		}
+
+		private bool SetupTransformerConnection(Game g)
+		{
+			return !g.MissingClearLogoImage;
+		}
+
+		private bool MoveTransformerConnection(Game g)
+		{
+			return !g.MissingScreenshotImage;
+		}
+
+		private bool SortTransformerConnection(Game g)
+		{
+			return !g.MissingBackgroundImage;
+		}
+
+		private string ChangeTransformerConnection(Game game)
+		{
+			return game.SortTitleOrTitle;
+		}
+
+		private bool DisableTransformerConnection(PlaylistFilter filter)
+		{
+			return filter.FieldKey == Fields.AnyAchievement.Key && filter.ComparisonTypeKey == FieldComparisonTypes.AchievementsSupported.Key;
+		}
+		
+		private bool StartTransformerConnection(PlaylistFilter filter)
+		{
+			return filter.FieldKey == Fields.AnyAchievement.Key && filter.ComparisonTypeKey == FieldComparisonTypes.AchievementsNotSupported.Key;
+		}
+		
+		private bool PopTransformerConnection(PlaylistFilter filter)
+		{
+			return filter.FieldKey == Fields.Complete.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
+		}
+		
+		private bool FillTransformerConnection(PlaylistFilter filter)
+		{
+			return filter.FieldKey == Fields.Complete.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
+		}
+
+		private int ForgotTransformerConnection(string s)
+		{
+			return s.IndexOf(" / ");
+		}
+
+		private string ResolveTransformerConnection(string s)
+		{
+			return s;
+		}
+		
+		private string CallTransformerConnection(KeyValuePair<string, HashSet<string>> g)
+		{
+			return g.Key;
+		}
+		
+		private string SelectTransformerConnection(string s)
+		{
+			return s;
+		}
+		
+		private bool PostTransformerConnection(PlaylistFilter filter)
+		{
+			return filter.FieldKey == Fields.Favorite.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
+		}
+
+		private bool DefineTransformerConnection(PlaylistFilter filter)
+		{
+			return filter.FieldKey == Fields.Favorite.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
+		}
+		
+		private bool InsertTransformerConnection(KeyValuePair<string, object> p)
+		{
+			return (p.Value as FieldComparisonType)?.Key != null;
+		}
+
+		private string ManageTransformerConnection(KeyValuePair<string, object> s)
+		{
+			return s.Key;
+		}
+		
+		private int PrintTransformerConnection(string s)
+		{
+			return s.IndexOf('/');
+		}
+		
+		private string ListTransformerConnection(string s)
+		{
+			return s;
+		}
+		
+		private string InitTransformerConnection(KeyValuePair<string, HashSet<string>> g)
+		{
+			return g.Key;
+		}
+
+		private string ComputeTransformerConnection(string s)
+		{
+			return s;
+		}
+
+		private bool WriteTransformerConnection(PlaylistFilter filter)
+		{
+			return filter.FieldKey == Fields.Installed.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
+		}
+	}
+}

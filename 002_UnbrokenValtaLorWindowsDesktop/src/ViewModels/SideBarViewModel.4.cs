@@ -1,0 +1,514 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Threading;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
+using CustomField = Unbroken.ValtaLor.Data.CustomField;
+using GameBase = Unbroken.ValtaLor.Data.GameBase;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
+{
+    public partial class SideBarViewModel
+          : ViewModelBase
+    {
+        private sealed partial class tt
+        {
+            internal bool CheckTransformerConnection(PlaylistFilter filter)
+            {
+                return filter.FieldKey == Fields.Installed.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
+            }
+
+            internal bool AssetTransformerConnection(PlaylistFilter filter)
+            {
+                if (filter.FieldKey != Fields.HighScoreSupport.Key)
+                {
+                    return false;
+                }
+
+                return filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
+            }
+
+            internal bool CalcTransformerConnection(PlaylistFilter filter)
+            {
+                if (filter.FieldKey != Fields.HighScoreSupport.Key)
+                {
+                    return false;
+                }
+
+                return filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
+            }
+
+            internal int PatchTransformerConnection(string key)
+            {
+                int number;
+                if (int.TryParse(key, out number))
+                {
+                    return number;
+                }
+
+                return int.MaxValue;
+            }
+
+            internal string ReflectTransformerConnection(string s)
+            {
+                return s;
+            }
+
+            internal string CloneTransformerConnection(string s)
+            {
+                return s;
+            }
+
+            internal string LoginTransformerConnection(string s)
+            {
+                return s;
+            }
+
+            internal string IncludeTransformerConnection(string s)
+            {
+                return s;
+            }
+
+            internal string ExcludeTransformerConnection(string s)
+            {
+                return s;
+            }
+
+            internal string AwakeTransformerConnection(string s)
+            {
+                return s;
+            }
+
+            internal string PrepareTransformerConnection(KeyValuePair<string, object> s)
+            {
+                return s.Key;
+            }
+
+            internal bool ValidateTransformerConnection(KeyValuePair<string, ConcurrentDictionary<string, object>> pair)
+            {
+                return pair.Key.StartsWith("CUSTOM_");
+            }
+
+            internal string CollectTransformerConnection(KeyValuePair<string, ConcurrentDictionary<string, object>> pair)
+            {
+                return pair.Key;
+            }
+
+            internal string DestroyTransformerConnection(string s)
+            {
+                return s;
+            }
+        }
+
+        private sealed class tu
+        {
+            public ScrollViewer messageQueue;
+            public double _BridgeQueue;
+
+            internal void ReadTransformerConnection()
+            {
+                this.messageQueue.ScrollToVerticalOffset(this._BridgeQueue);
+            }
+        }
+
+        private sealed class tv
+        {
+            public PlacementMode m_SchemaQueue;
+            public UIElement _PageQueue;
+
+            internal void ViewTransformerConnection()
+            {
+                using (new WaitCursor())
+                {
+                    ContextMenu contextMenu = SideBarMenu.Instance;
+
+                    contextMenu.Placement = this.m_SchemaQueue;
+                    contextMenu.PlacementTarget = this._PageQueue;
+                    contextMenu.IsOpen = true;
+                }
+            }
+        }
+
+        private sealed class tw
+        {
+            public SideBarViewModel _FilterQueue;
+            public Guid decoratorQueue;
+            public bool mockQueue;
+            public PlacementMode _MerchantQueue;
+            public Rect m_RulesQueue;
+            public UIElement m_ParamQueue;
+            public RoutedEventHandler m_VisitorQueue;
+            public RoutedEventHandler m_DispatcherQueue;
+            public RoutedEventHandler _ExpressionQueue;
+            public RoutedEventHandler _BroadcasterQueue;
+            public RoutedEventHandler m_GetterQueue;
+            public RoutedEventHandler _StateQueue;
+            public RoutedEventHandler indexerQueue;
+            public RoutedEventHandler m_StubQueue;
+            public RoutedEventHandler m_MethodQueue;
+            public RoutedEventHandler _InterpreterQueue;
+            public Func<KeyValuePair<string, object>, bool> m_ModelQueue;
+            public RoutedEventHandler m_TaskQueue;
+            public RoutedEventHandler connectionQueue;
+
+            internal void NewTransformerConnection()
+            {
+                using (new WaitCursor())
+                {
+                    tx filterContext = new tx();
+                    filterContext.m_ClientQueue = this;
+
+                    if (this._FilterQueue.m_BridgeMessage == this.decoratorQueue)
+                    {
+                        if (this._FilterQueue.messageMessage != null)
+                        {
+                            filterContext._MapperQueue = this._FilterQueue.messageMessage ?? new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
+                        }
+                        else
+                        {
+                            List<Game> gamesInCurrentDisplayMode = SideBarViewModel.CustomizeTransformerCustomer(this._FilterQueue.propertyMessage.FilterType, this._FilterQueue.propertyMessage.BackendValue, this._FilterQueue.SearchText, null, this._FilterQueue.propertyMessage.UniqueId).ToList();
+                            this._FilterQueue.publisherMessage = !String.IsNullOrWhiteSpace(this._FilterQueue.m_ProxyMessage);
+                            filterContext._MapperQueue = new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
+
+                            Playlist currentPlaylist = this._FilterQueue._RecordMessage;
+                            if (currentPlaylist != null)
+                            {
+                                foreach (PlaylistFilter filter in currentPlaylist.Filters)
+                                {
+                                    filterContext._MapperQueue.GetOrAdd(filter.FieldKey, new ConcurrentDictionary<string, object>()).TryAdd(filter.Value ?? String.Empty, new object());
+                                }
+                            }
+
+                            Threading.ForEach(gamesInCurrentDisplayMode, filterContext.EnableTransformerConnection);
+                            this._FilterQueue.messageMessage = filterContext._MapperQueue;
+                        }
+
+                        if (!this.mockQueue && this._FilterQueue.m_BridgeMessage == this.decoratorQueue)
+                        {
+                            filterContext.m_GlobalQueue = null;
+                            Threading.Invoke(new Action(filterContext.VerifyTransformerConnection), DispatcherPriority.Input);
+                        }
+                    }
+                }
+            }
+
+            internal void FlushTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.MapTransformerCustomer(sender as MenuItem, Fields.AnyAchievement.Key, true);
+            }
+
+            internal void PushTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.MapTransformerCustomer(sender as MenuItem, Fields.AnyAchievement.Key, false);
+            }
+
+            internal void ConcatTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Complete.Key, true);
+            }
+
+            internal void RateTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Complete.Key, false);
+            }
+
+            internal void SearchTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Favorite.Key, true);
+            }
+
+            internal void UpdateTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Favorite.Key, false);
+            }
+
+            internal void InterruptTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Installed.Key, true);
+            }
+
+            internal void GetTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Installed.Key, false);
+            }
+
+            internal void CustomizeTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.HighScoreSupport.Key, true);
+            }
+
+            internal void DeleteTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.HighScoreSupport.Key, false);
+            }
+
+            internal bool CreateTransformerConnection(KeyValuePair<string, object> val)
+            {
+                return this._FilterQueue.SelectedFilterValue != val.Key;
+            }
+
+            internal void ResetTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.InstantiateTransformerCustomer();
+            }
+
+            internal void CalculateTransformerConnection(object sender, RoutedEventArgs args)
+            {
+                this._FilterQueue.LogoutTransformerCustomer();
+            }
+        }
+
+        private sealed partial class tx
+        {
+            public ConcurrentDictionary<string, ConcurrentDictionary<string, object>> _MapperQueue;
+            public ContextMenu m_GlobalQueue;
+            public SideBarViewModel.tw m_ClientQueue;
+
+            internal void EnableTransformerConnection(Game game)
+            {
+                string storeId = null;
+                GameBase gameBase = game;
+
+                ConcurrentDictionary<string, object> achievementValues = this._MapperQueue.GetOrAdd(Fields.AnyAchievement.Key, new ConcurrentDictionary<string, object>());
+                bool hasNoAchievement = Fields.AnyAchievement.GetValueFunction(gameBase) == null;
+                achievementValues.TryAdd(hasNoAchievement.ToString(), null);
+
+                if (game?.Controllers?.Count > 0)
+                {
+                    ConcurrentDictionary<string, object> controllerValues = null;
+                    foreach (GameControllerSupport support in game.Controllers)
+                    {
+                        GameController controller;
+                        if (!String.IsNullOrWhiteSpace(support?.ControllerId) && Root.DataManager.GameControllers.TryGetValue(support.ControllerId, out controller))
+                        {
+                            if (support.SupportLevel != SupportLevel.NotSupported.Index && controller != null)
+                            {
+                                if (controllerValues == null)
+                                {
+                                    controllerValues = this._MapperQueue.GetOrAdd(Fields.ControllerSupport.Key, new ConcurrentDictionary<string, object>());
+                                }
+
+                                if (String.IsNullOrWhiteSpace(controller.Category))
+                                {
+                                    controllerValues.TryAdd(controller.Name.Trim(), null);
+                                }
+                                else
+                                {
+                                    controllerValues.TryAdd(controller.Category.Trim() + " / " + controller.Name.Trim(), null);
+                                }
+                            }
+                        }
+                    }
+                }
+
+                if (gameBase?.Genres?.Count > 0)
+                {
+                    ConcurrentDictionary<string, object> genreValues = null;
+                    foreach (string genre in gameBase.Genres)
+                    {
+                        if (!String.IsNullOrWhiteSpace(genre))
+                        {
+                            if (genreValues == null)
+                            {
+                                genreValues = this._MapperQueue.GetOrAdd(Fields.Genre.Key, new ConcurrentDictionary<string, object>());
+                            }
+
+                            genreValues.TryAdd(genre, new object());
+                        }
+                    }
+                }
+
+                if (gameBase != null && gameBase.MaxPlayers.HasValue)
+                {
+                    ConcurrentDictionary<string, object> maxPlayersValues = this._MapperQueue.GetOrAdd(Fields.MaxPlayers.Key, new ConcurrentDictionary<string, object>());
+                    maxPlayersValues.TryAdd(gameBase.MaxPlayers.Value.ToString(), new object());
+                }
+
+                if (!String.IsNullOrWhiteSpace(gameBase?.Platform))
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Platform.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Platform, new object());
+                }
+
+                if (gameBase?.PlayModes?.Length > 0)
+                {
+                    ConcurrentDictionary<string, object> playModeValues = null;
+                    foreach (string playMode in gameBase.PlayModes)
+                    {
+                        if (!String.IsNullOrWhiteSpace(playMode))
+                        {
+                            if (playModeValues == null)
+                            {
+                                playModeValues = this._MapperQueue.GetOrAdd(Fields.PlayMode.Key, new ConcurrentDictionary<string, object>());
+                            }
+
+                            playModeValues.TryAdd(playMode, new object());
+                        }
+                    }
+                }
+
+                if (!String.IsNullOrWhiteSpace(gameBase?.Rating))
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Rating.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Rating, new object());
+                }
+
+                if (!String.IsNullOrWhiteSpace(gameBase?.Region))
+                {
+                    if (gameBase.Region.Contains(','))
+                    {
+                        ConcurrentDictionary<string, object> regionValues = null;
+                        foreach (string region in gameBase.Region.Split(',', StringSplitOptions.RemoveEmptyEntries))
+                        {
+                            if (!String.IsNullOrWhiteSpace(region))
+                            {
+                                if (regionValues == null)
+                                {
+                                    regionValues = this._MapperQueue.GetOrAdd(Fields.Region.Key, new ConcurrentDictionary<string, object>());
+                                }
+
+                                regionValues.TryAdd(region.Trim(), new object());
+                            }
+                        }
+                    }
+                    else if (!gameBase.Region.Contains(';'))
+                    {
+                        this._MapperQueue.GetOrAdd(Fields.Region.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Region, new object());
+                    }
+                    else
+                    {
+                        ConcurrentDictionary<string, object> regionValues = null;
+                        foreach (string region in gameBase.Region.Split(';', StringSplitOptions.RemoveEmptyEntries))
+                        {
+                            if (!String.IsNullOrWhiteSpace(region))
+                            {
+                                if (regionValues == null)
+                                {
+                                    regionValues = this._MapperQueue.GetOrAdd(Fields.Region.Key, new ConcurrentDictionary<string, object>());
+                                }
+
+                                regionValues.TryAdd(region.Trim(), new object());
+                            }
+                        }
+                    }
+                }
+
+                if (gameBase?.SeriesValues?.Length > 0)
+                {
+                    ConcurrentDictionary<string, object> seriesValues = null;
+                    foreach (string series in gameBase.SeriesValues)
+                    {
+                        if (!String.IsNullOrWhiteSpace(series))
+                        {
+                            if (seriesValues == null)
+                            {
+                                seriesValues = this._MapperQueue.GetOrAdd(Fields.Series.Key, new ConcurrentDictionary<string, object>());
+                            }
+
+                            seriesValues.TryAdd(series, new object());
+                        }
+                    }
+                }
+
+                if (game != null && game.Installed.HasValue)
+                {
+                    ConcurrentDictionary<string, object> installedValues = this._MapperQueue.GetOrAdd(Fields.Installed.Key, new ConcurrentDictionary<string, object>());
+                    installedValues.TryAdd(game.Installed.Value.ToString(), null);
+                }
+
+                if (gameBase != null)
+                {
+                    ConcurrentDictionary<string, object> favoriteValues = this._MapperQueue.GetOrAdd(Fields.Favorite.Key, new ConcurrentDictionary<string, object>());
+                    favoriteValues.TryAdd(gameBase.Favorite.ToString(), null);
+                }
+
+                if (gameBase != null)
+                {
+                    ConcurrentDictionary<string, object> completedValues = this._MapperQueue.GetOrAdd(Fields.Complete.Key, new ConcurrentDictionary<string, object>());
+                    completedValues.TryAdd(gameBase.Completed.ToString(), null);
+                }
+
+                if (!String.IsNullOrWhiteSpace(gameBase?.Status))
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Status.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Status.Trim(), null);
+                }
+
+                if (game?.GetIsMameGame() == true)
+                {
+                    ConcurrentDictionary<string, object> highScoreValues = this._MapperQueue.GetOrAdd(Fields.HighScoreSupport.Key, new ConcurrentDictionary<string, object>());
+                    highScoreValues.TryAdd(game.HasMameHighScoreSupport.ToString(), null);
+                }
+
+                if (gameBase?.CustomFields?.Count > 0)
+                {
+                    foreach (CustomField customField in gameBase.CustomFields)
+                    {
+                        if (!String.IsNullOrWhiteSpace(customField.Value))
+                        {
+                            foreach (string value in customField.Value.Split(';', StringSplitOptions.None))
+                            {
+                                if (!String.IsNullOrWhiteSpace(value))
+                                {
+                                    this._MapperQueue.GetOrAdd("CUSTOM_" + customField.Name, new ConcurrentDictionary<string, object>()).TryAdd(value.Trim(), null);
+                                }
+                            }
+                        }
+                    }
+                }
+
+                if (game?.HasSteamAppId(out storeId, true) == true)
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsSteam.Key, FieldComparisonTypes.IsSteam);
+                }
+
+                if (game?.HasEpicGamesId(out storeId, true) == true)
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsEpicGames.Key, FieldComparisonTypes.IsEpicGames);
+                }
+
+                if (game?.HasUplayGameId(out storeId, true) == true)
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsUplay.Key, FieldComparisonTypes.IsUplay);
+                }
+
+                if (game?.HasOriginAppId(out storeId, true) == true)
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsOrigin.Key, FieldComparisonTypes.IsOrigin);
+                }
+
+                if (game?.HasAmazonGamesId(ref storeId, true) == true)
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsAmazon.Key, FieldComparisonTypes.IsAmazon);
+                }
+
+                if (game?.HasXboxGameId(ref storeId, true) == true)
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsXbox.Key, FieldComparisonTypes.IsXbox);
+                }
+
+                if (game?.HasGogAppId(out storeId, true) == true)
+                {
+                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsGog.Key, FieldComparisonTypes.IsGog);
+                }
+
+                if (Root.StateManager.IsPremium)
+                {
+                    Fields.GameSaveFlag saveFlags = (Fields.GameSaveFlag)Fields.GetGameSavesValue(gameBase);
+
+                    if (saveFlags.HasFlag(Fields.GameSaveFlag.SavedGame) || saveFlags.HasFlag(Fields.GameSaveFlag.CloudSavedGame))
+                    {
+                        this._MapperQueue.GetOrAdd(Fields.GameSaves.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.HasAnySavedGame.Key, FieldComparisonTypes.HasAnySavedGame);
+                    }
+
+                    if (saveFlags.HasFlag(Fields.GameSaveFlag.SaveState) || saveFlags.HasFlag(Fields.GameSaveFlag.CloudSaveState))
+                    {
+                        this._MapperQueue.GetOrAdd(Fields.GameSaves.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.HasAnySaveState.Key, FieldComparisonTypes.HasAnySaveState);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,928 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Interop;
+using System.Windows.Threading;
+using Caliburn.Micro;
+using ValtaLor.Writers;
+using Unbroken.ValtaLor;
+using Unbroken.ValtaLor.Data;
+using Unbroken.ValtaLor.Plugins;
+using Unbroken.ValtaLor.Plugins.Data;
+using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows;
+using Unbroken.ValtaLor.Windows.Badges;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop;
+using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
+using Unbroken.ValtaLor.Windows.Desktop.DialogTheming;
+using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
+using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
+using Unbroken.ValtaLor.Windows.Desktop.Notifications;
+using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
+using Unbroken.ValtaLor.Windows.View;
+using BadgeManager = Unbroken.ValtaLor.BadgeManager;
+using MessageBoxResult = Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls.MessageBoxResult;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
+{
+    public partial class SideBarViewModel : ViewModelBase
+    {
+
+
+
+        private sealed partial class uy
+        {
+            internal void ReadTransformerMapper()
+            {
+                var dialogResult = new WindowManager().ShowDialog(_TestsQueue);
+                if (dialogResult.GetValueOrDefault())
+                {
+                    Root.DataManager.Playlists.GetOrAdd(
+                        _TestsQueue.Playlist.PlaylistId,
+                        _UtilsQueue ?? (_UtilsQueue = new
+                            System.Func<string, Playlist>(
+                                ViewTransformerMapper)));
+                    Root.DataManager.Save(false)
+                        ;
+                    var selectedPlaylist = _PoolQueue.
+                        _AuthenticationQueue._RecordMessage;
+                    App.MainViewModel.SideBarViewModel
+                        .Repopulate(true, true, null,
+                                    false)
+                        ;
+                    _PoolQueue
+                        ._AuthenticationQueue.SearchTransformerCustomer(
+                            true, true, null,
+                            selectedPlaylist);
+                }
+            }
+
+            internal Playlist
+                ViewTransformerMapper(string
+                                          s)
+            {
+                return _TestsQueue.Playlist;
+            }
+        }
+
+        private sealed class uz
+        {
+            public System.Guid m_BaseQueue;
+            public SideBarViewModel _ReponseQueue;
+            public GameDetailsViewModel _DatabaseQueue;
+            public NodeList.Node _InitializerQueue;
+            public System.Func<PlatformBase, bool> _SetterQueue;
+            public System.Func<PlatformCategory, bool> m_ValQueue;
+            public System.Func<Playlist, bool> _PolicyQueue;
+            internal void NewTransformerMapper()
+            {
+                if (m_BaseQueue !=
+                    _ReponseQueue._SchemaMessage ||
+                    !ReferenceEquals(_DatabaseQueue,
+                                     App.MainViewModel.GameDetailsViewModel))
+                {
+                    return;
+                }
+
+                var sameNode = _InitializerQueue
+                    .UniqueId ==
+                                (_ReponseQueue.propertyMessage?.UniqueId);
+                if (!sameNode)
+                {
+                    _ReponseQueue._RecordMessage = null;
+                    _ReponseQueue.FiltersApplied = false;
+                    _ReponseQueue.messageMessage = null;
+                }
+
+                var games = _ReponseQueue
+                    .SearchTransformerCustomer(
+                        sameNode,
+                        sameNode && _ReponseQueue
+                            ._ObserverMessage,
+                        _InitializerQueue)
+                    ;
+
+                if (!sameNode)
+                {
+                    if (!(Root.DataManager?
+                            .Settings?.DisableCheevoWarnings).GetValueOrDefault())
+                    {
+                        var cheevoBadge =
+                            new AchievementsBadge();
+                        if (
+                            BadgeManager
+                                .ActiveIds.Contains(
+                                    cheevoBadge.UniqueId) &&
+                            WatcherAdapterWriter
+                                .ResolveTransformerObserver(
+                                    games))
+                        {
+                            BadgeManager.ToggleBadge(
+                                cheevoBadge);
+                            NotificationCenter
+                                .SendCheevoBadgeDisabledNotification();
+                        }
+                    }
+                }
+
+                if (!sameNode)
+                {
+                    
+                    if (_InitializerQueue.FilterType ==
+                        FilterTypes.Platform)
+                    {
+                        var platform =
+                            ((DataManagerBase)Root.DataManager).Platforms
+                                .Values
+                                .FirstOrDefault(
+                                    _SetterQueue ??
+                                    (_SetterQueue =
+                                        FlushTransformerMapper)) as
+                                Platform;
+                        if (platform == null)
+                        {
+                            App.MainViewModel
+                                    .GameDetailsViewModel =
+                                new GameDetailsViewModel(
+                                    null);
+                        }
+                        else
+                        {
+                            var viewModel =
+                                new PlatformFiltersDetailsViewModel(
+                                    platform, null,
+                                    games);
+                            if (m_BaseQueue !=
+                                _ReponseQueue._SchemaMessage ||
+                                !ReferenceEquals(
+                                    _DatabaseQueue,
+                                    App.MainViewModel
+                                        .GameDetailsViewModel))
+                            {
+                                viewModel.Dispose();
+                                return;
+                            }
+
+                            App.MainViewModel
+                                    .GameDetailsViewModel =
+                                viewModel;
+                        }
+                    }
+                    else if (_InitializerQueue
+                                 .FilterType ==
+                             FilterTypes
+                                 .PlatformCategory)
+                    {
+                        var platform =
+                            Root.DataManager
+                                .PlatformCategories
+                                .Values.FirstOrDefault(
+                                    m_ValQueue ??
+                                    (m_ValQueue =
+                                        PushTransformerMapper));
+
+                        if (platform != null)
+                        {
+                            var viewModel =
+                                new PlatformFiltersDetailsViewModel(
+                                    platform, null,
+                                    games);
+                            if (m_BaseQueue !=
+                                _ReponseQueue._SchemaMessage ||
+                                !ReferenceEquals(
+                                    _DatabaseQueue,
+                                    App.MainViewModel
+                                        .GameDetailsViewModel))
+                            {
+                                viewModel.Dispose();
+                                return;
+                            }
+
+                            App.MainViewModel
+                                    .GameDetailsViewModel =
+                                viewModel;
+                        }
+                        else
+                        {
+                            App.MainViewModel
+                                    .GameDetailsViewModel =
+                                new GameDetailsViewModel(
+                                    null);
+                        }
+                    }
+                    else if (_InitializerQueue
+                                 .FilterType ==
+                             FilterTypes
+                                 .Playlists)
+                    {
+                        var playlist =
+                            Root.DataManager.Playlists
+                                .Values.FirstOrDefault(
+                                    _PolicyQueue ??
+                                    (_PolicyQueue =
+                                        ConcatTransformerMapper));
+
+                        if (playlist != null)
+                        {
+
+                            var viewModel =
+                                new PlatformFiltersDetailsViewModel(
+                                    playlist, null,
+                                    games);
+                            if (m_BaseQueue !=
+                                _ReponseQueue
+                                    ._SchemaMessage ||
+                                !ReferenceEquals(_DatabaseQueue, App.MainViewModel.GameDetailsViewModel))
+                            {
+                                viewModel.Dispose();
+                                return;
+                            }
+
+                            App.MainViewModel
+                                    .GameDetailsViewModel =
+                                viewModel;
+                        }
+                        else
+                        {
+                            App.MainViewModel
+                                    .GameDetailsViewModel =
+                                new GameDetailsViewModel(
+                                    null);
+                        }
+                    }
+                    else
+                    {
+                        var viewModel =
+                            new PlatformFiltersDetailsViewModel(
+                                _InitializerQueue.FilterType,
+                                _InitializerQueue.BackendValue,
+                                games);
+                        if (m_BaseQueue !=
+                            _ReponseQueue._SchemaMessage)
+                        {
+                            viewModel.Dispose();
+                            return;
+                        }
+
+                        App.MainViewModel
+                                .GameDetailsViewModel =
+                            viewModel;
+                    }
+                }
+
+                _ReponseQueue
+                        .NotifyOfPropertyChange<
+                            string>(
+                            ()
+                                => _ReponseQueue
+                                    .SelectedFilterValue)
+                    ;
+                _ReponseQueue
+                        .NotifyOfPropertyChange<
+                            NodeList.Node>(
+                            ()
+                                => _ReponseQueue
+                                    .SelectedNode)
+                    ;
+                var detailsViewModel = App.MainViewModel
+                    ?.GameDetailsViewModel as
+                    PlatformFiltersDetailsViewModel;
+                if (detailsViewModel == null ||
+                    detailsViewModel.Platform == null)
+                {
+                    Root.StateManager.SelectedPlatform =
+                        null;
+                }
+                else
+                {
+                    Root.StateManager.SelectedPlatform =
+                        detailsViewModel.Platform;
+                }
+
+                foreach (ISystemEventsPlugin plugin
+                         in
+                         Root.SystemEventsPlugins.Values)
+                {
+                    try
+                    {
+                        plugin
+                            .OnEventRaised(
+                                "SelectionChanged");
+                    }
+                    catch (Exception eException)
+                    {
+                        Root.Logging
+                            .PublishIgnoredException(
+                                eException);
+                    }
+                }
+            }
+
+            internal bool
+                FlushTransformerMapper(
+                    PlatformBase p)
+            {
+                return p != null &&
+                       (p.Name?.Equals(
+                           _InitializerQueue
+                               .BackendValue)).GetValueOrDefault();
+            }
+
+            internal bool PushTransformerMapper(
+                PlatformCategory p)
+            {
+                return p != null && (((PlatformBase)p).Name?.Equals(_InitializerQueue
+                                            .BackendValue))
+                                        .GetValueOrDefault();
+            }
+
+            internal bool
+                ConcatTransformerMapper(
+                    Playlist p)
+            {
+                return p != null &&
+                       (((PlatformBase)p).Name?.Equals(
+                           _InitializerQueue
+                               .BackendValue)).GetValueOrDefault();
+            }
+        }
+
+        private sealed class va
+        {
+            public bool watcherQueue;
+            public PlacementMode m_DicQueue;
+            public Rect parserQueue;
+            public UIElement strategyQueue;
+            internal void RateTransformerMapper()
+            {
+                var contextMenu =
+                    HamburgerMenu.Instance;
+                if (!watcherQueue)
+                {
+                    contextMenu.Placement =
+                        m_DicQueue;
+                    contextMenu.PlacementRectangle =
+                        parserQueue;
+                    contextMenu.PlacementTarget =
+                        strategyQueue;
+                    contextMenu.IsOpen = true;
+                    return;
+                }
+            }
+        }
+
+        private sealed class vb
+        {
+            public bool mappingQueue;
+            public SideBarViewModel producerQueue;
+            public string m_ProcQueue;
+            public bool m_CandidateFactory;
+            public System.Action proxyFactory;
+            public System.Action m_TokenFactory;
+            public System.Action _ClassFactory;
+            public System.Action ruleFactory;
+            internal void SearchTransformerMapper()
+            {
+                var state = new vc();
+                state._ExceptionFactory = this;
+                var messageMessage =
+                    mappingQueue
+                        ? producerQueue
+                            .propertyMessage
+                        : null;
+                IEnumerable<NodeList.Node> provenance;
+                provenance = mappingQueue
+                    ? producerQueue.Nodes
+                    : null;
+                state.m_PropertyFactory = mappingQueue
+                    ? producerQueue
+                        .CreateTransformerCustomer()
+                    : 0d;
+                if (!mappingQueue)
+                {
+                    producerQueue.Nodes = null;
+                }
+
+                List<NodeList.Node> sortedNodes;
+                if (!Root.DataManager.Settings
+                        .ShowSidebarCounts)
+                {
+                    sortedNodes =
+                        NodeList.GetSortedNodes(
+                            NodesManager
+                                .GetFilterValues(
+                                    m_ProcQueue,
+                                    App.MainViewModel
+                                        .ShowHiddenGames,
+                                    App.MainViewModel
+                                        .ShowBrokenGames,
+                                    App.MainViewModel
+                                        .HideGamesMissingVideos,
+                                    App.MainViewModel
+                                        .HideGamesMissingBoxFrontImage,
+                                    App.MainViewModel
+                                        .HideGamesMissingScreenshotImage,
+                                    App.MainViewModel
+                                        .HideGamesMissingClearLogoImage,
+                                    App.MainViewModel
+                                        .HideGamesMissingBackgroundImage));
+                }
+                else
+                {
+                    sortedNodes =
+                        NodeList.GetSortedNodes(
+                            NodesManager
+                                .GetFilterValuesWithCounts(
+                                    m_ProcQueue,
+                                    App.MainViewModel
+                                        .ShowHiddenGames,
+                                    App.MainViewModel
+                                        .ShowBrokenGames,
+                                    App.MainViewModel
+                                        .HideGamesMissingVideos,
+                                    App.MainViewModel
+                                        .HideGamesMissingBoxFrontImage,
+                                    App.MainViewModel
+                                        .HideGamesMissingScreenshotImage,
+                                    App.MainViewModel
+                                        .HideGamesMissingClearLogoImage,
+                                    App.MainViewModel
+                                        .HideGamesMissingBackgroundImage));
+                }
+
+                if (provenance != null)
+                {
+                    var enumerable =
+                        NodeList.GetExpandedNodes(
+                            provenance);
+                    foreach (var expandedNode in
+                             from node in
+                             enumerable
+                             let match =
+                             NodeList.GetById(
+                                 sortedNodes,
+                                 node.UniqueId)
+                             where match != null
+                             select match)
+                    {
+                        expandedNode.Expanded = true;
+                    }
+                }
+
+                state.annotationFactory = null;
+                if (producerQueue
+                    ._ServiceMessage)
+                {
+                    if (messageMessage != null)
+                    {
+                        state.annotationFactory = NodeList.GetById(
+                            sortedNodes,
+                            messageMessage.UniqueId);
+                        if (state.annotationFactory != null)
+                        {
+                            state.annotationFactory.Selected = true;
+                        }
+                        else if (sortedNodes.Count > 0)
+                        {
+                            sortedNodes.ElementAt(0)
+                                      .Selected = true;
+                        }
+                    }
+                    else if (sortedNodes.Count > 0)
+                    {
+                        state.annotationFactory =
+                            sortedNodes.ElementAt(0);
+                        state.annotationFactory.Selected = true;
+                    }
+                }
+                else if (string.IsNullOrEmpty(
+                             Root.DataManager.Settings
+                                 .SideBarValueId))
+                {
+                    if (sortedNodes.Count > 0)
+                    {
+                        state.annotationFactory =
+                            sortedNodes.ElementAt(0);
+                        state.annotationFactory.Selected = true;
+                    }
+                }
+                else
+                {
+                    var providerChain =
+                        NodeList.GetById(
+                            sortedNodes,
+                            Root.DataManager.Settings.SideBarValueId);
+                    if (providerChain == null)
+                    {
+                        if (sortedNodes.Count > 0)
+                        {
+                            state.annotationFactory =
+                                sortedNodes.ElementAt(0);
+                            state.annotationFactory.Selected = true;
+                        }
+                    }
+                    else
+                    {
+                        state.annotationFactory = providerChain;
+                        state.annotationFactory.Selected = true;
+                        NodeList.ExpandParents(state.annotationFactory);
+                    }
+                }
+
+                producerQueue
+                        .TreeViewToggleButtonWidth =
+                    sortedNodes.Any(
+                                  tt.printerDescriptor ??
+                                  (tt.printerDescriptor =
+                                      tt.regDescriptor.ReflectTransformerTask))
+                              ? 19
+                              : 5;
+
+                producerQueue.m_FilterMessage =
+                    false;
+                producerQueue.Nodes =
+                    sortedNodes;
+                producerQueue
+                        .NotifyOfPropertyChange<
+                            IEnumerable<NodeList.Node>>(
+                            ()
+                                => producerQueue.Nodes)
+                    ;
+                if (mappingQueue)
+                {
+                    producerQueue
+                        .ResetTransformerCustomer(
+                            state.m_PropertyFactory);
+                }
+
+                if (producerQueue
+                    ._ServiceMessage)
+                {
+                    if (App.MainViewModel
+                            .SideBarVisibility !=
+                        Visibility.Visible ||
+                        m_CandidateFactory)
+                    {
+                        Threading.PriorityQueue(
+                            state.VerifyTransformerMapper);
+                    }
+                }
+                else
+                {
+                    List<Game> gameList = null;
+                    if (state.annotationFactory != null)
+                    {
+                        gameList =
+                            producerQueue
+                                .SearchTransformerCustomer(
+                                    false, false, state.annotationFactory,
+                                    null,
+                                    m_CandidateFactory);
+                    }
+
+                    if (!mappingQueue)
+                    {
+                        if (state.annotationFactory?.FilterType ==
+                            FilterTypes.Platform)
+                        {
+                            if (
+                                ((DataManagerBase)Root.DataManager)
+                                    .Platforms.Values
+                                    .FirstOrDefault(
+                                        state.DeleteTransformerMapper)
+                                as
+                                    Platform is
+                                    { } platform)
+                            {
+                                App.MainViewModel
+                                    .GameDetailsViewModel =
+                                    new
+                                        PlatformFiltersDetailsViewModel(
+                                            platform,
+                                            null,
+                                            gameList);
+                            }
+                            else
+                            {
+                                App.MainViewModel
+                                        .GameDetailsViewModel =
+                                    new
+                                        GameDetailsViewModel(
+                                            null);
+                            }
+                        }
+                        else if (state.annotationFactory
+                                     ?.FilterType ==
+                                 FilterTypes
+                                     .PlatformCategory)
+                        {
+                            Platform platform;
+                            if (
+                                ((DataManagerBase)Root.DataManager)
+                                    .Platforms.Values
+                                    .FirstOrDefault(
+                                        state.CreateTransformerMapper)
+                                as
+                                    Platform is
+                                {
+                                } matchedPlatform)
+                            {
+                                App.MainViewModel
+                                        .GameDetailsViewModel =
+                                    new
+                                        PlatformFiltersDetailsViewModel(
+                                            matchedPlatform,
+                                            null,
+                                            gameList);
+                            }
+                            else if (
+                                (platform = Root
+                                            .DataManager
+                                            .PlatformCategories
+                                            .Values.FirstOrDefault(
+                                                state.ResetTransformerMapper)) !=
+                                null)
+                            {
+                                App.MainViewModel
+                                        .GameDetailsViewModel =
+                                    new
+                                        PlatformFiltersDetailsViewModel(
+                                            platform,
+                                            null,
+                                            gameList);
+                            }
+                            else if (
+                                (platform = Root
+                                            .DataManager
+                                            .Playlists
+                                            .Values.FirstOrDefault(
+                                                state.CalculateTransformerMapper)) !=
+                                null)
+                            {
+                                App.MainViewModel
+                                        .GameDetailsViewModel =
+                                    new
+                                        PlatformFiltersDetailsViewModel(
+                                            platform,
+                                            null,
+                                            gameList);
+                            }
+                            else
+                            {
+                                App.MainViewModel
+                                        .GameDetailsViewModel =
+                                    new
+                                        GameDetailsViewModel(
+                                            null);
+                            }
+                        }
+                        else if (state.annotationFactory
+                                     ?.FilterType ==
+                                 FilterTypes
+                                     .Playlists)
+                        {
+                            if (
+                                Root.DataManager
+                                    .Playlists.Values
+                                    .FirstOrDefault(
+                                        state.EnableTransformerMapper) is
+                                {
+                                } playlist)
+                            {
+                                App.MainViewModel
+                                        .GameDetailsViewModel =
+                                    new
+                                        PlatformFiltersDetailsViewModel(
+                                            playlist,
+                                            null,
+                                            gameList);
+                            }
+                            else
+                            {
+                                App.MainViewModel
+                                        .GameDetailsViewModel =
+                                    new
+                                        GameDetailsViewModel(
+                                            null);
+                            }
+                        }
+                        else if (state.annotationFactory != null)
+                        {
+                            App.MainViewModel
+                                    .GameDetailsViewModel =
+                                new
+                                    PlatformFiltersDetailsViewModel(
+                                        state.annotationFactory
+                                            .FilterType,
+                                        state.annotationFactory
+                                            .BackendValue,
+                                        gameList);
+                        }
+                        else
+                        {
+                            App.MainViewModel
+                                    .GameDetailsViewModel =
+                                new
+                                    GameDetailsViewModel(
+                                        null);
+                        }
+                    }
+
+                    producerQueue
+                            ._ServiceMessage = true;
+                }
+
+                if (m_ProcQueue ==
+                    FilterTypes.MissingMedia)
+                {
+                    if (provenance == null ||
+                        messageMessage
+                            ?.FilterType !=
+                        FilterTypes.MissingMedia)
+                    {
+                        Threading.Invoke(
+                            ruleFactory ??
+                            (ruleFactory =
+                                UpdateTransformerMapper),
+                            DispatcherPriority.Input);
+                    }
+                }
+
+                if (state.annotationFactory != null)
+                {
+                    Threading.Invoke(
+                        state.StopTransformerMapper,
+                        DispatcherPriority.Input);
+                }
+            }
+
+            internal void UpdateTransformerMapper()
+            {
+                if (producerQueue
+                    ._ConfigMessage)
+                {
+                    return;
+                }
+
+                try
+                {
+                    if (MessageBoxManager
+                            .PromptYesNo(
+                                Strings
+                                    .PromptMissingMediaCheck,
+                                MessageBoxResult.No) !=
+                        MessageBoxResult.Yes)
+                    {
+                        return;
+                    }
+                }
+                catch
+                {
+                    return;
+                }
+
+                producerQueue
+                        ._ConfigMessage = true;
+                RefreshAllMissingMediaMenuAction
+                    .Go(_ClassFactory ??
+                        (_ClassFactory =
+                            InterruptTransformerMapper));
+            }
+
+            internal void
+                InterruptTransformerMapper()
+            {
+                RefreshAllImagesMenuAction.Go(
+                    m_TokenFactory ??
+                    (m_TokenFactory =
+                        GetTransformerMapper));
+            }
+
+            internal void GetTransformerMapper()
+            {
+                Threading.Queue(proxyFactory ??
+                                (proxyFactory =
+                                    CustomizeTransformerMapper));
+            }
+
+            internal void CustomizeTransformerMapper()
+            {
+                Thread.Sleep(500);
+                producerQueue._ConfigMessage = false;
+            }
+        }
+
+        private sealed class vc
+        {
+            public NodeList.Node annotationFactory;
+            public double m_PropertyFactory;
+            public SideBarViewModel.vb _ExceptionFactory;
+            internal bool CreateTransformerMapper(
+                PlatformBase p)
+            {
+                return p != null &&
+                       (p.Name?.Equals(
+                           annotationFactory
+                               .BackendValue)).GetValueOrDefault();
+            }
+
+            internal bool ResetTransformerMapper(
+                PlatformCategory p)
+            {
+                return p != null &&
+                       (((PlatformBase)p).Name?.Equals(
+                           annotationFactory
+                               .BackendValue)).GetValueOrDefault();
+            }
+
+            internal bool
+                CalculateTransformerMapper(
+                    Playlist p)
+            {
+                return p != null &&
+                       (((PlatformBase)p).Name?.Equals(
+                           annotationFactory
+                               .BackendValue)).GetValueOrDefault();
+            }
+
+            internal bool DeleteTransformerMapper(
+                PlatformBase p)
+            {
+                return p != null &&
+                       (p.Name?.Equals(
+                           annotationFactory
+                               .BackendValue)).GetValueOrDefault();
+            }
+
+            internal bool
+                EnableTransformerMapper(
+                    Playlist p)
+            {
+                return p != null &&
+                       (((PlatformBase)p).Name?.Equals(
+                           annotationFactory
+                               .BackendValue)).GetValueOrDefault();
+            }
+
+            internal void
+                VerifyTransformerMapper()
+            {
+                _ExceptionFactory.producerQueue.SearchTransformerCustomer(
+                    _ExceptionFactory.mappingQueue,
+                    _ExceptionFactory.mappingQueue &&
+                    _ExceptionFactory.producerQueue
+                        ._ObserverMessage,
+                    annotationFactory,
+                    null,
+                    _ExceptionFactory.m_CandidateFactory);
+                if (!_ExceptionFactory.mappingQueue)
+                {
+                    App.MainViewModel
+                            .GameDetailsViewModel =
+                        new GameDetailsViewModel(null);
+                }
+            }
+
+            internal void StopTransformerMapper()
+            {
+                if (_ExceptionFactory.producerQueue.
+                        _ThreadMessage == null ||
+                    !ReferenceEquals(
+                        _ExceptionFactory.producerQueue
+                                         .
+                            _ThreadMessage
+                            .SelectedItem,
+                        annotationFactory))
+                {
+                    _ExceptionFactory.producerQueue
+                                     .InterruptTransformerCustomer(
+                                         annotationFactory);
+                    if (_ExceptionFactory.mappingQueue)
+                    {
+                        _ExceptionFactory.producerQueue
+                            .ResetTransformerCustomer(
+                                m_PropertyFactory);
+                    }
+                }
+            }
+        }
+
+        private sealed partial class vd
+        {
+            public SideBarViewModel errorFactory;
+            public string _PublisherFactory;
+            public string m_FacadeFactory;
+            public System.Action _ServiceFactory;
+            public System.Action _ThreadFactory;
+            public System.Action adapterFactory;
+            public System.Action m_CustomerFactory;
+        }
+    }
+}
