@@ -12,7 +12,7 @@ namespace Caliburn.Micro;
 internal static class ConventionBinder
 {
 	/// <summary>
-	/// For every named element of the view: a button named like a parameterless method of the model calls it when clicked
+	/// For every named element of the view: a button without a command, named like a parameterless method of the model, calls it when clicked
 	/// (enabled by a Can{Name} property when there is one); an element named like a property shows it through its main property,
 	/// unless that property is already set or bound in the markup.
 	/// </summary>
@@ -27,6 +27,9 @@ internal static class ConventionBinder
 			var method = type.GetMethod(name, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
 			if (method != null && element is ButtonBase button)
 			{
+				// A button with its own command already does its job.
+				if (button.ReadLocalValue(ButtonBase.CommandProperty) != DependencyProperty.UnsetValue)
+					continue;
 				button.Click += (sender, e) => method.Invoke(viewModel, null);
 				if (type.GetProperty("Can" + name) != null)
 					BindIfUnset(button, UIElement.IsEnabledProperty, "Can" + name, BindingMode.OneWay);
