@@ -8,7 +8,6 @@ using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.Commands;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.Properties;
-using Unbroken.ValtaLor.Windows.Desktop.Resources;
 using Strings = Unbroken.ValtaLor.Properties.Strings;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
