@@ -4,7 +4,7 @@ namespace Unbroken.Items
     using System.Diagnostics;
     using System.Windows.Forms;
     using global::ValtaLor.Attributes;
-    using Unbroken.ValtaLor.Windows.Root;
+    using static Unbroken.ValtaLor.Windows.Root;
 
     internal static class IteratorInfo
     {
@@ -46,8 +46,8 @@ namespace Unbroken.Items
                      || Graphing.Id == Guid.Parse("9a2df98c-db52-4df8-b335-9933219ec9cd")
                      || Graphing.Id == Guid.Parse("004d8594-cb98-43f4-abd8-7086f1fc97ef")
                      || Graphing.Id == Guid.Parse("13371337-1337-1337-1337-133713371337")
-                     || Graphing.Description?.Contains("SampleUser", StringComparison.OrdinalIgnoreCase) == true
-                     || Graphing.Definition?.Contains("SampleUser", StringComparison.OrdinalIgnoreCase) == true
+                     || Graphing.Description?.IndexOf("SampleUser", StringComparison.OrdinalIgnoreCase) >= 0
+                     || Graphing.Definition?.IndexOf("SampleUser", StringComparison.OrdinalIgnoreCase) >= 0
                      || Graphing.Id == Guid.Parse("003dd157-f536-4fc2-80bc-39652a59fc4b")
                      || Graphing.Id == Guid.Parse("badb6466-f9ed-494f-b0c1-4a59108b4837")
                      || Graphing.Id == Guid.Parse("df66381e-2dfc-4101-a395-21ab47a8de2b")

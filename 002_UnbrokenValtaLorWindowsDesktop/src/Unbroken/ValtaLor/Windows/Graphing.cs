@@ -1,12 +1,12 @@
-using Unbroken.ValtaLor.Windows;
+using ValtaLor.Schemes;
 using System;
 using System.Xml;
 
-namespace ValtaLor.Schemes;
+namespace Unbroken.ValtaLor.Windows;
 
-internal class InitializerFacadeSchema
+internal class Graphing
 {
-    private static volatile InitializerFacadeSchema s_Instance;
+    private static volatile Graphing s_Instance;
 
     private readonly bool m_InvalidSignature;
     private readonly bool m_CoversBuild;
@@ -17,12 +17,12 @@ internal class InitializerFacadeSchema
     private DateTime m_CompletedOn;
     private DateTime m_CreatedOn;
 
-    internal static InitializerFacadeSchema Instance
+    internal static Graphing Instance
     {
-        get => s_Instance ??= new InitializerFacadeSchema();
+        get => s_Instance ??= new Graphing();
     }
 
-    internal InitializerFacadeSchema(string description = null)
+    internal Graphing(string description = null)
     {
         XmlDocument document = DatabaseFacadeSchema.CheckTransformerCandidate(description);
         if (document != null)
@@ -61,6 +61,14 @@ internal class InitializerFacadeSchema
     }
 
     public bool Completed => m_Completed;
+
+    public bool Graphed => DisableTransformerProxy();
+
+    public bool InvalidGraph => SortTransformerProxy();
+
+    public string Definition => SelectTransformerProxy();
+
+    public DateTime EDate => InsertTransformerProxy();
 
     public Guid Id { get => m_Id; private set => m_Id = value; }
 
