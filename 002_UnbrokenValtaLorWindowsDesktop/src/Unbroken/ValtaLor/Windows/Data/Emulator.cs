@@ -1,0 +1,31 @@
+namespace Unbroken.ValtaLor.Windows.Data
+{
+    using System;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// An emulator set up by the user, and the platforms it runs.
+    /// </summary>
+    public class Emulator
+    {
+        public string Id { get; set; } = Guid.NewGuid().ToString();
+        public string Title { get; set; }
+        public string ApplicationPath { get; set; }
+        public string CommandLine { get; set; }
+        public bool UsePauseScreen { get; set; }
+        public bool UseStartupScreen { get; set; }
+        public bool SuspendProcessOnPause { get; set; }
+        public bool ForcefulPauseScreenActivation { get; set; }
+        public bool SkipVersionCheck { get; set; }
+        public List<EmulatorPlatform> Platforms { get; set; } = new List<EmulatorPlatform>();
+    }
+
+    /// <summary>A platform that an emulator runs, with its own command line; one emulator is the platform's default.</summary>
+    public class EmulatorPlatform
+    {
+        public string Emulator { get; set; }
+        public string Platform { get; set; }
+        public string CommandLine { get; set; }
+        public bool IsDefault { get; set; }
+    }
+}

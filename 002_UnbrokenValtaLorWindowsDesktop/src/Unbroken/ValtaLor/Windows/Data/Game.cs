@@ -1,0 +1,308 @@
+namespace Unbroken.ValtaLor.Windows.Data
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Linq;
+    using System.Security.Cryptography;
+    using System.Xml.Serialization;
+    using Unbroken.ValtaLor.Data;
+
+    /// <summary>
+    /// A game of the library with its media: images, videos, music and manuals found by the game's title
+    /// in the platform's media folders.
+    /// </summary>
+    public class Game : GameBase
+    {
+        public static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".gif", ".bmp" };
+        public static readonly string[] VideoExtensions = { ".mp4", ".avi", ".mkv", ".wmv", ".flv", ".webm", ".mov", ".mpg" };
+        public static readonly string[] MusicExtensions = { ".mp3", ".ogg", ".wav", ".flac", ".wma" };
+        public static readonly string[] ManualExtensions = { ".pdf", ".cbz", ".cbr", ".txt", ".htm", ".html", ".doc", ".docx" };
+
+        /// <summary>Raised when a game starts launching, and when it has exited.</summary>
+        public static event EventHandler GameLaunching;
+
+        public static event EventHandler GameExited;
+
+        public string WikipediaId { get; set; }
+
+        /// <summary>Whether the back of the box is shown instead of the front (display state only).</summary>
+        [XmlIgnore]
+        public bool ShowBack { get; set; }
+
+        /// <summary>The title read from the application's file name.</summary>
+        [XmlIgnore]
+        public string FileNameTitle => NamingHelper.GetTitleFromFileName(ApplicationPath);
+
+        [XmlIgnore] public bool MissingBoxFrontImage => GetImageFilePathsForAllRegions("Box - Front").Length == 0;
+        [XmlIgnore] public bool MissingBackgroundImage => GetImageFilePathsForAllRegions("Fanart - Background").Length == 0;
+        [XmlIgnore] public bool MissingBox3dImage => GetImageFilePathsForAllRegions("Box - 3D").Length == 0;
+        [XmlIgnore] public bool MissingCartImage => GetImageFilePathsForAllRegions("Cart - Front").Length == 0;
+        [XmlIgnore] public bool MissingCart3dImage => GetImageFilePathsForAllRegions("Cart - 3D").Length == 0;
+        [XmlIgnore] public bool MissingClearLogoImage => GetImageFilePathsForAllRegions("Clear Logo").Length == 0;
+        [XmlIgnore] public bool MissingMarqueeImage => GetImageFilePathsForAllRegions("Arcade - Marquee").Length == 0;
+        [XmlIgnore] public bool MissingScreenshotImage => GetImageFilePathsForAllRegions("Screenshot - Gameplay").Length == 0;
+        [XmlIgnore] public bool MissingVideo => string.IsNullOrEmpty(GetVideoPath(false));
+        [XmlIgnore] public bool MissingMusic => string.IsNullOrEmpty(GetMusicPath());
+        [XmlIgnore] public bool MissingManual => string.IsNullOrEmpty(GetManualPath());
+
+        internal static void OnGameLaunching(Game game) => GameLaunching?.Invoke(game, EventArgs.Empty);
+
+        internal static void OnGameExited(Game game) => GameExited?.Invoke(game, EventArgs.Empty);
+
+        /// <summary>A copy of the game with a new id (its lists copied too), for duplicating.</summary>
+        public Game Copy()
+        {
+            var copy = (Game)MemberwiseClone();
+            copy.Id = Guid.NewGuid().ToString();
+            copy.Genres = new List<string>(Genres ?? new List<string>());
+            copy.AlternateNames = (AlternateNames ?? new List<AlternateName>()).Select(a => new AlternateName(copy.Id, a.Name, a.Region)).ToList();
+            copy.CustomFields = (CustomFields ?? new List<CustomField>()).Select(f => new CustomField(copy.Id, f.Name, f.Value)).ToList();
+            copy.Controllers = (Controllers ?? new List<GameControllerSupport>()).Select(c => new GameControllerSupport { GameId = copy.Id, ControllerId = c.ControllerId, SupportLevel = c.SupportLevel }).ToList();
+            copy.AdditionalApplications = (AdditionalApplications ?? new List<AdditionalApplication>()).Select(a => a.CopyFor(copy.Id)).ToList();
+            copy.Mounts = new List<Mount>(Mounts ?? new List<Mount>());
+            copy.DateAdded = DateTime.Now;
+            copy.DateModified = DateTime.Now;
+            return copy;
+        }
+
+        public void AddCustomField(string name, string value)
+        {
+            CustomFields.Add(new CustomField(Id, name, value));
+        }
+
+        public void SortCustomFields()
+        {
+            CustomFields = CustomFields.OrderBy(f => f.Name, StringComparer.CurrentCultureIgnoreCase).ThenBy(f => f.Value, StringComparer.CurrentCultureIgnoreCase).ToList();
+        }
+
+        /// <summary>Replaces the controller support of this game with the given one.</summary>
+        public void UpdateControllerSupport(IEnumerable<GameControllerSupport> support)
+        {
+            Controllers = (support ?? Enumerable.Empty<GameControllerSupport>())
+                .Where(s => s != null && !string.IsNullOrEmpty(s.ControllerId))
+                .GroupBy(s => s.ControllerId)
+                .Select(g => { var s = g.Last(); s.GameId = Id; return s; })
+                .ToList();
+        }
+
+        public bool GetIsMameGame() =>
+            string.Equals(Platform, "Arcade", StringComparison.OrdinalIgnoreCase)
+            && Root.DataManager?.GetDefaultEmulatorForPlatform(Platform)?.Title?.IndexOf("MAME", StringComparison.OrdinalIgnoreCase) >= 0
+            || Root.DataManager?.Emulators.TryGetValue(EmulatorId ?? string.Empty, out var emulator) == true && emulator.Title?.IndexOf("MAME", StringComparison.OrdinalIgnoreCase) >= 0;
+
+        public string GetDeveloperPublisherLine()
+        {
+            var parts = new[] { Developer, Publisher }.Where(p => !string.IsNullOrWhiteSpace(p)).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
+            return string.Join(" / ", parts);
+        }
+
+        public AdditionalApplication GetAdditionalApplicationFromFileNameWithoutExtension(string filePath)
+        {
+            var name = Path.GetFileNameWithoutExtension(filePath ?? string.Empty);
+            return AdditionalApplications?.FirstOrDefault(a =>
+                string.Equals(Path.GetFileNameWithoutExtension(a.ApplicationPath ?? string.Empty), name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        // Media folders: <root>/<kind>/<platform>/<type>/[<region>/]<title>-01.<ext>
+
+        public string GetImagesFolder(string imageType) =>
+            Path.Combine(NamingHelper.RootFolder, "Images", NamingHelper.CoerceValidFileName(Platform ?? string.Empty), imageType ?? string.Empty);
+
+        public string GetManualsFolder() => Path.Combine("Manuals", NamingHelper.CoerceValidFileName(Platform ?? string.Empty));
+
+        public string GetMusicFolder() => Path.Combine("Music", NamingHelper.CoerceValidFileName(Platform ?? string.Empty));
+
+        public string GetVideosFolder(string videoType) =>
+            Path.Combine(NamingHelper.RootFolder, "Videos", NamingHelper.CoerceValidFileName(Platform ?? string.Empty), videoType ?? string.Empty);
+
+        public string[] GetImageFilePaths(string imageType, string region) => FindMediaFiles(
+            string.IsNullOrEmpty(region) ? GetImagesFolder(imageType) : Path.Combine(GetImagesFolder(imageType), region), ImageExtensions);
+
+        public string[] GetImageFilePaths(string imageType, bool includeRegions = true, bool includeAllRegions = false)
+        {
+            var files = GetImageFilePaths(imageType, (string)null).ToList();
+            if (includeAllRegions || (includeRegions && files.Count == 0))
+            {
+                var folder = GetImagesFolder(imageType);
+                if (Directory.Exists(folder))
+                {
+                    foreach (var regionFolder in Directory.GetDirectories(folder))
+                    {
+                        if (includeAllRegions || string.Equals(Path.GetFileName(regionFolder), Region, StringComparison.OrdinalIgnoreCase))
+                        {
+                            files.AddRange(FindMediaFiles(regionFolder, ImageExtensions));
+                        }
+                    }
+                }
+            }
+
+            return files.ToArray();
+        }
+
+        public string[] GetImageFilePathsForAllRegions(string imageType) => GetImageFilePaths(imageType, true, true);
+
+        public bool GetHasImages() => GetAllImageTypes().Any(t => GetImageFilePathsForAllRegions(t).Length > 0);
+
+        public string[] GetAllScreenshotImages() => GetImageFilePathsForTypes(Root.DataManager?.Settings?.ScreenshotImageTypes, "Screenshot - Gameplay");
+
+        public string[] GetActualBackImages() => GetImageFilePathsForTypes(Root.DataManager?.Settings?.BackImageTypes, "Box - Back");
+
+        public string[] GetActualFrontImages() => GetImageFilePathsForTypes(Root.DataManager?.Settings?.FrontImageTypes, "Box - Front");
+
+        public string GetActualRandomFrontImage() => PickRandom(GetActualFrontImages());
+
+        public string GetActualRandomBackImage() => PickRandom(GetActualBackImages());
+
+        /// <summary>The next free numbered file name for a new image of this type.</summary>
+        public string GetNextAvailableImageFilePath(string extension, string imageType, string region)
+        {
+            var folder = string.IsNullOrEmpty(region) ? GetImagesFolder(imageType) : Path.Combine(GetImagesFolder(imageType), region);
+            var name = NamingHelper.CoerceValidFileName(Title ?? string.Empty);
+            for (var i = 1; ; i++)
+            {
+                var path = Path.Combine(folder, $"{name}-{i:00}{extension}");
+                if (!File.Exists(path))
+                {
+                    return path;
+                }
+            }
+        }
+
+        /// <summary>MD5 checksums of this game's images of a type, to skip downloading the same picture twice.</summary>
+        public List<string> GetImageChecksums(string imageType)
+        {
+            using (var md5 = MD5.Create())
+            {
+                return GetImageFilePathsForAllRegions(imageType)
+                    .Select(f => { using (var s = File.OpenRead(f)) { return BitConverter.ToString(md5.ComputeHash(s)).Replace("-", string.Empty); } })
+                    .ToList();
+            }
+        }
+
+        public void ClearAllImageCaches()
+        {
+            foreach (var folder in new[] { Paths.GetValtaLorImagesCacheFolderPath(), Paths.GetBigBoxImagesCacheFolderPath() })
+            {
+                if (!Directory.Exists(folder))
+                {
+                    continue;
+                }
+
+                foreach (var file in Directory.GetFiles(folder, Id + "*", SearchOption.AllDirectories))
+                {
+                    try { File.Delete(file); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+                }
+            }
+        }
+
+        public string[] GetVideoFilePaths(string videoType) => FindMediaFiles(GetVideosFolder(videoType), VideoExtensions)
+            .Concat(string.IsNullOrEmpty(videoType) ? new string[0] : FindMediaFiles(GetVideosFolder(null), VideoExtensions).Where(f => Path.GetFileNameWithoutExtension(f).EndsWith("-" + videoType, StringComparison.OrdinalIgnoreCase)))
+            .ToArray();
+
+        public string GetVideoPath(string videoType) => GetVideoFilePaths(videoType).FirstOrDefault();
+
+        /// <summary>The video to show: the first found of the default types, or the trailer/theme when allowed.</summary>
+        public string GetVideoPath(bool allowThemeVideo)
+        {
+            var types = (Root.DataManager?.Settings?.VideoTypePriorities ?? DataManager.GetVideoTypeDefaultPriorities()).Split(',').Select(t => t.Trim());
+            foreach (var type in types)
+            {
+                if (!allowThemeVideo && type == "Theme Video")
+                {
+                    continue;
+                }
+
+                var path = GetVideoPath(type);
+                if (!string.IsNullOrEmpty(path))
+                {
+                    return path;
+                }
+            }
+
+            return FindMediaFiles(GetVideosFolder(null), VideoExtensions).FirstOrDefault();
+        }
+
+        public string GetThemeVideoPath() => GetVideoPath("Theme Video");
+
+        public string GetManualPath() => !string.IsNullOrWhiteSpace(ManualPath) ? ManualPath : GetDefaultManualPath();
+
+        public string GetDefaultManualPath() => FindMediaFiles(FileHelper.GetFullPath(GetManualsFolder()), ManualExtensions).FirstOrDefault();
+
+        public string GetMusicPath() => !string.IsNullOrWhiteSpace(MusicPath) ? MusicPath : GetDefaultMusicPath();
+
+        public string GetDefaultMusicPath() => FindMediaFiles(FileHelper.GetFullPath(GetMusicFolder()), MusicExtensions).FirstOrDefault();
+
+        /// <summary>Opens the game's folder in the file browser; returns an error message or null.</summary>
+        public string OpenFolder()
+        {
+            var path = FileHelper.GetFullPath(ApplicationPath);
+            var folder = File.Exists(path) ? Path.GetDirectoryName(path) : Directory.Exists(path) ? path : null;
+            return folder == null ? "The game's folder does not exist: " + path : StartShell(folder);
+        }
+
+        public string OpenImagesFolder()
+        {
+            var folder = Path.Combine(NamingHelper.RootFolder, "Images", NamingHelper.CoerceValidFileName(Platform ?? string.Empty));
+            Directory.CreateDirectory(folder);
+            return StartShell(folder);
+        }
+
+        private static string StartShell(string path)
+        {
+            try
+            {
+                Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
+                return null;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        private IEnumerable<string> GetAllImageTypes()
+        {
+            var folder = Path.Combine(NamingHelper.RootFolder, "Images", NamingHelper.CoerceValidFileName(Platform ?? string.Empty));
+            return Directory.Exists(folder) ? Directory.GetDirectories(folder).Select(Path.GetFileName) : Enumerable.Empty<string>();
+        }
+
+        private string[] GetImageFilePathsForTypes(IEnumerable<string> types, string fallback)
+        {
+            foreach (var type in (types ?? Enumerable.Empty<string>()).DefaultIfEmpty(fallback))
+            {
+                var files = GetImageFilePaths(type, true, false);
+                if (files.Length > 0)
+                {
+                    return files;
+                }
+            }
+
+            return new string[0];
+        }
+
+        private string[] FindMediaFiles(string folder, string[] extensions)
+        {
+            if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder) || string.IsNullOrEmpty(Title))
+            {
+                return new string[0];
+            }
+
+            var name = NamingHelper.CoerceValidFileName(Title);
+            var fileNameTitle = string.IsNullOrEmpty(ApplicationPath) ? null : Path.GetFileNameWithoutExtension(ApplicationPath);
+            return Directory.GetFiles(folder)
+                .Where(f => extensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
+                .Where(f => MatchesName(Path.GetFileNameWithoutExtension(f), name) || (fileNameTitle != null && MatchesName(Path.GetFileNameWithoutExtension(f), fileNameTitle)))
+                .OrderBy(f => f, StringComparer.OrdinalIgnoreCase)
+                .ToArray();
+        }
+
+        private static bool MatchesName(string fileName, string name) =>
+            string.Equals(fileName, name, StringComparison.OrdinalIgnoreCase)
+            || (fileName.StartsWith(name + "-", StringComparison.OrdinalIgnoreCase)
+                && fileName.Substring(name.Length + 1).Split('-')[0].All(char.IsDigit));
+
+        private static string PickRandom(string[] files) => files.Length == 0 ? null : files[Root.Random.Next(files.Length)];
+    }
+}
