@@ -94,7 +94,7 @@ namespace Unbroken.ValtaLor
                 return string.Empty;
             }
 
-            var name = Path.GetFileName(fileName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
+            var name = FileNameOf(fileName.TrimEnd('\\', '/'));
             if (!string.IsNullOrEmpty(Path.GetExtension(name)) && Path.GetExtension(name).Length <= 5 && !Path.GetExtension(name).Contains(" "))
             {
                 name = Path.GetFileNameWithoutExtension(name);
@@ -123,7 +123,7 @@ namespace Unbroken.ValtaLor
                 return null;
             }
 
-            foreach (Match tag in Regex.Matches(Path.GetFileName(fileName), @"[\(\[]([^\)\]]+)[\)\]]"))
+            foreach (Match tag in Regex.Matches(FileNameOf(fileName), @"[\(\[]([^\)\]]+)[\)\]]"))
             {
                 var parts = tag.Groups[1].Value.Split(',').Select(p => p.Trim()).ToArray();
                 var regions = parts.Select(p => KnownRegions.FirstOrDefault(r => string.Equals(r, p, StringComparison.OrdinalIgnoreCase))).ToArray();
@@ -150,9 +150,12 @@ namespace Unbroken.ValtaLor
                 return null;
             }
 
-            var match = Regex.Match(Path.GetFileName(fileName), @"\b(?:Disc|Disk|CD|DVD)\s*([0-9]+)", RegexOptions.IgnoreCase);
+            var match = Regex.Match(FileNameOf(fileName), @"\b(?:Disc|Disk|CD|DVD)\s*([0-9]+)", RegexOptions.IgnoreCase);
             return match.Success ? int.Parse(match.Groups[1].Value) : (int?)null;
         }
+
+        /// <summary>The file name in a path written with either separator (library paths are Windows paths).</summary>
+        private static string FileNameOf(string path) => path.Substring(path.LastIndexOfAny(new[] { '\\', '/' }) + 1);
 
         public static bool IsImage(string path) =>
             !string.IsNullOrEmpty(path) && ImageExtensions.Contains(Path.GetExtension(path).ToLowerInvariant());
