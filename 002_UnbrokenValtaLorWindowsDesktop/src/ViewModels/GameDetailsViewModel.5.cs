@@ -196,15 +196,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             UpdateInstalled();
         }
 
-        private void UpdateStarRatingWidth(float ratingCorrection)
-        {
-            var textBlock = _starRatingTextBlock;
-            if (textBlock != null)
-            {
-                StarRatingWidth = textBlock.ActualWidth * ratingCorrection;
-            }
-        }
-
         private void SaveStarRating()
         {
             if (Root.DataManager.Games.TryGetValue(Game.Id, out var game))

@@ -50,19 +50,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                     if (Root.DataManager.Settings.ShowDetailMameAllTimeCommunityLeaderboard)
                     {
-                        m_ComparatorGlobal.StartTransformerFacade(romName);
+                        m_ComparatorGlobal.PopulateTopMameLeaderboard(romName);
                     }
                     if (Root.DataManager.Settings.ShowDetailMameYearlyCommunityLeaderboard)
                     {
-                        m_ComparatorGlobal.PopTransformerFacade(romName);
+                        m_ComparatorGlobal.PopulateTopMameLeaderboardYearly(romName);
                     }
                     if (Root.DataManager.Settings.ShowDetailMameMonthlyCommunityLeaderboard)
                     {
-                        m_ComparatorGlobal.FillTransformerFacade(romName);
+                        m_ComparatorGlobal.PopulateTopMameLeaderboardMonthly(romName);
                     }
                     if (Root.DataManager.Settings.ShowDetailMameWeeklyCommunityLeaderboard)
                     {
-                        m_ComparatorGlobal.ForgotTransformerFacade(romName);
+                        m_ComparatorGlobal.LoadMameLeaderboardWeekly(romName);
                     }
                 }
             }

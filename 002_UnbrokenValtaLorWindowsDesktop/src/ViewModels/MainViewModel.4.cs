@@ -317,7 +317,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         }
     }
 
-    internal void TestTransformerService(bool showProgress = false, bool secondaryOption = false, bool tertiaryOption = false)
+    internal void CheckForUpdates(bool showProgress = false, bool secondaryOption = false, bool tertiaryOption = false)
     {
         try
         {

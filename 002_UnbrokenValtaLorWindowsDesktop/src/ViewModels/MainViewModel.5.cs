@@ -252,7 +252,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <param name="songs">The songs.</param>
     /// <param name="toolTip">The tool tip for the play button.</param>
     /// <param name="count">The number of songs.</param>
-    private void SortTransformerThread(
+    private void SaveMusicTrackList(
         string[]? songs,
         string? toolTip,
         int count)
@@ -282,7 +282,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Shows the pause button instead of the play button.
     /// </summary>
-    private void ChangeTransformerThread()
+    private void SaveMusicResume()
     {
         ControlsViewModel.PlayVisibility = Visibility.Collapsed;
         ControlsViewModel.PauseVisibility = Visibility.Visible;
@@ -291,7 +291,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Shows the play button instead of the pause button.
     /// </summary>
-    private void DisableTransformerThread()
+    private void WipeMusicResume()
     {
         ControlsViewModel.PlayVisibility = Visibility.Visible;
         ControlsViewModel.PauseVisibility = Visibility.Collapsed;
@@ -300,7 +300,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Shows the play button instead of the pause button.
     /// </summary>
-    private void StartTransformerThread()
+    private void LoadMusicResume()
     {
         ControlsViewModel.PlayVisibility = Visibility.Visible;
         ControlsViewModel.PauseVisibility = Visibility.Collapsed;
@@ -315,7 +315,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <param name="trackNumber">The number of the song that is playing.</param>
     /// <param name="trackCount">The total number of songs.</param>
     /// <param name="source">Not used.</param>
-    private void MoveTransformerThread(
+    private void ShowMusicNotification(
         string title,
         string detail,
         string? extraDetail,
@@ -359,7 +359,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// Fires when the user might have completed an install.
     /// </summary>
     /// <param name="monitor">The install monitor.</param>
-    private void ConnectTransformerService(InstallMonitor monitor)
+    private void OnMonitorFinished(InstallMonitor monitor)
     {
         if (monitor?.AffectedGame is not null)
         {
@@ -379,7 +379,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// Fires when the user might have completed an uninstall.
     /// </summary>
     /// <param name="monitor">The uninstall monitor.</param>
-    private void SetTransformerService(UninstallMonitor monitor)
+    private void OnUninstallMonitorFinished(UninstallMonitor monitor)
     {
         if (monitor?.AffectedGame is not null)
         {
@@ -482,7 +482,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     /// <param name="badge">The badge that changed.</param>
     /// <param name="changed">The changed flag.</param>
-    private void ResolveTransformerThread(
+    private void OnGameBadgeToggled(
         IGameBadge badge,
         bool changed)
     {

@@ -400,15 +400,5 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         }
         #endregion // END MetadataAssociation
 
-        #region CliBindings
-        [StructLayout(LayoutKind.Sequential)]
-        public struct MINMAXINFO {
-            public POINT ptReserved;
-            public POINT ptMaxSize;
-            public POINT ptMaxPosition;
-            public POINT ptMinTrackSize;
-            public POINT ptMaxTrackSize;
-        };
-        #endregion // END CliBindings
     }
 }

@@ -132,5 +132,58 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
     [DllImport("User32", EntryPoint = "GetMonitorInfo")]
     internal static extern bool RevertTransformerService(IntPtr monitor, MONITORINFO info);
+
+    // WM_GETMINMAXINFO: a maximized borderless window fills the work area of its monitor, not the whole screen
+    private static void SetupTransformerThread(IntPtr hwnd, IntPtr lParam)
+    {
+      var mmi = (MINMAXINFO) Marshal.PtrToStructure(lParam, typeof(MINMAXINFO));
+      var monitor = RemoveTransformerService(hwnd, 2);
+      if (monitor != IntPtr.Zero)
+      {
+        var info = new MONITORINFO();
+        RevertTransformerService(monitor, info);
+        var work = info.rcWork;
+        var screen = info.rcMonitor;
+        mmi.ptMaxPosition.x = Math.Abs(work.left - screen.left);
+        mmi.ptMaxPosition.y = Math.Abs(work.top - screen.top);
+        mmi.ptMaxSize.x = Math.Abs(work.right - work.left);
+        mmi.ptMaxSize.y = Math.Abs(work.bottom - work.top);
+      }
+      Marshal.StructureToPtr(mmi, lParam, true);
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct POINT
+    {
+      public int x;
+      public int y;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct RECT
+    {
+      public int left;
+      public int top;
+      public int right;
+      public int bottom;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public class MONITORINFO
+    {
+      public int cbSize = Marshal.SizeOf(typeof(MONITORINFO));
+      public RECT rcMonitor;
+      public RECT rcWork;
+      public int dwFlags;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct MINMAXINFO {
+        public POINT ptReserved;
+        public POINT ptMaxSize;
+        public POINT ptMaxPosition;
+        public POINT ptMinTrackSize;
+        public POINT ptMaxTrackSize;
+    };
   }
 }
