@@ -1,0 +1,20 @@
+namespace Unbroken.ValtaLor.Plugins.Data
+{
+    /// <summary>
+    /// A game as plugins (and the code that works on any game) see it; Unbroken.ValtaLor.Windows.Data.Game implements it.
+    /// </summary>
+    public partial interface IGame
+    {
+        string Title { get; }
+
+        string ApplicationPath { get; }
+
+        string Version { get; }
+
+        int? ValtaLorDbId { get; }
+
+        float CommunityStarRating { get; set; }
+
+        int CommunityStarRatingTotalVotes { get; set; }
+    }
+}
