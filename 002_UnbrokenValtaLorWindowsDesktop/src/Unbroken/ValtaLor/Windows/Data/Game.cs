@@ -13,7 +13,7 @@ namespace Unbroken.ValtaLor.Windows.Data
     /// A game of the library with its media: images, videos, music and manuals found by the game's title
     /// in the platform's media folders.
     /// </summary>
-    public class Game : GameBase
+    public class Game : GameBase, Unbroken.ValtaLor.Plugins.Data.IGame
     {
         public static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".gif", ".bmp" };
         public static readonly string[] VideoExtensions = { ".mp4", ".avi", ".mkv", ".wmv", ".flv", ".webm", ".mov", ".mpg" };

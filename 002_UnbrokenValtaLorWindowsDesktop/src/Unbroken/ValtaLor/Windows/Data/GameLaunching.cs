@@ -105,7 +105,7 @@ namespace Unbroken.ValtaLor.Windows.Data
         private static ProcessStartInfo GetScummVmStartInfo(Game game)
         {
             var scummVmPath = Path.Combine(NamingHelper.RootFolder, "ThirdParty", "ScummVM", "scummvm.exe");
-            var arguments = string.Format(CultureInfo.InvariantCulture, "--path=\"{0}\" {1}", FileHelper.GetFullPath(game.ScummVmGameDataFolderPath), game.ScummVmGameType);
+            var arguments = string.Format(CultureInfo.InvariantCulture, "--path=\"{0}\" --auto-detect", FileHelper.GetFullPath(game.ScummVmGameDataFolderPath));
             return new ProcessStartInfo(scummVmPath, arguments) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(scummVmPath) };
         }
 
