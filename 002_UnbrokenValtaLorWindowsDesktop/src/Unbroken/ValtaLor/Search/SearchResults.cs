@@ -1,0 +1,91 @@
+namespace Unbroken.ValtaLor.Search
+{
+    using System;
+    using System.Collections.Generic;
+
+    /// <summary>A game found by a search of the games database.</summary>
+    public class SearchResult
+    {
+        public string Title { get; set; }
+    }
+
+    /// <summary>A game found in the local copy of the games database.</summary>
+    public class LocalDbSearchResult : SearchResult
+    {
+        public LocalDbSearchResultGame Game { get; set; }
+
+        public string Platform { get; set; }
+    }
+
+    /// <summary>A game's record in the local copy of the games database.</summary>
+    public class LocalDbSearchResultGame
+    {
+        public int ValtaLorDbId { get; set; }
+
+        public string Title { get; set; }
+
+        public string Platform { get; set; }
+
+        public string Overview { get; set; }
+
+        public DateTime? ReleaseDate { get; set; }
+
+        public string ReleaseType { get; set; }
+
+        public string Developer { get; set; }
+
+        public string Publisher { get; set; }
+
+        public string Genres { get; set; }
+
+        public int? Players { get; set; }
+
+        public bool Cooperative { get; set; }
+
+        public string Region { get; set; }
+
+        public float? CommunityRating { get; set; }
+
+        public int? CommunityRatingCount { get; set; }
+
+        public string Esrb { get; set; }
+
+        public string VideoUrl { get; set; }
+
+        public string WikipediaUrl { get; set; }
+
+        public string WikipediaId { get; set; }
+
+        public int? SteamAppId { get; set; }
+
+        public List<LocalDbSearchResultGameAlternateTitle> AlternateTitles { get; } = new List<LocalDbSearchResultGameAlternateTitle>();
+
+        /// <summary>The play mode as the library writes it: single or multiplayer, and cooperative.</summary>
+        public string GetPlayModeString()
+        {
+            if (Players == null)
+                return null;
+
+            var mode = Players > 1 ? "Multiplayer" : "Single Player";
+            return Cooperative ? mode + "; Cooperative" : mode;
+        }
+    }
+
+    /// <summary>Another title a game is known by, in a region.</summary>
+    public class LocalDbSearchResultGameAlternateTitle
+    {
+        public string Title { get; set; }
+
+        public string Region { get; set; }
+    }
+
+    /// <summary>A platform of the games database.</summary>
+    public class LocalDbPlatform
+    {
+        public string Name { get; set; }
+
+        public bool IsEmulated { get; set; }
+
+        public bool UseMameFiles { get; set; }
+    }
+}
