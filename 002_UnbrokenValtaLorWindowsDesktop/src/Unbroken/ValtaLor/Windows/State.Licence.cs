@@ -1,4 +1,4 @@
-namespace Unbroken.ValtaLor.Windows.Data;
+namespace Unbroken.ValtaLor.Windows;
 
 public static partial class State
 {
