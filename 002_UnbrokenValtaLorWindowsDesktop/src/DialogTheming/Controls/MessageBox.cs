@@ -39,11 +39,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls
             void AddButton(string label, MessageBoxResult value, bool isDefault, bool isCancel)
             {
                 var button = new Button { Content = label, MinWidth = 80, Margin = new Thickness(8, 0, 0, 0), Padding = new Thickness(12, 4, 12, 4), IsDefault = isDefault, IsCancel = isCancel };
-                button.Click += (sender, e) =>
+                if (!isCancel)
                 {
-                    result = value;
-                    window.Close();
-                };
+                    // The cancel button (and Esc) closes the dialog by itself, leaving the answer at Cancel.
+                    button.Click += (sender, e) =>
+                    {
+                        result = value;
+                        window.DialogResult = true;
+                    };
+                }
                 buttonPanel.Children.Add(button);
             }
             AddButton(yesText, MessageBoxResult.Yes, true, false);
