@@ -9,12 +9,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     using System.Windows.Threading;
     using Caliburn.Micro;
     using Unbroken.ValtaLor.Windows.Desktop.Controls;
-    using Unbroken.ValtaLor.Windows.Desktop.Elements.Controls;
-    using Unbroken.ValtaLor.Windows.Desktop.ViewModels.Windows;
     using Unbroken.ValtaLor.Windows.Desktop.Views;
-    using Unbroken.ValtaLor.Windows.Desktop.Views.Controls;
-    using Unbroken.ValtaLor.Windows.Desktop.Views.Windows;
-    using Unbroken.ValtaLor.Windows.Desktop.Views.Windows.EditModels;
 
     /// <summary>
     /// A base class for view models that expose the theme brushes and track their view.
