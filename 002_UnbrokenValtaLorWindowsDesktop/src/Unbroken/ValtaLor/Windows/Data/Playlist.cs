@@ -75,6 +75,24 @@ namespace Unbroken.ValtaLor.Windows.Data
             return filter;
         }
 
+        /// <summary>The playlist's filters, with those of the auto-populated playlists its playlist filters name, in their place.</summary>
+        public List<PlaylistFilter> GetAllPlaylistFilters() => GetAllPlaylistFilters(new HashSet<string>());
+
+        private List<PlaylistFilter> GetAllPlaylistFilters(HashSet<string> seen)
+        {
+            seen.Add(PlaylistId);
+            var filters = new List<PlaylistFilter>();
+            foreach (var filter in Filters)
+            {
+                var named = filter.IsPlaylistFilter && filter.ComparisonTypeKey == FieldComparisonTypes.EqualTo.Key
+                    ? Root.DataManager?.Playlists.Values.FirstOrDefault(p => p.Name == filter.Value && p.AutoPopulate && !seen.Contains(p.PlaylistId))
+                    : null;
+                filters.AddRange(named != null ? named.GetAllPlaylistFilters(seen) : new List<PlaylistFilter> { filter });
+            }
+
+            return filters;
+        }
+
         public string GetPlatformVideoPath(bool relative, bool ignoreSetPath) => PlatformMedia.GetVideoPath(Name, VideoPath, relative, ignoreSetPath);
 
         public string GetNewPlatformVideoPath(string extension) => PlatformMedia.GetNewVideoPath(Name, extension);
@@ -108,5 +126,9 @@ namespace Unbroken.ValtaLor.Windows.Data
         public string FieldKey { get; set; }
         public string ComparisonTypeKey { get; set; }
         public string Value { get; set; }
+
+        public bool IsPlaylistFilter => FieldKey == Fields.Playlist.Key;
+
+        public bool IsSearchTermFilter => FieldKey == Fields.SearchTerm.Key;
     }
 }

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
+using Xunit;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.Tests
+{
+    // the sidebar's filter rules: playlist filters (field + comparison + value) and the sidebar's value lists
+    public class SideBarFilterTests : IDisposable
+    {
+        private readonly string m_Root = Path.Combine(Path.GetTempPath(), "vl-sidebar-" + Guid.NewGuid().ToString("N"));
+
+        public SideBarFilterTests()
+        {
+            NamingHelper.RootFolder = m_Root;
+            Directory.CreateDirectory(m_Root);
+            Root.DataManager = new DataManager(m_Root);
+        }
+
+        public void Dispose()
+        {
+            Root.DataManager = null;
+            Directory.Delete(m_Root, true);
+        }
+
+        private static PlaylistFilter Filter(Field field, FieldComparisonType comparison, string value) =>
+            new PlaylistFilter { FieldKey = field.Key, ComparisonTypeKey = comparison.Key, Value = value };
+
+        [Fact]
+        public void PlaylistFiltersPickTheGamesTheirRuleDescribes()
+        {
+            var rated = new Game { Title = "A", Genres = { "Action", "Shooter" }, StarRatingFloat = 4f, ReleaseDate = new DateTime(1994, 6, 1), Completed = true };
+            var unrated = new Game { Title = "B", Genres = { "Puzzle" }, DateAdded = DateTime.Now.AddDays(-40) };
+
+            Assert.True(Filter(Fields.Genre, FieldComparisonTypes.EqualTo, "shooter").Matches(rated));
+            Assert.False(Filter(Fields.Genre, FieldComparisonTypes.EqualTo, "Shooter").Matches(unrated));
+            Assert.True(Filter(Fields.StarRating, FieldComparisonTypes.IsBetweenNumeric, "3.75 AND 4.25").Matches(rated));
+            Assert.True(Filter(Fields.StarRating, FieldComparisonTypes.IsEmpty, "").Matches(unrated));
+            Assert.False(Filter(Fields.StarRating, FieldComparisonTypes.GreaterThan, "4.25").Matches(rated));
+            Assert.True(Filter(Fields.ReleaseDate, FieldComparisonTypes.IsBetweenDates, "1/1/1994 AND 12/31/1994").Matches(rated));
+            Assert.False(Filter(Fields.DateAdded, FieldComparisonTypes.RecentDays, "30").Matches(unrated));
+            Assert.True(Filter(Fields.Complete, FieldComparisonTypes.IsTrue, Strings.LabelUnused).Matches(rated));
+            Assert.True(Filter(Fields.Complete, FieldComparisonTypes.IsFalse, Strings.LabelUnused).Matches(unrated));
+        }
+
+        [Fact]
+        public void SideBarValuesComeFromTheVisibleGamesWithCounts()
+        {
+            var data = Root.DataManager;
+            foreach (var game in new[]
+                     {
+                         new Game { Title = "A", Genres = { "Action" }, Platform = "Arcade" },
+                         new Game { Title = "B", Genres = { "Action", "Puzzle" }, Platform = "Arcade" },
+                         new Game { Title = "C", Platform = "Arcade" },
+                         new Game { Title = "D", Genres = { "Puzzle" }, Platform = "Arcade", Hide = true },
+                     })
+            {
+                data.Games.TryAdd(game.Id, game);
+            }
+
+            var nodes = NodeList.GetSortedNodes(NodesManager.GetFilterValuesWithCounts(FilterTypes.Genre, false, true, false, false, false, false, false));
+
+            Assert.Equal(new[] { "All", "Action", "Puzzle", "Exists", "None" },
+                nodes.Select(n => n.BackendValue));
+            Assert.Equal(3, NodeList.GetByValue(nodes, data.Settings.SidebarAllText).Count);
+            Assert.Equal(2, NodeList.GetByValue(nodes, "Action").Count);
+            Assert.Equal(1, NodeList.GetByValue(nodes, "Puzzle").Count);
+            Assert.Equal(1, NodeList.GetByValue(nodes, data.Settings.SidebarNoneText).Count);
+        }
+    }
+}
