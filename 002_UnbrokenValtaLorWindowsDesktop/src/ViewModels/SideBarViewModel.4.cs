@@ -171,7 +171,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         }
                         else
                         {
-                            List<Game> gamesInCurrentDisplayMode = SideBarViewModel.CustomizeTransformerCustomer(this._FilterQueue.propertyMessage.FilterType, this._FilterQueue.propertyMessage.BackendValue, this._FilterQueue.SearchText, null, this._FilterQueue.propertyMessage.UniqueId).ToList();
+                            List<Game> gamesInCurrentDisplayMode = this._FilterQueue.CustomizeTransformerCustomer(this._FilterQueue.propertyMessage.FilterType, this._FilterQueue.propertyMessage.BackendValue, this._FilterQueue.SearchText, null, this._FilterQueue.propertyMessage.UniqueId).ToList();
                             this._FilterQueue.publisherMessage = !String.IsNullOrWhiteSpace(this._FilterQueue.m_ProxyMessage);
                             filterContext._MapperQueue = new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
 
@@ -413,10 +413,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                 }
 
-                if (game != null && game.Installed.HasValue)
+                if (game != null)
                 {
                     ConcurrentDictionary<string, object> installedValues = this._MapperQueue.GetOrAdd(Fields.Installed.Key, new ConcurrentDictionary<string, object>());
-                    installedValues.TryAdd(game.Installed.Value.ToString(), null);
+                    installedValues.TryAdd(game.Installed.ToString(), null);
                 }
 
                 if (gameBase != null)
@@ -474,7 +474,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsUplay.Key, FieldComparisonTypes.IsUplay);
                 }
 
-                if (game?.HasOriginAppId(out storeId, true) == true)
+                if (game?.HasOriginAppId(true) == true)
                 {
                     this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsOrigin.Key, FieldComparisonTypes.IsOrigin);
                 }
@@ -484,7 +484,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsAmazon.Key, FieldComparisonTypes.IsAmazon);
                 }
 
-                if (game?.HasXboxGameId(ref storeId, true) == true)
+                if (game?.HasStoreId(GameBase.XboxPrefix, out storeId, true) == true)
                 {
                     this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsXbox.Key, FieldComparisonTypes.IsXbox);
                 }

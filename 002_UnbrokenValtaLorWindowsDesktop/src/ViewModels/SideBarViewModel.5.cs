@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using Unbroken.ValtaLor.Properties;

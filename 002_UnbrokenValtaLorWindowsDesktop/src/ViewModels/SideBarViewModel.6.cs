@@ -338,7 +338,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool PushTransformerMapper(
                 PlatformCategory p)
             {
-                return p != null && (((PlatformBase)p).Name?.Equals(_InitializerQueue
+                return p != null && (p.Name?.Equals(_InitializerQueue
                                             .BackendValue))
                                         .GetValueOrDefault();
             }
@@ -348,7 +348,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     Playlist p)
             {
                 return p != null &&
-                       (((PlatformBase)p).Name?.Equals(
+                       (p.Name?.Equals(
                            _InitializerQueue
                                .BackendValue)).GetValueOrDefault();
             }
@@ -837,7 +837,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 PlatformCategory p)
             {
                 return p != null &&
-                       (((PlatformBase)p).Name?.Equals(
+                       (p.Name?.Equals(
                            annotationFactory
                                .BackendValue)).GetValueOrDefault();
             }
@@ -847,7 +847,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     Playlist p)
             {
                 return p != null &&
-                       (((PlatformBase)p).Name?.Equals(
+                       (p.Name?.Equals(
                            annotationFactory
                                .BackendValue)).GetValueOrDefault();
             }
@@ -866,7 +866,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     Playlist p)
             {
                 return p != null &&
-                       (((PlatformBase)p).Name?.Equals(
+                       (p.Name?.Equals(
                            annotationFactory
                                .BackendValue)).GetValueOrDefault();
             }

@@ -515,7 +515,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             else
             {
                 ContentViewModelBase contentViewModel = App.MainViewModel.ContentViewModel;
-                selectedGameIds = ((contentViewModel != null) ? contentViewModel.SelectedItems : null)?.Select((ItemViewModelBase i) => i.Game.ID).ToList<string>();
+                selectedGameIds = ((contentViewModel != null) ? contentViewModel.SelectedItems : null)?.Select((ItemViewModelBase i) => i.Game.Id).ToList<string>();
             }
             List<string> list = selectedGameIds;
             if (!keepScrollPosition)

@@ -1,0 +1,613 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Threading;
+using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Data;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
+{
+    // The renamed (.2-.6) half of SideBarViewModel: its field names, the closure classes ty..uo of the filter menu (.5),
+    // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
+    public partial class SideBarViewModel
+    {
+        private Playlist _RecordMessage { get => filterPlaylist; set => filterPlaylist = value; }
+        private ConcurrentDictionary<string, ConcurrentDictionary<string, object>> messageMessage { get => filterCache; set => filterCache = value; }
+        private NodeList.Node propertyMessage { get => selectedNode; set => selectedNode = value; }
+        private Guid m_BridgeMessage { get => listInstance; set => listInstance = value; }
+        private Guid _SchemaMessage { get => selectionInstance; set => selectionInstance = value; }
+        private bool _ObserverMessage { get => restoreGameScrollPosition; set => restoreGameScrollPosition = value; }
+        private bool _ServiceMessage { get => contentLoaded; set => contentLoaded = value; }
+        private TreeView _ThreadMessage { get => treeView; set => treeView = value; }
+        private bool m_FilterMessage { get => nodeSelected; set => nodeSelected = value; }
+        private string m_ProxyMessage { get => searchText; set => searchText = value; }
+        private bool publisherMessage { get => resetFilterCacheOnSearch; set => resetFilterCacheOnSearch = value; }
+
+        // the missing-media prompt is showing
+        private bool _ConfigMessage;
+
+        private static readonly string[] PlaylistFilterTypes =
+        {
+            FilterTypes.Complete, FilterTypes.DateAdded, FilterTypes.DateModified, FilterTypes.Developer, FilterTypes.Favorite, FilterTypes.Genre,
+            FilterTypes.Installed, FilterTypes.ValtaLorId, FilterTypes.MameHighScoreSupport, FilterTypes.MaxPlayers, FilterTypes.Platform,
+            FilterTypes.PlayMode, FilterTypes.Portable, FilterTypes.Publisher, FilterTypes.Rating, FilterTypes.Region, FilterTypes.ReleaseDate,
+            FilterTypes.ReleaseType, FilterTypes.Series, FilterTypes.Source, FilterTypes.StarRating, FilterTypes.Status, FilterTypes.Version,
+        };
+
+        private List<Game> SearchTransformerCustomer(bool keepSelections, bool keepScrollPosition, NodeList.Node node, Playlist playlist = null, bool forceNewModel = false) =>
+            PopulateGames(keepSelections, keepScrollPosition, node, playlist, forceNewModel);
+
+        private IEnumerable<Game> CustomizeTransformerCustomer(string filterType, string filterValue, string search, Playlist playlist, string uniqueId) =>
+            GetFilteredGames(filterType, filterValue, search, playlist, uniqueId);
+
+        /// <summary>
+        /// The games of a sidebar value: visible with the View menu's choices, under the value, found by the search text,
+        /// and passing every filter of the filter playlist; sorted by sort title.
+        /// </summary>
+        private IEnumerable<Game> GetFilteredGames(string filterType, string filterValue, string search, Playlist playlist, string uniqueId)
+        {
+            var main = App.MainViewModel;
+            IEnumerable<Game> games = Root.DataManager.GetAllGames().Where(CloneTransformerTask);
+            if (main?.ShowHiddenGames != true) games = games.Where(SetTransformerTask);
+            if (main?.ShowBrokenGames != true) games = games.Where(RemoveTransformerTask);
+            if (main?.HideGamesMissingVideos == true) games = games.Where(RevertTransformerTask);
+            if (main?.HideGamesMissingBoxFrontImage == true) games = games.Where(RegisterTransformerConnection);
+            if (main?.HideGamesMissingClearLogoImage == true) games = games.Where(SetupTransformerConnection);
+            if (main?.HideGamesMissingScreenshotImage == true) games = games.Where(MoveTransformerConnection);
+            if (main?.HideGamesMissingBackgroundImage == true) games = games.Where(SortTransformerConnection);
+
+            games = games.Where(g => IsUnderValue(g, filterType, filterValue, uniqueId));
+            if (!string.IsNullOrWhiteSpace(search))
+            {
+                games = games.Where(g => Unbroken.ValtaLor.Data.DataManagerBase.SearchValueFound(search, g, IsUsingAdvancedSearch));
+            }
+
+            if (playlist != null)
+            {
+                var filters = playlist.GetAllPlaylistFilters();
+                games = games.Where(g => filters.All(f => f.Matches(g)));
+            }
+
+            return games.OrderBy(LogoutTransformerTask, StringComparer.CurrentCultureIgnoreCase);
+        }
+
+        private bool IsUnderValue(Game game, string filterType, string value, string uniqueId)
+        {
+            var settings = Root.DataManager.Settings;
+            if (string.IsNullOrEmpty(value) || value == settings.SidebarAllText)
+            {
+                return true;
+            }
+
+            switch (filterType)
+            {
+                case FilterTypes.Complete: return value == Strings.ValueYes ? IncludeTransformerTask(game) : ExcludeTransformerTask(game);
+                case FilterTypes.Favorite: return value == Strings.ValueYes ? NewTransformerTask(game) : FlushTransformerTask(game);
+                case FilterTypes.Portable: return value == Strings.ValueYes ? PushTransformerTask(game) : ConcatTransformerTask(game);
+                case FilterTypes.MameHighScoreSupport: return value == Strings.ValueYes ? AwakeTransformerTask(game) : PrepareTransformerTask(game);
+                case FilterTypes.Installed: return value == Strings.ValueYes ? DestroyTransformerTask(game) : value == Strings.ValueNo ? ReadTransformerTask(game) : ViewTransformerTask(game);
+                case FilterTypes.DateAdded:
+                    return value == Strings.ValueToday ? RateTransformerTask(game) : value == Strings.ValuePastWeek ? SearchTransformerTask(game)
+                        : value == Strings.ValuePastMonth ? UpdateTransformerTask(game) : InterruptTransformerTask(game);
+                case FilterTypes.DateModified:
+                    return value == Strings.ValueToday ? GetTransformerTask(game) : value == Strings.ValuePastWeek ? CustomizeTransformerTask(game)
+                        : value == Strings.ValuePastMonth ? DeleteTransformerTask(game) : CreateTransformerTask(game);
+                case FilterTypes.StarRating:
+                    var stars = new Dictionary<string, Func<Game, bool>>
+                    {
+                        [Strings.ValueNotRated] = ResetTransformerTask, [Strings.Value1Star] = CalculateTransformerTask, [Strings.Value2Stars] = EnableTransformerTask,
+                        [Strings.Value3Stars] = VerifyTransformerTask, [Strings.Value4Stars] = StopTransformerTask, [Strings.Value5Stars] = RunTransformerTask,
+                        [Strings.Value1StarPlus] = QueryTransformerTask, [Strings.Value2StarsPlus] = MapTransformerTask, [Strings.Value3StarsPlus] = PublishTransformerTask,
+                        [Strings.Value4StarsPlus] = InstantiateTransformerTask,
+                    };
+                    return stars.TryGetValue(value, out var starCheck) && starCheck(game);
+                case FilterTypes.MissingMedia:
+                    var missing = new Dictionary<string, Func<Game, bool>>
+                    {
+                        ["Fanart - Background"] = InvokeTransformerTask, ["Box - Front"] = VisitTransformerTask, ["Box - 3D"] = CompareTransformerTask,
+                        ["Cart - Front"] = TestTransformerTask, ["Cart - 3D"] = CancelTransformerTask, ["Clear Logo"] = OrderTransformerTask,
+                        ["Screenshot - Gameplay"] = CountTransformerTask, ["Manual"] = RestartTransformerTask, ["Video"] = FindTransformerTask,
+                        ["Arcade - Marquee"] = AddTransformerTask, ["Music"] = ConnectTransformerTask,
+                    };
+                    return missing.TryGetValue(value, out var missingCheck) && missingCheck(game);
+                case FilterTypes.MaxPlayers when value == settings.SidebarNoneText: return ValidateTransformerTask(game);
+                case FilterTypes.MaxPlayers when value == settings.SidebarExistsText: return CollectTransformerTask(game);
+                case FilterTypes.Playlists:
+                    var playlist = Root.DataManager.Playlists.Values.FirstOrDefault(p => FilterTypes.Playlists + ":" + p.PlaylistId == uniqueId)
+                                   ?? Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Name == value);
+                    return playlist != null && IsInPlaylist(game, playlist);
+                case FilterTypes.PlatformCategory:
+                    if (uniqueId != null && uniqueId.StartsWith(FilterTypes.Playlists + ":", StringComparison.Ordinal))
+                    {
+                        var inCategory = Root.DataManager.Playlists.Values.FirstOrDefault(p => FilterTypes.Playlists + ":" + p.PlaylistId == uniqueId);
+                        return inCategory != null && IsInPlaylist(game, inCategory);
+                    }
+
+                    return GetCategoryPlatforms(value).Contains(game.Platform ?? string.Empty);
+            }
+
+            var values = NodesManager.GetGameValues(game, filterType);
+            if (value == settings.SidebarNoneText)
+            {
+                return values.Length == 0;
+            }
+
+            if (value == settings.SidebarExistsText)
+            {
+                return values.Length > 0;
+            }
+
+            return values.Contains(value, StringComparer.CurrentCultureIgnoreCase);
+        }
+
+        private static bool IsInPlaylist(Game game, Playlist playlist) =>
+            playlist.AutoPopulate
+                ? playlist.Filters.Count > 0 && playlist.GetAllPlaylistFilters().All(f => f.Matches(game))
+                : playlist.Games.Any(p => p.GameId == game.Id);
+
+        // a platform, or the platforms under a category and its sub-categories
+        private static HashSet<string> GetCategoryPlatforms(string name)
+        {
+            var platforms = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var categories = new Queue<string>(new[] { name });
+            var seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            if (Root.DataManager.Platforms.ContainsKey(name))
+            {
+                platforms.Add(name);
+            }
+
+            while (categories.Count > 0)
+            {
+                var category = categories.Dequeue();
+                if (!seen.Add(category))
+                {
+                    continue;
+                }
+
+                foreach (var parent in Root.DataManager.Parents.Values.Where(p => string.Equals(p.ParentPlatformCategoryName, category, StringComparison.OrdinalIgnoreCase)))
+                {
+                    if (parent.PlatformName != null)
+                    {
+                        platforms.Add(parent.PlatformName);
+                    }
+                    else if (parent.PlatformCategoryName != null)
+                    {
+                        categories.Enqueue(parent.PlatformCategoryName);
+                    }
+                }
+            }
+
+            return platforms;
+        }
+
+        /// <summary>The name of a playlist made from the selected sidebar value, or null when the value cannot be a playlist filter.</summary>
+        private string GetFilterName()
+        {
+            if (selectedNode == null || !PlaylistFilterTypes.Contains(SelectedFilterType))
+            {
+                return null;
+            }
+
+            return SelectedFilterValue == Root.DataManager.Settings.SidebarAllText
+                ? SelectedFilterType
+                : string.Format(CultureInfo.CurrentCulture, Strings.LabelColonPair, SelectedFilterType, SelectedFilterValue);
+        }
+
+        // saves the playlist made from the filters and shows it
+        private void ApplyPlaylistFilter(Playlist playlist) => SaveNewPlaylist(playlist, GetFilterName());
+
+        private void IncludeSelectedInPlaylist(Playlist playlist) => SaveNewPlaylist(playlist, GetFilterName());
+
+        private void SaveNewPlaylist(Playlist playlist, string name)
+        {
+            var baseName = string.IsNullOrWhiteSpace(name) ? Strings.LabelFilter : name;
+            var unique = baseName;
+            for (var i = 2; Root.DataManager.Playlists.Values.Any(p => p.Name == unique); i++)
+            {
+                unique = baseName + " (" + i + ")";
+            }
+
+            playlist.Name = unique;
+            playlist.NestedName = unique;
+            foreach (var filter in playlist.Filters)
+            {
+                filter.PlaylistId = playlist.PlaylistId;
+            }
+
+            Root.DataManager.AddPlaylist(playlist);
+            Root.DataManager.Save(false);
+            InstantiateTransformerCustomer();
+            Repopulate(true, true);
+        }
+
+        // shows the games with the filters of this playlist applied (or none)
+        private void SetFilterPlaylist(Playlist playlist)
+        {
+            _RecordMessage = playlist?.Filters.Count > 0 ? playlist : null;
+            FiltersApplied = _RecordMessage != null;
+            Threading.PriorityQueue(() => SearchTransformerCustomer(true, false, null, _RecordMessage));
+        }
+
+        /// <summary>Adds the filter to the filter playlist, or takes it out when it is there; the opposite choice of a Yes/No field is dropped.</summary>
+        private void ToggleFilter(string fieldKey, string comparisonKey, string value, params string[] exclusiveComparisons)
+        {
+            var playlist = new Playlist { AutoPopulate = true };
+            var current = _RecordMessage?.Filters ?? new List<PlaylistFilter>();
+            var existing = current.FirstOrDefault(f => f.FieldKey == fieldKey && f.ComparisonTypeKey == comparisonKey && f.Value == value);
+            foreach (var filter in current.Where(f => f != existing && !(f.FieldKey == fieldKey && exclusiveComparisons.Contains(f.ComparisonTypeKey))))
+            {
+                playlist.Filters.Add(filter);
+            }
+
+            if (existing == null)
+            {
+                var filter = playlist.AddNewPlaylistFilter();
+                filter.FieldKey = fieldKey;
+                filter.ComparisonTypeKey = comparisonKey;
+                filter.Value = value;
+            }
+
+            SetFilterPlaylist(playlist);
+        }
+
+        private void MapTransformerCustomer(MenuItem item, string fieldKey, bool supported) =>
+            ToggleFilter(fieldKey, supported ? FieldComparisonTypes.AchievementsSupported.Key : FieldComparisonTypes.AchievementsNotSupported.Key, Strings.LabelUnused,
+                FieldComparisonTypes.AchievementsSupported.Key, FieldComparisonTypes.AchievementsNotSupported.Key);
+
+        private void PublishTransformerCustomer(MenuItem item, string fieldKey, bool value) =>
+            ToggleFilter(fieldKey, value ? FieldComparisonTypes.IsTrue.Key : FieldComparisonTypes.IsFalse.Key, Strings.LabelUnused,
+                FieldComparisonTypes.IsTrue.Key, FieldComparisonTypes.IsFalse.Key);
+
+        private void ToggleValueFilter(string fieldKey, string value) => ToggleFilter(fieldKey, FieldComparisonTypes.EqualTo.Key, value);
+
+        private static bool IsValueFilter(PlaylistFilter filter, string fieldKey, string value) =>
+            filter.FieldKey == fieldKey && filter.ComparisonTypeKey == FieldComparisonTypes.EqualTo.Key && filter.Value == value;
+
+        // clears the filters
+        private void InstantiateTransformerCustomer()
+        {
+            _RecordMessage = null;
+            FiltersApplied = false;
+            Threading.PriorityQueue(() => SearchTransformerCustomer(true, false, null));
+        }
+
+        // saves the filters as a playlist
+        private void LogoutTransformerCustomer() => CreatePlaylistFromFilter();
+
+        // the tree's scroll position, and restoring it
+        private double CreateTransformerCustomer() => GetTreeScrollViewer()?.VerticalOffset ?? 0d;
+
+        private void ResetTransformerCustomer(double offset)
+        {
+            var viewer = GetTreeScrollViewer();
+            if (viewer != null)
+            {
+                Threading.Invoke(new tu { messageQueue = viewer, _BridgeQueue = offset }.ReadTransformerConnection, DispatcherPriority.Input);
+            }
+        }
+
+        private ScrollViewer GetTreeScrollViewer()
+        {
+            if (treeView == null || System.Windows.Media.VisualTreeHelper.GetChildrenCount(treeView) == 0)
+            {
+                return null;
+            }
+
+            var border = System.Windows.Media.VisualTreeHelper.GetChild(treeView, 0);
+            return border != null && System.Windows.Media.VisualTreeHelper.GetChildrenCount(border) > 0
+                ? System.Windows.Media.VisualTreeHelper.GetChild(border, 0) as ScrollViewer
+                : null;
+        }
+
+        // selects the node in the tree view
+        private void InterruptTransformerCustomer(NodeList.Node node)
+        {
+            if (node == null)
+            {
+                return;
+            }
+
+            node.Selected = true;
+            SelectNode(node);
+            if (treeView != null)
+            {
+                TreeViewHelper.GetTreeViewItem(treeView, node);
+            }
+        }
+
+        // opens the sidebar menu
+        private void CalculateTransformerCustomer(PlacementMode placement, UIElement target) =>
+            Threading.Invoke(new tv { m_SchemaQueue = placement, _PageQueue = target }.ViewTransformerConnection, DispatcherPriority.Input);
+
+        private void ApplySelectedNode(NodeList.Node node, Guid guid, GameDetailsViewModel gameDetailsViewModel) =>
+            new uz { m_BaseQueue = guid, _ReponseQueue = this, _DatabaseQueue = gameDetailsViewModel, _InitializerQueue = node }.NewTransformerMapper();
+
+        private void OpenMenu(UIElement placementTarget, PlacementMode placement, Rect placementRectangle, bool cacheOnly)
+        {
+            m_BridgeMessage = Guid.NewGuid();
+            if (propertyMessage == null)
+            {
+                return;
+            }
+
+            new tw
+            {
+                _FilterQueue = this, decoratorQueue = m_BridgeMessage, mockQueue = cacheOnly, _MerchantQueue = placement,
+                m_RulesQueue = placementRectangle, m_ParamQueue = placementTarget,
+            }.NewTransformerConnection();
+        }
+
+        private void SetList(bool requireSelectionRestore, string listType, bool forceNewModel)
+        {
+            if (listType != Root.DataManager.Settings.SideBarField)
+            {
+                Root.DataManager.Settings.SideBarField = listType;
+            }
+
+            var state = new vb { mappingQueue = requireSelectionRestore, producerQueue = this, m_ProcQueue = listType, m_CandidateFactory = forceNewModel };
+            Threading.Invoke(state.SearchTransformerMapper);
+        }
+
+        private void RunPopulateValues(string listType, string listValue)
+        {
+            SetList(false, listType, false);
+            Threading.Invoke(() => SelectValue(listValue), DispatcherPriority.Input);
+        }
+
+        private void OpenAdvancedSearchHelp() => CheckTransformerTask();
+
+        private sealed partial class tt
+        {
+            public static readonly tt regDescriptor = new tt();
+            public static Func<NodeList.Node, bool> printerDescriptor;
+
+            // the lambda bodies of the same singleton that SideBarViewModel.3 also holds as methods
+            internal bool DisableTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.AnyAchievement.Key && f.ComparisonTypeKey == FieldComparisonTypes.AchievementsSupported.Key;
+            internal bool StartTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.AnyAchievement.Key && f.ComparisonTypeKey == FieldComparisonTypes.AchievementsNotSupported.Key;
+            internal bool PopTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Complete.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
+            internal bool FillTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Complete.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
+            internal bool PostTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Favorite.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
+            internal bool DefineTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Favorite.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
+            internal bool WriteTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Installed.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
+            internal int ForgotTransformerConnection(string s) => s.IndexOf(" / ");
+            internal int PrintTransformerConnection(string s) => s.IndexOf('/');
+            internal string ResolveTransformerConnection(string s) => s;
+            internal string SelectTransformerConnection(string s) => s;
+            internal string ListTransformerConnection(string s) => s;
+            internal string ComputeTransformerConnection(string s) => s;
+            internal string CallTransformerConnection(KeyValuePair<string, HashSet<string>> g) => g.Key;
+            internal string InitTransformerConnection(KeyValuePair<string, HashSet<string>> g) => g.Key;
+            internal bool InsertTransformerConnection(KeyValuePair<string, object> p) => (p.Value as FieldComparisonType)?.Key != null;
+            internal string ManageTransformerConnection(KeyValuePair<string, object> s) => s.Key;
+            internal bool ReflectTransformerTask(NodeList.Node n) => n?.Nodes?.Count > 0;
+        }
+
+        // one value of a single-value field in the filter menu (platform, play mode, rating, region, series, status, max players)
+        private abstract class ValueScope
+        {
+            protected abstract tx Menu { get; }
+            protected abstract string FieldKey { get; }
+            protected abstract string Value { get; }
+            protected void Toggle() => Menu.m_ClientQueue._FilterQueue.ToggleValueFilter(FieldKey, Value);
+            protected bool IsSet(PlaylistFilter filter) => IsValueFilter(filter, FieldKey, Value);
+        }
+
+        private sealed class ty : ValueScope
+        {
+            public tx resolverQueue;
+            public string _AdvisorQueue;
+            protected override tx Menu => resolverQueue;
+            protected override string FieldKey => Fields.Platform.Key;
+            protected override string Value => _AdvisorQueue;
+            internal void StopTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal bool RunTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+        }
+
+        private sealed class tz : ValueScope
+        {
+            public tx singletonQueue;
+            public string m_AttributeQueue;
+            protected override tx Menu => singletonQueue;
+            protected override string FieldKey => Fields.PlayMode.Key;
+            protected override string Value => m_AttributeQueue;
+            internal void QueryTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal bool MapTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+        }
+
+        private sealed class ua : ValueScope
+        {
+            public tx tagQueue;
+            public string _RoleQueue;
+            protected override tx Menu => tagQueue;
+            protected override string FieldKey => Fields.Rating.Key;
+            protected override string Value => _RoleQueue;
+            internal void PublishTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal bool InstantiateTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+        }
+
+        private sealed class ub : ValueScope
+        {
+            public tx descriptorQueue;
+            public string _RequestQueue;
+            protected override tx Menu => descriptorQueue;
+            protected override string FieldKey => Fields.Region.Key;
+            protected override string Value => _RequestQueue;
+            internal void LogoutTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal bool InvokeTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+        }
+
+        private sealed class uc : ValueScope
+        {
+            public tx paramsQueue;
+            public string queueQueue;
+            protected override tx Menu => paramsQueue;
+            protected override string FieldKey => Fields.Series.Key;
+            protected override string Value => queueQueue;
+            internal void VisitTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal bool CompareTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+        }
+
+        private sealed class ud : ValueScope
+        {
+            public tx regQueue;
+            public string _FactoryQueue;
+            protected override tx Menu => regQueue;
+            protected override string FieldKey => Fields.Status.Key;
+            protected override string Value => _FactoryQueue;
+            internal void TestTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal bool CancelTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+        }
+
+        private sealed class uo : ValueScope
+        {
+            public tx _TokenizerQueue;
+            public string consumerQueue;
+            protected override tx Menu => _TokenizerQueue;
+            protected override string FieldKey => Fields.MaxPlayers.Key;
+            protected override string Value => consumerQueue;
+            internal void DefineTransformerMapper(object sender, RoutedEventArgs e) => Toggle();
+            internal bool InsertTransformerMapper(PlaylistFilter filter) => IsSet(filter);
+        }
+
+        // a store of the Storefront menu: the comparison itself names the store
+        private sealed class ue
+        {
+            public tx _SerializerQueue;
+            public FieldComparisonType _WorkerQueue;
+            internal void OrderTransformerConnection(object sender, RoutedEventArgs e) =>
+                _SerializerQueue.m_ClientQueue._FilterQueue.ToggleFilter(Fields.Storefront.Key, _WorkerQueue.Key, Strings.LabelUnused);
+            internal bool CountTransformerConnection(PlaylistFilter filter) => filter.FieldKey == Fields.Storefront.Key && filter.ComparisonTypeKey == _WorkerQueue?.Key;
+        }
+
+        // a kind of game save of the Game Saves menu
+        private sealed class uk
+        {
+            public tx _TemplateQueue;
+            public FieldComparisonType m_ImporterQueue;
+            internal void MoveTransformerMapper(object sender, RoutedEventArgs e) =>
+                _TemplateQueue.m_ClientQueue._FilterQueue.ToggleFilter(Fields.GameSaves.Key, m_ImporterQueue.Key, Strings.LabelUnused);
+            internal bool SortTransformerMapper(PlaylistFilter filter) => filter.FieldKey == Fields.GameSaves.Key && filter.ComparisonTypeKey == m_ImporterQueue?.Key;
+        }
+
+        // a custom field (m_StructQueue is "CUSTOM_" + its name) and one of its values
+        private sealed class uf
+        {
+            public tx _ProcessorQueue;
+            public string m_StructQueue;
+        }
+
+        private sealed class ug
+        {
+            public uf collectionQueue;
+            public string m_PrinterQueue;
+            internal void RestartTransformerConnection(object sender, RoutedEventArgs e) =>
+                collectionQueue._ProcessorQueue.m_ClientQueue._FilterQueue.ToggleValueFilter(collectionQueue.m_StructQueue, m_PrinterQueue);
+            internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, collectionQueue.m_StructQueue, m_PrinterQueue);
+        }
+
+        // a controller category (group) of the Controller Support menu, its menu item, and one controller of it ("category / name")
+        private sealed class uh
+        {
+            public tx _ProductQueue;
+            public KeyValuePair<string, HashSet<string>> _IteratorQueue;
+            internal void AddTransformerConnection(object sender, RoutedEventArgs e) =>
+                _ProductQueue.m_ClientQueue._FilterQueue.ToggleValueFilter(Fields.ControllerSupport.Key, _IteratorQueue.Key);
+            internal bool ConnectTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, _IteratorQueue.Key);
+            internal bool SetTransformerConnection(PlaylistFilter filter) =>
+                filter.FieldKey == Fields.ControllerSupport.Key && filter.Value != null
+                && (filter.Value == _IteratorQueue.Key || filter.Value.StartsWith(_IteratorQueue.Key + " / ", StringComparison.Ordinal));
+        }
+
+        private sealed class ui
+        {
+            public uh m_SpecificationQueue;
+            public MenuItem composerQueue;
+            internal void RemoveTransformerConnection(object sender, MouseButtonEventArgs e)
+            {
+                if (ReferenceEquals(e.OriginalSource, composerQueue) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, composerQueue))
+                {
+                    m_SpecificationQueue.AddTransformerConnection(sender, e);
+                }
+            }
+        }
+
+        private sealed class uj
+        {
+            public ui _ManagerQueue;
+            public string _IssuerQueue;
+            private string Value => _ManagerQueue.m_SpecificationQueue._IteratorQueue.Key + " / " + _IssuerQueue;
+            internal void RevertTransformerConnection(object sender, RoutedEventArgs e) =>
+                _ManagerQueue.m_SpecificationQueue._ProductQueue.m_ClientQueue._FilterQueue.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
+            internal bool SetupTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, Value);
+        }
+
+        // a genre group ("group/sub-genre") of the Genre menu, its menu item, and one sub-genre
+        private sealed class ul
+        {
+            public tx _ItemQueue;
+            public KeyValuePair<string, HashSet<string>> _CodeQueue;
+            internal void ChangeTransformerMapper(object sender, RoutedEventArgs e) =>
+                _ItemQueue.m_ClientQueue._FilterQueue.ToggleValueFilter(Fields.Genre.Key, _CodeQueue.Key);
+            internal bool DisableTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _CodeQueue.Key);
+            internal bool FillTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _CodeQueue.Key);
+            internal bool StartTransformerMapper(PlaylistFilter filter) =>
+                filter.FieldKey == Fields.Genre.Key && filter.Value != null && (filter.Value == _CodeQueue.Key || GetGroup(filter.Value) == _CodeQueue.Key);
+
+            // the genre key of the menu's values that the group and sub-genre were cut from
+            internal string GetGenre(string subGenre) =>
+                _ItemQueue._MapperQueue.TryGetValue(Fields.Genre.Key, out var genres)
+                    ? genres.Keys.FirstOrDefault(k => GetGroup(k) == _CodeQueue.Key && k.Substring(k.IndexOf('/') + 1).Trim() == subGenre) ?? _CodeQueue.Key + " / " + subGenre
+                    : _CodeQueue.Key + " / " + subGenre;
+
+            private static string GetGroup(string genre) => genre.IndexOf('/') is var i && i >= 0 ? genre.Substring(0, i).Trim() : null;
+        }
+
+        private sealed class um
+        {
+            public ul _SystemQueue;
+            public MenuItem readerQueue;
+            internal void ResolveTransformerMapper(object sender, MouseButtonEventArgs e)
+            {
+                if (ReferenceEquals(e.OriginalSource, readerQueue) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, readerQueue))
+                {
+                    _SystemQueue.ChangeTransformerMapper(sender, e);
+                }
+            }
+
+            internal void CallTransformerMapper(object sender, RoutedEventArgs e) => _SystemQueue.ChangeTransformerMapper(sender, e);
+        }
+
+        private sealed class un
+        {
+            public um _RegistryQueue;
+            public string m_WrapperQueue;
+            internal void SelectTransformerMapper(object sender, RoutedEventArgs e) =>
+                _RegistryQueue._SystemQueue._ItemQueue.m_ClientQueue._FilterQueue.ToggleValueFilter(Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
+            internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
+        }
+
+        // the playlist dialog of the first commit's save-to-playlist flow (uy, .6); no such dialog is in the first commit
+        private interface IPlaylistEditor
+        {
+            Playlist Playlist { get; }
+        }
+
+        private sealed class uyOwner
+        {
+            public SideBarViewModel _AuthenticationQueue;
+        }
+
+        private sealed partial class uy
+        {
+            public IPlaylistEditor _TestsQueue;
+            public Func<string, Playlist> _UtilsQueue;
+            public uyOwner _PoolQueue;
+        }
+    }
+}
