@@ -352,6 +352,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
                 client.Headers.Add("Referer", "Auto-Updates");
                 client.DownloadStringCompleted += PopTransformerMethod;
 
+                m_ShowUpdateProgress = showProgress;
                 if (showProgress)
                 {
                     WorkingViewModel.ShowIndeterminate(Strings.MessageCheckingForUpdates, string.Empty);
@@ -368,12 +369,12 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
 
     internal void CancelTransformerService(string primary, string secondary)
     {
-        Threading.Invoke(FillTransformerMethod, DispatcherPriority.Input);
+        Threading.Invoke(() => FillTransformerMethod(primary, secondary), DispatcherPriority.Input);
     }
 
     internal void OrderTransformerService(Action callback)
     {
-        Threading.Invoke(ForgotTransformerMethod, DispatcherPriority.Input);
+        Threading.Invoke(() => ForgotTransformerMethod(callback), DispatcherPriority.Input);
     }
 
     private void CountTransformerService(string version, string downloadUrl, bool skipBackgroundDownload = false)

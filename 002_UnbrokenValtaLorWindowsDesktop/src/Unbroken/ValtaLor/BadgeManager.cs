@@ -21,6 +21,16 @@ namespace Unbroken.ValtaLor
         /// <summary>Raised when a badge is shown (true) or hidden (false).</summary>
         public static event Action<IGameBadge, bool> OnBadgeToggled;
 
+        /// <summary>Every badge added, shown or not (the Badges menu lists them).</summary>
+        public static IEnumerable<IGameBadge> Badges
+        {
+            get
+            {
+                lock (s_Lock)
+                    return s_Badges.ToList();
+            }
+        }
+
         public static IEnumerable<IGameBadge> ActiveBadges
         {
             get

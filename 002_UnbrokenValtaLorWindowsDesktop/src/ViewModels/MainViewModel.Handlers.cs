@@ -1,0 +1,313 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media.Imaging;
+using System.Windows.Threading;
+using Caliburn.Micro;
+using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
+using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
+using Unbroken.ValtaLor.Windows.Desktop.Notifications;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
+
+/// <summary>
+/// The handlers that the renamed halves of MainViewModel (.2 constructor, .4 AttachView and update check, .5 window events)
+/// subscribe or call but that exist in none of them, written from what their call sites do.
+/// </summary>
+public sealed partial class MainViewModel
+{
+    private bool m_ShowUpdateProgress;
+    private PauseViewModel m_PauseViewModel;
+
+    #region Start
+
+    /// <summary>Copies the library's data files into Backups/&lt;date&gt; once a day (the .2 constructor's last steps).</summary>
+    private void AddBackupFinder()
+    {
+        try
+        {
+            var dataFolder = Path.Combine(NamingHelper.RootFolder, "Data");
+            if (!Directory.Exists(dataFolder))
+                return;
+            var backupFolder = Path.Combine(NamingHelper.RootFolder, "Backups", DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            if (Directory.Exists(backupFolder))
+                return;
+            FileHelper.CopyFolderWithFilter(dataFolder, backupFolder, "*.xml", true);
+        }
+        catch (Exception ex)
+        {
+            Root.Logging.PublishIgnoredException(ex);
+        }
+    }
+
+    /// <summary>Looks for a new version in the background when the settings ask for it (null means yes).</summary>
+    private void RestartLauncherFinder()
+    {
+        if (Root.DataManager.Settings.CheckForUpdates ?? true)
+            CheckForUpdates(false, false, false);
+    }
+
+    #endregion
+
+    #region Games being played
+
+    private void OnCurrentGameEmulatorLaunching(object sender, EventArgs e)
+    {
+        if (sender is Game game)
+        {
+            GameBeingPlayed = game;
+            EmulatorBeingRun = !string.IsNullOrEmpty(game.EmulatorId) && Root.DataManager.Emulators.TryGetValue(game.EmulatorId, out var emulator) ? emulator : null;
+            ExeBeingRun = game.ApplicationPath;
+            SteamBeingRun = game.HasSteamAppId(out _, true);
+        }
+        Music.Pause();
+        PopTransformerThread(sender, e);
+    }
+
+    private void OnCurrentGameEmulatorStopped(object sender, EventArgs e)
+    {
+        if (m_PauseViewModel != null)
+            Threading.Invoke(GamePause);
+        FillTransformerThread(sender, e);
+        GameBeingPlayed = null;
+        EmulatorBeingRun = null;
+        ExeBeingRun = null;
+        SteamBeingRun = false;
+    }
+
+    /// <summary>Whether the pause key may open the pause screen: a game started from here is running.</summary>
+    public bool GamePauseValid()
+    {
+        var process = GameBase.LaunchingProcess;
+        return GameBeingPlayed != null && process != null && !process.HasExited;
+    }
+
+    /// <summary>Opens the pause screen over the running game, or closes it (resuming the game) when it is open.</summary>
+    public void GamePause()
+    {
+        if (m_PauseViewModel != null)
+        {
+            var open = m_PauseViewModel;
+            m_PauseViewModel = null;
+            GameTimeTracker.Resume();
+            open.TryClose();
+            return;
+        }
+
+        if (!GamePauseValid())
+            return;
+
+        GameTimeTracker.Pause();
+        m_PauseViewModel = new PauseViewModel(GameBeingPlayed);
+        new WindowManager().ShowWindow(m_PauseViewModel);
+    }
+
+    /// <summary>New MAME high scores were sent: the badges and the details of the games may change.</summary>
+    private void OnHighScoresUploaded()
+    {
+        Threading.Invoke(ForgotTransformerThread);
+        SideBarViewModel?.Repopulate(true, true, null);
+    }
+
+    #endregion
+
+    #region Window
+
+    public void Restore()
+    {
+        if (messageConfiguration == null)
+            return;
+        messageConfiguration.Show();
+        if (messageConfiguration.WindowState == WindowState.Minimized)
+            messageConfiguration.WindowState = Root.DataManager.Settings.FormMaximized is true ? WindowState.Maximized : WindowState.Normal;
+        messageConfiguration.Activate();
+    }
+
+    public void Minimize()
+    {
+        if (messageConfiguration != null)
+            messageConfiguration.WindowState = WindowState.Minimized;
+    }
+
+    /// <summary>The theme's Menu button: opens the tools menu under it.</summary>
+    public void MenuDropDown()
+    {
+        using (new WaitCursor())
+        {
+            var menu = ToolsMenu.Instance;
+            menu.Placement = PlacementMode.Bottom;
+            menu.PlacementTarget = _GlobalConfiguration;
+            menu.IsOpen = true;
+        }
+    }
+
+    /// <summary>After the window is placed: give it the focus as soon as it is shown.</summary>
+    private void FindTransformerService()
+    {
+        if (messageConfiguration.IsVisible)
+            Threading.PriorityQueue(DisableTransformerMethod);
+        else
+            messageConfiguration.IsVisibleChanged += CompareTransformerService;
+    }
+
+    private void DisableTransformerMethod()
+    {
+        Threading.Invoke(() => messageConfiguration?.Activate(), DispatcherPriority.Input);
+    }
+
+    /// <summary>After the details went back into the main window: show them again.</summary>
+    private void PatchTransformerThread()
+    {
+        Threading.Invoke(() =>
+        {
+            NotifyOfPropertyChange(() => GameDetailsMinWidth);
+            NotifyOfPropertyChange(() => GameDetailsWidth);
+            NotifyOfPropertyChange(() => GameDetailsGridSplitterWidth);
+            NotifyOfPropertyChange(() => GameDetailsVisibility);
+            NotifyOfPropertyChange(() => GameDetailsView);
+            ForgotTransformerThread();
+        });
+    }
+
+    private void WriteTransformerThread(object sender, EventArgs e)
+    {
+        State.MainWindowActive = true;
+        LastActivationTime = DateTime.Now;
+    }
+
+    private void CheckTransformerThread(object sender, CancelEventArgs e)
+    {
+        RestartTransformerService();
+        Music.Stop();
+    }
+
+    private void AssetTransformerThread(object sender, EventArgs e)
+    {
+        App.CloseTaskbarIcon();
+        Application.Current?.Shutdown();
+    }
+
+    private void RegisterTransformerMethod(object sender, DragEventArgs e)
+    {
+        e.Effects = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
+        e.Handled = true;
+    }
+
+    /// <summary>Files dropped on the window are imported.</summary>
+    private void SetupTransformerMethod(object sender, DragEventArgs e)
+    {
+        if (e.Data.GetData(DataFormats.FileDrop) is string[] files && files.Length > 0)
+        {
+            e.Handled = true;
+            Threading.Invoke(() => new MenuActions.ImportFromDragMenuAction(files).OnSelect(), DispatcherPriority.Input);
+        }
+    }
+
+    /// <summary>After the window is attached: the background image of the current selection.</summary>
+    private void MoveTransformerMethod()
+    {
+        Threading.Invoke(() => UpdateContentBackgroundImage(null));
+    }
+
+    /// <summary>Shows a background image behind the content (or none for null or a missing file).</summary>
+    public void UpdateContentBackgroundImage(string imagePath)
+    {
+        if (string.IsNullOrEmpty(imagePath) || !File.Exists(imagePath))
+        {
+            ContentBackgroundViewModel = null;
+            return;
+        }
+        try
+        {
+            var image = BitmapFrame.Create(new Uri(imagePath), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+            image.Freeze();
+            ContentBackgroundViewModel = new ContentBackgroundViewModel(image, null, imagePath, true);
+        }
+        catch (Exception ex)
+        {
+            Root.Logging.PublishIgnoredException(ex);
+            ContentBackgroundViewModel = null;
+        }
+    }
+
+    #endregion
+
+    #region Updates
+
+    /// <summary>
+    /// The update check's answer: the new version on the first line and its download address on the second; an empty answer means up to date.
+    /// </summary>
+    private void PopTransformerMethod(object sender, DownloadStringCompletedEventArgs e)
+    {
+        var showProgress = m_ShowUpdateProgress;
+        m_ShowUpdateProgress = false;
+        Threading.Invoke(() =>
+        {
+            if (showProgress)
+                WorkingViewModel.Hide();
+            if (e.Error != null || e.Cancelled)
+            {
+                if (e.Error != null)
+                    Root.Logging.PublishIgnoredException(e.Error);
+                return;
+            }
+            var lines = (e.Result ?? string.Empty).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()).ToArray();
+            if (lines.Length >= 2 && lines[0] != Root.Version)
+            {
+                CountTransformerService(lines[0], lines[1]);
+                return;
+            }
+            if (showProgress)
+                MessageBoxManager.ShowInfo(Strings.InfoUpdateCheckComplete);
+        });
+    }
+
+    /// <summary>The user chose to download an update (the notification passes the version, then the address): the updater window downloads it, then its installer runs.</summary>
+    private void FillTransformerMethod(string version, string url)
+    {
+        messageConfiguration?.Activate();
+        var fileName = "ValtaLor-" + NamingHelper.CoerceValidFileName(version ?? "Update") + ".exe";
+        var updater = new UpdaterViewModel(new Uri(url), fileName);
+        if (new WindowManager().ShowDialog(updater) == true)
+            RunInstaller(updater.FilePath);
+    }
+
+    private void ForgotTransformerMethod(Action callback) => callback?.Invoke();
+
+    /// <summary>An update downloaded in the background: offer to install it now.</summary>
+    private void ResolveTransformerMethod(string filePath, string version)
+    {
+        if (string.IsNullOrEmpty(filePath))
+            return;
+        Threading.Invoke(() =>
+        {
+            var text = (version ?? string.Empty).Contains("Beta") ? Strings.MessageNewBetaUpdateDownloaded : Strings.MessageNewOfficialUpdateDownloaded;
+            if (MessageBoxManager.PromptYesNo(text, MessageBoxResult.Yes) == MessageBoxResult.Yes)
+                RunInstaller(filePath);
+        }, DispatcherPriority.Input);
+    }
+
+    private void RunInstaller(string filePath)
+    {
+        try
+        {
+            Process.Start(new ProcessStartInfo(filePath) { UseShellExecute = true });
+        }
+        catch (Win32Exception ex)
+        {
+            MessageBoxManager.ShowError(string.Format(CultureInfo.CurrentCulture, Strings.ErrorValtaLorSetup, ex.Message));
+            return;
+        }
+        messageConfiguration?.Close();
+    }
+
+    #endregion
+}
