@@ -10,18 +10,12 @@ using Unbroken.ValtaLor;
 using System.Windows.Media.Animation;
 using Unbroken.ValtaLor.Windows.Transitions;
 using Unbroken.ValtaLor.Windows.Controls;
-using Unbroken.ValtaLor.Windows.Playlists;
 using Unbroken.ValtaLor.Windows.Desktop.Commands;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using Unbroken.ValtaLor.Windows.Desktop.Controls;
-using Unbroken.ValtaLor.Windows.Desktop.Import;
-using Unbroken.ValtaLor.Windows.Performance;
 using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
-using Unbroken.ValtaLor.Windows.Desktop.Tasks;
-using Unbroken.ValtaLor.Windows.Media;
 using System.Windows.Media.Effects;
-using Unbroken.ValtaLor.Xml;
 using ValtaLor;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
@@ -29,11 +23,8 @@ using System.Windows.Shell;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using System.Linq.Expressions;
-using Unbroken.ValtaLor.Windows.Services;
-using Unbroken.ValtaLor.Windows.Desktop.Modules;
 using System.Windows.Interop;
 using System.Buffers;
-using Unbroken.ValtaLor.Windows.Desktop.Settings;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
