@@ -1952,7 +1952,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                         foreach (var fileDescriptorResult in fileDescriptorResults)
                         {
-                            var fileTargetPath = CollectTransformerInfo(romImportTask, setGame, fileDescriptorResult.FilePath, platform);
+                            var fileTargetPath = MoveOrCopyRomFile(romImportTask, setGame, fileDescriptorResult.FilePath, platform);
                             var additionalApp = new AdditionalApplication(setGame.Id);
 
                             additionalApp.ApplicationPath = FileHelper.GetRelativePath(fileTargetPath);
@@ -2002,7 +2002,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     else
                     {
                         var fileTargetPath =
-                            CollectTransformerInfo(romImportTask, setGame, operation.FilePath,
+                            MoveOrCopyRomFile(romImportTask, setGame, operation.FilePath,
                                 platform);
                         setGame.ApplicationPath = FileHelper.GetRelativePath(fileTargetPath);
                     }
@@ -2017,7 +2017,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                     foreach (var fileDescriptorResult in fileDescriptorResults)
                     {
-                        var fileTargetPath = CollectTransformerInfo(romImportTask, setGame,
+                        var fileTargetPath = MoveOrCopyRomFile(romImportTask, setGame,
                             fileDescriptorResult.FileName, platform);
 
                         var additionalApp = new AdditionalApplication(setGame.Id);
@@ -2053,7 +2053,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 else
                 {
                     setGame.ApplicationPath = FileHelper.GetRelativePath(
-                        CollectTransformerInfo(romImportTask, setGame, operation.FilePath, platform));
+                        MoveOrCopyRomFile(romImportTask, setGame, operation.FilePath, platform));
                 }
             }
             else if (romImportTask?.UseMameData == true)
