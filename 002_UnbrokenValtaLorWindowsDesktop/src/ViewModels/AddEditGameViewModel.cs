@@ -1,0 +1,195 @@
+using System;
+using System.Linq;
+using System.Windows;
+using Caliburn.Micro;
+using Unbroken.ValtaLor.Data;
+using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Data;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
+
+/// <summary>
+/// The add/edit game dialog: shows its pages one at a time (chosen in a list), and on Save checks every page,
+/// lets every page write its fields into the game, adds a new game to the library and saves the library.
+/// </summary>
+public class AddEditGameViewModel : ViewModelBase
+{
+	private readonly System.Collections.Generic.Dictionary<AddEditGamePageViewModelBase, UIElement> _pageViews = new();
+	private AddEditGamePageViewModelBase _selectedPageViewModel;
+
+	/// <summary>Adds a new game, on the given platform when one is given.</summary>
+	public AddEditGameViewModel(string platform)
+		: this(new Game { Platform = platform ?? string.Empty }, true)
+	{
+	}
+
+	/// <summary>Edits the given game (or adds it when isAddingGame).</summary>
+	public AddEditGameViewModel(Game game, bool isAddingGame = false, bool openedFromGameDetails = false)
+	{
+		Game = game ?? new Game();
+		IsAddingGame = isAddingGame;
+		OpenedFromGameDetails = openedFromGameDetails;
+
+		Pages = new BindableCollection<AddEditGamePageViewModelBase>
+		{
+			new AddEditGameMetadataPageViewModel(),
+			new AddEditGameLaunchingPageViewModel(),
+			new AddEditGameRootFolderPageViewModel(),
+			new AddEditGameEmulationPageViewModel(),
+			new AddEditGameDosBoxPageViewModel(),
+			new AddEditGameScummVmPageViewModel(),
+			new AddEditGameAdditionalAppsPageViewModel(),
+			new AddEditGameAlternateNamePageViewModel(),
+			new AddEditGameCustomFieldsPageViewModel(),
+			new AddEditGameMediaPageViewModel(),
+			new AddEditGameControllerSupportPageViewModel(),
+			new AddEditGameModelSettingsPageViewModel(),
+			new AddEditGameStartupPausePageViewModel(),
+		};
+
+		foreach (var page in Pages)
+		{
+			page.OnFormLoad(this);
+		}
+
+		SelectedPageViewModel = Pages.FirstOrDefault();
+	}
+
+	public Game Game { get; }
+
+	public bool IsAddingGame { get; }
+
+	/// <summary>True when the dialog was opened from the game details panel.</summary>
+	public bool OpenedFromGameDetails { get; }
+
+	public string Title => string.IsNullOrWhiteSpace(Game.Title) ? string.Empty : Game.Title;
+
+	/// <summary>The window that shows the dialog (owner of its message boxes).</summary>
+	public Window Window { get; private set; }
+
+	public BindableCollection<AddEditGamePageViewModelBase> Pages { get; }
+
+	public AddEditGamePageViewModelBase SelectedPageViewModel
+	{
+		get => _selectedPageViewModel;
+		set
+		{
+			if (_selectedPageViewModel == value)
+			{
+				return;
+			}
+
+			_selectedPageViewModel?.OnPageLeave();
+			_selectedPageViewModel = value;
+			_selectedPageViewModel?.OnPageEnter();
+			NotifyOfPropertyChange(() => SelectedPageViewModel);
+			NotifyOfPropertyChange(() => SelectedPageView);
+		}
+	}
+
+	/// <summary>The view of the selected page.</summary>
+	public UIElement SelectedPageView => _selectedPageViewModel == null ? null : GetPageView(_selectedPageViewModel);
+
+	public string OkLabel => Strings.LabelOk;
+
+	public string CancelLabel => Strings.LabelCancel;
+
+	/// <summary>The page of the given type.</summary>
+	public T GetChild<T>() where T : AddEditGamePageViewModelBase
+	{
+		return Pages.OfType<T>().FirstOrDefault();
+	}
+
+	/// <summary>
+	/// Checks all pages (the first failing page is shown and the dialog stays open), writes them into the game
+	/// and saves the library; returns false when a page refused its values.
+	/// </summary>
+	public bool SaveGame()
+	{
+		foreach (var page in Pages)
+		{
+			if (!page.ValidateValues())
+			{
+				SelectedPageViewModel = page;
+				return false;
+			}
+		}
+
+		foreach (var page in Pages)
+		{
+			page.Save(Game);
+		}
+
+		Game.DateModified = DateTime.Now;
+
+		Root.DataManager.ReloadIfNeeded();
+		DataManagerBase.MarkGamePlatformChanged(Game);
+		if (IsAddingGame || !Root.DataManager.Games.ContainsKey(Game.Id))
+		{
+			Root.DataManager.Games.TryAdd(Game.Id, Game);
+		}
+
+		Root.DataManager.Save();
+		return true;
+	}
+
+	/// <summary>The OK button: saves and closes the dialog with true.</summary>
+	public void Ok()
+	{
+		using (new WaitCursor())
+		{
+			if (!SaveGame())
+			{
+				return;
+			}
+		}
+
+		App.MainViewModel?.SideBarViewModel?.Repopulate(true);
+		Close(true);
+	}
+
+	/// <summary>The Cancel button: closes the dialog with false, nothing saved.</summary>
+	public void Cancel()
+	{
+		Close(false);
+	}
+
+	public override void AttachView(object view, object context = null)
+	{
+		base.AttachView(view, context);
+		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
+	}
+
+	private void Close(bool result)
+	{
+		if (Window == null)
+		{
+			return;
+		}
+
+		try
+		{
+			Window.DialogResult = result;
+		}
+		catch (InvalidOperationException)
+		{
+			Window.Close();
+		}
+	}
+
+	private UIElement GetPageView(AddEditGamePageViewModelBase page)
+	{
+		if (!_pageViews.TryGetValue(page, out var view))
+		{
+			view = ViewLocator.LocateForModel(page, null, null);
+			if (view is System.Windows.Controls.ContentControl)
+			{
+				ViewModelBinder.Bind(page, view, null);
+			}
+
+			_pageViews[page] = view;
+		}
+
+		return view;
+	}
+}
