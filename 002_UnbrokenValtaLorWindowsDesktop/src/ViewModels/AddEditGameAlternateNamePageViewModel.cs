@@ -93,7 +93,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             this.m_Root = rootModel;
             HashSet<String> regions = new HashSet<string>();
-            foreach (var game in this.Root.DataManager.Games.Values)
+            foreach (var game in Root.DataManager.Games.Values)
             {
                 if (!String.IsNullOrWhiteSpace(game.Region))
                 {

@@ -105,7 +105,7 @@ public class AddEditGameMetadataPageViewModel : AddEditGamePageViewModelBase
 		if (string.IsNullOrWhiteSpace(Platform))
 		{
 			_rootModel.SelectedPageViewModel = this;
-			MessageBoxManager.ShowError(_rootModel.Window ?? App.MainView, Strings.ErrorPleaseSpecifyPlatform);
+			MessageBoxManager.ShowError(_rootModel.Window ?? System.Windows.Application.Current?.MainWindow, Strings.ErrorPleaseSpecifyPlatform);
 			return false;
 		}
 

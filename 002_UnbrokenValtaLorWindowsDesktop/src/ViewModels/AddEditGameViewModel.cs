@@ -12,7 +12,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// The add/edit game dialog: shows its pages one at a time (chosen in a list), and on Save checks every page,
 /// lets every page write its fields into the game, adds a new game to the library and saves the library.
 /// </summary>
-public class AddEditGameViewModel : ViewModelBase
+public partial class AddEditGameViewModel : ViewModelBase
 {
 	private readonly System.Collections.Generic.Dictionary<AddEditGamePageViewModelBase, UIElement> _pageViews = new();
 	private AddEditGamePageViewModelBase _selectedPageViewModel;
@@ -33,19 +33,12 @@ public class AddEditGameViewModel : ViewModelBase
 		Pages = new BindableCollection<AddEditGamePageViewModelBase>
 		{
 			new AddEditGameMetadataPageViewModel(),
-			new AddEditGameLaunchingPageViewModel(),
-			new AddEditGameRootFolderPageViewModel(),
-			new AddEditGameEmulationPageViewModel(),
-			new AddEditGameDosBoxPageViewModel(),
 			new AddEditGameScummVmPageViewModel(),
-			new AddEditGameAdditionalAppsPageViewModel(),
 			new AddEditGameAlternateNamePageViewModel(),
 			new AddEditGameCustomFieldsPageViewModel(),
-			new AddEditGameMediaPageViewModel(),
-			new AddEditGameControllerSupportPageViewModel(),
-			new AddEditGameModelSettingsPageViewModel(),
-			new AddEditGameStartupPausePageViewModel(),
 		};
+		AddMainWindowPages();
+		AddWaitingPages();
 
 		foreach (var page in Pages)
 		{
@@ -144,7 +137,7 @@ public class AddEditGameViewModel : ViewModelBase
 			}
 		}
 
-		App.MainViewModel?.SideBarViewModel?.Repopulate(true);
+		OnGameSaved();
 		Close(true);
 	}
 
@@ -192,4 +185,13 @@ public class AddEditGameViewModel : ViewModelBase
 
 		return view;
 	}
+
+	// The pages whose files wait for other parts of the program (media, controllers, 3D model settings, startup/pause screens): AddEditGameViewModel.WaitingPages.cs.
+	partial void AddWaitingPages();
+
+	// The pages that use the main window (launching, root folder, emulation, DOSBox, additional applications): AddEditGameViewModel.MainWindow.cs.
+	partial void AddMainWindowPages();
+
+	// Shows the saved game in the main window: AddEditGameViewModel.MainWindow.cs.
+	partial void OnGameSaved();
 }
