@@ -143,6 +143,7 @@ namespace Unbroken.ValtaLor.Windows.Data
         public bool ImportDefaultSteamTrailerVideo { get; set; }
         public int KeyboardGamePause { get; set; }
         public int KeyboardScreenshot { get; set; }
+        public string Language { get; set; }
         public DateTime? LastCloudSync { get; set; }
         public DateTime? LastMetadataUpdate { get; set; }
         public string LastMetadataVersion { get; set; }
