@@ -5,7 +5,6 @@ using Caliburn.Micro;
 using CefSharp;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.Data.Settings;
 using Unbroken.ValtaLor.Windows.Desktop.Commands;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Integrations.Amazon;

@@ -3,7 +3,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     using CefSharp;
     using Unbroken.ValtaLor.Properties;
     using Unbroken.ValtaLor.Windows.Data;
-    using Unbroken.ValtaLor.Windows.Root;
 
     public class OptionsEpicGamesPageViewModel : OptionsPageViewModelBase
     {

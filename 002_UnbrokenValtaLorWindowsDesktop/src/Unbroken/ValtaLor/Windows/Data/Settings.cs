@@ -85,7 +85,7 @@ namespace Unbroken.ValtaLor.Windows.Data
         public Color DialogAccentColor { get; set; } = Color.FromArgb(255, 0, 120, 215);
         public Color DialogBackgroundColor { get; set; } = Color.FromArgb(255, 32, 32, 32);
         public Color DialogBorderColor { get; set; } = Color.FromArgb(255, 80, 80, 80);
-        public double DialogContrastMultiplier { get; set; } = 1.0;
+        public float DialogContrastMultiplier { get; set; } = 1.0f;
         public Color DialogForegroundColor { get; set; } = Color.White;
         public Color DialogHighlightColor { get; set; } = Color.FromArgb(255, 0, 90, 160);
         public bool DisableCheevoWarnings { get; set; }
