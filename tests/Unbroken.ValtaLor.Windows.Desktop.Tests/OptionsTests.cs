@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Linq;
+using Unbroken.ValtaLor.Windows.Data;
+using Xunit;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.Tests
+{
+    // The options pages themselves are WPF view models (not loadable under Mono); these test the rules they show.
+    public class OptionsTests : IDisposable
+    {
+        private readonly string m_Root = Path.Combine(Path.GetTempPath(), "vl-tests-" + Guid.NewGuid().ToString("N"));
+
+        public OptionsTests()
+        {
+            NamingHelper.RootFolder = m_Root;
+            Root.DataManager = new DataManager(m_Root);
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(m_Root))
+            {
+                Directory.Delete(m_Root, true);
+            }
+        }
+
+        [Fact]
+        public void SavedLanguageWithoutTextsFallsBackToEnglish()
+        {
+            Root.DataManager.Settings.Language = "xx-YY";
+            Assert.Null(Culture.FindAvailableCultureCode("xx-YY"));
+            Assert.Equal("en", Culture.FindAvailableCultureCode("en-GB"));
+
+            Root.DataManager.Settings.Language = "en";
+            Assert.Equal("en", Culture.GetActiveAvailableCultureCode());
+        }
+
+        [Fact]
+        public void RegionListAddsTheLibrarysOwnRegionsOnceAfterTheUsualOnes()
+        {
+            Root.DataManager.Games.TryAdd("1", new Game { Title = "A", Platform = "NES", Region = "Oceania" });
+            Root.DataManager.Games.TryAdd("2", new Game { Title = "B", Platform = "NES", Region = "japan" });
+
+            var regions = Regions.GetList();
+
+            Assert.Equal("Oceania", regions.Last());
+            Assert.Single(regions, r => r.Equals("Japan", StringComparison.OrdinalIgnoreCase));
+        }
+    }
+}
