@@ -7,15 +7,16 @@ using Unbroken.ValtaLor;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.Records;
 
-namespace ValtaLor.Attributes
+namespace Unbroken.ValtaLor.Windows.ImagePacks
 {
-    static class ClientSetterAttribute
+    static class ImagePackHelp
     {
-        internal static bool ConcatInvalidTask(
+        internal static bool CreateFile(
             string saveFolder,
             string fileName,
-            IList<PrototypeMethod> images,
+            IList<ImagePackItem> images,
             out string error,
             Action<string, int, int> progress = null )
         {
@@ -98,7 +99,7 @@ namespace ValtaLor.Attributes
             }
         }
 
-        internal static IList<InfoInfoMapper> ListInvalidTask(
+        internal static IList<ImagePackRecord> ListInvalidTask(
             string sourceFolder,
             string targetFolder,
             string platform,
@@ -119,7 +120,7 @@ namespace ValtaLor.Attributes
                             Root.DataManager.Games.Values
                                 .Where(context.IsOnPlatform));
 
-                    if (context.remainingGames.Any() == false) return new List<InfoInfoMapper>();
+                    if (context.remainingGames.Any() == false) return new List<ImagePackRecord>();
 
                     context.remainingFiles = new HashSet<string>();
 
@@ -132,7 +133,7 @@ namespace ValtaLor.Attributes
                     var games = new List<GameBase>();
                     var files = new List<string>();
 
-                    var results = new List<InfoInfoMapper>();
+                    var results = new List<ImagePackRecord>();
 
                     foreach (var game in context.remainingGames)
                     {
@@ -162,7 +163,7 @@ namespace ValtaLor.Attributes
                                 {
                                     games.Add(game);
                                     files.Add(f);
-                                    results.Add(new InfoInfoMapper(
+                                    results.Add(new ImagePackRecord(
                                         g,
                                         f,
                                         null,
@@ -177,7 +178,7 @@ namespace ValtaLor.Attributes
                                 {
                                     games.Add(game);
                                     files.Add(f);
-                                    results.Add(new InfoInfoMapper(
+                                    results.Add(new ImagePackRecord(
                                         g,
                                         f,
                                         null,
@@ -227,7 +228,7 @@ namespace ValtaLor.Attributes
                             {
                                 games.Add(game);
                                 files.Add(f);
-                                results.Add(new InfoInfoMapper(
+                                results.Add(new ImagePackRecord(
                                     g,
                                     f,
                                     null,
@@ -286,7 +287,7 @@ namespace ValtaLor.Attributes
                             {
                                 games.Add(game);
                                 files.Add(f);
-                                results.Add(new InfoInfoMapper(
+                                results.Add(new ImagePackRecord(
                                     g,
                                     f,
                                     null,
@@ -344,7 +345,7 @@ namespace ValtaLor.Attributes
                                 {
                                     games.Add(game);
                                     files.Add(f);
-                                    results.Add(new InfoInfoMapper(
+                                    results.Add(new ImagePackRecord(
                                         g,
                                         f,
                                         null,
@@ -407,7 +408,7 @@ namespace ValtaLor.Attributes
                                 {
                                     games.Add(game);
                                     files.Add(f);
-                                    results.Add(new InfoInfoMapper(
+                                    results.Add(new ImagePackRecord(
                                         g,
                                         f,
                                         null,
@@ -460,7 +461,7 @@ namespace ValtaLor.Attributes
                             {
                                 games.Add(game);
                                 files.Add(f);
-                                results.Add(new InfoInfoMapper(
+                                results.Add(new ImagePackRecord(
                                     g,
                                     f,
                                     null,
@@ -524,7 +525,7 @@ namespace ValtaLor.Attributes
                         {
                             games.Add(game);
                             files.Add(bestFit);
-                            results.Add(new InfoInfoMapper(
+                            results.Add(new ImagePackRecord(
                                 g,
                                 bestFit,
                                 null,
@@ -539,12 +540,12 @@ namespace ValtaLor.Attributes
                     
                     foreach (var g in context.remainingGames)
                     {
-                        results.Add(new InfoInfoMapper(g, null, null, null));
+                        results.Add(new ImagePackRecord(g, null, null, null));
                     }
 
                     foreach (var f in context.remainingFiles)
                     {
-                        results.Add(new InfoInfoMapper(null, f, null, f.Replace(sourceFolder, targetFolder)));
+                        results.Add(new ImagePackRecord(null, f, null, f.Replace(sourceFolder, targetFolder)));
                     }
 
                     return results;
@@ -552,10 +553,11 @@ namespace ValtaLor.Attributes
             }
 
 
-            return new List<InfoInfoMapper>();
+            return new List<ImagePackRecord>();
         }
+    }
 
-        public readonly struct PrototypeMethod
+        public readonly struct ImagePackItem
         {
             private readonly string filePath;
 
@@ -589,14 +591,18 @@ namespace ValtaLor.Attributes
             {
                 return tag;
             }
-            public PrototypeMethod(string gameTitle, string filePath, string tag)
+            public ImagePackItem(string gameTitle, string filePath, string tag)
             {
                 this.filePath = filePath;
                 this.gameTitle = gameTitle;
                 this.tag = tag;
             }
         }
-        public readonly struct InfoInfoMapper
+}
+
+namespace Unbroken.Records
+{
+        public readonly struct ImagePackRecord
         {
             private readonly string filePath;
 
@@ -631,15 +637,23 @@ namespace ValtaLor.Attributes
                 return targetPath;
             }
 
-            public InfoInfoMapper(GameBase game, string filePath, string region, string targetPath)
+            public ImagePackRecord(GameBase game, string filePath, string region, string targetPath)
             {
                 this.filePath = filePath;
                 this.game = game;
                 this.region = region;
                 this.targetPath = targetPath;
             }
+
+            public static IList<ImagePackRecord> CreateIndex(string sourceFolder, string targetFolder, string platform, string imageType)
+            {
+                return Unbroken.ValtaLor.Windows.ImagePacks.ImagePackHelp.ListInvalidTask(sourceFolder, targetFolder, platform, imageType);
+            }
         }
-    }
+}
+
+namespace Unbroken.ValtaLor.Windows.ImagePacks
+{
 
     class ImageMatchContext
     {
