@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Linq;
+using Unbroken.Records;
+using Unbroken.ValtaLor.Windows;
+using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.ImagePacks;
+using Xunit;
+
+public class ImagePackTests
+{
+    [Fact]
+    public void AnExportedImagePackIsMatchedBackToItsGames()
+    {
+        var work = Path.Combine(Path.GetTempPath(), "imagepack-test-" + Guid.NewGuid().ToString("N"));
+        var platform = "Image Pack Test " + Guid.NewGuid().ToString("N");
+        Directory.CreateDirectory(work);
+        try
+        {
+            var byId = new Game { Title = "Some: Game", Platform = platform, ValtaLorDbId = 4242 };
+            var byTitle = new Game { Title = "Other Game", Platform = platform, ApplicationPath = "roms/og-rom.zip" };
+            Root.DataManager.Games.TryAdd(byId.Id, byId);
+            Root.DataManager.Games.TryAdd(byTitle.Id, byTitle);
+            var png = Path.Combine(work, "box.png");
+            File.WriteAllBytes(png, new byte[] { 137, 80, 78, 71 });
+
+            Assert.True(ImagePackHelp.CreateFile(work, "pack.zip",
+                new[] { new ImagePackItem(byId.Title, png, "4242"), new ImagePackItem(byTitle.Title, png, null) }, out var error));
+            Assert.Null(error);
+            var unpacked = Path.Combine(work, "unpacked");
+            Assert.True(SevenZip.Extract(Path.Combine(work, "pack.zip"), unpacked));
+
+            var records = ImagePackRecord.CreateIndex(unpacked, Path.Combine(work, "target"), platform, "Box - Front");
+            Assert.Equal(2, records.Count);
+            Assert.EndsWith("[4242].png", records.Single(r => r.Game == byId).FilePath);
+            Assert.Equal(Path.Combine(work, "target", "Other Game.png"), records.Single(r => r.Game == byTitle).ComputeInvalidMethod());
+        }
+        finally
+        {
+            Directory.Delete(work, true);
+        }
+    }
+}
