@@ -26,7 +26,7 @@ namespace Unbroken.ValtaLor.Search
         /// <summary>The folder of the database files.</summary>
         internal static string MetadataFolder
         {
-            get => _metadataFolder ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Metadata");
+            get => _metadataFolder ?? Path.Combine(NamingHelper.RootFolder, "Metadata");
             set
             {
                 _metadataFolder = value;
