@@ -2,101 +2,101 @@ namespace Unbroken.ValtaLor.Search
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Text.RegularExpressions;
     using Unbroken.ValtaLor.Data;
+    using Unbroken.ValtaLor.Properties;
 
     /// <summary>
-    /// A ROM file of a game with the region and version read from its name, and the rules that choose the best of
-    /// several files of one game (the preferred regions first, then good dumps, then the latest revision).
+    /// One rom file of a set of versions of a game (regions, revisions, discs), and the rules that order such a set so
+    /// that the version of the user's preferred region comes first.
     /// </summary>
     public class RomFile
     {
-        private static readonly Regex Tags = new Regex(@"[\(\[][^\)\]]*[\)\]]", RegexOptions.Compiled);
-
         public RomFile(string name, string fileName, string platform, GameBase game)
         {
-            Name = name;
-            FileName = fileName;
-            Platform = platform;
-            Game = game;
-            Region = NamingHelper.GetRegionFromFileName(fileName);
+            this.Name = name;
+            this.FileName = fileName;
+            this.Platform = platform;
+            this.Game = game;
+            this.Region = NamingHelper.GetRegionFromFileName(fileName);
         }
 
-        public string Name { get; set; }
+        /// <summary>The file name without extension.</summary>
+        public string Name { get; }
 
-        public string FileName { get; set; }
+        /// <summary>The file's path.</summary>
+        public string FileName { get; }
 
-        public string Platform { get; set; }
+        public string Platform { get; }
 
-        public GameBase Game { get; set; }
+        public GameBase Game { get; }
 
-        public string Region { get; set; }
+        public string Region { get; }
 
-        /// <summary>The name of the additional application that launches this file: its region and version, or its file name.</summary>
+        /// <summary>The name of the additional application that starts this version: "Play (USA) (Rev 1) Version".</summary>
         public string GetAdditionalAppName(bool useFolderNames)
         {
-            var version = GetRomVersion(FileName, useFolderNames);
-            var parts = new[] { Region, version }.Where(p => !string.IsNullOrWhiteSpace(p)).ToList();
-            return parts.Count > 0 ? "Play " + string.Join(" ", parts) + " Version" : "Play " + Path.GetFileNameWithoutExtension(FileName ?? string.Empty);
+            var version = GetRomVersion(this.FileName, useFolderNames);
+            return string.Format(CultureInfo.CurrentCulture, Strings.LabelPlayVersion, string.IsNullOrWhiteSpace(version) ? this.Name : version);
         }
 
-        /// <summary>The tags of the file (or folder) name that are not its region, e.g. "(Rev 1) [!]"; null when none.</summary>
+        /// <summary>
+        /// The version text of a rom: the tags in () and [] of its file name (of its folder's name when the games are
+        /// named after their folders), e.g. "(USA) (Rev 1)"; empty when it has none.
+        /// </summary>
         public static string GetRomVersion(string fileName, bool useFolderNames)
         {
             if (string.IsNullOrWhiteSpace(fileName))
-                return null;
+                return string.Empty;
 
-            var name = useFolderNames ? Path.GetFileName(Path.GetDirectoryName(fileName) ?? string.Empty) : Path.GetFileNameWithoutExtension(fileName);
-            var tags = Tags.Matches(name ?? string.Empty).Cast<Match>().Select(m => m.Value)
-                .Where(t => NamingHelper.GetRegionFromFileName(t) == null)
-                .ToList();
-            return tags.Count == 0 ? null : string.Join(" ", tags);
+            var name = fileName.TrimEnd('\\', '/');
+            if (useFolderNames)
+                name = Path.GetDirectoryName(name) ?? name;
+            name = name.Substring(name.LastIndexOfAny(new[] { '\\', '/' }) + 1);
+            if (!useFolderNames)
+                name = Path.GetFileNameWithoutExtension(name);
+
+            return string.Join(" ", Regex.Matches(name, @"[\(\[][^\)\]]*[\)\]]").Cast<Match>().Select(m => m.Value));
         }
 
-        /// <summary>The files best first: region by the order of the preferred regions, then verified and unaltered dumps, then the latest revision.</summary>
-        public static List<RomFile> PrioritizeFiles(List<RomFile> files, IList<string> regions) =>
-            (files ?? new List<RomFile>())
-            .OrderBy(f => RegionRank(f.Region, regions))
-            .ThenBy(f => DumpRank(f.FileName))
-            .ThenByDescending(f => RevisionOf(f.FileName))
-            .ThenBy(f => f.FileName, StringComparer.OrdinalIgnoreCase)
-            .ToList();
+        /// <summary>The files ordered best first: preferred region (in the order of <paramref name="regions"/>), then no bad dumps, fewest extra tags, name.</summary>
+        public static List<RomFile> PrioritizeFiles(List<RomFile> files, IList<string> regions)
+        {
+            return files
+                .OrderBy(f => RegionRank(f.Region, regions))
+                .ThenBy(f => IsBadDump(f.FileName) ? 1 : 0)
+                .ThenBy(f => GetRomVersion(f.FileName, false).Length)
+                .ThenBy(f => f.FileName, StringComparer.OrdinalIgnoreCase)
+                .ToList();
+        }
 
-        /// <summary>The MAME sets best first: region by the preferred regions, then parent sets before clones, then working ones.</summary>
-        public static List<MameFileResult> PrioritizeMameFiles(List<MameFileResult> files, IList<string> regions) =>
-            (files ?? new List<MameFileResult>())
-            .OrderBy(f => RegionRank(f.Region, regions))
-            .ThenBy(f => string.IsNullOrEmpty(f.CloneOf) ? 0 : 1)
-            .ThenBy(f => string.Equals(f.Status, "good", StringComparison.OrdinalIgnoreCase) ? 0 : 1)
-            .ThenBy(f => f.FilePath, StringComparer.OrdinalIgnoreCase)
-            .ToList();
+        /// <summary>The MAME files ordered best first: parents before clones, then preferred region, then name.</summary>
+        public static List<MameFileResult> PrioritizeMameFiles(List<MameFileResult> files, IList<string> regions)
+        {
+            return files
+                .Where(f => f != null)
+                .OrderBy(f => string.IsNullOrEmpty(f.CloneOf) ? 0 : 1)
+                .ThenBy(f => RegionRank(f.Region, regions))
+                .ThenBy(f => f.FilePath, StringComparer.OrdinalIgnoreCase)
+                .ToList();
+        }
 
         private static int RegionRank(string region, IList<string> regions)
         {
-            var index = regions?.IndexOf(regions.FirstOrDefault(r => string.Equals(r, region, StringComparison.OrdinalIgnoreCase))) ?? -1;
-            if (index >= 0)
-                return index;
-            return string.IsNullOrEmpty(region) ? int.MaxValue : int.MaxValue - 1;
+            if (regions == null || string.IsNullOrEmpty(region))
+                return int.MaxValue;
+            for (var i = 0; i < regions.Count; i++)
+            {
+                if (string.Equals(regions[i], region, StringComparison.OrdinalIgnoreCase))
+                    return i;
+            }
+            return int.MaxValue - 1;
         }
 
-        private static int DumpRank(string fileName)
-        {
-            var name = Path.GetFileName(fileName ?? string.Empty);
-            if (name.Contains("[!]"))
-                return 0;
-            if (Regex.IsMatch(name, @"\[(b|h|o|t|f|a|p)\d*[^\]]*\]") || Regex.IsMatch(name, @"\((Beta|Proto|Demo|Sample|Hack)[^\)]*\)", RegexOptions.IgnoreCase))
-                return 2;
-            return 1;
-        }
-
-        private static int RevisionOf(string fileName)
-        {
-            var match = Regex.Match(Path.GetFileName(fileName ?? string.Empty), @"\((?:Rev|v)\s*([0-9]+|[A-Z])", RegexOptions.IgnoreCase);
-            if (!match.Success)
-                return 0;
-            return int.TryParse(match.Groups[1].Value, out var number) ? number : char.ToUpperInvariant(match.Groups[1].Value[0]) - 'A' + 1;
-        }
+        private static bool IsBadDump(string fileName) =>
+            fileName != null && Regex.IsMatch(Path.GetFileName(fileName), @"\[(b|h|o|t|f)[0-9]*\]");
     }
 }
