@@ -1,0 +1,80 @@
+namespace Unbroken.ValtaLor.Windows.Processes
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using Unbroken.ValtaLor.Search;
+    using Unbroken.ValtaLor.Windows.Data;
+
+    /// <summary>
+    /// Finding the files in a platform's games folder that the library does not have yet, and choosing the best file
+    /// of several versions of a game.
+    /// </summary>
+    public static class WinScanning
+    {
+        private static readonly object Sync = new object();
+        private static HashSet<string> filePathCache = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Whether the paths of the library's files are cached; set to false to read them again.</summary>
+        public static bool FilePathCachePopulated { get; set; }
+
+        /// <summary>The best file to launch of several files of one game (preferred region first, then good dumps).</summary>
+        public static string GetBestRomFileToUse(string platform, List<string> files)
+        {
+            if (files == null || files.Count == 0)
+                return null;
+
+            var romFiles = files.Select(f => new RomFile(Path.GetFileNameWithoutExtension(f), f, platform, null)).ToList();
+            return RomFile.PrioritizeFiles(romFiles, Root.DataManager.Settings.Regions).First().FileName;
+        }
+
+        /// <summary>
+        /// The files in the platform's games folder (and its subfolders) that no game or additional application of the
+        /// library launches, leaving out manuals and the paths in <paramref name="items"/>.
+        /// </summary>
+        public static List<string> ScanForNewRoms(Platform platform, List<string> items)
+        {
+            var found = new List<string>();
+            var folder = platform?.GetGamesFolderPath(true);
+            if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
+                return found;
+
+            HashSet<string> known;
+            lock (Sync)
+            {
+                if (!FilePathCachePopulated)
+                {
+                    filePathCache = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                    foreach (var game in Root.DataManager.Games.Values)
+                    {
+                        foreach (var path in new[] { game.ApplicationPath }.Concat(game.AdditionalApplications.Select(a => a.ApplicationPath)))
+                        {
+                            if (!string.IsNullOrWhiteSpace(path) && !path.Contains("://"))
+                                filePathCache.Add(FileHelper.GetFullPath(path));
+                        }
+                    }
+
+                    FilePathCachePopulated = true;
+                }
+
+                known = new HashSet<string>(filePathCache, StringComparer.OrdinalIgnoreCase);
+            }
+
+            foreach (var item in items ?? new List<string>())
+            {
+                if (!string.IsNullOrWhiteSpace(item))
+                    known.Add(FileHelper.GetFullPath(item));
+            }
+
+            foreach (var file in Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
+            {
+                var full = Path.GetFullPath(file);
+                if (!known.Contains(full) && !FileHelper.IsManualFile(full) && !NamingHelper.IsImage(full))
+                    found.Add(full);
+            }
+
+            return found;
+        }
+    }
+}
