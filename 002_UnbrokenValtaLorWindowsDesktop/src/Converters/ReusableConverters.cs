@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Windows.Data;
-using Unbroken.ValtaLor.Windows.Desktop.App;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.Converters
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.RetroAchievements;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.FormsControls
 {

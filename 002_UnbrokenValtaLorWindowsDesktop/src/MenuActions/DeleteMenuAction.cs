@@ -10,7 +10,6 @@ using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-using Unbroken.ValtaLor.Windows.Services;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {

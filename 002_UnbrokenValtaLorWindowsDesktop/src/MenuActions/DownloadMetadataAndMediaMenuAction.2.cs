@@ -9,8 +9,6 @@ using Unbroken.ValtaLor.Search.EmuMovies;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Integrations.Amazon.Models;
 using Unbroken.ValtaLor.Windows.Integrations.Ea.Models;
-using Unbroken.ValtaLor.Windows.Integrations.Gog.Gog;
-using Unbroken.ValtaLor.Windows.Integrations.Steam;
 using Unbroken.ValtaLor.Windows.Processes;
 using Unbroken.ValtaLor.Windows.Search;
 using Strings = Unbroken.ValtaLor.Properties.Strings;

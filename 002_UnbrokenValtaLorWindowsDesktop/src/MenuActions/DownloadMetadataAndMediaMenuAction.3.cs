@@ -16,7 +16,6 @@ using Unbroken.ValtaLor.Windows.Integrations.EpicGames;
 using Unbroken.ValtaLor.Windows.Integrations.EpicGames.Models;
 using Unbroken.ValtaLor.Windows.Integrations.Gog;
 using Unbroken.ValtaLor.Windows.Integrations.Gog.Models;
-using Unbroken.ValtaLor.Windows.Integrations.Steam;
 using Unbroken.ValtaLor.Windows.Integrations.Uplay;
 using Unbroken.ValtaLor.Windows.Integrations.Uplay.Models;
 using Unbroken.ValtaLor.Windows.Processes;

@@ -11,7 +11,6 @@ using Unbroken.ValtaLor.Windows.Desktop.Forms;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Integrations.EpicGames;
 using Unbroken.ValtaLor.Windows.Processes;
-using Unbroken.Wrappers;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {

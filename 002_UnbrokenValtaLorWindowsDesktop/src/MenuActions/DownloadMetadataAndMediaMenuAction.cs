@@ -12,18 +12,10 @@ using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Integrations.EpicGames;
 using Unbroken.ValtaLor.Windows.Integrations.Ea.Models;
 using static Unbroken.ValtaLor.Windows.Integrations.Gog.Gog;
-using Unbroken.ValtaLor.Windows.Desktop.ViewModels.Updater;
 using Unbroken.ValtaLor.Windows.Integrations.Amazon;
 using Unbroken.ValtaLor.Windows.Integrations.Ea;
-using Unbroken.ValtaLor.Windows.Utils;
 using Unbroken.ValtaLor.Windows;
-using Unbroken.ValtaLor.Genres;
-using Unbroken.ValtaLor.Windows.Platforms;
-using Unbroken.ValtaLor.Real;
 using Unbroken.ValtaLor.Windows.Integrations.Gog;
-using Unbroken.ValtaLor.Windows.Apps;
-using Unbroken.ValtaLor.Windows.Updater;
-using Unbroken.ValtaLor.Desktop.ViewModels;
 using Unbroken.ValtaLor.Properties;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions

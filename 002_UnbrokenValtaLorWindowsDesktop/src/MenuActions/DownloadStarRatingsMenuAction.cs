@@ -15,15 +15,12 @@ using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Search;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
-using Unbroken.ValtaLor.Windows.
-                Desktop.Theming;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Processes;
 using Unbroken.ValtaLor.Windows.Search;
 using Unbroken.ValtaLor.Windows.Server;
-using Unbroken.ValtaLor.Windows.Win32;
 using MessageBox = System.Windows.MessageBox;
 using Application = System.Windows.Application;
 using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;

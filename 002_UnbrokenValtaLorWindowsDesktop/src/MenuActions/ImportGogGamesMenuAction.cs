@@ -12,7 +12,6 @@ using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
 using Unbroken.ValtaLor.Windows.Processes;
 using Unbroken.ValtaLor.Windows.Search;
-using Unbroken.ValtaLor.Windows.Desktop.Utilities;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Desktop.Views;
 

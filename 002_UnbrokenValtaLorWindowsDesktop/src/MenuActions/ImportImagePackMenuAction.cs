@@ -8,7 +8,6 @@ using Caliburn.Micro;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
 using Unbroken.ValtaLor.Windows.Processes;
-using Unbroken.ValtaLor.Windows.Desktop.Utilities;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Desktop.Views;
 

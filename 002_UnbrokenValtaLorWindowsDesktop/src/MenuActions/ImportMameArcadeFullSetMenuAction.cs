@@ -9,18 +9,15 @@ using Unbroken.ValtaLor.Plugins.Data;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.Desktop.Utils.Helpers;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Integrations.Amazon.Models;
 using Unbroken.ValtaLor.Windows.Integrations.Ea.Models;
 using Unbroken.ValtaLor.Windows.Integrations.EpicGames.Models;
 using Unbroken.ValtaLor.Windows.Processes;
 using Unbroken.ValtaLor.Windows.Search;
-using Unbroken.ValtaLor.Windows.Theming;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Search;
 using Unbroken.ValtaLor.Search.EmuMovies;
-using Unbroken.ValtaLor.Utils;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 

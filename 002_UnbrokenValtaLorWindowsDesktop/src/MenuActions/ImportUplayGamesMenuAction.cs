@@ -16,8 +16,6 @@ using Unbroken.ValtaLor.Search;
 using Unbroken.ValtaLor.Search.EmuMovies;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
-using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Forms;
-using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Interfaces;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Processes;

@@ -1,7 +1,6 @@
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
-using Unbroken.ValtaLor.Windows.Desktop.Helpers;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions

@@ -1,6 +1,5 @@
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-using Unbroken.ValtaLor.Windows.Desktop.Helpers;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions

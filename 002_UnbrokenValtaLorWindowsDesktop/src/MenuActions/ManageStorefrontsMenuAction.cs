@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-using Unbroken.ValtaLor.Windows.Desktop.Helpers;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.Serialization.ValtaLor;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 

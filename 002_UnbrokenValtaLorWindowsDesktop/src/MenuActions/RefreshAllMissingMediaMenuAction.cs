@@ -3,9 +3,7 @@ using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-using Unbroken.ValtaLor.Windows.Net.Http;
 using Unbroken.ValtaLor.Windows.Processes;
-using Unbroken.ValtaLor.Windows.Services;
 using Unbroken.ValtaLor.Properties;
 
 

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Unbroken.ValtaLor.Data.Migrations;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Processes;
-using Unbroken.ValtaLor.Windows.Services;
 using Unbroken.ValtaLor.Properties;
 
 

@@ -7,7 +7,6 @@ using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using System.Globalization;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Processes;
-using Unbroken.ValtaLor.Windows.Services;
 using Unbroken.ValtaLor.Properties;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.Desktop.Dialogs;
 using Unbroken.ValtaLor.Windows.Processes;
 using Unbroken.ValtaLor;
 using Unbroken.ValtaLor.Plugins.Data;

@@ -2,13 +2,7 @@ using System.Collections.Concurrent;
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.UserControls;
 using Unbroken.ValtaLor.Search;
-using Unbroken.ValtaLor.Windows.Downloader;
-using Unbroken.ValtaLor.Windows.Downloader.MetadataImportSourceSelectors.Settings;
-using Unbroken.ValtaLor.Windows.MessageBoxes;
-using Unbroken.ValtaLor.Windows.ViewModels;
-using Unbroken.ValtaLor.Windows.ViewModels.Settings;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {

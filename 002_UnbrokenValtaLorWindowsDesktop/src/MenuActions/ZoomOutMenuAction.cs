@@ -1,11 +1,6 @@
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.UserControls;
 using Unbroken.ValtaLor.Search;
-using Unbroken.ValtaLor.Windows.Downloader;
-using Unbroken.ValtaLor.Windows.MessageBoxes;
-using Unbroken.ValtaLor.Windows.ViewModels;
-using Unbroken.ValtaLor.Windows.ViewModels.Settings;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {

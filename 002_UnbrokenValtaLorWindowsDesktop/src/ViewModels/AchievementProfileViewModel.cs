@@ -8,9 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using Unbroken.ValtaLor.Plugins.RetroAchievements;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
-using Unbroken.ValtaLor.Windows.RetroAchievements;
 using Strings = Unbroken.ValtaLor.Properties.Strings;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using Unbroken.ValtaLor.Plugins.RetroAchievements;
 using Caliburn.Micro;
 using System.Globalization;
 using Unbroken.ValtaLor.Properties;

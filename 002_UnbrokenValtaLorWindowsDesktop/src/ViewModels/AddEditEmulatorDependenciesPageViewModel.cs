@@ -7,7 +7,6 @@ using Caliburn.Micro;
 using PlatformModel = Unbroken.ValtaLor.Windows.Desktop.ViewModels.AddEditEmulatorPlatformsPageViewModel.PlatformRecord;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.Elevation;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Caliburn.Micro;
-using Unbroken.ValtaLor.Windows.Controls.CoverFlow;
 using Unbroken.ValtaLor.Windows.Desktop.Commands;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Properties;

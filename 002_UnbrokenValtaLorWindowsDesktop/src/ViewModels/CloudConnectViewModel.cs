@@ -10,28 +10,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     using Unbroken.ValtaLor;
     using Unbroken.ValtaLor.Cloud;
     using Unbroken.ValtaLor.Data;
-    using Unbroken.ValtaLor.Desktop;
-    using Unbroken.ValtaLor.Emulation;
-    using Unbroken.ValtaLor.EventManagers;
     using Unbroken.ValtaLor.Logging;
-    using Unbroken.ValtaLor.MAME;
-    using Unbroken.ValtaLor.Metadata;
-    using Unbroken.ValtaLor.Metadata.Files;
-    using Unbroken.ValtaLor.Playlists;
-    using Unbroken.ValtaLor.Playlists.Importing;
     using Unbroken.ValtaLor.Plugins;
-    using Unbroken.ValtaLor.Plugins.Files;
-    using Unbroken.ValtaLor.Plugins.VSPX;
-    using Unbroken.ValtaLor.Plugins.VSPX.Metadata;
     using Unbroken.ValtaLor.Properties;
-    using Unbroken.ValtaLor.Retroplay;
     using Unbroken.ValtaLor.Windows;
-    using Unbroken.ValtaLor.Windows.Behaviors;
     using Unbroken.ValtaLor.Windows.Data;
     using Unbroken.ValtaLor.Windows.Desktop;
     using Unbroken.ValtaLor.Windows.Desktop.Commands;
     using Unbroken.ValtaLor.Windows.Desktop.DialogTheming;
-    using Unbroken.ValtaLor.Windows.Retroplay;
 
     public class CloudConnectViewModel : ViewModelBase
     {

@@ -11,31 +11,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     using Unbroken.ValtaLor;
     using Unbroken.ValtaLor.Cloud;
     using Unbroken.ValtaLor.Data;
-    using Unbroken.ValtaLor.Desktop;
-    using Unbroken.ValtaLor.Emulation;
-    using Unbroken.ValtaLor.EventManagers;
-    using Unbroken.ValtaLor.IGDB;
     using Unbroken.ValtaLor.Logging;
-    using Unbroken.ValtaLor.MAME;
-    using Unbroken.ValtaLor.Metadata;
-    using Unbroken.ValtaLor.Metadata.Files;
-    using Unbroken.ValtaLor.Playback;
-    using Unbroken.ValtaLor.Playlists;
     using Unbroken.ValtaLor.Plugins;
-    using Unbroken.ValtaLor.Plugins.Files;
-    using Unbroken.ValtaLor.Plugins.VSPX;
-    using Unbroken.ValtaLor.Plugins.VSPX.Metadata;
     using Unbroken.ValtaLor.Properties;
-    using Unbroken.ValtaLor.Reporting;
-    using Unbroken.ValtaLor.Retroplay;
-    using Unbroken.ValtaLor.Steam;
-    using Unbroken.ValtaLor.Web;
     using Unbroken.ValtaLor.Windows;
     using Unbroken.ValtaLor.Windows.Data;
     using Unbroken.ValtaLor.Windows.Desktop;
     using Unbroken.ValtaLor.Windows.Desktop.Commands;
     using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-    using Unbroken.ValtaLor.Windows.Retroplay;
 
     public class ContentBackgroundViewModel : ViewModelBase
     {

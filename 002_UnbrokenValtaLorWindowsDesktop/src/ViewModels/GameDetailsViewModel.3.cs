@@ -11,7 +11,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Unbroken.ValtaLor.Cloud;
 using Unbroken.ValtaLor.Data;
-using Unbroken.ValtaLor.Plugins.RetroAchievements;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 using Image = System.Windows.Controls.Image;
 

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using Unbroken.ValtaLor.Cloud;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.MenuActions;
 using Unbroken.ValtaLor.Windows.Monitoring.Installs;
 using Unbroken.ValtaLor.Windows.Monitoring.Uninstalls;
 

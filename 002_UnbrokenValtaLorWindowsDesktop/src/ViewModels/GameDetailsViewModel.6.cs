@@ -9,14 +9,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.DataComponents;
-using Unbroken.ValtaLor.Windows.Managers;
-using Unbroken.ValtaLor.Windows.Menus;
-using Unbroken.ValtaLor.Windows.MenuActions;
-using Unbroken.ValtaLor.Windows.Utils;
 using Path = System.IO.Path;
-using Unbroken.ValtaLor.Windows.Plugins;
-using Unbroken.ValtaLor.Windows.Scraping;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {

@@ -11,7 +11,6 @@ using Unbroken.ValtaLor.Search.EmuMovies;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.Commands;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
-using Unbroken.ValtaLor.Windows.Desktop.Services;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {

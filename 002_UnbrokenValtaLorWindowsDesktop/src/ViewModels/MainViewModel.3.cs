@@ -9,7 +9,6 @@ using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor;
 using System.Windows.Media.Animation;
 using Unbroken.ValtaLor.Windows.Transitions;
-using Unbroken.ValtaLor.Windows.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.Commands;
 using System.Collections.Generic;
 using System.Collections.Concurrent;

@@ -14,21 +14,12 @@ using System.Xml.Serialization;
 using Caliburn.Micro;
 using Clipboard = System.Windows.Clipboard;
 using Unbroken.ValtaLor.Data;
-using Unbroken.ValtaLor.Windows.Cli;
-using Unbroken.ValtaLor.Windows.Cli.Clarifai;
-using Unbroken.ValtaLor.Windows.Cli.Nlqp;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Integrations;
-using Unbroken.ValtaLor.Windows.Integrations.BigBox;
 using Unbroken.ValtaLor.Windows.Integrations.Gog;
-using Unbroken.ValtaLor.Windows.Integrations.Steam;
-using Unbroken.ValtaLor.Windows.MetaMatching;
 using Unbroken.ValtaLor.Windows.Monitoring.Installs;
 using Unbroken.ValtaLor.Windows.Monitoring.Uninstalls;
 using Unbroken.ValtaLor.Windows.Search;
-using Unbroken.ValtaLor.Windows.SettingsOptions;
-using Unbroken.ValtaLor.Windows.ViewModels;
-using Unbroken.ValtaLor.Windows.Views;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
     public sealed partial class MainViewModel : ViewModelBase, Unbroken.ValtaLor.Plugins.Data.IValtaLorMainViewModel {

@@ -9,7 +9,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 	using Unbroken.ValtaLor.Properties;
 	using Unbroken.ValtaLor.Search;
 	using Unbroken.ValtaLor.Windows.Data;
-	using Unbroken.ValtaLor.Windows.Integrations.MAME;
 
 	public class MameFullSetWizardParseViewModel : WizardPageViewModelBase
 	{

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
-using Unbroken.ValtaLor.Desktop;
 using System.Windows.Controls;
 using Unbroken.ValtaLor.Plugins;
 using Unbroken.ValtaLor.Windows.Desktop.Commands;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using ValtaLor.Helpers;
 using Microsoft.Win32;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Unbroken.ValtaLor.Properties;

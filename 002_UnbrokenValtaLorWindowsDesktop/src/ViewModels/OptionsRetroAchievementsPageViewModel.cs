@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
-using Unbroken.ValtaLor.Windows.RetroAchievements;
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Properties;
 

@@ -1,5 +1,4 @@
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.ViewModels;
 
 #nullable enable
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels

@@ -26,7 +26,6 @@ using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 using Unbroken.ValtaLor.Windows.Desktop.Notifications;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-using Unbroken.ValtaLor.Windows.View;
 using BadgeManager = Unbroken.ValtaLor.BadgeManager;
 using MessageBoxResult = Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls.MessageBoxResult;
 

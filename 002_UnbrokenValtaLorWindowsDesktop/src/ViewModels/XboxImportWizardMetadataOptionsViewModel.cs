@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using System.Windows.Controls;
 using Unbroken.ValtaLor.Properties;
-using Unbroken.ValtaLor.Windows.Controls.Wizards;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
-using Unbroken.ValtaLor.Windows.Desktop.App;
 
 namespace ValtaLor.Listeners
 {
