@@ -42,6 +42,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             UpdateButtons();
         }
 
+        /// <summary>The same with a list of pages (callers may write the list as a target-typed <c>new() { ... }</c>).</summary>
+        public WizardViewModel(string title, ImageSource icon, ResizeMode resizeMode, List<WizardPageViewModelBase> pages)
+            : this(title, icon, resizeMode, (IEnumerable<WizardPageViewModelBase>)pages)
+        {
+        }
+
         public string Title { get; }
 
         public ImageSource Icon { get; }
