@@ -37,7 +37,7 @@ namespace Unbroken.ValtaLor.Windows
             if (!Directory.Exists(folder))
                 return plugins;
 
-            var pluginInterfaces = new[] { typeof(IGameLaunchingPlugin), typeof(IGameBadge), typeof(ISystemEventsPlugin), typeof(IGameMenuItemPlugin) };
+            var pluginInterfaces = new[] { typeof(IGameLaunchingPlugin), typeof(IGameBadge), typeof(ISystemEventsPlugin), typeof(IGameMenuItemPlugin), typeof(EmulatorPlugin) };
             foreach (var file in Directory.GetFiles(folder, "*.dll", SearchOption.AllDirectories))
             {
                 Type[] types;

@@ -1,0 +1,20 @@
+// Stand-in for the RetroArch download server (buildbot builds, cores and installers): nothing is offered for download.
+namespace Unbroken.ValtaLor.Windows.Integrations
+{
+    using System;
+    using System.Collections.Generic;
+    using Unbroken.ValtaLor.Plugins;
+    using Unbroken.ValtaLor.Windows.Data;
+
+    public static partial class RetroArch
+    {
+        public static Emulator DownloadAndInstall(Action<double> reportProgress, Func<bool> isCancelled, bool addPlatforms, string folder, string version)
+        {
+            throw new InvalidOperationException("No RetroArch download is available.");
+        }
+
+        public static IEnumerable<EmulatorControllerVersion> GetDownloadableVersions() => new EmulatorControllerVersion[0];
+
+        public static EmulatorInstallResponse Install(InstallEmulatorArgs args) => new EmulatorInstallResponse(false, null, "No RetroArch download is available.");
+    }
+}
