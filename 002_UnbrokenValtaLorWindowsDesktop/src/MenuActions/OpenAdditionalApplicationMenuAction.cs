@@ -4,7 +4,6 @@ using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Plugins;
 using Unbroken.ValtaLor.Plugins.Data;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.Desktop.Helpers;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions

@@ -8,7 +8,6 @@ using Unbroken.ValtaLor.Plugins;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-using Unbroken.ValtaLor.Windows.Desktop.Helpers;
 using MsgBox = System.Windows.Forms.MessageBox;
 using MsgBoxButtons = System.Windows.Forms.MessageBoxButtons;
 using MsgBoxIcon = System.Windows.Forms.MessageBoxIcon;

@@ -4,7 +4,6 @@ using System.IO;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
-using Unbroken.ValtaLor.Windows.Desktop.Helpers;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {
