@@ -14,7 +14,7 @@ namespace Unbroken.ValtaLor.Plugins
         /// <summary>The group of files of which one is enough, or null.</summary>
         public EmulatorBiosFileGroup ApplicableGroup { get; set; }
 
-        public string FileName => System.IO.Path.GetFileName(RelativePath ?? string.Empty);
+        public string FileName => System.IO.Path.GetFileName((RelativePath ?? string.Empty).Replace('\\', '/'));
     }
 
     /// <summary>Files of which one is enough (e.g. one BIOS per region).</summary>

@@ -102,7 +102,8 @@ namespace Unbroken.ValtaLor.Windows.Data
             {
                 if (hasChangedOnDisk)
                 {
-                    foreach (var key in s_Md5Cache.Keys.Where(k => k.StartsWith((GetInstalledPath(Bios, m_ApplicationPath) ?? "\0") + "|", StringComparison.OrdinalIgnoreCase)))
+                    // Hash again every copy of this file, wherever it was seen
+                    foreach (var key in s_Md5Cache.Keys.Where(k => string.Equals(Path.GetFileName(k.Substring(0, k.LastIndexOf('|'))), FileName, StringComparison.OrdinalIgnoreCase)))
                         s_Md5Cache.TryRemove(key, out _);
                 }
 
