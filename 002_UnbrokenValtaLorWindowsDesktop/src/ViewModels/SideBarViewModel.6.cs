@@ -26,7 +26,6 @@ using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 using Unbroken.ValtaLor.Windows.Desktop.Notifications;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-using Unbroken.ValtaLor.Windows.View;
 using BadgeManager = Unbroken.ValtaLor.BadgeManager;
 using MessageBoxResult = Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls.MessageBoxResult;
 
@@ -338,7 +337,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool PushTransformerMapper(
                 PlatformCategory p)
             {
-                return p != null && (((PlatformBase)p).Name?.Equals(_InitializerQueue
+                return p != null && (p.Name?.Equals(_InitializerQueue
                                             .BackendValue))
                                         .GetValueOrDefault();
             }
@@ -348,7 +347,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     Playlist p)
             {
                 return p != null &&
-                       (((PlatformBase)p).Name?.Equals(
+                       (p.Name?.Equals(
                            _InitializerQueue
                                .BackendValue)).GetValueOrDefault();
             }
@@ -837,7 +836,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 PlatformCategory p)
             {
                 return p != null &&
-                       (((PlatformBase)p).Name?.Equals(
+                       (p.Name?.Equals(
                            annotationFactory
                                .BackendValue)).GetValueOrDefault();
             }
@@ -847,7 +846,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     Playlist p)
             {
                 return p != null &&
-                       (((PlatformBase)p).Name?.Equals(
+                       (p.Name?.Equals(
                            annotationFactory
                                .BackendValue)).GetValueOrDefault();
             }
@@ -866,7 +865,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     Playlist p)
             {
                 return p != null &&
-                       (((PlatformBase)p).Name?.Equals(
+                       (p.Name?.Equals(
                            annotationFactory
                                .BackendValue)).GetValueOrDefault();
             }
