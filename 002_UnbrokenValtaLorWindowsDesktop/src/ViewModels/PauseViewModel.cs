@@ -1,4 +1,5 @@
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.ViewModels;
 
 #nullable enable
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels

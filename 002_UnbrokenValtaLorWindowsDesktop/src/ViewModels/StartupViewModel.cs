@@ -8,6 +8,8 @@ using Unbroken.ValtaLor.Plugins;
 using Unbroken.ValtaLor.Plugins.Data;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.Commands;
+using Unbroken.ValtaLor.Windows.ViewModels;
+using Unbroken.ValtaLor.Windows.Views;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {

@@ -1,0 +1,31 @@
+using Caliburn.Micro;
+using Unbroken.ValtaLor.Windows.Data;
+
+namespace Unbroken.ValtaLor.Windows.ViewModels
+{
+    /// <summary>The pause screen of a running game: the game paused, resuming it and the menu's sounds (the program's own).</summary>
+    public abstract class PauseViewModelBase : PropertyChangedBase
+    {
+        protected PauseViewModelBase(Game game)
+        {
+            Game = game;
+        }
+
+        public Game Game { get; }
+
+        /// <summary>Resumes the game; true when the pause screen should stay open.</summary>
+        public virtual bool ResumeGame() => false;
+
+        public virtual void PlaySelectSound()
+        {
+        }
+
+        public virtual void PlayMoveSound()
+        {
+        }
+
+        public virtual void PlayBackSound()
+        {
+        }
+    }
+}
