@@ -63,7 +63,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     // See if the game is still present in the manager
                     if (Root.DataManager.Games.ContainsKey(Game.Id))
                     {
-                        Game = Root.DataManager.Games[Game.Id];
+                        Game = Root.DataManager.Games[Game.Id] as Game;
 
                         // Ignore if the game is null
                         if (Game != null)
