@@ -11,6 +11,7 @@ using Unbroken.ValtaLor.Cloud;
 using Unbroken.ValtaLor.Plugins.Data;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
+using Unbroken.ValtaLor.Windows.Integrations.MAME;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
