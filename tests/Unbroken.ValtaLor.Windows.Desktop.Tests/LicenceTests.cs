@@ -61,6 +61,7 @@ public class LicenceTests : IDisposable
             Assert.False(Root.IsValtaLorPremium);
             Assert.Throws<InvalidOperationException>(() => Root.StateManager.IsPremium = true);
             Assert.False(Root.StateManager.IsPremium);
+            Assert.False(Unbroken.ValtaLor.Plugins.Data.PluginHelper.DataManager.IsRegistered);
         }
     }
 
