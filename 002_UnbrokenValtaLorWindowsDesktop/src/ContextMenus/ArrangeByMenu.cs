@@ -13,10 +13,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ContextMenus
             get
             {
                 var menu = new ContextMenu();
-                foreach (var field in Fields)
+                foreach (var name in Fields)
                 {
-                    var current = App.MainViewModel?.ArrangeBy == field;
-                    MenuItems.Add(menu, current ? field + (App.MainViewModel.ArrangeByDesc ? " \u25BC" : " \u25B2") : field, () => new ArrangeByMenuAction(field).OnSelect(), current);
+                    var current = App.MainViewModel?.ArrangeBy == name;
+                    MenuItems.Add(menu, current ? name + (App.MainViewModel.ArrangeByDesc ? " \u25BC" : " \u25B2") : name, () => new ArrangeByMenuAction(name).OnSelect(), current);
                 }
                 return menu;
             }

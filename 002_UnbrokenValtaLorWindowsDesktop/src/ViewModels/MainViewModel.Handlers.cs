@@ -10,11 +10,13 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Caliburn.Micro;
+using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.Notifications;
+using MessageBoxResult = Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls.MessageBoxResult;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Threading;
 using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Search;
 
     /// <summary>
     /// The view model for the update downloader.
