@@ -188,7 +188,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                 try {
                     if (Root.DataManager.Settings.ShowDetailFileName && !string.IsNullOrWhiteSpace(game.ApplicationPath)) {
                         this.m_File = new HeaderValuesPair(Strings.LabelFileColon, System.IO.Path.GetFileName(game.ApplicationPath));
-                        ((Collection<HeaderValuesPair>)this.VisibleMetadata).Add(this.File);
+                        ((Collection<HeaderValuesPair>)this.VisibleMetadata).Add(this.m_File);
                     }
                     else
                         this.m_FileVisibility = Visibility.Collapsed;

@@ -1,7 +1,5 @@
 using CefSharp;
 using CefSharp.Wpf;
-using Meta.Vlc;
-using Meta.Vlc.Interop.Media;
 using System.Runtime.CompilerServices;
 using System.Web;
 using System.Windows;

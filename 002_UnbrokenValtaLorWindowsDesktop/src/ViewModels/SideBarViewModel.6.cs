@@ -622,7 +622,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                  FilterTypes
                                      .PlatformCategory)
                         {
-                            Platform platform;
+                            dynamic platform;
                             if (
                                 ((DataManagerBase)Root.DataManager)
                                     .Platforms.Values
