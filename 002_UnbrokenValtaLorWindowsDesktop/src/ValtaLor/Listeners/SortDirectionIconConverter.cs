@@ -3,10 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
+using static Unbroken.ValtaLor.Windows.Desktop.App;
 
 namespace ValtaLor.Listeners
 {
-    class SortDirectionIconConverter : IValueConverter
+    public class SortDirectionIconConverter : IValueConverter
     {
         TextBlock CreateAscendingIcon() => new() { Text = "\uE70E", FontFamily = new FontFamily("Segoe MDL2 Assets"), VerticalAlignment = VerticalAlignment.Center };
         TextBlock CreateDescendingIcon() => new() { Text = "\uE70D", FontFamily = new FontFamily("Segoe MDL2 Assets"), VerticalAlignment = VerticalAlignment.Center };
