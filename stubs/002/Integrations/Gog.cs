@@ -41,5 +41,8 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Gog.Models
     public class GogGame
     {
         public static GogGame FromGameId(string gameId) => null;
+
+        /// <summary>The game's page on GOG's store.</summary>
+        public string StoreUrl { get; set; }
     }
 }
