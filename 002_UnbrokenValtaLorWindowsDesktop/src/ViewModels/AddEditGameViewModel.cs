@@ -36,6 +36,8 @@ public partial class AddEditGameViewModel : ViewModelBase
 			new AddEditGameScummVmPageViewModel(),
 			new AddEditGameAlternateNamePageViewModel(),
 			new AddEditGameCustomFieldsPageViewModel(),
+			new AddEditGameImagesPageViewModel(),
+			new AddEditGameVideosPageViewModel(),
 		};
 		AddMainWindowPages();
 		AddWaitingPages();
