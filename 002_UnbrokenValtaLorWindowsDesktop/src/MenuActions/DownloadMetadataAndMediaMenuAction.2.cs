@@ -11,6 +11,7 @@ using Unbroken.ValtaLor.Windows.Integrations.Amazon.Models;
 using Unbroken.ValtaLor.Windows.Integrations.Ea.Models;
 using Unbroken.ValtaLor.Windows.Processes;
 using Unbroken.ValtaLor.Windows.Search;
+using static Unbroken.ValtaLor.Windows.Integrations.Steam;
 using Strings = Unbroken.ValtaLor.Properties.Strings;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
@@ -136,16 +137,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                 try
                 {
-                    CloneTransformerObserver(
+                    UpdateGameMetadataAndMedia(
                         game,
                         task,
                         new List<EmuMoviesSearchResult>(),
                         localThemeVideo,
                         isArcade,
-                        _ServerBridge ?? new Dictionary<string, EaGame>(),
-                        _ListenerBridge ?? new Dictionary<string, AmazonGame>(),
-                        processBridge ?? new Dictionary<int, OwnedSteamGameData>(),
-                        m_AlgoBridge ?? new Dictionary<string, GameData>()
+                        m_EaGames ?? new Dictionary<string, EaGame>(),
+                        m_AmazonGames ?? new Dictionary<string, AmazonGame>(),
+                        m_SteamGames ?? new Dictionary<int, OwnedSteamGameData>(),
+                        m_GogGames ?? new Dictionary<string, Integrations.Gog.Gog.GameData>()
                     );
 
                     task.Games.Add(game);

@@ -19,6 +19,7 @@ using Unbroken.ValtaLor.Windows.Integrations.Gog.Models;
 using Unbroken.ValtaLor.Windows.Integrations.Uplay;
 using Unbroken.ValtaLor.Windows.Integrations.Uplay.Models;
 using Unbroken.ValtaLor.Windows.Processes;
+using static Unbroken.ValtaLor.Windows.Integrations.Steam;
 using Unbroken.ValtaLor.Properties;
 
 // ReSharper disable LocalizableElement

@@ -21,11 +21,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
         /// </summary>
         private void LoginTransformerObserver()
         {
-            var p = m_IdentifierBridge?.Select( g => g.Id ).ToList();
+            var p = m_Games?.Select( g => g.Id ).ToList();
 
-            var t = new DownloadMetadataTask( p, DownloadMode.All, true, new List<string>(), IteratorTokenWrapper.SelectTransformerObserver(), false, false, false, false, false, false, false, 1, false, false, false );
+            var t = new DownloadMetadataTask( p, DownloadMode.All, true, new List<string>(), GetDefaultImageTypes(), false, false, false, false, false, false, false, 1, false, false, false );
 
-            CalcTransformerObserver( t, true );
+            DownloadInBackground( t, true );
         }
     }
 }

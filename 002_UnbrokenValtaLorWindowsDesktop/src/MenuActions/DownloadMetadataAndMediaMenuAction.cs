@@ -322,7 +322,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 {
                     foreach(var pTuple in task.NewPlatforms)
                     {
-                        if(Root.DataManager.Platforms.TryGetValue(pTuple.Key, out IValtaLorPlatform p))
+                        if(Root.DataManager.Platforms.TryGetValue(pTuple.Key, out Unbroken.ValtaLor.Data.PlatformBase p))
                         {
                             p.AddPlatformAppend(pTuple.Value);
                         }
@@ -351,7 +351,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         }
                         Root.DataManager.Save(DataFile.Playlists);
                         var playlistsSkipped = new Dictionary<string, string>();
-                        PlaylistGameBase playlistBase;
+                        Playlist playlistBase;
                         foreach (var playlistTitle in playlistWasGameBase)
                         {
                             if (Root.DataManager.Playlists.TryGetValue(playlistTitle, out playlistBase))
@@ -468,8 +468,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 }
                 Threading.InvokeBackground(delegate
                 {
-                    task.Worked += FinisherSurrogateObserver;
-                    task.Finished += LaunchAdapterTransformerAttribute;
+                    task.Worked += OnTaskWorked;
+                    task.Finished += OnTaskFinished;
                 }, DispatcherPriority.Background);
 
                 Threading.InvokeNormal(delegate

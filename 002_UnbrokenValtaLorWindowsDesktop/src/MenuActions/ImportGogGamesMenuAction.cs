@@ -286,7 +286,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         App.MainViewModel?.WorkingViewModel?.ReportProgress(completed, total, String.Format(System.Globalization.CultureInfo.CurrentCulture, Strings.MessageImporting, gogOperation.Name), "");
                         try
                         {
-                            var game = GetGame(gogOperation, task, new List<EmuMovies.EmuMoviesSearchResult>(), platform, bigBoxCinematixGameThemesDictionary, accessTokenJson);
+                            var game = GetGame(gogOperation, task, new List<Unbroken.ValtaLor.Search.EmuMovies.EmuMoviesSearchResult>(), platform, bigBoxCinematixGameThemesDictionary, accessTokenJson);
                             if (game != null)
                             {
                                 game.GogAppId = gogOperation.GogAppID;

@@ -37,9 +37,37 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Gog
 
 namespace Unbroken.ValtaLor.Windows.Integrations.Gog.Models
 {
+    using System;
+
     /// <summary>A game's details on GOG's store: none can be fetched here.</summary>
     public class GogGame
     {
         public static GogGame FromGameId(string gameId) => null;
+
+        public string Id { get; set; }
+
+        public string Description { get; set; }
+
+        public DateTime? ReleaseDate { get; set; }
+
+        public string[] Publishers { get; set; }
+
+        public string[] Developers { get; set; }
+
+        public string[] Tags { get; set; }
+
+        public string Rating { get; set; }
+
+        public string Series { get; set; }
+
+        public bool HasControllerSupport { get; set; }
+
+        public bool HasAchievements { get; set; }
+
+        public string StoreUrl { get; set; }
+
+        public string[] BoxArtImages { get; set; }
+
+        public string[] ScreenShots { get; set; }
     }
 }

@@ -51,6 +51,57 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Gog
             return result;
         }
 
+        /// <summary>Whether the game's GOG id is installed through GOG Galaxy, or its folder holds the game's goggame-&lt;id&gt;.info file.</summary>
+        public static bool IsGameInstalled(Unbroken.ValtaLor.Data.GameBase game)
+        {
+            if (game == null || string.IsNullOrWhiteSpace(game.GogAppId))
+                return false;
+
+            if (GetInstalledAppIds().ContainsKey(game.GogAppId))
+                return true;
+
+            var folder = game.RootFolder;
+            if (string.IsNullOrWhiteSpace(folder) && !string.IsNullOrWhiteSpace(game.ApplicationPath))
+                folder = Path.GetDirectoryName(game.ApplicationPath);
+            if (string.IsNullOrWhiteSpace(folder))
+                return false;
+
+            folder = Unbroken.ValtaLor.FileHelper.GetFullPath(folder);
+            return Directory.Exists(folder) && File.Exists(Path.Combine(folder, "goggame-" + game.GogAppId + ".info"));
+        }
+
+        /// <summary>The installed game's program, from GOG Galaxy's registry entry (its "exe", else its folder's first .exe), or null.</summary>
+        public static string GetGameApplicationPath(string gogAppId)
+        {
+            if (string.IsNullOrWhiteSpace(gogAppId))
+                return null;
+
+            try
+            {
+                using (var game = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\GOG.com\Games\" + gogAppId))
+                {
+                    if (game == null)
+                        return null;
+
+                    var exe = game.GetValue("exe") as string;
+                    if (!string.IsNullOrWhiteSpace(exe))
+                        return exe;
+
+                    var folder = game.GetValue("path") as string;
+                    if (!string.IsNullOrWhiteSpace(folder) && Directory.Exists(folder))
+                    {
+                        foreach (var file in Directory.EnumerateFiles(folder, "*.exe", SearchOption.TopDirectoryOnly))
+                            return file;
+                    }
+                }
+            }
+            catch (Exception e) when (e is System.Security.SecurityException || e is IOException || e is UnauthorizedAccessException)
+            {
+            }
+
+            return null;
+        }
+
         private static string ReadGameId(string infoFile)
         {
             try

@@ -1,4 +1,4 @@
-namespace Unbroken.ValtaLor.Windows.Search
+namespace Unbroken.ValtaLor.Windows
 {
     using System;
     using System.IO;
