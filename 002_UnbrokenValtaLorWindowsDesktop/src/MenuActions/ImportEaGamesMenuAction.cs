@@ -146,7 +146,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 if (task.DownloadBigBoxCinematixGameThemeVideo)
                 {
                     App.MainViewModel.WorkingViewModel.ReportIndeterminate(Strings.MessageSearchingForBigBoxCinematixVideos, string.Empty);
-                    bigBoxGameThemeVideos = LocalDb.GetGameThemeVideosList(PluginHelper.DataManager.IsRegistered ? Root.Graphing.Id.ToString() : null, out offlineDBCollection);
+                    bigBoxGameThemeVideos = LocalDb.GetGameThemeVideosList(PluginHelper.DataManager.IsRegistered ? Root.Graphing.Id.ToString() : null, ref offlineDBCollection);
                 }
             }
             catch (Exception e)

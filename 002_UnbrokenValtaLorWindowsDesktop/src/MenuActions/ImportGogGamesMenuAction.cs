@@ -216,7 +216,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 if (task.DownloadBigBoxCinematixGameThemeVideo)
                 {
                     App.MainViewModel.WorkingViewModel.ReportIndeterminate(Unbroken.ValtaLor.Properties.Strings.MessageSearchingForBigBoxCinematixVideos, string.Empty);
-                    bigBoxCinematixGameThemesDictionary = Unbroken.ValtaLor.Search.LocalDb.GetGameThemeVideosList(BigBoxCinematixIntegration.ShouldVerify ? Root.DataManager.Settings.Id.ToString() : null, out accessTokenJson);
+                    bigBoxCinematixGameThemesDictionary = Unbroken.ValtaLor.Search.LocalDb.GetGameThemeVideosList(BigBoxCinematixIntegration.ShouldVerify ? Root.DataManager.Settings.Id.ToString() : null, ref accessTokenJson);
                 }
             }
             catch (Exception e)

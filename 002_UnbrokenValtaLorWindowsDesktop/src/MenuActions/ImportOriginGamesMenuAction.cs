@@ -150,7 +150,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 if (task.DownloadBigBoxCinematixGameThemeVideo)
                 {
                     App.MainViewModel.WorkingViewModel.ReportIndeterminate(Strings.MessageSearchingForBigBoxCinematixVideos, string.Empty);
-                    gameThemeVideos = LocalDb.GetGameThemeVideosList(!Unbroken.Items.IteratorInfo.CreateInvalidInfo() ? null : Root.Graphing.Id.ToString(), out error);
+                    gameThemeVideos = LocalDb.GetGameThemeVideosList(!Unbroken.Items.IteratorInfo.CreateInvalidInfo() ? null : Root.Graphing.Id.ToString(), ref error);
                 }
             }
             catch (Exception exception)

@@ -57,6 +57,16 @@ namespace Unbroken.ValtaLor.Search
             return result;
         }
 
+        /// <summary>Reads the MAME records of the database file again (after a download).</summary>
+        public static void ForceMameMetadataRefresh()
+        {
+            lock (Sync)
+            {
+                _mameFiles = null;
+                _gameControllers = null;
+            }
+        }
+
         private static Dictionary<string, XElement> GetMameFiles()
         {
             lock (Sync)

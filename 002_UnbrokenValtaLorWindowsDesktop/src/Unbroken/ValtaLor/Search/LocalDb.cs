@@ -42,6 +42,8 @@ namespace Unbroken.ValtaLor.Search
             lock (Sync)
             {
                 _games = null;
+                _mameFiles = null;
+                _gameControllers = null;
                 Populate();
             }
         }
@@ -202,7 +204,8 @@ namespace Unbroken.ValtaLor.Search
                             VideoUrl = (string)element.Element("VideoURL"),
                             WikipediaUrl = (string)element.Element("WikipediaURL"),
                             WikipediaId = (string)element.Element("WikipediaId"),
-                            SteamAppId = ReadInt(element, "SteamAppId")
+                            SteamAppId = ReadInt(element, "SteamAppId"),
+                            StartupFile = (string)element.Element("StartupFile")
                         });
                     }
 

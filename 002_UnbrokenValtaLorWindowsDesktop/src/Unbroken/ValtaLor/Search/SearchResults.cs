@@ -58,6 +58,9 @@ namespace Unbroken.ValtaLor.Search
 
         public int? SteamAppId { get; set; }
 
+        /// <summary>The file name that starts the game (MS-DOS games), when the database knows it.</summary>
+        public string StartupFile { get; set; }
+
         public List<LocalDbSearchResultGameAlternateTitle> AlternateTitles { get; } = new List<LocalDbSearchResultGameAlternateTitle>();
 
         /// <summary>The play mode as the library writes it: single or multiplayer, and cooperative.</summary>
