@@ -4,11 +4,16 @@ namespace Unbroken.ValtaLor.Windows.Search
 {
     using System;
 
-    public static class LocalDbWindows
+    public static partial class LocalDbWindows
     {
         public static bool NeedsUpdate => false;
 
         public static void DownloadUpdate(Action<double> progress, Func<bool> cancelled)
+        {
+        }
+
+        /// <summary>The same download; <paramref name="refreshAfter"/> would read the new file at once.</summary>
+        public static void DownloadUpdate(Action<double> progress, Func<bool> cancelled, bool refreshAfter)
         {
         }
     }
