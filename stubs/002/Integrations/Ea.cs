@@ -62,6 +62,15 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Ea.Models
         public string ManualUrl { get; set; }
 
         public List<string> ScreenshotUrls { get; set; }
+
+        public string ApplicationPath { get; set; }
+
+        public string RegistryKey { get; set; }
+
+        /// <summary>Time played, as the account reports it.</summary>
+        public long PlayTime { get; set; }
+
+        public DateTime? LastPlayed { get; set; }
     }
 }
 

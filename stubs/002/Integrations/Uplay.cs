@@ -22,6 +22,8 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Uplay.Models
 
         public string Name { get; set; }
 
+        public string SortTitle { get; set; }
+
         public bool IsInstalled { get; set; }
 
         public string ThumbnailImageUrl { get; set; }
