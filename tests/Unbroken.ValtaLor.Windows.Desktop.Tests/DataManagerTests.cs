@@ -43,6 +43,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             mario.AlternateNames.Add(new AlternateName(mario.Id, "Super Mario", "Japan"));
             mario.StarRatingFloat = 4.5f;
             mario.ReleaseDate = new DateTime(1985, 9, 13);
+            mario.AdditionalApplications.Add(new AdditionalApplication(mario.Id) { Name = "Play Japan Version", Region = "Japan", Priority = 1 });
             AddGame(data, "Sonic the Hedgehog", "Sega Genesis");
             var playlist = new Playlist("Favourites");
             playlist.AddGame(mario);
@@ -68,6 +69,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Equal("Japan", game.AlternateNames.Single().Region);
             Assert.Equal(4.5f, game.StarRatingFloat);
             Assert.Equal(new DateTime(1985, 9, 13), game.ReleaseDate);
+            Assert.Equal("Play Japan Version", Assert.IsType<AdditionalApplication>(game.AdditionalApplications.Single()).Name);
             Assert.Equal(new[] { "Nintendo Entertainment System", "Sega Genesis" }, loaded.Platforms.Keys.OrderBy(k => k));
             Assert.Equal(mario.Id, loaded.Playlists[playlist.PlaylistId].Games.Single().GameId);
             Assert.Equal("-L nestopia", loaded.Emulators[emulator.Id].Platforms.Single().CommandLine);

@@ -17,6 +17,7 @@ using Unbroken.ValtaLor.Windows.Integrations.Ea;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Integrations.Gog;
 using Unbroken.ValtaLor.Properties;
+using GameBase = Unbroken.ValtaLor.Data.GameBase;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {

@@ -97,7 +97,7 @@ namespace Unbroken.ValtaLor.Data
         public bool UseStartupScreen { get; set; }
         public bool SuspendProcessOnPause { get; set; }
         public bool ForcefulPauseScreenActivation { get; set; }
-        public List<AdditionalApplication> AdditionalApplications { get; set; } = new List<AdditionalApplication>();
+        public AdditionalApplicationCollection AdditionalApplications { get; set; } = new AdditionalApplicationCollection();
         public List<AlternateName> AlternateNames { get; set; } = new List<AlternateName>();
         public List<CustomField> CustomFields { get; set; } = new List<CustomField>();
         public List<GameControllerSupport> Controllers { get; set; } = new List<GameControllerSupport>();

@@ -60,7 +60,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             copy.AlternateNames = (AlternateNames ?? new List<AlternateName>()).Select(a => new AlternateName(copy.Id, a.Name, a.Region)).ToList();
             copy.CustomFields = (CustomFields ?? new List<CustomField>()).Select(f => new CustomField(copy.Id, f.Name, f.Value)).ToList();
             copy.Controllers = (Controllers ?? new List<GameControllerSupport>()).Select(c => new GameControllerSupport { GameId = copy.Id, ControllerId = c.ControllerId, SupportLevel = c.SupportLevel }).ToList();
-            copy.AdditionalApplications = (AdditionalApplications ?? new List<AdditionalApplication>()).Select(a => a.CopyFor(copy.Id)).ToList();
+            copy.AdditionalApplications = new AdditionalApplicationCollection((AdditionalApplications ?? new AdditionalApplicationCollection()).Select(a => a.CopyFor(copy.Id)));
             copy.Mounts = new List<Mount>(Mounts ?? new List<Mount>());
             copy.DateAdded = DateTime.Now;
             copy.DateModified = DateTime.Now;
@@ -98,7 +98,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             return string.Join(" / ", parts);
         }
 
-        public AdditionalApplication GetAdditionalApplicationFromFileNameWithoutExtension(string filePath)
+        public AdditionalApplicationBase GetAdditionalApplicationFromFileNameWithoutExtension(string filePath)
         {
             var name = Path.GetFileNameWithoutExtension(filePath ?? string.Empty);
             return AdditionalApplications?.FirstOrDefault(a =>

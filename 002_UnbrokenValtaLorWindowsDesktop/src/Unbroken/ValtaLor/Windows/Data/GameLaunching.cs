@@ -54,7 +54,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             return Start(game, null, startInfo, isAborted);
         }
 
-        public static string Launch(this AdditionalApplication app, bool showCommands, bool exitDosBox, bool pauseBeforeCommands, bool pauseBeforeExit, Game game,
+        public static string Launch(this AdditionalApplicationBase app, bool showCommands, bool exitDosBox, bool pauseBeforeCommands, bool pauseBeforeExit, Game game,
             bool runAutoApps = true, Action<double> updateProgress = null, DateTime? showStartupUntil = null, Func<bool> isAborted = null, int loadDelay = 0,
             bool skipDependencyCheck = false)
         {
@@ -109,10 +109,10 @@ namespace Unbroken.ValtaLor.Windows.Data
             return new ProcessStartInfo(scummVmPath, arguments) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(scummVmPath) };
         }
 
-        private static string Start(Game game, AdditionalApplication startedApp, ProcessStartInfo startInfo, Func<bool> isAborted)
+        private static string Start(Game game, AdditionalApplicationBase startedApp, ProcessStartInfo startInfo, Func<bool> isAborted)
         {
             var apps = game?.AdditionalApplications?.Where(a => a != startedApp).OrderBy(a => a.Priority).ToList();
-            foreach (var before in apps?.Where(a => a.AutoRunBefore) ?? Enumerable.Empty<AdditionalApplication>())
+            foreach (var before in apps?.Where(a => a.AutoRunBefore) ?? Enumerable.Empty<AdditionalApplicationBase>())
                 RunAutoApp(game, before);
 
             var error = StartProcess(startInfo, out var process);
@@ -129,7 +129,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             return null;
         }
 
-        private static void RunAutoApp(Game game, AdditionalApplication app)
+        private static void RunAutoApp(Game game, AdditionalApplicationBase app)
         {
             var startInfo = app.UseEmulator || app.UseDosBox || string.IsNullOrWhiteSpace(app.ApplicationPath) ? null : GetApplicationStartInfo(app.ApplicationPath, app.CommandLine);
             if (startInfo == null)
