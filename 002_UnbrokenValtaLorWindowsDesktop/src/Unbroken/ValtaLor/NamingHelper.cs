@@ -154,6 +154,29 @@ namespace Unbroken.ValtaLor
             return match.Success ? int.Parse(match.Groups[1].Value) : (int?)null;
         }
 
+        /// <summary>
+        /// The disc number in a file name, with the disk side(s) it names: "Disk 2 Side A" gives 2 and A; "Disk 1 Sides A &amp; B"
+        /// gives 1, A and B (sideB is null when one side is named, both are null when none is).
+        /// </summary>
+        public static int? ParseDiscNumberFromFileName(string fileName, out string sideA, out string sideB)
+        {
+            sideA = null;
+            sideB = null;
+            if (string.IsNullOrWhiteSpace(fileName))
+            {
+                return null;
+            }
+
+            var match = Regex.Match(FileNameOf(fileName), @"\bSides?\s*([A-Z])\b(?:\s*(?:&|and|\+|-|,)\s*([A-Z])\b)?", RegexOptions.IgnoreCase);
+            if (match.Success)
+            {
+                sideA = match.Groups[1].Value.ToUpperInvariant();
+                sideB = match.Groups[2].Success ? match.Groups[2].Value.ToUpperInvariant() : null;
+            }
+
+            return ParseDiscNumberFromFileName(fileName);
+        }
+
         /// <summary>The file name in a path written with either separator (library paths are Windows paths).</summary>
         private static string FileNameOf(string path) => path.Substring(path.LastIndexOfAny(new[] { '\\', '/' }) + 1);
 

@@ -35,6 +35,7 @@ namespace Unbroken.ValtaLor.Data
         public string Status { get; set; }
         public string GogAppId { get; set; }
         public string OriginAppId { get; set; }
+        public string OriginInstallPath { get; set; }
         public string SideA { get; set; }
         public string SideB { get; set; }
         public int Priority { get; set; }

@@ -55,6 +55,9 @@ namespace Unbroken.ValtaLor.Data
         public string OriginAppId { get; set; }
         public string OriginInstallPath { get; set; }
         public string RetroAchievementsHash { get; set; }
+        public string RetroAchievementsId { get; set; }
+        public float? RetroAchievementsHardcoreProgress { get; set; }
+        public float? RetroAchievementsSoftcoreProgress { get; set; }
         public string DosBoxConfigurationPath { get; set; }
         public string CustomDosBoxVersionPath { get; set; }
         public string ScummVmGameDataFolderPath { get; set; }

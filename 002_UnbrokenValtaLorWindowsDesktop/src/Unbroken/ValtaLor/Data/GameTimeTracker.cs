@@ -14,7 +14,7 @@ namespace Unbroken.ValtaLor.Data
         private static readonly object s_Lock = new object();
         private static Stopwatch s_Stopwatch;
 
-        public static void Start(GameBase game, AdditionalApplication app = null)
+        public static void Start(GameBase game, AdditionalApplicationBase app = null)
         {
             var process = GameBase.LaunchingProcess;
             var stopwatch = Stopwatch.StartNew();
@@ -41,7 +41,7 @@ namespace Unbroken.ValtaLor.Data
                 s_Stopwatch?.Start();
         }
 
-        private static void Stop(Stopwatch stopwatch, GameBase game, AdditionalApplication app)
+        private static void Stop(Stopwatch stopwatch, GameBase game, AdditionalApplicationBase app)
         {
             lock (s_Lock)
             {

@@ -18,5 +18,9 @@ namespace Unbroken.ValtaLor.Data
         public string SortTitle { get; set; }
         public string Notes { get; set; }
         public bool IsEmulated { get; set; } = true;
+
+        public string GetPlatformVideoPath(bool relative, bool ignoreSetPath) => PlatformMedia.GetVideoPath(Name, VideoPath, relative, ignoreSetPath);
+
+        public string GetNewPlatformVideoPath(string extension) => PlatformMedia.GetNewVideoPath(Name, extension);
     }
 }

@@ -16,5 +16,11 @@ namespace Unbroken.ValtaLor.Plugins.Data
         float CommunityStarRating { get; set; }
 
         int CommunityStarRatingTotalVotes { get; set; }
+
+        /// <summary>The video to show for the game (see Game.GetVideoPath).</summary>
+        string GetVideoPath(bool allowThemeVideo);
+
+        /// <summary>The game's additional applications.</summary>
+        Unbroken.ValtaLor.Data.AdditionalApplicationBase[] GetAllAdditionalApplications();
     }
 }

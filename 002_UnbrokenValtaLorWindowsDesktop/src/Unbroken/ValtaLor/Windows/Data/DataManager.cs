@@ -40,6 +40,7 @@ namespace Unbroken.ValtaLor.Windows.Data
         public DataManager(string rootFolder)
         {
             DataFolder = Path.Combine(rootFolder, "Data");
+            IsNewLibrary = !File.Exists(Path.Combine(DataFolder, "Settings.xml"));
             Load();
         }
 
@@ -53,6 +54,9 @@ namespace Unbroken.ValtaLor.Windows.Data
         public static bool ParentsChanged { get; set; }
 
         public string DataFolder { get; }
+
+        /// <summary>Whether the Data folder had no settings yet when this library was first loaded (a new install).</summary>
+        public bool IsNewLibrary { get; }
 
         public Settings Settings { get; private set; } = new Settings();
 
@@ -484,6 +488,36 @@ namespace Unbroken.ValtaLor.Windows.Data
         public static bool FilteredOutCheckMultiValue(IEnumerable<string> values, string filter) =>
             !string.IsNullOrEmpty(filter) && (values ?? Enumerable.Empty<string>()).All(v => FilteredOutCheckStandardValue(v, filter));
 
+        /// <summary>Forgets the RetroAchievements progress of every game (when no RetroAchievements account is set any more).</summary>
+        public void ResetRetroAchievementsProgress()
+        {
+            foreach (var game in Games.Values.Where(g => g.RetroAchievementsHardcoreProgress != null || g.RetroAchievementsSoftcoreProgress != null))
+            {
+                game.RetroAchievementsHardcoreProgress = null;
+                game.RetroAchievementsSoftcoreProgress = null;
+                MarkGamePlatformChanged(game);
+            }
+
+            Save(DataFile.Games);
+        }
+
+        /// <summary>
+        /// Sends the play statistics of the games known to the games database (and the removed games, and the favourites,
+        /// when asked) to the user's cloud account, when cloud sync is on and the account's token is valid; true when sent.
+        /// </summary>
+        public bool SyncCloudData(bool syncRemoves = false, bool syncFavorites = false)
+        {
+            var token = Settings.CloudAuthenticationToken;
+            if (!Settings.EnableGameCloudSync || string.IsNullOrWhiteSpace(token) || !Unbroken.ValtaLor.Cloud.GamesDatabase.ValidateToken(token))
+            {
+                return false;
+            }
+
+            var games = Games.Values.Where(g => g.ValtaLorDbId.HasValue).ToList();
+            var removed = syncRemoves ? IgnoredGameIds.Keys.ToList() : null;
+            return Unbroken.ValtaLor.Cloud.GameCloudSync.SendGames(token, Settings.Id.ToString(), games, removed, syncFavorites);
+        }
+
         #endregion
 
         #region Platforms, categories and playlists
@@ -544,14 +578,17 @@ namespace Unbroken.ValtaLor.Windows.Data
             return added;
         }
 
-        /// <summary>Removes the platforms that have no games left; true when any was removed.</summary>
-        public bool RemoveEmptyPlatforms()
+        /// <summary>Removes the platforms that have no games left; answers the names of those removed.</summary>
+        public List<string> RemoveEmptyPlatforms()
         {
             var used = new HashSet<string>(Games.Values.Select(g => g.Platform ?? string.Empty), StringComparer.OrdinalIgnoreCase);
-            var removed = false;
+            var removed = new List<string>();
             foreach (var platform in Platforms.Values.Where(p => !used.Contains(p.Name)).ToList())
             {
-                removed |= TryRemovePlatform(platform);
+                if (TryRemovePlatform(platform))
+                {
+                    removed.Add(platform.Name);
+                }
             }
 
             return removed;

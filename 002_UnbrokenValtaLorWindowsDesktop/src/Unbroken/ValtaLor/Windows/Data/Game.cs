@@ -8,6 +8,7 @@ namespace Unbroken.ValtaLor.Windows.Data
     using System.Security.Cryptography;
     using System.Xml.Serialization;
     using Unbroken.ValtaLor.Data;
+    using Unbroken.ValtaLor.Properties;
 
     /// <summary>
     /// A game of the library with its media: images, videos, music and manuals found by the game's title
@@ -26,6 +27,26 @@ namespace Unbroken.ValtaLor.Windows.Data
         public static event EventHandler GameExited;
 
         public string WikipediaId { get; set; }
+
+        // Where the game's media sit inside an Android export package (written to the package's games file only).
+        public string AndroidBoxFrontFullPath { get; set; }
+        public string AndroidBoxFrontThumbPath { get; set; }
+        public string AndroidClearLogoFullPath { get; set; }
+        public string AndroidClearLogoThumbPath { get; set; }
+        public string AndroidBackgroundPath { get; set; }
+        public string AndroidBackgroundThumbPath { get; set; }
+        public string AndroidGameTitleScreenshotPath { get; set; }
+        public string AndroidGameTitleScreenshotThumbPath { get; set; }
+        public string AndroidGameplayScreenshotPath { get; set; }
+        public string AndroidGameplayScreenshotThumbPath { get; set; }
+        public string AndroidVideoPath { get; set; }
+
+        /// <summary>The application's file name (a ROM set's name for MAME), without and with its extension.</summary>
+        [XmlIgnore]
+        public string ApplicationFileNameWithoutExtension => string.IsNullOrWhiteSpace(ApplicationPath) ? null : Path.GetFileNameWithoutExtension(ApplicationPath.Trim());
+
+        [XmlIgnore]
+        public string FileName => string.IsNullOrWhiteSpace(ApplicationPath) ? null : Path.GetFileName(ApplicationPath.Trim());
 
         /// <summary>Whether the back of the box is shown instead of the front (display state only).</summary>
         [XmlIgnore]
@@ -97,6 +118,8 @@ namespace Unbroken.ValtaLor.Windows.Data
             var parts = new[] { Developer, Publisher }.Where(p => !string.IsNullOrWhiteSpace(p)).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
             return string.Join(" / ", parts);
         }
+
+        public AdditionalApplicationBase[] GetAllAdditionalApplications() => AdditionalApplications?.ToArray() ?? new AdditionalApplicationBase[0];
 
         public AdditionalApplicationBase GetAdditionalApplicationFromFileNameWithoutExtension(string filePath)
         {
@@ -233,6 +256,84 @@ namespace Unbroken.ValtaLor.Windows.Data
         public string GetMusicPath() => !string.IsNullOrWhiteSpace(MusicPath) ? MusicPath : GetDefaultMusicPath();
 
         public string GetDefaultMusicPath() => FindMediaFiles(FileHelper.GetFullPath(GetMusicFolder()), MusicExtensions).FirstOrDefault();
+
+        // The images an export takes: the first found of the types the user ranks first for that use.
+
+        public string GetBestBoxFrontImageForExport() => GetActualFrontImages().FirstOrDefault();
+
+        public string GetBestClearLogoImageForExport() => GetImageFilePaths("Clear Logo").FirstOrDefault();
+
+        public string GetBestBackgroundImagePathForExport() =>
+            GetImageFilePathsForTypes(Root.DataManager?.Settings?.BackgroundImageTypes, "Fanart - Background").FirstOrDefault();
+
+        public string GetBestGameTitleScreenshotImagePathForExport() => GetImageFilePaths("Screenshot - Game Title").FirstOrDefault();
+
+        public string GetBestGameplayScreenshotImagePathForExport() => GetImageFilePaths("Screenshot - Gameplay").FirstOrDefault();
+
+        /// <summary>Opens the game's manual with its program; returns an error message or null.</summary>
+        public string OpenManual()
+        {
+            var path = GetManualPath();
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                return Strings.ErrorPathProvidedDoesNotExist;
+            }
+
+            return path.Contains("://") ? StartShell(path) : File.Exists(FileHelper.GetFullPath(path)) ? StartShell(FileHelper.GetFullPath(path)) : Strings.ErrorPathProvidedDoesNotExist;
+        }
+
+        /// <summary>
+        /// Opens the game's setup: its configuration program when one is set; for a DOSBox game, DOSBox with the game's
+        /// configuration but without starting the game; for a ScummVM game, ScummVM's own launcher; otherwise the game's
+        /// emulator without the game. Returns an error message or null.
+        /// </summary>
+        public string Configure(bool showCommands, bool exitDosBox, bool pauseBeforeCommands, bool pauseBeforeExit)
+        {
+            string program;
+            var arguments = string.Empty;
+            if (!string.IsNullOrWhiteSpace(ConfigurationPath))
+            {
+                program = FileHelper.GetFullPath(ConfigurationPath);
+                arguments = ConfigurationCommandLine ?? string.Empty;
+            }
+            else if (UseDosBox)
+            {
+                program = !string.IsNullOrWhiteSpace(CustomDosBoxVersionPath)
+                    ? FileHelper.GetFullPath(CustomDosBoxVersionPath)
+                    : Path.Combine(NamingHelper.RootFolder, "ThirdParty", "DOSBox", "DOSBox.exe");
+                var configuration = !string.IsNullOrWhiteSpace(DosBoxConfigurationPath)
+                    ? FileHelper.GetFullPath(DosBoxConfigurationPath)
+                    : Path.Combine(NamingHelper.RootFolder, "ThirdParty", "DOSBox", "dosbox.conf");
+                arguments = "-conf \"" + configuration + "\" -noconsole";
+            }
+            else if (UseScummVm)
+            {
+                program = Path.Combine(NamingHelper.RootFolder, "ThirdParty", "ScummVM", "scummvm.exe");
+            }
+            else if (Root.DataManager != null && Root.DataManager.Emulators.TryGetValue(EmulatorId ?? string.Empty, out var emulator))
+            {
+                program = FileHelper.GetFullPath(emulator.ApplicationPath);
+            }
+            else
+            {
+                return Strings.ErrorPathProvidedDoesNotExist;
+            }
+
+            if (string.IsNullOrWhiteSpace(program) || !File.Exists(program))
+            {
+                return Strings.ErrorPathProvidedDoesNotExist;
+            }
+
+            try
+            {
+                Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(program) });
+                return null;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
 
         /// <summary>Opens the game's folder in the file browser; returns an error message or null.</summary>
         public string OpenFolder()

@@ -43,9 +43,5 @@ namespace Unbroken.ValtaLor.Windows.Data
         public string[] GetPlatformDefault3DBoxImagePaths() => PlatformMedia.GetImagePaths(Name, "Default Box - 3D");
         public string[] GetPlatformDefaultCartImagePaths() => PlatformMedia.GetImagePaths(Name, "Default Cart");
         public string[] GetPlatformDefault3DCartImagePaths() => PlatformMedia.GetImagePaths(Name, "Default Cart - 3D");
-
-        public string GetPlatformVideoPath(bool relative, bool ignoreSetPath) => PlatformMedia.GetVideoPath(Name, VideoPath, relative, ignoreSetPath);
-
-        public string GetNewPlatformVideoPath(string extension) => PlatformMedia.GetNewVideoPath(Name, extension);
     }
 }

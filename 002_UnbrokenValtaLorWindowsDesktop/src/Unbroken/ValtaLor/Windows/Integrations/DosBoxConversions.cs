@@ -3,6 +3,7 @@ namespace Unbroken.ValtaLor.Windows.Integrations
     using System;
     using System.IO;
     using System.IO.Compression;
+    using Unbroken.ValtaLor.Data;
     using Unbroken.ValtaLor.Windows.Data;
 
     /// <summary>
@@ -12,7 +13,7 @@ namespace Unbroken.ValtaLor.Windows.Integrations
     public static class DosBoxConversions
     {
         /// <summary>Writes the zip and answers its path, or null when the program's folder is missing or the zip cannot be written.</summary>
-        public static string CreateZip(Game game, AdditionalApplication additionalApp, string outputZip, bool includeConfiguration)
+        public static string CreateZip(Game game, AdditionalApplicationBase additionalApp, string outputZip, bool includeConfiguration)
         {
             try
             {
