@@ -48,6 +48,13 @@ namespace Unbroken.ValtaLor.Windows.Data
         [XmlIgnore]
         public string FileName => string.IsNullOrWhiteSpace(ApplicationPath) ? null : Path.GetFileName(ApplicationPath.Trim());
 
+        /// <summary>The game's saves as Fields.GameSaveFlag bits, as last read by <see cref="UpdateGameSaves"/>.</summary>
+        [XmlIgnore]
+        public int GameSaveFlags { get; private set; }
+
+        /// <summary>Reads again which saves (saved games, save states) the game has on disk.</summary>
+        public void UpdateGameSaves() => GameSaveFlags = Fields.GetGameSavesValue(this);
+
         /// <summary>Whether the back of the box is shown instead of the front (display state only).</summary>
         [XmlIgnore]
         public bool ShowBack { get; set; }
