@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Caliburn.Micro;
-using Root;
 using Unbroken.ValtaLor.Search;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;

@@ -15,7 +15,7 @@ using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.Notifications;
-using GameBase = Unbroken.ValtaLor.Data.GameBase;
+using Unbroken.ValtaLor.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 
