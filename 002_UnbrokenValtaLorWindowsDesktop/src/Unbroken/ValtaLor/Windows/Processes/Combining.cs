@@ -72,10 +72,10 @@ namespace Unbroken.ValtaLor.Windows.Processes
         /// Makes a game of each additional application (other than manuals) that launches another file than its game;
         /// returns the number of games made.
         /// </summary>
-        public static int Expand(List<Game> games)
+        public static int Expand(IEnumerable<Game> games)
         {
             var count = 0;
-            foreach (var game in games ?? new List<Game>())
+            foreach (var game in games ?? Enumerable.Empty<Game>())
             {
                 var versions = game.AdditionalApplications.Where(a =>
                     !string.IsNullOrWhiteSpace(a.ApplicationPath) && !a.IsManual() &&
