@@ -8,6 +8,7 @@ namespace Unbroken.ValtaLor.Windows.Data
     using System.Security.Cryptography;
     using System.Xml.Serialization;
     using Unbroken.ValtaLor.Data;
+    using Unbroken.ValtaLor.Properties;
 
     /// <summary>
     /// A game of the library with its media: images, videos, music and manuals found by the game's title
@@ -26,6 +27,33 @@ namespace Unbroken.ValtaLor.Windows.Data
         public static event EventHandler GameExited;
 
         public string WikipediaId { get; set; }
+
+        // Where the game's media sit inside an Android export package (written to the package's games file only).
+        public string AndroidBoxFrontFullPath { get; set; }
+        public string AndroidBoxFrontThumbPath { get; set; }
+        public string AndroidClearLogoFullPath { get; set; }
+        public string AndroidClearLogoThumbPath { get; set; }
+        public string AndroidBackgroundPath { get; set; }
+        public string AndroidBackgroundThumbPath { get; set; }
+        public string AndroidGameTitleScreenshotPath { get; set; }
+        public string AndroidGameTitleScreenshotThumbPath { get; set; }
+        public string AndroidGameplayScreenshotPath { get; set; }
+        public string AndroidGameplayScreenshotThumbPath { get; set; }
+        public string AndroidVideoPath { get; set; }
+
+        /// <summary>The application's file name (a ROM set's name for MAME), without and with its extension.</summary>
+        [XmlIgnore]
+        public string ApplicationFileNameWithoutExtension => string.IsNullOrWhiteSpace(ApplicationPath) ? null : Path.GetFileNameWithoutExtension(ApplicationPath.Trim());
+
+        [XmlIgnore]
+        public string FileName => string.IsNullOrWhiteSpace(ApplicationPath) ? null : Path.GetFileName(ApplicationPath.Trim());
+
+        /// <summary>The game's saves as Fields.GameSaveFlag bits, as last read by <see cref="UpdateGameSaves"/>.</summary>
+        [XmlIgnore]
+        public int GameSaveFlags { get; private set; }
+
+        /// <summary>Reads again which saves (saved games, save states) the game has on disk.</summary>
+        public void UpdateGameSaves() => GameSaveFlags = Fields.GetGameSavesValue(this);
 
         /// <summary>Whether the back of the box is shown instead of the front (display state only).</summary>
         [XmlIgnore]
@@ -60,7 +88,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             copy.AlternateNames = (AlternateNames ?? new List<AlternateName>()).Select(a => new AlternateName(copy.Id, a.Name, a.Region)).ToList();
             copy.CustomFields = (CustomFields ?? new List<CustomField>()).Select(f => new CustomField(copy.Id, f.Name, f.Value)).ToList();
             copy.Controllers = (Controllers ?? new List<GameControllerSupport>()).Select(c => new GameControllerSupport { GameId = copy.Id, ControllerId = c.ControllerId, SupportLevel = c.SupportLevel }).ToList();
-            copy.AdditionalApplications = (AdditionalApplications ?? new List<AdditionalApplication>()).Select(a => a.CopyFor(copy.Id)).ToList();
+            copy.AdditionalApplications = new AdditionalApplicationCollection((AdditionalApplications ?? new AdditionalApplicationCollection()).Select(a => a.CopyFor(copy.Id)));
             copy.Mounts = new List<Mount>(Mounts ?? new List<Mount>());
             copy.DateAdded = DateTime.Now;
             copy.DateModified = DateTime.Now;
@@ -98,7 +126,9 @@ namespace Unbroken.ValtaLor.Windows.Data
             return string.Join(" / ", parts);
         }
 
-        public AdditionalApplication GetAdditionalApplicationFromFileNameWithoutExtension(string filePath)
+        public AdditionalApplicationBase[] GetAllAdditionalApplications() => AdditionalApplications?.ToArray() ?? new AdditionalApplicationBase[0];
+
+        public AdditionalApplicationBase GetAdditionalApplicationFromFileNameWithoutExtension(string filePath)
         {
             var name = Path.GetFileNameWithoutExtension(filePath ?? string.Empty);
             return AdditionalApplications?.FirstOrDefault(a =>
@@ -233,6 +263,84 @@ namespace Unbroken.ValtaLor.Windows.Data
         public string GetMusicPath() => !string.IsNullOrWhiteSpace(MusicPath) ? MusicPath : GetDefaultMusicPath();
 
         public string GetDefaultMusicPath() => FindMediaFiles(FileHelper.GetFullPath(GetMusicFolder()), MusicExtensions).FirstOrDefault();
+
+        // The images an export takes: the first found of the types the user ranks first for that use.
+
+        public string GetBestBoxFrontImageForExport() => GetActualFrontImages().FirstOrDefault();
+
+        public string GetBestClearLogoImageForExport() => GetImageFilePaths("Clear Logo").FirstOrDefault();
+
+        public string GetBestBackgroundImagePathForExport() =>
+            GetImageFilePathsForTypes(Root.DataManager?.Settings?.BackgroundImageTypes, "Fanart - Background").FirstOrDefault();
+
+        public string GetBestGameTitleScreenshotImagePathForExport() => GetImageFilePaths("Screenshot - Game Title").FirstOrDefault();
+
+        public string GetBestGameplayScreenshotImagePathForExport() => GetImageFilePaths("Screenshot - Gameplay").FirstOrDefault();
+
+        /// <summary>Opens the game's manual with its program; returns an error message or null.</summary>
+        public string OpenManual()
+        {
+            var path = GetManualPath();
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                return Strings.ErrorPathProvidedDoesNotExist;
+            }
+
+            return path.Contains("://") ? StartShell(path) : File.Exists(FileHelper.GetFullPath(path)) ? StartShell(FileHelper.GetFullPath(path)) : Strings.ErrorPathProvidedDoesNotExist;
+        }
+
+        /// <summary>
+        /// Opens the game's setup: its configuration program when one is set; for a DOSBox game, DOSBox with the game's
+        /// configuration but without starting the game; for a ScummVM game, ScummVM's own launcher; otherwise the game's
+        /// emulator without the game. Returns an error message or null.
+        /// </summary>
+        public string Configure(bool showCommands, bool exitDosBox, bool pauseBeforeCommands, bool pauseBeforeExit)
+        {
+            string program;
+            var arguments = string.Empty;
+            if (!string.IsNullOrWhiteSpace(ConfigurationPath))
+            {
+                program = FileHelper.GetFullPath(ConfigurationPath);
+                arguments = ConfigurationCommandLine ?? string.Empty;
+            }
+            else if (UseDosBox)
+            {
+                program = !string.IsNullOrWhiteSpace(CustomDosBoxVersionPath)
+                    ? FileHelper.GetFullPath(CustomDosBoxVersionPath)
+                    : Path.Combine(NamingHelper.RootFolder, "ThirdParty", "DOSBox", "DOSBox.exe");
+                var configuration = !string.IsNullOrWhiteSpace(DosBoxConfigurationPath)
+                    ? FileHelper.GetFullPath(DosBoxConfigurationPath)
+                    : Path.Combine(NamingHelper.RootFolder, "ThirdParty", "DOSBox", "dosbox.conf");
+                arguments = "-conf \"" + configuration + "\" -noconsole";
+            }
+            else if (UseScummVm)
+            {
+                program = Path.Combine(NamingHelper.RootFolder, "ThirdParty", "ScummVM", "scummvm.exe");
+            }
+            else if (Root.DataManager != null && Root.DataManager.Emulators.TryGetValue(EmulatorId ?? string.Empty, out var emulator))
+            {
+                program = FileHelper.GetFullPath(emulator.ApplicationPath);
+            }
+            else
+            {
+                return Strings.ErrorPathProvidedDoesNotExist;
+            }
+
+            if (string.IsNullOrWhiteSpace(program) || !File.Exists(program))
+            {
+                return Strings.ErrorPathProvidedDoesNotExist;
+            }
+
+            try
+            {
+                Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(program) });
+                return null;
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
 
         /// <summary>Opens the game's folder in the file browser; returns an error message or null.</summary>
         public string OpenFolder()
