@@ -592,6 +592,27 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
         }
 
+        /// <summary>Puts the keyboard in the search box (Ctrl+F), its text selected.</summary>
+        public void FocusSearch()
+        {
+            Threading.Invoke(() =>
+            {
+                var searchBox = View == null ? null : FindVisualChildren<TextBox>(View).FirstOrDefault();
+                if (searchBox != null)
+                {
+                    searchBox.Focus();
+                    Keyboard.Focus(searchBox);
+                    searchBox.SelectAll();
+                }
+            }, DispatcherPriority.Input);
+        }
+
+        /// <summary>Drops the details of the selected list entry still being made: another details view is shown now.</summary>
+        public void StopLoadingDetails()
+        {
+            _SchemaMessage = Guid.NewGuid();
+        }
+
         // the playlist dialog of the first commit's save-to-playlist flow (uy, .6); no such dialog is in the first commit
         private interface IPlaylistEditor
         {
