@@ -607,6 +607,31 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }, DispatcherPriority.Input);
         }
 
+        /// <summary>
+        /// Fills the list again, the selection kept or not: saving (<paramref name="saveData"/>) or reloading
+        /// (<paramref name="reloadGames"/>) the data first; forcing a new games view (<paramref name="force"/>, <paramref name="forceAll"/>,
+        /// or the switch to the list view); counting the filters again when all is forced or the platforms' emulators changed.
+        /// </summary>
+        public void Repopulate(bool keepSelections = true, bool? reloadGames = null, bool? forceAll = null, bool? saveData = null, bool? listView = null, bool? force = null, bool? platformEmulatorMapsChanged = null)
+        {
+            if (saveData == true)
+            {
+                Root.DataManager.Save();
+            }
+
+            if (reloadGames == true)
+            {
+                Root.DataManager.ReloadIfNeeded();
+            }
+
+            if (forceAll == true || platformEmulatorMapsChanged == true)
+            {
+                filterCache = null;
+            }
+
+            Repopulate(keepSelections, true, null, forceAll == true || force == true || listView == true);
+        }
+
         /// <summary>Drops the details of the selected list entry still being made: another details view is shown now.</summary>
         public void StopLoadingDetails()
         {
