@@ -16,6 +16,7 @@ using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.Notifications;
+using Unbroken.ValtaLor.Data;
 using MessageBoxResult = Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls.MessageBoxResult;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
