@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Unbroken.ValtaLor;
+using Unbroken.ValtaLor.Plugins.Data;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 

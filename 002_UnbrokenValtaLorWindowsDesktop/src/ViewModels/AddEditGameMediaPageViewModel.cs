@@ -8,6 +8,7 @@ using Caliburn.Micro;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Search;
 using Unbroken.ValtaLor.Search.EmuMovies;
+using Unbroken.ValtaLor.Plugins.Data;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.Commands;
 
