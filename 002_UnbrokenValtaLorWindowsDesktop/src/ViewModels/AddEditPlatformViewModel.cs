@@ -13,7 +13,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// recorded as its parent) and saves the library. Renaming leaves the old name's entry to the callers, which move the
 /// games over.
 /// </summary>
-public class AddEditPlatformViewModel : ViewModelBase
+public partial class AddEditPlatformViewModel : ViewModelBase
 {
 	private readonly IPlatform _parent;
 	private string _platformTitle;
