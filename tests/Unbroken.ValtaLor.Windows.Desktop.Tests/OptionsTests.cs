@@ -47,5 +47,30 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Equal("Oceania", regions.Last());
             Assert.Single(regions, r => r.Equals("Japan", StringComparison.OrdinalIgnoreCase));
         }
+
+        [Fact]
+        public void GameModelSettingsAreSavedWithTheGameAndKeepTheirSides()
+        {
+            var settings = new ModelSettings
+            {
+                ModelType = ModelType.JewelCase.Name,
+                CoverColor = System.Drawing.Color.FromArgb(18, 52, 86),
+                LogoRotation = "90,,270,",
+                FullImageSpineWidth = 0.07,
+            };
+            Root.DataManager.Games.TryAdd("1", new Game { Id = "1", Title = "A", Platform = "NES", ModelSettings = settings });
+            Root.DataManager.Save();
+            Root.DataManager.Load();
+
+            var loaded = ((Game)Root.DataManager.Games["1"]).ModelSettings;
+            Assert.Equal(ModelType.JewelCase.Name, loaded.ModelType);
+            Assert.Equal(System.Drawing.Color.FromArgb(18, 52, 86), loaded.CoverColor);
+            Assert.Null(loaded.CaseColor);
+            Assert.Equal(0.07, loaded.FullImageSpineWidth);
+            Assert.True(loaded.ShouldDrawLogo("Right", out var right));
+            Assert.Equal(270, right);
+            Assert.False(loaded.ShouldDrawLogo("Top", out _));
+            Assert.False(loaded.ShouldDrawSpine("Left", out _));
+        }
     }
 }

@@ -567,9 +567,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             this.logoRotationLeft = left;
             this.enableLogoRight = settings.ShouldDrawLogo( "Right", out var right );
             this.logoRotationRight = right;
-            this.enableSpineLeft = settings.ShouldDrawSpine( "Left", ref left );
+            this.enableSpineLeft = settings.ShouldDrawSpine( "Left", out left );
             this.spineRotationLeft = left;
-            this.enableSpineRight = settings.ShouldDrawSpine( "Right", ref right );
+            this.enableSpineRight = settings.ShouldDrawSpine( "Right", out right );
             this.spineRotationRight = right;
             if( !String.IsNullOrWhiteSpace( settings.LogoFont ) )
             {

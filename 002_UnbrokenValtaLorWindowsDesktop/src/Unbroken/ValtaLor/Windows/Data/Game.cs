@@ -27,6 +27,9 @@ namespace Unbroken.ValtaLor.Windows.Data
 
         public string WikipediaId { get; set; }
 
+        /// <summary>This game's own 3D box model settings, or null for the platform's default model.</summary>
+        public ModelSettings ModelSettings { get; set; }
+
         /// <summary>Whether the back of the box is shown instead of the front (display state only).</summary>
         [XmlIgnore]
         public bool ShowBack { get; set; }
