@@ -20,6 +20,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             IsExpanded = true;
         }
 
+        public OptionsItemViewModel(string text, OptionsPageViewModelBase pageViewModel)
+            : this(text, pageViewModel, new List<OptionsItemViewModel>())
+        {
+        }
+
         public string Text => m_text;
        
         public OptionsPageViewModelBase PageViewModel => m_pageViewModel;

@@ -74,19 +74,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     OnBindingChanged),
 
                 new ControllerBindingViewModel(Properties.Strings.LabelShowPauseScreen, InputAction.PlayMenuShowPauseScreen,
-                    OnBindingChanged, global::ValtaLor.Identifiers.IS_UNIVERSAL_WINDOWS_3_OR_LATER),
+                    OnBindingChanged, true),
 
                 new ControllerBindingViewModel(Properties.Strings.LabelExitGame, InputAction.PlayMenuExitGame,
-                    OnBindingChanged, global::ValtaLor.Identifiers.IS_UNIVERSAL_WINDOWS_3_OR_LATER),
+                    OnBindingChanged, true),
 
                 new ControllerBindingViewModel(Properties.Strings.LabelFocusValtaLor, InputAction.PlayMenuFocusValtaLor,
-                    OnBindingChanged, global::ValtaLor.Identifiers.IS_UNIVERSAL_WINDOWS_3_OR_LATER),
+                    OnBindingChanged, true),
 
                 new ControllerBindingViewModel(Properties.Strings.LabelIncreaseVolume, InputAction.PlayMenuIncreaseVolume,
-                    OnBindingChanged, global::ValtaLor.Identifiers.IS_UNIVERSAL_WINDOWS_3_OR_LATER),
+                    OnBindingChanged, true),
 
                 new ControllerBindingViewModel(Properties.Strings.LabelDecreaseVolume, InputAction.PlayMenuDecreaseVolume,
-                    OnBindingChanged, global::ValtaLor.Identifiers.IS_UNIVERSAL_WINDOWS_3_OR_LATER),
+                    OnBindingChanged, true),
 
                 new ControllerBindingViewModel(Properties.Strings.LabelScreenCapture, InputAction.PlayMenuScreenCapture,
                     OnBindingChanged)
