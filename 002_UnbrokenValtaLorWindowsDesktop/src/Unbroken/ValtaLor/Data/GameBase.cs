@@ -55,6 +55,9 @@ namespace Unbroken.ValtaLor.Data
         public string OriginAppId { get; set; }
         public string OriginInstallPath { get; set; }
         public string RetroAchievementsHash { get; set; }
+        public string RetroAchievementsId { get; set; }
+        public float? RetroAchievementsHardcoreProgress { get; set; }
+        public float? RetroAchievementsSoftcoreProgress { get; set; }
         public string DosBoxConfigurationPath { get; set; }
         public string CustomDosBoxVersionPath { get; set; }
         public string ScummVmGameDataFolderPath { get; set; }
@@ -97,7 +100,7 @@ namespace Unbroken.ValtaLor.Data
         public bool UseStartupScreen { get; set; }
         public bool SuspendProcessOnPause { get; set; }
         public bool ForcefulPauseScreenActivation { get; set; }
-        public List<AdditionalApplication> AdditionalApplications { get; set; } = new List<AdditionalApplication>();
+        public AdditionalApplicationCollection AdditionalApplications { get; set; } = new AdditionalApplicationCollection();
         public List<AlternateName> AlternateNames { get; set; } = new List<AlternateName>();
         public List<CustomField> CustomFields { get; set; } = new List<CustomField>();
         public List<GameControllerSupport> Controllers { get; set; } = new List<GameControllerSupport>();
