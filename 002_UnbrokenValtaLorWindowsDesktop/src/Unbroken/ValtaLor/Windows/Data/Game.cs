@@ -28,6 +28,9 @@ namespace Unbroken.ValtaLor.Windows.Data
 
         public string WikipediaId { get; set; }
 
+        /// <summary>This game's own 3D box model settings, or null for the platform's default model.</summary>
+        public ModelSettings ModelSettings { get; set; }
+
         // Where the game's media sit inside an Android export package (written to the package's games file only).
         public string AndroidBoxFrontFullPath { get; set; }
         public string AndroidBoxFrontThumbPath { get; set; }
