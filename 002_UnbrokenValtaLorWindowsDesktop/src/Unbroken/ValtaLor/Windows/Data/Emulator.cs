@@ -12,6 +12,9 @@ namespace Unbroken.ValtaLor.Windows.Data
         public string Title { get; set; }
         public string ApplicationPath { get; set; }
         public string CommandLine { get; set; }
+
+        /// <summary>The AutoHotkey script run while a game plays in this emulator (for instance to close it with a key).</summary>
+        public string AutoHotkeyScript { get; set; }
         public bool UsePauseScreen { get; set; }
         public bool UseStartupScreen { get; set; }
         public bool SuspendProcessOnPause { get; set; }

@@ -55,6 +55,12 @@ namespace Unbroken.ValtaLor.Windows.Data
         /// <summary>Reads again which saves (saved games, save states) the game has on disk.</summary>
         public void UpdateGameSaves() => GameSaveFlags = Fields.GetGameSavesValue(this);
 
+        /// <summary>Whether the game has something to start: a store or web link, a DOSBox or ScummVM setup, or an application file that exists.</summary>
+        [XmlIgnore]
+        public bool FileExists =>
+            !string.IsNullOrWhiteSpace(ApplicationPath) && (ApplicationPath.Contains("://") || File.Exists(FileHelper.GetFullPath(ApplicationPath.Trim())) || Directory.Exists(FileHelper.GetFullPath(ApplicationPath.Trim())))
+            || (UseScummVm && !string.IsNullOrWhiteSpace(ScummVmGameDataFolderPath) && Directory.Exists(FileHelper.GetFullPath(ScummVmGameDataFolderPath)));
+
         /// <summary>Whether the back of the box is shown instead of the front (display state only).</summary>
         [XmlIgnore]
         public bool ShowBack { get; set; }
@@ -184,6 +190,27 @@ namespace Unbroken.ValtaLor.Windows.Data
         public string GetActualRandomFrontImage() => PickRandom(GetActualFrontImages());
 
         public string GetActualRandomBackImage() => PickRandom(GetActualBackImages());
+
+        public string GetActualRandomClearLogoImage() => PickRandom(GetImageFilePaths("Clear Logo"));
+
+        /// <summary>
+        /// A background image for the game: one of the first background type found that the user ranks; else one of the
+        /// platform's fanart images, with <paramref name="isPlatformImage"/> set.
+        /// </summary>
+        public string GetActualRandomBackgroundImagePath(out bool isPlatformImage)
+        {
+            isPlatformImage = false;
+            var path = PickRandom(GetImageFilePathsForTypes(Root.DataManager?.Settings?.BackgroundImageTypes, "Fanart - Background"));
+            if (path != null)
+            {
+                return path;
+            }
+
+            var platform = Root.DataManager?.GetPlatform(Platform);
+            path = platform == null ? null : PickRandom(platform.GetPlatformFanartImagePaths());
+            isPlatformImage = path != null;
+            return path;
+        }
 
         /// <summary>The next free numbered file name for a new image of this type.</summary>
         public string GetNextAvailableImageFilePath(string extension, string imageType, string region)
