@@ -57,7 +57,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
         imageDataList.AddRange(this.platform.GetPlatformDefault3DBoxImagePaths().Select<string, ImageData>(path => new ImageData("Default 3D Box", path, null)));
         imageDataList.AddRange(this.platform.GetPlatformDefaultCartImagePaths().Select<string, ImageData>(path => new ImageData("Default Cart", path, null)));
         imageDataList.AddRange(this.platform.GetPlatformDefault3DCartImagePaths().Select<string, ImageData>(path => new ImageData("Default 3D Cart", path, null)));
-        content = new PictureViewerViewModel((IList<ImageData>) imageDataList, this.imagePath);
+        content = new PictureViewerViewModel(imageDataList, this.imagePath);
       }
       new Caliburn.Micro.WindowManager().ShowDialog((object) content, (object) null, (System.Collections.Generic.IDictionary<string, object>) null);
     }
