@@ -9,6 +9,7 @@ using Unbroken.ValtaLor.Plugins.Data;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Badges;
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Integrations.MAME;
 using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
 using Unbroken.ValtaLor.Windows.Monitoring.Installs;
 using Unbroken.ValtaLor.Windows.Monitoring.Uninstalls;

@@ -19,6 +19,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
     using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
     using Unbroken.ValtaLor.Windows.Desktop.Notifications;
+    using Unbroken.ValtaLor.Windows.GameControllers;
     using Unbroken.ValtaLor.Windows.Processes;
 
 public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLorMainViewModel

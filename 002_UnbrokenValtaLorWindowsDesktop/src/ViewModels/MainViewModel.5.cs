@@ -13,6 +13,7 @@ using Unbroken.ValtaLor.Windows.Badges;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Monitoring.Installs;
 using Unbroken.ValtaLor.Windows.Monitoring.Uninstalls;
+using Unbroken.ValtaLor.Windows.Views;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 
