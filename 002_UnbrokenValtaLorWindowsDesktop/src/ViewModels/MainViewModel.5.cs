@@ -504,7 +504,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     private void CallTransformerThread()
     {
-        if (global::ValtaLor.Writers.WatcherAdapterWriter.ResolveTransformerObserver(this.ContentViewModel?.Items?.Where(o => o is GameListItemViewModel or GameScrollItemViewModel).Select(o => o.Game).ToList()!))
+        if (global::ValtaLor.Writers.WatcherAdapterWriter.ResolveTransformerObserver(this.ContentViewModel?.Items?.Where(o => o is ListItemViewModel or BoxItemViewModel).Select(o => o.Game).ToList()!))
         {
             Threading.Invoke(SelectTransformerThread);
         }
