@@ -138,4 +138,24 @@ public sealed partial class MainViewModel
     {
         PopulationInstance = Guid.NewGuid();
     }
+
+    /// <summary>Pops the details out into their own window, as wide as the details panel and as tall as the main window, beside its right edge.</summary>
+    public void PopOutGameDetails()
+    {
+        var width = GameDetailsWidth > 0 ? GameDetailsWidth : Root.DataManager.Settings.FiltersWidth ?? 460;
+        var height = messageConfiguration?.ActualHeight > 0 ? messageConfiguration.ActualHeight : 700;
+        PopOutGameDetails(height, width);
+    }
+
+    /// <summary>Pops the details out into a window of the given size, placed at the right edge of the main window.</summary>
+    public void PopOutGameDetails(double height, double width)
+    {
+        double left = 0, top = 0;
+        if (messageConfiguration != null)
+        {
+            left = messageConfiguration.Left + Math.Max(0, messageConfiguration.ActualWidth - width);
+            top = messageConfiguration.Top;
+        }
+        PopOutGameDetails(left, top, width, height, false);
+    }
 }

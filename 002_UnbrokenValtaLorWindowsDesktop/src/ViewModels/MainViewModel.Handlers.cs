@@ -100,7 +100,8 @@ public sealed partial class MainViewModel
             var open = m_PauseViewModel;
             m_PauseViewModel = null;
             GameTimeTracker.Resume();
-            open.TryClose();
+            var window = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext == open);
+            window?.Close();
             return;
         }
 
@@ -219,9 +220,14 @@ public sealed partial class MainViewModel
         Threading.Invoke(() => UpdateContentBackgroundImage(null));
     }
 
-    /// <summary>Shows a background image behind the content (or none for null or a missing file).</summary>
-    public void UpdateContentBackgroundImage(string imagePath)
+    /// <summary>
+    /// Shows a background image behind the content; without one, the default background of the options (the custom image,
+    /// else the desktop wallpaper when chosen), else none.
+    /// </summary>
+    public void UpdateContentBackgroundImage(string imagePath = null)
     {
+        if (string.IsNullOrEmpty(imagePath))
+            imagePath = GetDefaultBackgroundImagePath();
         if (string.IsNullOrEmpty(imagePath) || !File.Exists(imagePath))
         {
             ContentBackgroundViewModel = null;
@@ -238,6 +244,16 @@ public sealed partial class MainViewModel
             Root.Logging.PublishIgnoredException(ex);
             ContentBackgroundViewModel = null;
         }
+    }
+
+    private static string GetDefaultBackgroundImagePath()
+    {
+        var settings = Root.DataManager.Settings;
+        if (!string.IsNullOrEmpty(settings.BackgroundImage))
+            return settings.BackgroundImage.GetFullPath();
+        if (settings.BackgroundWallpaper == true)
+            return Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop", "Wallpaper", null) as string;
+        return null;
     }
 
     #endregion
