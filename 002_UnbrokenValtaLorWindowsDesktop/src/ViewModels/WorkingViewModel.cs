@@ -202,7 +202,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             App.MainViewModel.WorkingVisibility = Visibility.Visible;
         }
 
-        public void ReportProgress(double newValue, double newMaximum, string newTopText, string newBottomText)
+        public void ReportProgress(double newValue, double newMaximum, string newTopText, string newBottomText = "")
         {
             Indeterminate = false;
             Maximum = newMaximum;
@@ -215,7 +215,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             App.MainViewModel.TaskbarState = TaskbarItemProgressState.Normal;
         }
 
-        public void ReportIndeterminate(string newTopText, string newBottomText)
+        public void ReportIndeterminate(string newTopText, string newBottomText = "")
         {
             Indeterminate = true;
             TopText = newTopText;
@@ -236,7 +236,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             App.MainViewModel.WorkingVisibility = Visibility.Visible;
         }
 
-        public void ShowIndeterminate(string newTopText, string newBottomText)
+        public void ShowIndeterminate(string newTopText, string newBottomText = "")
         {
             ErrorLinkVisibility = Visibility.Collapsed;
             ErrorLinkText = null;
@@ -252,7 +252,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             App.MainViewModel.TaskbarState = TaskbarItemProgressState.Indeterminate;
         }
 
-        public void ShowProgress(double newValue, double newMaximum, string newTopText, string newBottomText)
+        public void ShowProgress(double newValue, double newMaximum, string newTopText, string newBottomText = "")
         {
             ErrorLinkVisibility = Visibility.Collapsed;
             ErrorLinkText = null;
