@@ -43,6 +43,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             mario.AlternateNames.Add(new AlternateName(mario.Id, "Super Mario", "Japan"));
             mario.StarRatingFloat = 4.5f;
             mario.ReleaseDate = new DateTime(1985, 9, 13);
+            mario.AdditionalApplications.Add(new AdditionalApplication(mario.Id) { Name = "Play Japan Version", Region = "Japan", Priority = 1 });
             AddGame(data, "Sonic the Hedgehog", "Sega Genesis");
             var playlist = new Playlist("Favourites");
             playlist.AddGame(mario);
@@ -68,6 +69,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Equal("Japan", game.AlternateNames.Single().Region);
             Assert.Equal(4.5f, game.StarRatingFloat);
             Assert.Equal(new DateTime(1985, 9, 13), game.ReleaseDate);
+            Assert.Equal("Play Japan Version", Assert.IsType<AdditionalApplication>(game.AdditionalApplications.Single()).Name);
             Assert.Equal(new[] { "Nintendo Entertainment System", "Sega Genesis" }, loaded.Platforms.Keys.OrderBy(k => k));
             Assert.Equal(mario.Id, loaded.Playlists[playlist.PlaylistId].Games.Single().GameId);
             Assert.Equal("-L nestopia", loaded.Emulators[emulator.Id].Platforms.Single().CommandLine);
@@ -78,6 +80,25 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Equal(new[] { "Box - Front" }, loaded.Settings.FrontImageTypes);
             Assert.Equal(Settings.AutomatedImport.InstalledOnly, loaded.Settings.SteamAutoImport);
             Assert.Equal(data.Settings.Id, loaded.Settings.Id);
+        }
+
+        [Fact]
+        public void RestoringABackupBringsBackTheLibraryAsItWas()
+        {
+            var data = new DataManager(m_Root);
+            Root.DataManager = data;
+            var mario = AddGame(data, "Super Mario Bros.", "Nintendo Entertainment System");
+            var backup = Path.Combine(m_Root, "Backups", "backup.7z");
+            Assert.True(DataBackup.Backup(backup, null));
+
+            mario.Title = "Changed";
+            AddGame(data, "Sonic the Hedgehog", "Sega Genesis");
+            data.Save(false);
+            Assert.True(DataBackup.Restore(backup, null));
+
+            var restored = new DataManager(m_Root);
+            Assert.Equal("Super Mario Bros.", restored.Games.Values.Single().Title);
+            Assert.False(DataBackup.Restore(Path.Combine(m_Root, "missing.7z"), null));
         }
 
         [Fact]

@@ -17,6 +17,7 @@ using Unbroken.ValtaLor.Windows.Integrations.Ea;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Integrations.Gog;
 using Unbroken.ValtaLor.Properties;
+using GameBase = Unbroken.ValtaLor.Data.GameBase;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {
@@ -322,7 +323,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 {
                     foreach(var pTuple in task.NewPlatforms)
                     {
-                        if(Root.DataManager.Platforms.TryGetValue(pTuple.Key, out IValtaLorPlatform p))
+                        if(Root.DataManager.Platforms.TryGetValue(pTuple.Key, out Unbroken.ValtaLor.Data.PlatformBase p))
                         {
                             p.AddPlatformAppend(pTuple.Value);
                         }
@@ -351,7 +352,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         }
                         Root.DataManager.Save(DataFile.Playlists);
                         var playlistsSkipped = new Dictionary<string, string>();
-                        PlaylistGameBase playlistBase;
+                        Playlist playlistBase;
                         foreach (var playlistTitle in playlistWasGameBase)
                         {
                             if (Root.DataManager.Playlists.TryGetValue(playlistTitle, out playlistBase))
@@ -468,8 +469,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 }
                 Threading.InvokeBackground(delegate
                 {
-                    task.Worked += FinisherSurrogateObserver;
-                    task.Finished += LaunchAdapterTransformerAttribute;
+                    task.Worked += OnTaskWorked;
+                    task.Finished += OnTaskFinished;
                 }, DispatcherPriority.Background);
 
                 Threading.InvokeNormal(delegate
