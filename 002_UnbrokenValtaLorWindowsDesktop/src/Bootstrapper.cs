@@ -11,6 +11,7 @@ using System.Windows.Markup;
 using System.Windows.Threading;
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Controls.ThemeHelpers;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop
