@@ -64,6 +64,7 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Gog.Models
 
         public bool HasAchievements { get; set; }
 
+        /// <summary>The game's page on GOG's store.</summary>
         public string StoreUrl { get; set; }
 
         public string[] BoxArtImages { get; set; }

@@ -1,8 +1,8 @@
 namespace Unbroken.ValtaLor.Windows.Data
 {
     /// <summary>
-    /// The actions a game controller's buttons can be bound to (the Mappings options page lists them; the main window acts on
-    /// them). The main window calls some of them by shorter names: those are the same values.
+    /// What a game controller button can be bound to (Options, Mappings). Some actions go by two names in the
+    /// callers; those names share one value, so one binding serves both.
     /// </summary>
     public enum InputAction
     {
@@ -11,14 +11,18 @@ namespace Unbroken.ValtaLor.Windows.Data
         ContextMenu,
         PlayGame,
         ShowImages,
+        ViewImages = ShowImages,
         ToggleSidebar,
         ToggleGameDetails,
+        ToggleDetails = ToggleGameDetails,
         ZoomIn,
         ZoomOut,
         PageUp,
         PageDown,
         FlipBoxArt,
+        FlipBox = FlipBoxArt,
         PlayThemeMusic,
+        PlayMusic = PlayThemeMusic,
         ScrollBoxArtUp,
         ScrollBoxArtDown,
         MoveMouseUp,
@@ -35,10 +39,5 @@ namespace Unbroken.ValtaLor.Windows.Data
         PlayMenuIncreaseVolume,
         PlayMenuDecreaseVolume,
         PlayMenuScreenCapture,
-
-        ViewImages = ShowImages,
-        ToggleDetails = ToggleGameDetails,
-        FlipBox = FlipBoxArt,
-        PlayMusic = PlayThemeMusic
     }
 }
