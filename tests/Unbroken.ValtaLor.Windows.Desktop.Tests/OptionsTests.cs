@@ -72,5 +72,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.False(loaded.ShouldDrawLogo("Top", out _));
             Assert.False(loaded.ShouldDrawSpine("Left", out _));
         }
+
+        [Fact]
+        public void StoredPasswordIsEncryptedAndReadBackOnlyWithTheSameSettingsId()
+        {
+            var id = Guid.NewGuid();
+            var stored = Rijndael.Encrypt("s3cret pass", id, id);
+
+            Assert.DoesNotContain("s3cret", stored);
+            Assert.NotEqual(stored, Rijndael.Encrypt("s3cret pass", id, id));
+            Assert.Equal("s3cret pass", Rijndael.Decrypt(stored, id, id));
+            Assert.NotEqual("s3cret pass", Rijndael.Decrypt(stored, Guid.NewGuid(), Guid.NewGuid()));
+        }
+
     }
 }
