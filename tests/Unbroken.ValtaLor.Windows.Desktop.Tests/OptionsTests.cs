@@ -85,5 +85,24 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.NotEqual("s3cret pass", Rijndael.Decrypt(stored, Guid.NewGuid(), Guid.NewGuid()));
         }
 
+        [Fact]
+        public void CleanUpFindsOnlyMediaFilesNoGameOfThePlatformUses()
+        {
+            Root.DataManager.Games.TryAdd("1", new Game { Id = "1", Title = "Super Game: Two", Platform = "NES" });
+            var images = Path.Combine(m_Root, "Images", "NES", "Box - Front");
+            Directory.CreateDirectory(images);
+            var used = Path.Combine(images, NamingHelper.CoerceValidFileName("Super Game: Two") + "-01.png");
+            var rough = Path.Combine(images, "super game two-02.png");
+            var stray = Path.Combine(images, "Other Game-01.png");
+            foreach (var file in new[] { used, rough, stray })
+            {
+                File.WriteAllText(file, "x");
+            }
+
+            Assert.Equal(new[] { rough, stray }.OrderBy(f => f), MediaCleanUp.FindUnusedFiles(new[] { "NES" }, true, false, false, false, false).OrderBy(f => f));
+            Assert.Equal(new[] { stray }, MediaCleanUp.FindUnusedFiles(new[] { "NES" }, true, false, false, false, true));
+            Assert.Empty(MediaCleanUp.FindUnusedFiles(new[] { "NES" }, false, true, true, true, false));
+        }
+
     }
 }
