@@ -359,17 +359,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                             {
                                 if (playlistBase != null)
                                 {
-                                    var dataPlaylist = new JsonPlaylist { Name = playlistBase.Title, Filter = playlistBase.Filter };
+                                    var dataPlaylist = new JsonPlaylist { Name = playlistBase.Title, Filter = string.Join(";", playlistBase.Filters.Select(f => f.FieldKey + " " + f.ComparisonTypeKey + " " + f.Value)) };
                                     var appendEmulators = new List<PlaylistEmulator>();
-                                    if (playlistBase.Emulators?.Any() == true)
+                                    var playlistEmulators = Root.DataManager.Emulators.Values.SelectMany(e => e.Platforms).Where(ep => ep.Platform == playlistBase.Title).ToList(); if (playlistEmulators.Any())
                                     {
-                                        foreach (var emu in playlistBase.Emulators)
+                                        foreach (var emu in playlistEmulators)
                                         {
-                                            if (Root.DataManager.Emulators.TryGetValue(emu.EmulatorId, out Emulator emuFound))
+                                            if (Root.DataManager.Emulators.TryGetValue(emu.Emulator, out Emulator emuFound))
                                             {
                                                 if (!string.IsNullOrWhiteSpace(emuFound?.ApplicationPath))
                                                 {
-                                                    appendEmulators.Add(new PlaylistEmulator { EmulatorTitle = emuFound.Title, Filter = emu.Filter, UseAsFallback = emu.UseAsFallback, UseAsFallbackSpecified = emu.UseAsFallbackSpecified });
+                                                    appendEmulators.Add(new PlaylistEmulator { EmulatorTitle = emuFound.Title, UseAsFallback = !emu.IsDefault, UseAsFallbackSpecified = true });
                                                 }
                                             }
                                         }
@@ -411,17 +411,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                             {
                                 if (playlistBase != null)
                                 {
-                                    var dataPlaylist = new JsonPlaylist { Name = playlistBase.Title, Filter = playlistBase.Filter };
+                                    var dataPlaylist = new JsonPlaylist { Name = playlistBase.Title, Filter = string.Join(";", playlistBase.Filters.Select(f => f.FieldKey + " " + f.ComparisonTypeKey + " " + f.Value)) };
                                     var appendEmulators = new List<PlaylistEmulator>();
-                                    if (playlistBase.Emulators?.Any() == true)
+                                    var playlistEmulators = Root.DataManager.Emulators.Values.SelectMany(e => e.Platforms).Where(ep => ep.Platform == playlistBase.Title).ToList(); if (playlistEmulators.Any())
                                     {
-                                        foreach(var emu in playlistBase.Emulators)
+                                        foreach(var emu in playlistEmulators)
                                         {
-                                            if (Root.DataManager.Emulators.TryGetValue(emu.EmulatorId, out Emulator emuFound))
+                                            if (Root.DataManager.Emulators.TryGetValue(emu.Emulator, out Emulator emuFound))
                                             {
                                                 if (!string.IsNullOrWhiteSpace(emuFound?.ApplicationPath))
                                                 {
-                                                    appendEmulators.Add(new PlaylistEmulator { EmulatorTitle = emuFound.Title, Filter = emu.Filter, UseAsFallback = emu.UseAsFallback, UseAsFallbackSpecified = emu.UseAsFallbackSpecified });
+                                                    appendEmulators.Add(new PlaylistEmulator { EmulatorTitle = emuFound.Title, UseAsFallback = !emu.IsDefault, UseAsFallbackSpecified = true });
                                                 }
                                             }
                                         }

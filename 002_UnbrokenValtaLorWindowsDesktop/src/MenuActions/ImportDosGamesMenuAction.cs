@@ -271,10 +271,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 						Game? game = GetGame(
 							operation: operation,
 							task: task,
-							searchResults: new List<EmuMoviesSearchResult>(),
+							emuMoviesDownloads: new List<EmuMoviesSearchResult>(),
 							platform: platform,
-							bigBoxCinematixThemeVideosList: bigBoxCinematixThemeVideosList,
-							bigBoxCinematixThemeVideosPrefix: prefix
+							themeVideosList: bigBoxCinematixThemeVideosList,
+							themeVideosPass: prefix
 						);
 
 						if (game != null)

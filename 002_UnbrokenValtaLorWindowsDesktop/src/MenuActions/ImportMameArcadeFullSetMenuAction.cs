@@ -52,7 +52,7 @@ public class ImportMameArcadeFullSetMenuAction : WorkingMenuActionBase
             else
             {
                 var result = MessageBoxResult.None;
-                Desktop.Utils.Threading.Invoke(() =>
+                Threading.Invoke(() =>
                 {
                     result = MessageBoxManager.PromptYesNo(Strings.MessageCancelledLikeToKeepGames,
                         MessageBoxResult.Yes);
@@ -226,9 +226,9 @@ public class ImportMameArcadeFullSetMenuAction : WorkingMenuActionBase
         Root.DataManager.Save(true);
         App.MainViewModel.SideBarViewModel.Repopulate(true, true);
         App.MainViewModel.WorkingViewModel.Hide();
-        Desktop.Utils.Threading.PriorityQueue(() =>
+        Threading.PriorityQueue(() =>
         {
-            Desktop.Utils.Threading.Invoke(() => MessageBoxManager.ShowInfo(string.Format(
+            Threading.Invoke(() => MessageBoxManager.ShowInfo(string.Format(
                 System.Globalization.CultureInfo.CurrentCulture, Strings.MessageGamesImportedSuccessfullyDownloadingMedia,
                 mameArcadeFullSetImportTask.Games.Count.ToString(System.Globalization.CultureInfo.CurrentCulture))), DispatcherPriority.Input);
         });
@@ -359,7 +359,7 @@ public class ImportMameArcadeFullSetMenuAction : WorkingMenuActionBase
             priority = 2;
             foreach (var clone in mameFile.Clones)
             {
-                this.AddCloneApplication(clone, priority, game, task);
+                AddCloneApplication(clone, priority, game, task);
                 ++priority;
             }
         }
@@ -665,7 +665,7 @@ public class ImportMameArcadeFullSetMenuAction : WorkingMenuActionBase
             , new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/WpfResources/Mame.ico"))
             , System.Windows.ResizeMode.CanResizeWithGrip
             , wizardViewModelList);
-        Desktop.Utils.Threading.Invoke(() =>
+        Threading.Invoke(() =>
         {
             if (!new Caliburn.Micro.WindowManager().ShowDialog(wizard).GetValueOrDefault())
                 return;
@@ -675,7 +675,7 @@ public class ImportMameArcadeFullSetMenuAction : WorkingMenuActionBase
                 App.MainViewModel.WorkingViewModel.Hide();
             }
             App.MainViewModel.WorkingViewModel.ShowIndeterminate(Strings.LabelInitializingImportProcess);
-            Desktop.Utils.Threading.Queue(() =>
+            Threading.Queue(() =>
             {
                 Thread.Sleep(100);
                 var task = wizard.GetPage<MameFullSetWizardGamesListViewModel>()?.GetTask();
@@ -687,7 +687,7 @@ public class ImportMameArcadeFullSetMenuAction : WorkingMenuActionBase
                     }
                     catch (Exception ex)
                     {
-                        Desktop.Utils.Threading.Invoke(() => MessageBoxManager.ShowError(string.Format(
+                        Threading.Invoke(() => MessageBoxManager.ShowError(string.Format(
                             System.Globalization.CultureInfo.CurrentCulture, Strings.ErrorWhileImportingGames, ex.Message)), DispatcherPriority.Input);
                         App.MainViewModel.SideBarViewModel.Repopulate(true, true);
                         App.MainViewModel.WorkingViewModel.Hide();

@@ -106,7 +106,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
         private static KeyValuePair<string, bool>[] GetImageTypeDefaults()
         {
             List<KeyValuePair<string, bool>> source = new List<KeyValuePair<string, bool>>();
-            IEnumerator<string> enumerator = ImageTypes.GetList().GetEnumerator();
+            IEnumerator<string> enumerator = ((IEnumerable<string>)ImageTypes.GetList()).GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())

@@ -120,6 +120,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				PreferThemeBezels = bezelOption?.PreferThemeBezels ?? false,
 			};
 
+			var playlists = wizard?.GetPage<MameFullSetWizardInputFilterViewModel>();
+			task.CreateMamePlaylists = playlists?.CreateSubcategoryPlaylists == true;
+			task.CreateGenrePlaylists = playlists?.CreateGenrePlaylists == true;
+			task.CreatePlayerPlaylists = playlists?.CreatePlayerCountPlaylists == true;
+			task.CreateChdPlaylist = playlists?.CreateChdPlaylist == true;
+			task.CreateOrientationPlaylists = playlists?.CreateScreenOrientationPlaylists == true;
+
 			task.MameFiles.AddRange(this.Games.Where(g => g.Import).Select(g => g.Result));
 			if (images?.ImageTypes != null)
 			{

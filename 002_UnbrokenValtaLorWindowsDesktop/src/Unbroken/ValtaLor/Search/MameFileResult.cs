@@ -45,5 +45,11 @@ namespace Unbroken.ValtaLor.Search
         public string Version { get; set; }
 
         public string Region { get; set; }
+
+        /// <summary>Whether the set needs a CHD (disk image) besides its rom file.</summary>
+        public bool RequiresChd { get; set; }
+
+        /// <summary>Whether the game's screen stands upright (rotated 90 or 270 degrees).</summary>
+        public bool IsVertical { get; set; }
     }
 }

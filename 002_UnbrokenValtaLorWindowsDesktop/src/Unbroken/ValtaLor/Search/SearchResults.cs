@@ -36,17 +36,18 @@ namespace Unbroken.ValtaLor.Search
 
         public string Publisher { get; set; }
 
-        public string Genres { get; set; }
+        public List<string> Genres { get; set; } = new List<string>();
 
-        public int? Players { get; set; }
+        /// <summary>The most players at once, as the database writes it (a number).</summary>
+        public string Players { get; set; }
 
         public bool Cooperative { get; set; }
 
         public string Region { get; set; }
 
-        public float? CommunityRating { get; set; }
+        public float CommunityRating { get; set; }
 
-        public int? CommunityRatingCount { get; set; }
+        public int CommunityRatingCount { get; set; }
 
         public string Esrb { get; set; }
 
@@ -66,10 +67,10 @@ namespace Unbroken.ValtaLor.Search
         /// <summary>The play mode as the library writes it: single or multiplayer, and cooperative.</summary>
         public string GetPlayModeString()
         {
-            if (Players == null)
+            if (!int.TryParse(Players?.Trim(), out var players))
                 return null;
 
-            var mode = Players > 1 ? "Multiplayer" : "Single Player";
+            var mode = players > 1 ? "Multiplayer" : "Single Player";
             return Cooperative ? mode + "; Cooperative" : mode;
         }
     }

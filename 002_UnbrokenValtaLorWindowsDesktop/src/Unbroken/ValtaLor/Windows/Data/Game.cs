@@ -230,16 +230,9 @@ namespace Unbroken.ValtaLor.Windows.Data
             }
         }
 
-        /// <summary>MD5 checksums of this game's images of a type, to skip downloading the same picture twice.</summary>
-        public List<string> GetImageChecksums(string imageType)
-        {
-            using (var md5 = MD5.Create())
-            {
-                return GetImageFilePathsForAllRegions(imageType)
-                    .Select(f => { using (var s = File.OpenRead(f)) { return BitConverter.ToString(md5.ComputeHash(s)).Replace("-", string.Empty); } })
-                    .ToList();
-            }
-        }
+        /// <summary>CRC32 checksums of this game's images of a type (as EmuMovies gives them), to skip downloading the same picture twice.</summary>
+        public ICollection<uint> GetImageChecksums(string imageType) =>
+            new HashSet<uint>(GetImageFilePathsForAllRegions(imageType).Select(Crc32.ComputeFile));
 
         public void ClearAllImageCaches()
         {

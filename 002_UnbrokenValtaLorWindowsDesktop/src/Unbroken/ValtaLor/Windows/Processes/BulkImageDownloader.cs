@@ -5,7 +5,6 @@ namespace Unbroken.ValtaLor.Windows.Processes
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using System.Security.Cryptography;
     using Unbroken.ValtaLor.Plugins.Data;
     using Unbroken.ValtaLor.Search;
     using Unbroken.ValtaLor.Search.EmuMovies;
@@ -124,7 +123,7 @@ namespace Unbroken.ValtaLor.Windows.Processes
         /// the theme video, and the images the stores give of it. Returns the image types queued.
         /// </summary>
         public static HashSet<string> Queue(LocalDbSearchResultGame localGame, Game game, bool overwrite, string steamAppId, List<string> imageTypes,
-            string themeVideoUrl, EpicGame epicGame, EaGame eaGame, AmazonGame amazonGame, bool removeRoughDuplicates, bool findManual, int? mediaLimit)
+            string themeVideoUrl, EpicGame epicGame, EaGame eaGame, AmazonGame amazonGame, bool removeRoughDuplicates, bool findManual = false, int? mediaLimit = null)
         {
             var queued = new HashSet<string>();
             if (game == null)
@@ -327,10 +326,7 @@ namespace Unbroken.ValtaLor.Windows.Processes
             {
                 if (item.RemoveDuplicates || !string.IsNullOrEmpty(download.Crc))
                 {
-                    string hash;
-                    using (var md5 = MD5.Create())
-                        hash = BitConverter.ToString(md5.ComputeHash(data)).Replace("-", string.Empty);
-                    if (game.GetImageChecksums(type).Contains(hash))
+                    if (game.GetImageChecksums(type).Contains(Crc32.Compute(data)))
                         return null;
                 }
 

@@ -1,16 +1,20 @@
 namespace Unbroken.ValtaLor.Windows.Processes
 {
-    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using Unbroken.ValtaLor.Search;
-    using Unbroken.ValtaLor.Windows.Data;
 
     /// <summary>
     /// An import of a MAME full set: the sets chosen from the MAME list, where their files are, the platform and
-    /// emulator they go to, the media to fetch; and what the import did.
+    /// emulator they go to, the media to fetch, the playlists to make; and what the import did (games, errors).
+    /// The rom files stay where they are.
     /// </summary>
-    public class MameArcadeFullSetImportTask
+    public class MameArcadeFullSetImportTask : ImportTask
     {
+        public MameArcadeFullSetImportTask()
+            : base(ImportCopyMode.None, false, true, false, null, null, false, false, null)
+        {
+        }
+
         public List<MameFileResult> MameFiles { get; set; } = new List<MameFileResult>();
 
         public string RomFolderPath { get; set; }
@@ -19,26 +23,23 @@ namespace Unbroken.ValtaLor.Windows.Processes
 
         public string EmulatorId { get; set; }
 
-        public bool SearchLocalDb { get; set; }
-
-        public List<string> EmuMoviesMediaTypes { get; set; } = new List<string>();
-
-        public List<string> ImageTypesToDownload { get; set; } = new List<string>();
-
-        public bool RemoveRoughDuplicates { get; set; }
-
-        public int? MediaLimit { get; set; }
-
         public bool DownloadSystemBezels { get; set; }
 
         public bool DownloadThemeBezels { get; set; }
 
         public bool PreferThemeBezels { get; set; }
 
-        public bool Cancelled { get; set; }
+        /// <summary>Playlists by MAME publisher.</summary>
+        public bool CreateMamePlaylists { get; set; }
 
-        public ConcurrentBag<Game> Games { get; } = new ConcurrentBag<Game>();
+        public bool CreateGenrePlaylists { get; set; }
 
-        public ConcurrentBag<string> Errors { get; } = new ConcurrentBag<string>();
+        public bool CreatePlayerPlaylists { get; set; }
+
+        /// <summary>A playlist of the sets that need a CHD (hard disk/CD image) besides the rom file.</summary>
+        public bool CreateChdPlaylist { get; set; }
+
+        /// <summary>A playlist of the vertically oriented games.</summary>
+        public bool CreateOrientationPlaylists { get; set; }
     }
 }

@@ -43,7 +43,7 @@ namespace Unbroken.ValtaLor.Windows.Integrations.EpicGames
             return result;
         }
 
-        public static List<string> GetInstalledGameIds() => GetInstalledGames().Keys.ToList();
+        public static HashSet<string> GetInstalledGameIds() => new HashSet<string>(GetInstalledGames().Keys);
 
         private static string ReadString(string json, string name)
         {
