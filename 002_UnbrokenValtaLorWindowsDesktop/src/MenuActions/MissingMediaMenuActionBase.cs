@@ -15,7 +15,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 	{
 		#region Protected Methods
 
-		protected void ProcessMissingMedia(bool forceAll, Action onComplete = null)
+		protected void ProcessMissingMedia(bool recheck, Action onComplete = null)
 		{
 			if (App.MainViewModel.WorkingVisible)
 				MessageBoxManager.ShowError(Strings.ErrorExistingProcessRefreshAllMissingMedia);
@@ -26,7 +26,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 				new Thread(() =>
 				{
 					Thread.CurrentThread.IsBackground = true;
-					Processor.Process(forceAll, (progressCount, totalCount, currentGame) =>
+					Processor.Process(recheck, (progressCount, totalCount, currentGame) =>
 						App.MainViewModel.WorkingViewModel.ReportProgress(progressCount, totalCount, currentGame, Strings.MessageProcessingMissingMedia),
 						() => App.MainViewModel.WorkingViewModel.Cancelled);
 					App.MainViewModel.WorkingViewModel.Hide();

@@ -49,7 +49,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public void AddFolder()
         {
-            new BrowseFolderCommand(OnFolderSelected).Execute((object?)null!);
+            new BrowseFolderCommand(OnFolderSelected, null).Execute((object?)null!);
 
             _locationList?.Focus();
             NextButtonEnabled = Locations.Count > 0;

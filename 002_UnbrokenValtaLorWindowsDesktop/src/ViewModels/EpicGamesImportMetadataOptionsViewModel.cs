@@ -14,6 +14,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public string SearchLocalDbLabel => Strings.LabelSearchForGameInfoInGamesDB;
 
+        public bool PrioritizeEpicGamesMetadata { get; set; }
+
+        public string PrioritizeEpicGamesMetadataLabel => Strings.LabelPrioritizeEpicGamesMetadata;
+
         public override void OnActivated() { }
 
         public override void OnCancelled() { }

@@ -47,7 +47,8 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Ea.Models
 
         public string Publisher { get; set; }
 
-        public List<string> Genres { get; set; }
+        /// <summary>The genres, separated by semicolons.</summary>
+        public string Genres { get; set; }
 
         public string Rating { get; set; }
 
@@ -98,6 +99,9 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Origin.Model
     public class OriginGame
     {
         public string Title { get; set; }
+
+        /// <summary>The game's id in the Origin/EA store (its offer id).</summary>
+        public string OriginId { get; set; }
 
         public bool IsInstalled { get; set; }
     }
