@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Plugins
@@ -34,6 +37,34 @@ namespace Unbroken.ValtaLor.Plugins
 
         /// <summary>The dependency files that the emulator needs for the platform, or null when it needs none.</summary>
         public virtual EmulatorBiosFile[] GetBiosFilesForPlatform(string applicationPath, string platform, string commandLine) => null;
+
+        /// <summary>Removes a save of a game played in the emulator; by default, deletes the save's file.</summary>
+        public virtual EmulatorSaveResponse RemoveSave(GameSaveBase save)
+        {
+            try
+            {
+                if (!string.IsNullOrWhiteSpace(save?.FilePath) && File.Exists(save.FilePath))
+                    File.Delete(save.FilePath);
+                return new EmulatorSaveResponse(true, null);
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                return new EmulatorSaveResponse(false, ex.Message);
+            }
+        }
+    }
+
+    /// <summary>The outcome of a controller's work on a save: whether it succeeded, and the message to show when not.</summary>
+    public class EmulatorSaveResponse
+    {
+        public EmulatorSaveResponse(bool wasSuccess, string message)
+        {
+            WasSuccess = wasSuccess;
+            Message = message;
+        }
+
+        public bool WasSuccess { get; }
+        public string Message { get; }
     }
 
     /// <summary>A version of an emulator that can be installed.</summary>

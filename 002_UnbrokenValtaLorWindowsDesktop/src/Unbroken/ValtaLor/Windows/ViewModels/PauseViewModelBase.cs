@@ -3,8 +3,8 @@ using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.ViewModels
 {
-    /// <summary>The pause screen of a running game: the game paused, resuming it and the menu's sounds (the program's own).</summary>
-    public abstract class PauseViewModelBase : PropertyChangedBase
+    /// <summary>The pause screen of a running game (a window the main view model closes to resume): the game paused, resuming it and the menu's sounds (the program's own).</summary>
+    public abstract class PauseViewModelBase : Screen
     {
         protected PauseViewModelBase(Game game)
         {
