@@ -82,6 +82,11 @@ internal partial class Resources
     /// <summary>
     ///   Looks up a localized string.
     /// </summary>
+    internal static string ProductName => ResourceManager.GetString("ProductName", resourceCulture);
+
+    /// <summary>
+    ///   Looks up a localized string.
+    /// </summary>
     internal static string Changelog => ResourceManager.GetString("Changelog", resourceCulture);
 
     /// <summary>
