@@ -12,6 +12,7 @@ using System.Windows.Threading;
 using Unbroken.ValtaLor.Cloud;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
+using Unbroken.ValtaLor.Windows.Desktop.Controls;
 using Image = System.Windows.Controls.Image;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels

@@ -8,6 +8,7 @@ using System.Windows.Media;
 using Unbroken.ValtaLor.Cloud;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 using Unbroken.ValtaLor.Windows.Monitoring.Installs;
 using Unbroken.ValtaLor.Windows.Monitoring.Uninstalls;
 

@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 using Path = System.IO.Path;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
