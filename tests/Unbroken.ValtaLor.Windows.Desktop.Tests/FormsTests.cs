@@ -1,0 +1,36 @@
+using System.Windows.Forms;
+using Unbroken.ValtaLor.Windows.Desktop.Forms;
+using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
+using Xunit;
+using Strings = Unbroken.ValtaLor.Properties.Strings;
+
+namespace Unbroken.ValtaLor.Windows.Desktop.Tests;
+
+public class FormsTests
+{
+    [Fact]
+    public void WithoutALicenceTheAboutLabelShowsTheFreeVersionAndLinksToPremium()
+    {
+        Root.Graphing = null;
+        using var label = new LinkLabel();
+
+        AboutForm.InitPremiumLinkLabel(label);
+
+        Assert.StartsWith(Strings.LabelFreeVersion, label.Text);
+        var link = (LinkLabel.Link) Assert.Single(label.Links);
+        Assert.Equal(AboutForm.PremiumUrl, link.LinkData);
+        Assert.Equal(Strings.LabelPremiumLink, label.Text.Substring(link.Start, link.Length));
+    }
+
+    [Theory]
+    [InlineData("steam://rungameid/220", null, "steam://install/220", "steam://uninstall/220")]
+    [InlineData("uplay://launch/635", null, "uplay://install/635", "uplay://uninstall/635")]
+    [InlineData("com.epicgames.launcher://apps/Fortnite?action=launch&silent=true", null, "com.epicgames.launcher://apps/Fortnite?action=install", null)]
+    [InlineData("C:\\Games\\Gog\\game.exe", "1207658924", "goggalaxy://openGameView/1207658924", "goggalaxy://openGameView/1207658924")]
+    [InlineData("C:\\Games\\game.exe", null, null, null)]
+    public void StoreLaunchLinksGiveTheStoreInstallAndUninstallLinks(string applicationPath, string gogAppId, string install, string uninstall)
+    {
+        Assert.Equal(install, StoreInstallLinks.GetInstallLink(applicationPath, gogAppId));
+        Assert.Equal(uninstall, StoreInstallLinks.GetUninstallLink(applicationPath, gogAppId));
+    }
+}
