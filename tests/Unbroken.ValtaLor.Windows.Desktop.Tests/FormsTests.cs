@@ -34,3 +34,20 @@ public class FormsTests
         Assert.Equal(uninstall, StoreInstallLinks.GetUninstallLink(applicationPath, gogAppId));
     }
 }
+
+public class ErrorsKeepFormTests
+{
+    [Fact]
+    public void TheFormListsTheNonEmptyErrorsBetweenTitleAndQuestion()
+    {
+        using var form = new ErrorsKeepForm("Some games failed", "Keep the others?", new[] { "first error", "", null, "second error" });
+
+        var listBox = System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<ListBox>(form.Controls));
+        Assert.Equal(new object[] { "first error", "second error" }, System.Linq.Enumerable.Cast<object>(listBox.Items));
+        var texts = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.OfType<Label>(form.Controls), l => l.Text));
+        Assert.Contains("Some games failed", texts);
+        Assert.Contains("Keep the others?", texts);
+        Assert.Equal(DialogResult.Cancel, ((Button) form.CancelButton).DialogResult);
+        Assert.True(listBox.Bottom <= ((Control) form.AcceptButton).Top);
+    }
+}
