@@ -5,10 +5,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Commands
   using System.IO;
   using System.Windows.Input;
 
-  /// <summary>
-  /// Asks where to save a file (a save dialog opened in the start directory with the proposed file name) and hands
-  /// the chosen full path to the save action.
-  /// </summary>
+  /// <summary>Asks where to save a file (starting in a folder, with a suggested file name) and hands the chosen full path to the action.</summary>
   public class SaveFileCommand : ICommand
   {
     private readonly Action<string> _saveAction;
@@ -26,7 +23,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Commands
 
     public bool CanExecute(object parameter)
     {
-      return this._saveAction != null;
+      return true;
     }
 
     public void Execute(object parameter)
@@ -39,15 +36,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Commands
       SaveFileDialog saveFileDialog = new SaveFileDialog()
       {
         FileName = this._fileName ?? string.Empty,
+        DefaultExt = Path.GetExtension(this._fileName ?? string.Empty),
+        Filter = string.IsNullOrEmpty(Path.GetExtension(this._fileName ?? string.Empty)) ? string.Empty : "*" + Path.GetExtension(this._fileName) + "|*" + Path.GetExtension(this._fileName),
         InitialDirectory = string.IsNullOrWhiteSpace(this._startDirectory) || !Directory.Exists(this._startDirectory) ? string.Empty : Path.GetFullPath(this._startDirectory),
         OverwritePrompt = true,
       };
-      string extension = Path.GetExtension(this._fileName ?? string.Empty);
-      if (!string.IsNullOrEmpty(extension))
-      {
-        saveFileDialog.DefaultExt = extension;
-        saveFileDialog.Filter = "*" + extension + "|*" + extension;
-      }
 
       if (saveFileDialog.ShowDialog().GetValueOrDefault() && !string.IsNullOrWhiteSpace(saveFileDialog.FileName))
       {

@@ -1,149 +1,114 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 
-namespace Unbroken.ValtaLor.Windows.Desktop.Controls;
-
-/// <summary>
-/// A video player: a MediaElement that plays the file named by <see cref="Source"/>, looping, and starts on its own
-/// when the settings ask for auto-playing details videos. The control that played last is the current one: the
-/// static <see cref="PauseOrResumeVideo"/> and <see cref="Stop"/> act on it (the game details and the main view
-/// call them without holding the control).
-/// </summary>
-public class VideoControl : UserControl
+namespace Unbroken.ValtaLor.Windows.Desktop.Controls
 {
-    public static readonly DependencyProperty SourceProperty = DependencyProperty.Register(nameof(Source), typeof(string), typeof(VideoControl), new PropertyMetadata(null, OnSourceChanged));
+	/// <summary>
+	/// Plays a game's video (Source) in a loop. The videos shown are one set for the whole program: Stop stops them all (when the
+	/// details change), PauseOrResumeVideo pauses the playing ones or resumes the paused ones (a click on the video, the window
+	/// losing the focus).
+	/// </summary>
+	public class VideoControl : ContentControl
+	{
+		public static readonly DependencyProperty SourceProperty = DependencyProperty.Register(nameof(Source), typeof(Uri), typeof(VideoControl),
+			new PropertyMetadata(null, OnSourceChanged));
 
-    private static VideoControl s_Current;
+		private static readonly List<WeakReference<VideoControl>> m_Controls = new List<WeakReference<VideoControl>>();
 
-    private readonly MediaElement mediaElement;
+		private readonly MediaElement _Media;
+		private bool _Playing;
 
-    public VideoControl()
-    {
-        mediaElement = new MediaElement
-        {
-            LoadedBehavior = MediaState.Manual,
-            UnloadedBehavior = MediaState.Manual,
-            Stretch = Stretch.Uniform,
-            ScrubbingEnabled = true,
-        };
-        mediaElement.MediaEnded += OnMediaEnded;
-        Content = mediaElement;
-        Unloaded += (sender, e) => StopVideo();
-    }
+		public VideoControl()
+		{
+			_Media = new MediaElement { LoadedBehavior = MediaState.Manual, UnloadedBehavior = MediaState.Stop };
+			_Media.MediaEnded += (sender, args) =>
+			{
+				_Media.Position = TimeSpan.Zero;
+				_Media.Play();
+			};
+			Content = _Media;
+			lock (m_Controls)
+				m_Controls.Add(new WeakReference<VideoControl>(this));
+		}
 
-    /// <summary>The full path of the video file; null or empty shows nothing.</summary>
-    public string Source
-    {
-        get => (string) GetValue(SourceProperty);
-        set => SetValue(SourceProperty, value);
-    }
+		public Uri Source
+		{
+			get => (Uri)GetValue(SourceProperty);
+			set => SetValue(SourceProperty, value);
+		}
 
-    /// <summary>Whether a video is loaded and held paused.</summary>
-    public bool IsPaused { get; private set; }
+		/// <summary>Stops every video shown.</summary>
+		public static void Stop()
+		{
+			foreach (var control in GetControls())
+			{
+				OnControlThread(control, () =>
+				{
+					control._Media.Stop();
+					control._Playing = false;
+				});
+			}
+		}
 
-    /// <summary>Whether a video is loaded and playing.</summary>
-    public bool IsPlaying { get; private set; }
+		/// <summary>
+		/// Pauses the videos playing; when none plays and the main window is active, resumes the ones that have a video (so the
+		/// repeated calls while the window loses the focus only pause).
+		/// </summary>
+		public static void PauseOrResumeVideo()
+		{
+			var controls = GetControls();
+			var anyPlaying = controls.Exists(c => c._Playing);
+			foreach (var control in controls)
+			{
+				OnControlThread(control, () =>
+				{
+					if (anyPlaying)
+					{
+						control._Media.Pause();
+						control._Playing = false;
+					}
+					else if (State.MainWindowActive && control._Media.Source != null)
+					{
+						control._Media.Play();
+						control._Playing = true;
+					}
+				});
+			}
+		}
 
-    /// <summary>Pauses the current video when it plays, plays it again when it was paused.</summary>
-    public static void PauseOrResumeVideo()
-    {
-        s_Current?.PauseOrResume();
-    }
+		private static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			var control = (VideoControl)d;
+			control._Media.Stop();
+			control._Media.Source = e.NewValue as Uri;
+			control._Playing = control._Media.Source != null;
+			if (control._Playing)
+				control._Media.Play();
+		}
 
-    /// <summary>Stops the current video and lets go of its file.</summary>
-    public static void Stop()
-    {
-        s_Current?.StopVideo();
-    }
+		private static void OnControlThread(VideoControl control, Action action)
+		{
+			if (control.Dispatcher.CheckAccess())
+				action();
+			else
+				control.Dispatcher.Invoke(action);
+		}
 
-    public void Play()
-    {
-        var path = Source;
-        if (string.IsNullOrWhiteSpace(path) || !File.Exists(path))
-        {
-            StopVideo();
-            return;
-        }
-
-        if (s_Current != null && s_Current != this)
-        {
-            s_Current.StopVideo();
-        }
-
-        s_Current = this;
-        var uri = new Uri(Path.GetFullPath(path));
-        if (mediaElement.Source != uri)
-        {
-            mediaElement.Source = uri;
-        }
-
-        mediaElement.Play();
-        IsPlaying = true;
-        IsPaused = false;
-    }
-
-    public void PauseOrResume()
-    {
-        if (IsPlaying)
-        {
-            mediaElement.Pause();
-            IsPlaying = false;
-            IsPaused = true;
-        }
-        else
-        {
-            Play();
-        }
-    }
-
-    public void StopVideo()
-    {
-        if (mediaElement.Source != null)
-        {
-            mediaElement.Stop();
-            mediaElement.Close();
-            mediaElement.Source = null;
-        }
-
-        IsPlaying = false;
-        IsPaused = false;
-        if (s_Current == this)
-        {
-            s_Current = null;
-        }
-    }
-
-    private void OnMediaEnded(object sender, RoutedEventArgs e)
-    {
-        mediaElement.Position = TimeSpan.Zero;
-        mediaElement.Play();
-    }
-
-    private static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-    {
-        var control = (VideoControl) d;
-        control.StopVideo();
-        if (string.IsNullOrWhiteSpace((string) e.NewValue))
-        {
-            return;
-        }
-
-        if (Root.DataManager?.Settings?.AutoPlayDetailsVideo ?? true)
-        {
-            control.Play();
-        }
-        else
-        {
-            if (s_Current != null && s_Current != control)
-            {
-                s_Current.StopVideo();
-            }
-
-            s_Current = control;
-            control.IsPaused = true;
-        }
-    }
+		private static List<VideoControl> GetControls()
+		{
+			var controls = new List<VideoControl>();
+			lock (m_Controls)
+			{
+				m_Controls.RemoveAll(r => !r.TryGetTarget(out _));
+				foreach (var reference in m_Controls)
+				{
+					if (reference.TryGetTarget(out var control))
+						controls.Add(control);
+				}
+			}
+			return controls;
+		}
+	}
 }
