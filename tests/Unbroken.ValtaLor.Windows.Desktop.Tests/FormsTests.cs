@@ -1,3 +1,6 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
@@ -8,6 +11,64 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests;
 
 public class FormsTests
 {
+    private static T Field<T>(object form, string name) =>
+        (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+    [Fact]
+    public void DosBoxConfigFormLoadsAGamesConfigAndSavesItsChanges()
+    {
+        var path = Path.GetTempFileName();
+        File.WriteAllText(path, "[sdl]\r\nfullscreen=false\r\n\r\n[dosbox]\r\nmachine=svga_s3\r\nmemsize=16\r\n\r\n[cpu]\r\ncycles=auto\r\n\r\n[autoexec]\r\nmount c c:\\games\r\n");
+        try
+        {
+            using (var form = new DosBoxConfigForm(path))
+            {
+                form.Show();
+                var autoexec = form.Controls.Find("autoexecTextBox", true).Single();
+                Assert.EndsWith("mount c c:\\games", autoexec.Text.Trim());
+                var fullscreen = (CheckBox)form.Controls.Find("startFullscreenCheckBox", true).Single();
+                Assert.False(fullscreen.Checked);
+                fullscreen.Checked = true;
+                autoexec.Text = "mount c c:\\dos\r\nc:";
+                Field<Button>(form, "okButton").PerformClick();
+            }
+
+            var text = File.ReadAllText(path);
+            Assert.Contains("fullscreen=true", text);
+            Assert.Contains("machine=svga_s3", text);
+            Assert.Contains("memsize=16", text);
+            Assert.EndsWith("mount c c:\\dos\r\nc:", text.TrimEnd());
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void ErrorsFormListsTheErrorsGiven()
+    {
+        using (var form = new ErrorsForm("Some downloads failed", new[] { "first error", " ", "second error" }))
+        {
+            form.Show();
+            Assert.Equal(new[] { "first error", "second error" }, Field<ListBox>(form, "listBox").Items.Cast<string>());
+            Assert.Equal("Some downloads failed", Field<Label>(form, "messageLabel").Text);
+        }
+    }
+
+    [Fact]
+    public void SplashFormShowsTheVersionAndStatus()
+    {
+        using (var form = new SplashForm())
+        {
+            form.Show();
+            Application.DoEvents();
+            form.UpdateStatus("Loading games");
+            Assert.Equal("Loading games", Field<Label>(form, "subtitleLabel").Text);
+            Assert.Contains(Root.Version, Field<Label>(form, "versionLabel").Text);
+        }
+    }
+
     [Fact]
     public void WithoutALicenceTheAboutLabelShowsTheFreeVersionAndLinksToPremium()
     {
