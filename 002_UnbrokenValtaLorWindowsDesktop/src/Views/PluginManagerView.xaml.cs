@@ -1,0 +1,10 @@
+namespace Unbroken.ValtaLor.Windows.Desktop.Views
+{
+    public partial class PluginManagerView
+    {
+        public PluginManagerView()
+        {
+            InitializeComponent();
+        }
+    }
+}
