@@ -9,7 +9,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     using Windows.Data;
     using Windows.Integrations.Amazon.Models;
     using Caliburn.Micro;
-    using Models;
     using Properties;
     using Windows.Processes;
     

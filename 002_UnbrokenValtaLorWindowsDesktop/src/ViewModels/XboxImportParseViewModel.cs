@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Threading;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Integrations.Xbox;
