@@ -197,6 +197,13 @@ namespace Unbroken.ValtaLor.Data
             !string.IsNullOrWhiteSpace(OriginAppId)
             || (includeAdditionalApplications && AdditionalApplications?.Any(a => !string.IsNullOrWhiteSpace(a.OriginAppId)) == true);
 
+        public bool HasOriginAppId(out string originAppId, bool includeAdditionalApplications = false)
+        {
+            originAppId = !string.IsNullOrWhiteSpace(OriginAppId) ? OriginAppId
+                : includeAdditionalApplications ? AdditionalApplications?.FirstOrDefault(a => !string.IsNullOrWhiteSpace(a.OriginAppId))?.OriginAppId : null;
+            return !string.IsNullOrWhiteSpace(originAppId);
+        }
+
         /// <summary>
         /// Finds the store id in the application path (prefix + id), or in an additional application's path when asked.
         /// </summary>
