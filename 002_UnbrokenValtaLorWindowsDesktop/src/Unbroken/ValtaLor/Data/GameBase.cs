@@ -122,7 +122,11 @@ namespace Unbroken.ValtaLor.Data
         public string SortTitleOrTitle => string.IsNullOrWhiteSpace(SortTitle) ? Title : SortTitle;
 
         [XmlIgnore]
-        public string GenresString => GetGenresString(false);
+        public string GenresString
+        {
+            get => GetGenresString(false);
+            set => Genres = SplitValues(value).ToList();
+        }
 
         [XmlIgnore]
         public float CommunityOrLocalStarRating => StarRatingFloat > 0.01f ? StarRatingFloat : CommunityStarRating;
