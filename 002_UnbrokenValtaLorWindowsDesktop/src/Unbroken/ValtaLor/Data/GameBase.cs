@@ -122,7 +122,11 @@ namespace Unbroken.ValtaLor.Data
         public string SortTitleOrTitle => string.IsNullOrWhiteSpace(SortTitle) ? Title : SortTitle;
 
         [XmlIgnore]
-        public string GenresString => GetGenresString(false);
+        public string GenresString
+        {
+            get => GetGenresString(false);
+            set => Genres = SplitValues(value).ToList();
+        }
 
         [XmlIgnore]
         public float CommunityOrLocalStarRating => StarRatingFloat > 0.01f ? StarRatingFloat : CommunityStarRating;
@@ -196,6 +200,13 @@ namespace Unbroken.ValtaLor.Data
         public bool HasOriginAppId(bool includeAdditionalApplications = false) =>
             !string.IsNullOrWhiteSpace(OriginAppId)
             || (includeAdditionalApplications && AdditionalApplications?.Any(a => !string.IsNullOrWhiteSpace(a.OriginAppId)) == true);
+
+        public bool HasOriginAppId(out string originAppId, bool includeAdditionalApplications = false)
+        {
+            originAppId = !string.IsNullOrWhiteSpace(OriginAppId) ? OriginAppId
+                : includeAdditionalApplications ? AdditionalApplications?.FirstOrDefault(a => !string.IsNullOrWhiteSpace(a.OriginAppId))?.OriginAppId : null;
+            return !string.IsNullOrWhiteSpace(originAppId);
+        }
 
         /// <summary>
         /// Finds the store id in the application path (prefix + id), or in an additional application's path when asked.
