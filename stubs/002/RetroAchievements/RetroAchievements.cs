@@ -37,5 +37,14 @@ namespace Unbroken.ValtaLor.Integrations.RetroAchievements
             get => Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.ExtractionAction;
             set => Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.ExtractionAction = value;
         }
+
+        public static string GetConsoleId(string username, string apiKey, Unbroken.ValtaLor.Data.PlatformBase platform) =>
+            Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.GetConsoleId(username, apiKey, platform);
+
+        public static System.Collections.Generic.List<string> GetGamesForConsole(string username, string apiKey, string consoleId) =>
+            Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.GetGamesForConsole(username, apiKey, consoleId);
+
+        public static void UpdateRetroAchievementFields(string username, string apiKey, Unbroken.ValtaLor.Data.GameBase game, bool force, string consoleId) =>
+            Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.UpdateRetroAchievementFields(username, apiKey, game, force, consoleId);
     }
 }
