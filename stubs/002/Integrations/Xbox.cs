@@ -7,7 +7,7 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Xbox
 
     public static class XboxAccountClient
     {
-        public static bool Login() => false;
+        public static Task<bool> Login() => Task.FromResult(false);
 
         public static Task<bool> GetIsUserLoggedIn() => Task.FromResult(false);
 
