@@ -1,70 +1,85 @@
-using System;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-
 using Unbroken.ValtaLor.Windows.Desktop.Properties;
-
 using Strings = Unbroken.ValtaLor.Properties.Strings;
 
-namespace Unbroken.ValtaLor.Windows.Desktop.Forms {
-    /// <summary>The About window: the program's version and its licence state (the licensee, or the link to Premium).</summary>
-    public class AboutForm : Form {
-        private const string PremiumUrl = "https://www.gamelauncher.example/premium";
+namespace Unbroken.ValtaLor.Windows.Desktop.Forms
+{
+    /// <summary>
+    /// The About window: logo, program name and version, and the licence state (licensed to whom, or the free
+    /// version with a link to learn about Premium).
+    /// </summary>
+    public class AboutForm : Form
+    {
+        public const string PremiumUrl = "https://www.premium-site.example/premium";
 
         private readonly LinkLabel premiumLinkLabel;
 
-        public AboutForm() {
-            Text = "ValtaLor";
+        public AboutForm()
+        {
+            Text = Resources.ProductName;
             Icon = Icon.FromHandle(Resources.About.GetHicon());
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
             StartPosition = FormStartPosition.CenterScreen;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
-            Padding = new Padding(12);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = MinimizeBox = false;
+            ShowInTaskbar = false;
+            ClientSize = new Size(Rendering.GetDpiRatioValue(360), Rendering.GetDpiRatioValue(280));
 
-            var layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, WrapContents = false };
-            layout.Controls.Add(new Label {
-                AutoSize = true,
-                Text = "ValtaLor " + string.Format(CultureInfo.CurrentCulture, Strings.LabelVersion, Root.Version)
-            });
+            var logoPictureBox = new PictureBox
+            {
+                Image = Resources.Logo128,
+                SizeMode = PictureBoxSizeMode.Zoom,
+                Dock = DockStyle.Top,
+                Height = Rendering.GetDpiRatioValue(140),
+            };
+            var versionLabel = new Label
+            {
+                Text = Resources.ProductName + "\r\n" + string.Format(CultureInfo.CurrentCulture, Strings.LabelVersion, Root.Version),
+                TextAlign = ContentAlignment.MiddleCenter,
+                Dock = DockStyle.Top,
+                Height = Rendering.GetDpiRatioValue(50),
+            };
+            premiumLinkLabel = new LinkLabel
+            {
+                TextAlign = ContentAlignment.MiddleCenter,
+                Dock = DockStyle.Fill,
+            };
+            premiumLinkLabel.LinkClicked += (sender, e) => Root.OpenWebLink(e.Link?.LinkData?.ToString());
+            var closeButton = new Button
+            {
+                Text = Strings.LabelCloseBare,
+                DialogResult = DialogResult.OK,
+                Dock = DockStyle.Bottom,
+                Height = Rendering.GetDpiRatioValue(30),
+            };
 
-            premiumLinkLabel = new LinkLabel { AutoSize = true, Margin = new Padding(3, 9, 3, 9) };
-            premiumLinkLabel.LinkClicked += PremiumLinkLabel_LinkClicked;
+            Controls.Add(premiumLinkLabel);
+            Controls.Add(closeButton);
+            Controls.Add(versionLabel);
+            Controls.Add(logoPictureBox);
+            AcceptButton = CancelButton = closeButton;
+
             InitPremiumLinkLabel(premiumLinkLabel);
-            layout.Controls.Add(premiumLinkLabel);
-
-            var okButton = new Button { Text = Strings.LabelOk, DialogResult = DialogResult.OK, Anchor = AnchorStyles.Right };
-            layout.Controls.Add(okButton);
-            AcceptButton = okButton;
-            CancelButton = okButton;
-
-            Controls.Add(layout);
         }
 
         /// <summary>
-        /// Shows the licence state in the label: "Licensed to ..." when a valid licence is registered, else the link that
-        /// leads to Premium (its LinkData is the address the label's click handler opens).
+        /// Writes the licence state into the label: "Licensed to ..." for a valid licence file, otherwise the free
+        /// version with a link (its LinkData the Premium web page) to learn about Premium.
         /// </summary>
-        public static void InitPremiumLinkLabel(LinkLabel label) {
+        public static void InitPremiumLinkLabel(LinkLabel label)
+        {
             label.Links.Clear();
-
-            if (Root.Graphing != null && Root.Graphing.Graphed) {
-                label.Text = string.Format(CultureInfo.CurrentCulture, Strings.LabelLicensedTo, Root.Graphing.Description);
+            var graphing = Root.Graphing;
+            if (graphing != null && graphing.Graphed)
+            {
+                label.Text = string.Format(CultureInfo.CurrentCulture, Strings.LabelLicensedTo, graphing.Description);
                 return;
             }
 
-            label.Text = Strings.LabelFreeVersion + " - " + Strings.LabelPremiumLink;
-            label.Links.Add(Strings.LabelFreeVersion.Length + 3, Strings.LabelPremiumLink.Length, PremiumUrl);
-        }
-
-        private void PremiumLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
-            string url = e.Link?.LinkData?.ToString();
-            if (!string.IsNullOrEmpty(url)) {
-                Root.OpenWebLink(url);
-            }
+            var free = Strings.LabelFreeVersion + " - ";
+            label.Text = free + Strings.LabelPremiumLink;
+            label.Links.Add(free.Length, Strings.LabelPremiumLink.Length, PremiumUrl);
         }
     }
 }
