@@ -43,8 +43,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             mario.AlternateNames.Add(new AlternateName(mario.Id, "Super Mario", "Japan"));
             mario.StarRatingFloat = 4.5f;
             mario.ReleaseDate = new DateTime(1985, 9, 13);
+            mario.Installed = false;
             mario.AdditionalApplications.Add(new AdditionalApplication(mario.Id) { Name = "Play Japan Version", Region = "Japan", Priority = 1 });
-            AddGame(data, "Sonic the Hedgehog", "Sega Genesis");
+            var sonic = AddGame(data, "Sonic the Hedgehog", "Sega Genesis");
             var playlist = new Playlist("Favourites");
             playlist.AddGame(mario);
             data.Playlists.TryAdd(playlist.PlaylistId, playlist);
@@ -69,6 +70,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Equal("Japan", game.AlternateNames.Single().Region);
             Assert.Equal(4.5f, game.StarRatingFloat);
             Assert.Equal(new DateTime(1985, 9, 13), game.ReleaseDate);
+            Assert.False(game.Installed);
+            Assert.Null(loaded.Games[sonic.Id].Installed);
             Assert.Equal("Play Japan Version", Assert.IsType<AdditionalApplication>(game.AdditionalApplications.Single()).Name);
             Assert.Equal(new[] { "Nintendo Entertainment System", "Sega Genesis" }, loaded.Platforms.Keys.OrderBy(k => k));
             Assert.Equal(mario.Id, loaded.Playlists[playlist.PlaylistId].Games.Single().GameId);

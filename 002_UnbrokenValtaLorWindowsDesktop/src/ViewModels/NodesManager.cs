@@ -254,6 +254,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private static string[] YesNo(bool value) => new[] { value ? Strings.ValueYes : Strings.ValueNo };
 
+        private static string[] YesNo(bool? value) => value.HasValue ? YesNo(value.Value) : new string[0];
+
         private static string[] Recent(DateTime date)
         {
             var values = new List<string>();

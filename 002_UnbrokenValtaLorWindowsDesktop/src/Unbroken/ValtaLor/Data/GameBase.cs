@@ -83,7 +83,7 @@ namespace Unbroken.ValtaLor.Data
         public bool Completed { get; set; }
         public bool Broken { get; set; }
         public bool Hide { get; set; }
-        public bool Installed { get; set; }
+        public bool? Installed { get; set; }
         public bool Portable { get; set; }
         public bool UseDosBox { get; set; }
         public bool UseScummVm { get; set; }

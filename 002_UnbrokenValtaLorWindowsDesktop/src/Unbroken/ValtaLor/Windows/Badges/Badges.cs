@@ -63,14 +63,14 @@ namespace Unbroken.ValtaLor.Windows.Badges
     {
         public InstalledBadge() : base("Installed", "ValtaLor.Installed") { }
 
-        public override bool AppliesTo(Game game) => game.Installed;
+        public override bool AppliesTo(Game game) => game.Installed == true;
     }
 
     public class NotInstalledBadge : GameBadgeBase
     {
         public NotInstalledBadge() : base("Not Installed", "ValtaLor.NotInstalled") { }
 
-        public override bool AppliesTo(Game game) => !game.Installed;
+        public override bool AppliesTo(Game game) => game.Installed == false;
     }
 
     public class SteamBadge : GameBadgeBase

@@ -463,7 +463,7 @@ namespace Unbroken.ValtaLor.Windows.Data
         private IEnumerable<GameBase> SelectGames(bool includeHidden, bool includeBroken, bool favoritesOnly, bool completedOnly, bool installedOnly, bool portableOnly) =>
             Games.Values.Where(g => (includeHidden || !g.Hide) && (includeBroken || !g.Broken)
                                     && (!favoritesOnly || g.Favorite) && (!completedOnly || g.Completed)
-                                    && (!installedOnly || g.Installed) && (!portableOnly || g.Portable));
+                                    && (!installedOnly || g.Installed == true) && (!portableOnly || g.Portable));
 
         /// <summary>
         /// Whether a sidebar filter leaves a game out. A filter starting with ``` must equal the value (case ignored);

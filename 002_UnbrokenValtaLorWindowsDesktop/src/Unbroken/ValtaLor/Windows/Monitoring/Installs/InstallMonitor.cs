@@ -48,7 +48,7 @@ namespace Unbroken.ValtaLor.Windows.Monitoring.Installs
                 while (DateTime.Now < end && !IsInstalled(AffectedGame))
                     Thread.Sleep(3000);
                 Success = IsInstalled(AffectedGame);
-                if (Success && !AffectedGame.Installed)
+                if (Success && AffectedGame.Installed != true)
                 {
                     AffectedGame.Installed = true;
                     Root.DataManager?.Save(false);
@@ -65,7 +65,7 @@ namespace Unbroken.ValtaLor.Windows.Monitoring.Installs
         {
             var path = game.ApplicationPath;
             if (string.IsNullOrWhiteSpace(path) || path.IndexOf("://", StringComparison.Ordinal) >= 0)
-                return game.Installed;
+                return game.Installed == true;
             var full = FileHelper.GetFullPath(path);
             return System.IO.File.Exists(full) || System.IO.Directory.Exists(full);
         }

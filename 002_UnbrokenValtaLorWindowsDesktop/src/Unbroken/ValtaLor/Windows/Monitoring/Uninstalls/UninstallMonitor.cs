@@ -49,7 +49,7 @@ namespace Unbroken.ValtaLor.Windows.Monitoring.Uninstalls
                 while (DateTime.Now < end && InstallMonitor.IsInstalled(AffectedGame))
                     Thread.Sleep(3000);
                 Success = !InstallMonitor.IsInstalled(AffectedGame);
-                if (Success && AffectedGame.Installed)
+                if (Success && AffectedGame.Installed != false)
                 {
                     AffectedGame.Installed = false;
                     Root.DataManager?.Save(false);
