@@ -4,6 +4,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     using System.Linq;
     using System.Windows;
     using System.Windows.Media;
+    using Unbroken.ValtaLor.Plugins.Data;
     using Unbroken.ValtaLor.Windows.Data;
 
     /// <summary>
@@ -13,7 +14,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     public class PlatformFiltersDetailsViewModel : GameDetailsViewModel
     {
         public PlatformFiltersDetailsViewModel(Platform platform, Brush backgroundBrush = null, IEnumerable<Game> games = null)
-            : this((object)platform, platform?.Name, platform?.Notes, FilterTypes.Platform, games, backgroundBrush)
+            : this(platform, platform?.Name, platform?.Notes, FilterTypes.Platform, games, backgroundBrush)
         {
         }
 
@@ -33,7 +34,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
         }
 
-        private PlatformFiltersDetailsViewModel(object platform, string name, string notes, string filterType, IEnumerable<Game> games, Brush backgroundBrush)
+        private PlatformFiltersDetailsViewModel(IPlatform platform, string name, string notes, string filterType, IEnumerable<Game> games, Brush backgroundBrush)
             : base(null, backgroundBrush, null)
         {
             Platform = platform;
@@ -51,7 +52,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         /// <summary>The platform, platform category or playlist shown; null for another filter.</summary>
-        public dynamic Platform { get; }
+        public IPlatform Platform { get; }
 
         public string FilterType { get; }
 

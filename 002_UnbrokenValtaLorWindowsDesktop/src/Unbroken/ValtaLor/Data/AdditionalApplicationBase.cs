@@ -41,7 +41,7 @@ namespace Unbroken.ValtaLor.Data
         public int Priority { get; set; }
         public int PlayCount { get; set; }
         public int PlayTime { get; set; }
-        public bool Installed { get; set; }
+        public bool? Installed { get; set; }
         public bool AutoRunBefore { get; set; }
         public bool AutoRunAfter { get; set; }
         public bool WaitForExit { get; set; }

@@ -48,7 +48,7 @@ namespace Unbroken.ValtaLor.Windows.Data
                 Status = game?.Status,
                 GogAppId = game?.GogAppId,
                 OriginAppId = game?.OriginAppId,
-                Installed = game?.Installed == true,
+                Installed = game?.Installed,
                 PlayCount = game?.PlayCount ?? 0,
                 PlayTime = game?.PlayTime ?? 0,
                 LastPlayed = game?.LastPlayedDate,

@@ -9,7 +9,7 @@ namespace Unbroken.ValtaLor.Windows.Data
     /// <summary>
     /// A platform of the library (a system such as "Nintendo Entertainment System"), with its games and media.
     /// </summary>
-    public class Platform : PlatformBase
+    public class Platform : PlatformBase, Unbroken.ValtaLor.Plugins.Data.IPlatform
     {
         public Platform()
         {

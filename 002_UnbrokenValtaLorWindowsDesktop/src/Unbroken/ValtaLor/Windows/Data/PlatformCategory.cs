@@ -5,7 +5,7 @@ namespace Unbroken.ValtaLor.Windows.Data
     /// <summary>
     /// A category that groups platforms and playlists in the sidebar (for instance "Arcade").
     /// </summary>
-    public class PlatformCategory
+    public class PlatformCategory : Unbroken.ValtaLor.Plugins.Data.IPlatform
     {
         public PlatformCategory()
         {

@@ -8,7 +8,7 @@ namespace Unbroken.ValtaLor.Windows.Data
     /// <summary>
     /// A playlist: games chosen by hand and/or by filters (auto-populated).
     /// </summary>
-    public class Playlist
+    public class Playlist : Unbroken.ValtaLor.Plugins.Data.IPlatform
     {
         public Playlist()
         {
