@@ -1,41 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using Caliburn.Micro;
+using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
+
 namespace Unbroken.ValtaLor.Windows.Desktop.Commands
 {
-  using Caliburn.Micro;
-  using System;
-  using System.Windows.Controls;
-  using System.Windows.Input;
-  using System.Windows.Media;
-  using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-
-  /// <summary>
-  /// Shows the image given as the command parameter (an image source or an Image control) in the full-screen picture viewer.
-  /// </summary>
-  public class ViewImageFullscreenCommand : ICommand
-  {
-    public event EventHandler CanExecuteChanged;
-
-    public bool CanExecute(object parameter)
+    /// <summary>
+    /// Shows the image given as the command parameter (an image source, an Image control or an image file path)
+    /// full screen in the picture viewer.
+    /// </summary>
+    public class ViewImageFullscreenCommand : ICommand
     {
-      return parameter is ImageSource || (parameter as Image)?.Source != null;
-    }
+        public event EventHandler CanExecuteChanged;
 
-    public void Execute(object parameter)
-    {
-      PictureViewerViewModel viewModel;
-      if (parameter is ImageSource source)
-      {
-        viewModel = new PictureViewerViewModel(source);
-      }
-      else if (parameter is Image image && image.Source != null)
-      {
-        viewModel = new PictureViewerViewModel(image);
-      }
-      else
-      {
-        return;
-      }
+        public bool CanExecute(object parameter)
+        {
+            return parameter is ImageSource || parameter is Image || (parameter is string path && !string.IsNullOrWhiteSpace(path));
+        }
 
-      new WindowManager().ShowDialog(viewModel, null, null);
+        public void Execute(object parameter)
+        {
+            PictureViewerViewModel viewModel;
+            switch (parameter)
+            {
+                case ImageSource source:
+                    viewModel = new PictureViewerViewModel(source);
+                    break;
+                case Image image:
+                    viewModel = new PictureViewerViewModel(image);
+                    break;
+                case string path when !string.IsNullOrWhiteSpace(path):
+                    viewModel = new PictureViewerViewModel(new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(path, string.Empty) }, 0);
+                    break;
+                default:
+                    return;
+            }
+
+            new WindowManager().ShowDialog(viewModel);
+        }
     }
-  }
 }
