@@ -1,54 +1,47 @@
 namespace Unbroken.ValtaLor.Windows.Processes
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
+    using System.Linq;
     using Unbroken.ValtaLor.Windows.Data;
 
     /// <summary>
-    /// The pass behind "refresh missing media" and the "hide games missing ..." toggles: looks up, for each game of
-    /// the library, which of its box front, screenshot, clear logo, background and video files are on disk, reporting
-    /// progress and stopping when cancelled. A game checked once is skipped by later passes unless all games are
-    /// asked for again (after media was added or removed outside the program).
+    /// Looks through the library's games for the media each one lacks (box front, screenshot, clear logo, background,
+    /// video), so that games missing media can be hidden. Games already looked at are skipped unless all are asked for.
     /// </summary>
     public class MissingMediaProcessor
     {
-        private readonly HashSet<string> _checkedGameIds = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private readonly ConcurrentDictionary<string, string[]> _missing = new ConcurrentDictionary<string, string[]>();
 
-        // the missing media kinds found per game id by the last checks ("Box - Front", "Video", ...)
-        private readonly Dictionary<string, string[]> _missingMedia = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        private static readonly KeyValuePair<string, Func<Game, bool>>[] Checks =
+        {
+            new KeyValuePair<string, Func<Game, bool>>("Box - Front", g => g.MissingBoxFrontImage),
+            new KeyValuePair<string, Func<Game, bool>>("Screenshot - Gameplay", g => g.MissingScreenshotImage),
+            new KeyValuePair<string, Func<Game, bool>>("Clear Logo", g => g.MissingClearLogoImage),
+            new KeyValuePair<string, Func<Game, bool>>("Fanart - Background", g => g.MissingBackgroundImage),
+            new KeyValuePair<string, Func<Game, bool>>("Video", g => g.MissingVideo),
+        };
+
+        /// <summary>The media that a checked game lacks; null for a game not looked at yet.</summary>
+        public string[] GetMissingMedia(string gameId) => gameId != null && _missing.TryGetValue(gameId, out var missing) ? missing : null;
 
         /// <summary>
-        /// Checks the games (all of them when <paramref name="forceAll"/>, else the ones not checked yet), calling
-        /// <paramref name="progress"/> with (done, total, game title) and stopping when <paramref name="cancelled"/>
-        /// answers true. Returns how many games were checked.
+        /// Looks at the games (all of them with <paramref name="recheck"/>, else those not looked at yet), reporting
+        /// (done, total, game title); stops when <paramref name="cancelled"/> says so. Answers the number of games looked at.
         /// </summary>
-        public int Process(bool forceAll, Action<int, int, string> progress = null, Func<bool> cancelled = null)
+        public int Process(bool recheck, Action<int, int, string> progress, Func<bool> cancelled)
         {
-            if (forceAll)
-            {
-                _checkedGameIds.Clear();
-            }
-
-            var games = Root.DataManager?.GetAllGames() ?? new List<Game>();
-            var toCheck = games.FindAll(g => g.Id != null && !_checkedGameIds.Contains(g.Id));
+            var games = Root.DataManager.Games.Values.OfType<Game>().Where(g => (recheck || !_missing.ContainsKey(g.Id))).ToList();
             var done = 0;
-            foreach (var game in toCheck)
+            foreach (var game in games)
             {
                 if (cancelled?.Invoke() == true)
-                {
                     break;
-                }
 
-                var missing = new List<string>();
-                if (game.MissingBoxFrontImage) missing.Add("Box - Front");
-                if (game.MissingScreenshotImage) missing.Add("Screenshot - Gameplay");
-                if (game.MissingClearLogoImage) missing.Add("Clear Logo");
-                if (game.MissingBackgroundImage) missing.Add("Fanart - Background");
-                if (game.MissingVideo) missing.Add("Video");
-                _missingMedia[game.Id] = missing.ToArray();
-                _checkedGameIds.Add(game.Id);
+                progress?.Invoke(done, games.Count, game.Title);
+                _missing[game.Id] = Checks.Where(c => c.Value(game)).Select(c => c.Key).ToArray();
                 done++;
-                progress?.Invoke(done, toCheck.Count, game.Title);
             }
 
             return done;
