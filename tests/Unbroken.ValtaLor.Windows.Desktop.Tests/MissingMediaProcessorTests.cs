@@ -21,11 +21,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
                 var processor = new MissingMediaProcessor();
                 string reported = null;
 
-                Assert.Equal(1, processor.Process(false, (done, total, title) => reported = $"{done}/{total} {title}"));
-                Assert.Equal("1/1 Doom", reported);
-                Assert.Equal(0, processor.Process(false));
+                Assert.Equal(1, processor.Process(false, (done, total, title) => reported = $"{done}/{total} {title}", null));
+                Assert.Equal("0/1 Doom", reported);
+                Assert.Equal(0, processor.Process(false, null, null));
                 Assert.Equal(0, processor.Process(true, null, () => true));
-                Assert.Equal(1, processor.Process(true));
+                Assert.Equal(1, processor.Process(true, null, null));
             }
             finally
             {
