@@ -7,8 +7,9 @@ namespace Unbroken.ValtaLor.Windows.Processes
     public enum ImportCopyMode
     {
         None,
-        Copy,
         CopyAll,
+        /// <summary>The same as <see cref="CopyAll"/> (the import code tests for copying under this name).</summary>
+        Copy = CopyAll,
         MoveAll,
         CreateSymbolicLink
     }

@@ -1,6 +1,11 @@
 namespace Unbroken.ValtaLor.Windows.Processes
 {
+    using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using Unbroken.ValtaLor.Search;
 
     /// <summary>An import of ROM files for emulated platforms.</summary>
     public class RomImportTask : ImportTask
@@ -20,6 +25,139 @@ namespace Unbroken.ValtaLor.Windows.Processes
         public bool UseMameData { get; set; }
 
         public List<string> TaskResults { get; } = new List<string>();
+
+        // Files that only go with a sheet file of the same name (the .bin tracks of a .cue, the .img/.sub of a .ccd, ...).
+        private static readonly string[] SheetExtensions = { ".cue", ".gdi", ".ccd", ".m3u", ".mds" };
+
+        /// <summary>
+        /// Adds the ROM files of <paramref name="paths"/> (files, or folders searched with their subfolders) to the import
+        /// into <paramref name="platform"/>, launched by the emulator <paramref name="emulatorId"/>: manuals and images are
+        /// left out, as are the track files of a .cue/.gdi/.ccd sheet; files of one title (discs, regions, versions) become
+        /// one operation whose file is the best of them and whose CombinedRomFileNames lists them all. With UseMameData the
+        /// MAME records name the games. Returns the number of operations added.
+        /// </summary>
+        public int AddRomFiles(string platform, IEnumerable<string> paths, string emulatorId)
+        {
+            var files = GetRomFiles(paths);
+            var operations = Operations.GetOrAdd(platform, p => new ConcurrentBag<ImportOperation>());
+            var count = 0;
+            if (UseMameData)
+            {
+                foreach (var file in files)
+                {
+                    var mame = LocalDb.GetMameFileResult(file);
+                    var operation = new RomImportOperation(mame?.Name ?? NamingHelper.GetTitleFromFileName(file), file) { EmulatorId = emulatorId };
+                    if (mame != null)
+                    {
+                        operation.CloneOf = mame.CloneOf;
+                        operation.Developer = mame.Developer;
+                        operation.Publisher = mame.Publisher;
+                        operation.PlayMode = mame.PlayMode;
+                        operation.Region = mame.Region;
+                        operation.Series = mame.Series;
+                        operation.Status = mame.Status;
+                        operation.Year = mame.Year;
+                    }
+
+                    operations.Add(operation);
+                    count++;
+                }
+
+                return count;
+            }
+
+            foreach (var group in files.GroupBy(f => GetTitle(f, platform), StringComparer.OrdinalIgnoreCase))
+            {
+                var groupFiles = group.ToList();
+                var best = groupFiles.Count == 1 ? groupFiles[0] : WinScanning.GetBestRomFileToUse(platform, groupFiles);
+                operations.Add(new RomImportOperation(group.Key, best)
+                {
+                    EmulatorId = emulatorId,
+                    CombinedRomFileNames = groupFiles.Count > 1 ? groupFiles : null
+                });
+                count++;
+            }
+
+            return count;
+        }
+
+        private string GetTitle(string file, string platform)
+        {
+            var title = NamingHelper.GetTitleFromFileName(UseFolderNames ? Path.GetDirectoryName(file) : file, null, platform);
+            return string.IsNullOrWhiteSpace(title) ? Path.GetFileNameWithoutExtension(file) : title;
+        }
+
+        /// <summary>The ROM files among the paths: folders give their files (subfolders too), without manuals, images and sheet tracks.</summary>
+        public static List<string> GetRomFiles(IEnumerable<string> paths)
+        {
+            var files = new List<string>();
+            foreach (var path in paths ?? Enumerable.Empty<string>())
+            {
+                if (string.IsNullOrWhiteSpace(path))
+                    continue;
+
+                if (Directory.Exists(path))
+                    files.AddRange(Directory.EnumerateFiles(path, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.OrdinalIgnoreCase));
+                else if (File.Exists(path))
+                    files.Add(path);
+            }
+
+            files = files.Select(Path.GetFullPath).Distinct(StringComparer.OrdinalIgnoreCase)
+                .Where(f => !FileHelper.IsManualFile(f) && !NamingHelper.IsImage(f)).ToList();
+
+            var sheets = new HashSet<string>(files.Where(f => SheetExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
+                .Select(f => Path.Combine(Path.GetDirectoryName(f), Path.GetFileNameWithoutExtension(f))), StringComparer.OrdinalIgnoreCase);
+            var tracks = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var sheet in files.Where(f => SheetExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())))
+            {
+                foreach (var name in SafeReadLines(sheet).Select(l => GetSheetFileName(Path.GetExtension(sheet).ToLowerInvariant(), l.Trim())))
+                {
+                    if (!string.IsNullOrWhiteSpace(name) && name.IndexOfAny(Path.GetInvalidPathChars()) < 0)
+                        tracks.Add(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sheet), name)));
+                }
+            }
+
+            return files.Where(f => SheetExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())
+                                    || (!tracks.Contains(f) && !sheets.Contains(Path.Combine(Path.GetDirectoryName(f), Path.GetFileNameWithoutExtension(f)))))
+                .ToList();
+        }
+
+        // The file a line of a sheet names: a .m3u line is a file name (# starts a comment), a .cue line FILE "name" TYPE,
+        // a .gdi line "track start type sector name offset" (the name may be quoted).
+        private static string GetSheetFileName(string extension, string line)
+        {
+            if (line.Length == 0)
+                return null;
+
+            if (extension == ".m3u")
+                return line.StartsWith("#", StringComparison.Ordinal) ? null : line;
+
+            var quoted = line.Split('"');
+            if (extension == ".cue")
+            {
+                if (!line.StartsWith("FILE ", StringComparison.OrdinalIgnoreCase))
+                    return null;
+
+                return quoted.Length >= 3 ? quoted[1] : line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ElementAtOrDefault(1);
+            }
+
+            if (extension == ".gdi")
+                return quoted.Length >= 3 ? quoted[1] : line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries).ElementAtOrDefault(4);
+
+            return null;
+        }
+
+        private static IEnumerable<string> SafeReadLines(string file)
+        {
+            try
+            {
+                return new FileInfo(file).Length > 1024 * 1024 ? new string[0] : File.ReadAllLines(file);
+            }
+            catch (Exception)
+            {
+                return new string[0];
+            }
+        }
     }
 
     /// <summary>One ROM file (or set of combined files) with what the MAME data says of it.</summary>
