@@ -62,7 +62,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             }
             catch (Exception ex)
             {
-                Logging.PublishIgnoredException(ex, null);
+                Root.Logging.PublishIgnoredException(ex, null);
             }
 
             ImportWizardPlatformSelectViewModel platformSelectPage = new ImportWizardPlatformSelectViewModel(platform);

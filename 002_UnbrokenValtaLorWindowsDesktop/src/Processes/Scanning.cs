@@ -918,8 +918,8 @@ public static class Scanning
         return scanResults;
     }
 
-    public static List<string> ScanForNewRoms(Platform platform, List<string> items)
+    public static List<string> ScanForNewRoms(PlatformBase platform, List<string> items = null)
     {
-        return WinScanning.ScanForNewRoms(platform, items);
+        return WinScanning.ScanForNewRoms(platform as Platform, items);
     }
 }

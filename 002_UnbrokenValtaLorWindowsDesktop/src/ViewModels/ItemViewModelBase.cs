@@ -96,6 +96,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         }
 
         public Game Game => _Game;
+        public string DatabaseID => _Game?.Id;
 
         public String Title => m_Title;
 
