@@ -86,6 +86,26 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
         }
 
         [Fact]
+        public void RomFilesAnswersFromThePlatformFoldersReadBeforeTheAudit()
+        {
+            var data = new DataManager(m_Root);
+            Root.DataManager = data;
+            AddGame(data, "Super Mario Bros.", "Nintendo Entertainment System");
+            var folder = ((Platform)data.Platforms["Nintendo Entertainment System"]).GetGamesFolderPath(true);
+            Directory.CreateDirectory(Path.Combine(folder, "USA"));
+            var rom = Path.Combine(folder, "USA", "Super Mario Bros..nes");
+            File.WriteAllText(rom, "rom");
+
+            Search.RomFiles.PopulateFiles();
+            File.WriteAllText(Path.Combine(folder, "added later.nes"), "rom");
+
+            Assert.True(Search.RomFiles.Exists(rom));
+            Assert.False(Search.RomFiles.Exists(Path.Combine(folder, "added later.nes")));
+            Assert.False(Search.RomFiles.Exists(Path.Combine(folder, "Zelda.nes")));
+            Assert.True(Search.RomFiles.Exists(typeof(DataManagerTests).Assembly.Location));
+        }
+
+        [Fact]
         public void RestoringABackupBringsBackTheLibraryAsItWas()
         {
             var data = new DataManager(m_Root);

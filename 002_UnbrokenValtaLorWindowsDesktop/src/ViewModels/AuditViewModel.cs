@@ -56,7 +56,7 @@ public class AuditViewModel : ViewModelBase
         public AuditRow(Game game)
         {
             Game = game;
-            MissingApplication = string.IsNullOrWhiteSpace(game.ApplicationPath) || !File.Exists(FileHelper.GetFullPath(game.ApplicationPath));
+            MissingApplication = string.IsNullOrWhiteSpace(game.ApplicationPath) || !Search.RomFiles.Exists(FileHelper.GetFullPath(game.ApplicationPath));
             MissingBoxFrontImage = game.MissingBoxFrontImage;
             MissingClearLogoImage = game.MissingClearLogoImage;
             MissingBackgroundImage = game.MissingBackgroundImage;

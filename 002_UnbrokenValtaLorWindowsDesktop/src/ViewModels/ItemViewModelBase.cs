@@ -97,6 +97,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
         public Game Game => _Game;
 
+        public String DatabaseID => _Game?.Id;
+
         public String Title => m_Title;
 
         public String Description => m_Description;

@@ -29,8 +29,12 @@ namespace Unbroken.ValtaLor.Data
     {
         private string m_Md5;
 
-        /// <summary>The MD5 checksum of the save's file (null when the file cannot be read).</summary>
-        public string Md5 => m_Md5 ?? (m_Md5 = ComputeMd5(FilePath));
+        /// <summary>The MD5 checksum of the save's file (null when the file cannot be read); computed on first read unless given.</summary>
+        public string Md5
+        {
+            get => m_Md5 ?? (m_Md5 = ComputeMd5(FilePath));
+            set => m_Md5 = value;
+        }
 
         public GameSaveBase ToGameSaveBase() => new GameSaveBase
         {
