@@ -35,7 +35,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                     bool selected = App.MainViewModel.GameDetailsViewModel is PlatformFiltersDetailsViewModel details
                         && details.Platform is Playlist
-                        && !string.IsNullOrWhiteSpace( (string)details.Platform?.Name )
+                        && !string.IsNullOrWhiteSpace( details.Platform?.Name )
                         && details.Platform.Name.Equals( playlist.Name );
                     AddEditPlaylistViewModel viewModel = new AddEditPlaylistViewModel( playlist );
                     Threading.PriorityQueue( openPlaylistEditor );
@@ -83,7 +83,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                             bool selected = App.MainViewModel.GameDetailsViewModel is PlatformFiltersDetailsViewModel details
                                 && details.Platform is PlatformCategory
-                                && !string.IsNullOrWhiteSpace( (string)details.Platform?.Name )
+                                && !string.IsNullOrWhiteSpace( details.Platform?.Name )
                                 && details.Platform.Name.Equals( platformCategory.Name );
                             App.MainViewModel.GameDetailsViewModel = new GameDetailsViewModel();
                             var viewModel = new AddEditPlatformCategoryViewModel( platformCategory );
@@ -137,7 +137,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                         bool selected = App.MainViewModel.GameDetailsViewModel is PlatformFiltersDetailsViewModel details
                             && details.Platform is not PlatformCategory && details.Platform is not Playlist
-                            && !string.IsNullOrWhiteSpace( (string)details.Platform?.Name )
+                            && !string.IsNullOrWhiteSpace( details.Platform?.Name )
                             && details.Platform.Name.Equals( platform.Name );
 
                         bool? result = null;
