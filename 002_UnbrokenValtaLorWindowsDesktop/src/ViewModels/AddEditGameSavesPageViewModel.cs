@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Properties;
@@ -107,7 +106,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
           FilePath = path,
           Title = Path.GetFileNameWithoutExtension(path),
           Slot = isState ? 0 : default(int?),
-          Md5 = GetMd5(path),
         }, false));
       }
 
@@ -116,24 +114,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
     private static IEnumerable<(string, bool)> Files(string folder, bool isState) =>
       Directory.Exists(folder) ? Directory.GetFiles(folder).OrderBy(f => f, StringComparer.OrdinalIgnoreCase).Select(f => (f, isState)) : Enumerable.Empty<(string, bool)>();
-
-    private static string GetMd5(string path)
-    {
-      try
-      {
-        using (var md5 = MD5.Create())
-        using (var stream = File.OpenRead(path))
-          return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
-      }
-      catch (IOException)
-      {
-        return null;
-      }
-      catch (UnauthorizedAccessException)
-      {
-        return null;
-      }
-    }
 
     public override void Save(Game game)
     {
