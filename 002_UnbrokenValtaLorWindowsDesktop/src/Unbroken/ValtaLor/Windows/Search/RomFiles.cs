@@ -3,64 +3,58 @@ namespace Unbroken.ValtaLor.Windows.Search
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using Unbroken.ValtaLor.Search;
+    using System.Linq;
     using Unbroken.ValtaLor.Windows.Data;
 
     /// <summary>
-    /// The index of the library's rom files that exist on disk (each game's application file and its additional
-    /// applications' files), read again before an audit so the audit sees the files as they are now.
+    /// The files found under the platforms' games folders, read in one pass (before the audit) so that checking whether
+    /// each game's file is on disk does not ask the disk once per game.
     /// </summary>
     public static class RomFiles
     {
-        private static readonly object m_Lock = new object();
-        private static List<RomFile> m_Files = new List<RomFile>();
+        private static HashSet<string> s_Files = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private static HashSet<string> s_Folders = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>The rom files found by the last <see cref="PopulateFiles"/>.</summary>
-        public static IReadOnlyList<RomFile> Files
-        {
-            get
-            {
-                lock (m_Lock)
-                {
-                    return m_Files;
-                }
-            }
-        }
-
-        /// <summary>Looks up every game's (and additional application's) file on disk and keeps the ones that exist.</summary>
+        /// <summary>Reads again the files under every platform's games folder (and its subfolders).</summary>
         public static void PopulateFiles()
         {
-            var files = new List<RomFile>();
-            foreach (var game in Root.DataManager?.GetAllGames() ?? new List<Game>())
+            var files = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var folders = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var platforms = Root.DataManager?.Platforms.Values.OfType<Platform>() ?? Enumerable.Empty<Platform>();
+            foreach (var folder in platforms.Select(p => p.GetGamesFolderPath(true)).Where(Directory.Exists).Select(Normalize).Distinct())
             {
-                Add(files, game.ApplicationPath, game);
-                if (game.AdditionalApplications != null)
+                try
                 {
-                    foreach (var app in game.AdditionalApplications)
-                    {
-                        Add(files, app.ApplicationPath, game);
-                    }
+                    files.UnionWith(Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).Select(Normalize));
+                    folders.Add(folder);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    Root.Logging?.PublishIgnoredException(ex);
                 }
             }
 
-            lock (m_Lock)
-            {
-                m_Files = files;
-            }
+            s_Files = files;
+            s_Folders = folders;
         }
 
-        private static void Add(List<RomFile> files, string applicationPath, Game game)
+        /// <summary>Whether a file exists: answered from the files read when it lies under a folder read, else from the disk.</summary>
+        public static bool Exists(string fullPath)
         {
-            if (string.IsNullOrWhiteSpace(applicationPath) || applicationPath.IndexOf("://", StringComparison.Ordinal) >= 0)
+            if (string.IsNullOrWhiteSpace(fullPath) || fullPath.IndexOf("://", StringComparison.Ordinal) >= 0)
+                return false;
+            var path = Normalize(fullPath);
+            if (s_Files.Contains(path))
+                return true;
+            for (var folder = Path.GetDirectoryName(path); !string.IsNullOrEmpty(folder); folder = Path.GetDirectoryName(folder))
             {
-                return;
+                if (s_Folders.Contains(folder))
+                    return false;
             }
 
-            var path = FileHelper.GetFullPath(applicationPath);
-            if (File.Exists(path))
-            {
-                files.Add(new RomFile(Path.GetFileNameWithoutExtension(path), path, game.Platform, game));
-            }
+            return File.Exists(path);
         }
+
+        private static string Normalize(string path) => Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar);
     }
 }
