@@ -98,8 +98,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         public Game Game => _Game;
         public string DatabaseID => _Game?.Id;
 
-        public String DatabaseID => _Game?.Id;
-
         public String Title => m_Title;
 
         public String Description => m_Description;
