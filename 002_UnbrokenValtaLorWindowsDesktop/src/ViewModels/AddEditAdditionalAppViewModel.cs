@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Windows;
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
@@ -12,7 +11,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// The add/edit additional application dialog of the add/edit game dialog: name, application path, command line,
 /// emulator and when it runs. OK writes the fields into the application (a new one for an add).
 /// </summary>
-public class AddEditAdditionalAppViewModel : ViewModelBase
+public class AddEditAdditionalAppViewModel : DialogViewModelBase
 {
 	private readonly bool _isNew;
 	private string _name;
@@ -65,12 +64,6 @@ public class AddEditAdditionalAppViewModel : ViewModelBase
 	public string CommandLineLabel => Strings.LabelCommandLineParameters;
 
 	public string BrowseLabel => Strings.LabelBrowse;
-
-	public string OkLabel => Strings.LabelOk;
-
-	public string CancelLabel => Strings.LabelCancel;
-
-	public Window Window { get; private set; }
 
 	public BindableCollection<Emulator> Emulators { get; }
 
@@ -142,33 +135,5 @@ public class AddEditAdditionalAppViewModel : ViewModelBase
 		app.AutoRunAfter = AutoRunAfter;
 		app.WaitForExit = WaitForExit;
 		Close(true);
-	}
-
-	public void Cancel()
-	{
-		Close(false);
-	}
-
-	public override void AttachView(object view, object context = null)
-	{
-		base.AttachView(view, context);
-		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-	}
-
-	private void Close(bool result)
-	{
-		if (Window == null)
-		{
-			return;
-		}
-
-		try
-		{
-			Window.DialogResult = result;
-		}
-		catch (InvalidOperationException)
-		{
-			Window.Close();
-		}
 	}
 }

@@ -1,8 +1,6 @@
-using System;
 using System.Linq;
 using System.Windows;
 using Caliburn.Micro;
-using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
@@ -12,7 +10,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// page write its fields into the emulator. An emulator already in the library is saved with it; a new one is added by
 /// the callers (which then save).
 /// </summary>
-public partial class AddEditEmulatorViewModel : ViewModelBase
+public partial class AddEditEmulatorViewModel : DialogViewModelBase
 {
 	private readonly System.Collections.Generic.Dictionary<AddEditEmulatorPageViewModelBase, UIElement> _pageViews = new();
 	private AddEditEmulatorPageViewModelBase _selectedPageViewModel;
@@ -55,9 +53,6 @@ public partial class AddEditEmulatorViewModel : ViewModelBase
 
 	public string Title => Emulator.Title ?? string.Empty;
 
-	/// <summary>The window that shows the dialog (owner of its message boxes).</summary>
-	public Window Window { get; private set; }
-
 	public BindableCollection<AddEditEmulatorPageViewModelBase> Pages { get; }
 
 	public AddEditEmulatorPageViewModelBase SelectedPageViewModel
@@ -79,10 +74,6 @@ public partial class AddEditEmulatorViewModel : ViewModelBase
 	}
 
 	public UIElement SelectedPageView => _selectedPageViewModel == null ? null : GetPageView(_selectedPageViewModel);
-
-	public string OkLabel => Strings.LabelOk;
-
-	public string CancelLabel => Strings.LabelCancel;
 
 	/// <summary>The page of the given type.</summary>
 	public T GetChild<T>() where T : AddEditEmulatorPageViewModelBase
@@ -126,34 +117,6 @@ public partial class AddEditEmulatorViewModel : ViewModelBase
 		}
 
 		Close(true);
-	}
-
-	public void Cancel()
-	{
-		Close(false);
-	}
-
-	public override void AttachView(object view, object context = null)
-	{
-		base.AttachView(view, context);
-		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-	}
-
-	private void Close(bool result)
-	{
-		if (Window == null)
-		{
-			return;
-		}
-
-		try
-		{
-			Window.DialogResult = result;
-		}
-		catch (InvalidOperationException)
-		{
-			Window.Close();
-		}
 	}
 
 	private UIElement GetPageView(AddEditEmulatorPageViewModelBase page)

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Data;
-using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
@@ -12,7 +11,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// The add/edit game dialog: shows its pages one at a time (chosen in a list), and on Save checks every page,
 /// lets every page write its fields into the game, adds a new game to the library and saves the library.
 /// </summary>
-public partial class AddEditGameViewModel : ViewModelBase
+public partial class AddEditGameViewModel : DialogViewModelBase
 {
 	private readonly System.Collections.Generic.Dictionary<AddEditGamePageViewModelBase, UIElement> _pageViews = new();
 	private AddEditGamePageViewModelBase _selectedPageViewModel;
@@ -59,9 +58,6 @@ public partial class AddEditGameViewModel : ViewModelBase
 
 	public string Title => string.IsNullOrWhiteSpace(Game.Title) ? string.Empty : Game.Title;
 
-	/// <summary>The window that shows the dialog (owner of its message boxes).</summary>
-	public Window Window { get; private set; }
-
 	public BindableCollection<AddEditGamePageViewModelBase> Pages { get; }
 
 	public AddEditGamePageViewModelBase SelectedPageViewModel
@@ -84,10 +80,6 @@ public partial class AddEditGameViewModel : ViewModelBase
 
 	/// <summary>The view of the selected page.</summary>
 	public UIElement SelectedPageView => _selectedPageViewModel == null ? null : GetPageView(_selectedPageViewModel);
-
-	public string OkLabel => Strings.LabelOk;
-
-	public string CancelLabel => Strings.LabelCancel;
 
 	/// <summary>The page of the given type.</summary>
 	public T GetChild<T>() where T : AddEditGamePageViewModelBase
@@ -141,35 +133,6 @@ public partial class AddEditGameViewModel : ViewModelBase
 
 		OnGameSaved();
 		Close(true);
-	}
-
-	/// <summary>The Cancel button: closes the dialog with false, nothing saved.</summary>
-	public void Cancel()
-	{
-		Close(false);
-	}
-
-	public override void AttachView(object view, object context = null)
-	{
-		base.AttachView(view, context);
-		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-	}
-
-	private void Close(bool result)
-	{
-		if (Window == null)
-		{
-			return;
-		}
-
-		try
-		{
-			Window.DialogResult = result;
-		}
-		catch (InvalidOperationException)
-		{
-			Window.Close();
-		}
 	}
 
 	private UIElement GetPageView(AddEditGamePageViewModelBase page)

@@ -1,8 +1,5 @@
-using System;
-using System.Windows;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Plugins.Data;
-using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
@@ -12,7 +9,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// an add) and, for a new category made under a sidebar item, records that parent in the library. The callers add
 /// the category and save the library.
 /// </summary>
-public class AddEditPlatformCategoryViewModel : ViewModelBase
+public class AddEditPlatformCategoryViewModel : DialogViewModelBase
 {
 	private readonly IPlatform _parent;
 	private string _name;
@@ -39,12 +36,6 @@ public class AddEditPlatformCategoryViewModel : ViewModelBase
 
 	public string Title => Category?.Name ?? string.Empty;
 
-	public string OkLabel => Strings.LabelOk;
-
-	public string CancelLabel => Strings.LabelCancel;
-
-	public Window Window { get; private set; }
-
 	public void Ok()
 	{
 		if (string.IsNullOrWhiteSpace(Name))
@@ -69,33 +60,5 @@ public class AddEditPlatformCategoryViewModel : ViewModelBase
 		}
 
 		Close(true);
-	}
-
-	public void Cancel()
-	{
-		Close(false);
-	}
-
-	public override void AttachView(object view, object context = null)
-	{
-		base.AttachView(view, context);
-		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-	}
-
-	private void Close(bool result)
-	{
-		if (Window == null)
-		{
-			return;
-		}
-
-		try
-		{
-			Window.DialogResult = result;
-		}
-		catch (InvalidOperationException)
-		{
-			Window.Close();
-		}
 	}
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Windows;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Plugins.Data;
 using Unbroken.ValtaLor.Properties;
@@ -13,7 +11,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// recorded as its parent) and saves the library. Renaming leaves the old name's entry to the callers, which move the
 /// games over.
 /// </summary>
-public partial class AddEditPlatformViewModel : ViewModelBase
+public partial class AddEditPlatformViewModel : DialogViewModelBase
 {
 	private readonly IPlatform _parent;
 	private string _platformTitle;
@@ -84,12 +82,6 @@ public partial class AddEditPlatformViewModel : ViewModelBase
 
 	public string NotesLabel => Strings.LabelNotes;
 
-	public string OkLabel => Strings.LabelOk;
-
-	public string CancelLabel => Strings.LabelCancel;
-
-	public Window Window { get; private set; }
-
 	/// <summary>Writes the fields into the platform and the library; false (dialog stays open) without a name.</summary>
 	public bool SavePlatform()
 	{
@@ -127,34 +119,6 @@ public partial class AddEditPlatformViewModel : ViewModelBase
 		if (SavePlatform())
 		{
 			Close(true);
-		}
-	}
-
-	public void Cancel()
-	{
-		Close(false);
-	}
-
-	public override void AttachView(object view, object context = null)
-	{
-		base.AttachView(view, context);
-		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-	}
-
-	private void Close(bool result)
-	{
-		if (Window == null)
-		{
-			return;
-		}
-
-		try
-		{
-			Window.DialogResult = result;
-		}
-		catch (InvalidOperationException)
-		{
-			Window.Close();
 		}
 	}
 }

@@ -1,8 +1,5 @@
-using System;
-using System.Windows;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Plugins.Data;
-using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
@@ -11,7 +8,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// The add/edit playlist dialog: edits the playlist's name; OK writes it into the playlist and, for a new playlist
 /// made under a sidebar item, records that parent in the library. The callers add the playlist and save the library.
 /// </summary>
-public class AddEditPlaylistViewModel : ViewModelBase
+public class AddEditPlaylistViewModel : DialogViewModelBase
 {
 	private readonly IPlatform _parent;
 	private string _name;
@@ -44,12 +41,6 @@ public class AddEditPlaylistViewModel : ViewModelBase
 
 	public string Title => Playlist.Name ?? string.Empty;
 
-	public string OkLabel => Strings.LabelOk;
-
-	public string CancelLabel => Strings.LabelCancel;
-
-	public Window Window { get; private set; }
-
 	public void Ok()
 	{
 		if (string.IsNullOrWhiteSpace(Name))
@@ -74,33 +65,5 @@ public class AddEditPlaylistViewModel : ViewModelBase
 		}
 
 		Close(true);
-	}
-
-	public void Cancel()
-	{
-		Close(false);
-	}
-
-	public override void AttachView(object view, object context = null)
-	{
-		base.AttachView(view, context);
-		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-	}
-
-	private void Close(bool result)
-	{
-		if (Window == null)
-		{
-			return;
-		}
-
-		try
-		{
-			Window.DialogResult = result;
-		}
-		catch (InvalidOperationException)
-		{
-			Window.Close();
-		}
 	}
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Windows;
 using Unbroken.ValtaLor.Properties;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
@@ -10,7 +8,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// AutoHotkey scripts run for reset, save state, load state, resume, pause and swap discs. The caller reads the
 /// values back after OK.
 /// </summary>
-public class GamePauseScreenSettingsViewModel : ViewModelBase
+public class GamePauseScreenSettingsViewModel : DialogViewModelBase
 {
 	private bool _enablePauseScreen;
 
@@ -61,42 +59,8 @@ public class GamePauseScreenSettingsViewModel : ViewModelBase
 
 	public string SwapDiscsScript { get; set; }
 
-	public string OkLabel => Strings.LabelOk;
-
-	public string CancelLabel => Strings.LabelCancel;
-
-	public Window Window { get; private set; }
-
 	public void Ok()
 	{
 		Close(true);
-	}
-
-	public void Cancel()
-	{
-		Close(false);
-	}
-
-	public override void AttachView(object view, object context = null)
-	{
-		base.AttachView(view, context);
-		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-	}
-
-	private void Close(bool result)
-	{
-		if (Window == null)
-		{
-			return;
-		}
-
-		try
-		{
-			Window.DialogResult = result;
-		}
-		catch (InvalidOperationException)
-		{
-			Window.Close();
-		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using Unbroken.ValtaLor.Properties;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
@@ -10,7 +9,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// multiplies <see cref="StartupLoadDelay"/> by 125 after OK. The shutdown screen is edited as "enabled" while
 /// the game stores "disabled".
 /// </summary>
-public class GameStartupScreenSettingsViewModel : ViewModelBase
+public class GameStartupScreenSettingsViewModel : DialogViewModelBase
 {
 	public const int LoadDelayStep = 125;
 
@@ -61,42 +60,8 @@ public class GameStartupScreenSettingsViewModel : ViewModelBase
 
 	public bool AggressiveWindowHiding { get; set; }
 
-	public string OkLabel => Strings.LabelOk;
-
-	public string CancelLabel => Strings.LabelCancel;
-
-	public Window Window { get; private set; }
-
 	public void Ok()
 	{
 		Close(true);
-	}
-
-	public void Cancel()
-	{
-		Close(false);
-	}
-
-	public override void AttachView(object view, object context = null)
-	{
-		base.AttachView(view, context);
-		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-	}
-
-	private void Close(bool result)
-	{
-		if (Window == null)
-		{
-			return;
-		}
-
-		try
-		{
-			Window.DialogResult = result;
-		}
-		catch (InvalidOperationException)
-		{
-			Window.Close();
-		}
 	}
 }

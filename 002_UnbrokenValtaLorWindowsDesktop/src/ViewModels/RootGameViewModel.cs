@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 
@@ -11,7 +9,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// The "combine games" dialog: chooses which of the selected games stays as the overview (root) game; the others
 /// become its additional versions. Starts on the first game.
 /// </summary>
-public class RootGameViewModel : ViewModelBase
+public class RootGameViewModel : DialogViewModelBase
 {
 	private GameChoice _selectedGame;
 
@@ -38,45 +36,11 @@ public class RootGameViewModel : ViewModelBase
 
 	public string Title => Strings.LabelAdditionalVersionsBare;
 
-	public string OkLabel => Strings.LabelOk;
-
-	public string CancelLabel => Strings.LabelCancel;
-
-	public Window Window { get; private set; }
-
 	public void Ok()
 	{
 		if (SelectedGame != null)
 		{
 			Close(true);
-		}
-	}
-
-	public void Cancel()
-	{
-		Close(false);
-	}
-
-	public override void AttachView(object view, object context = null)
-	{
-		base.AttachView(view, context);
-		Window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-	}
-
-	private void Close(bool result)
-	{
-		if (Window == null)
-		{
-			return;
-		}
-
-		try
-		{
-			Window.DialogResult = result;
-		}
-		catch (InvalidOperationException)
-		{
-			Window.Close();
 		}
 	}
 
