@@ -14,16 +14,20 @@ internal static class ConventionBinder
 	/// <summary>
 	/// For every named element of the view: a button without a command, named like a parameterless method of the model, calls it when clicked
 	/// (enabled by a Can{Name} property when there is one); an element named like a property shows it through its main property,
-	/// unless that property is already set or bound in the markup.
+	/// unless that property is already set or bound in the markup. A content control (named or not) that gets a view model shows the model's view.
 	/// </summary>
 	public static void Apply(object viewModel, FrameworkElement view)
 	{
 		if (viewModel == null)
 			return;
 		var type = viewModel.GetType();
-		foreach (var element in NamedElements(view))
+		foreach (var element in Elements(view))
 		{
+			if (element is ContentControl contentControl)
+				ModelContent.ShowViews(contentControl);
 			var name = element.Name;
+			if (string.IsNullOrEmpty(name))
+				continue;
 			var method = type.GetMethod(name, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
 			if (method != null && element is ButtonBase button)
 			{
@@ -89,17 +93,16 @@ internal static class ConventionBinder
 		return name;
 	}
 
-	private static System.Collections.Generic.IEnumerable<FrameworkElement> NamedElements(DependencyObject root)
+	private static System.Collections.Generic.IEnumerable<FrameworkElement> Elements(DependencyObject root)
 	{
 		foreach (var child in LogicalTreeHelper.GetChildren(root).OfType<FrameworkElement>())
 		{
-			if (!string.IsNullOrEmpty(child.Name))
-				yield return child;
+			yield return child;
 			// A child view bound to another model keeps its own names.
 			if (child.ReadLocalValue(FrameworkElement.DataContextProperty) != DependencyProperty.UnsetValue)
 				continue;
-			foreach (var named in NamedElements(child))
-				yield return named;
+			foreach (var element in Elements(child))
+				yield return element;
 		}
 	}
 }

@@ -48,7 +48,7 @@ public static class ViewLocator
 		element?.GetType().GetMethod("InitializeComponent", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null)?.Invoke(element, null);
 	}
 
-	private static Type LocateTypeForModelType(Type modelType)
+	internal static Type LocateTypeForModelType(Type modelType)
 	{
 		var assemblies = new[] { modelType.Assembly }.Concat(Assemblies).Distinct().ToList();
 		foreach (var name in ViewTypeNames(modelType))

@@ -45,8 +45,10 @@ public class WindowManager : IWindowManager
 		var view = ViewLocator.LocateForModel(rootModel, null, context);
 		ViewModelBinder.Bind(rootModel, view, context);
 
+		// A view that is a window (MainView, OptionsView ...) is shown itself, keeping the place its markup asks for; any other view gets a window around it.
 		var window = view as Window;
-		if (window == null)
+		var wrapped = window == null;
+		if (wrapped)
 		{
 			window = new Window
 			{
@@ -62,14 +64,9 @@ public class WindowManager : IWindowManager
 		{
 			var owner = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive && w != window);
 			if (owner != null)
-			{
 				window.Owner = owner;
-				window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-			}
-			else
-			{
-				window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-			}
+			if (wrapped)
+				window.WindowStartupLocation = owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen;
 		}
 
 		if (settings != null)
