@@ -12,19 +12,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
   /// <summary>
   /// The add/edit game dialog's images page: the game's image files by type and region. Images can be added (a file
-  /// of a chosen type and region, or a download of the media page) and removed; Save copies the added files into the
-  /// game's image folders and deletes the removed ones.
+  /// of a chosen type and region, or a download of the media page) and removed.
   /// </summary>
-  public class AddEditGameImagesPageViewModel : AddEditGamePageViewModelBase
+  public class AddEditGameImagesPageViewModel : AddEditGameFilesPageViewModelBase<ImageData>
   {
-    private readonly List<ImageData> originalImages = new List<ImageData>();
     private ImageData selectedImage;
     private string selectedImageType;
     private string selectedRegion;
 
     public AddEditGameImagesPageViewModel() : base(Strings.LabelImages)
     {
-      this.Images = new BindableCollection<ImageData>();
       this.ImageTypes = new BindableCollection<string>(Plugins.Data.ImageTypes.GetList());
       this.Regions = new BindableCollection<string> { string.Empty };
       this.Regions.AddRange(Data.Regions.GetList());
@@ -32,7 +29,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
       this.selectedRegion = string.Empty;
     }
 
-    public BindableCollection<ImageData> Images { get; }
+    public BindableCollection<ImageData> Images => this.Files;
 
     public BindableCollection<string> ImageTypes { get; }
 
@@ -41,10 +38,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     public string ImageTypeLabel => Strings.LabelImageTypeColon;
 
     public string RegionLabel => Strings.LabelRegion;
-
-    public string AddLabel => Strings.LabelAddEllipsis;
-
-    public string RemoveLabel => Strings.LabelRemove;
 
     public ImageData SelectedImage
     {
@@ -93,14 +86,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         this.Images.Remove(this.SelectedImage);
     }
 
-    public override void OnFormLoad(AddEditGameViewModel rootModel)
+    protected override IEnumerable<ImageData> LoadFiles(Game game)
     {
-      this.originalImages.Clear();
-      this.Images.Clear();
-      var game = rootModel?.Game;
-      if (game == null || string.IsNullOrWhiteSpace(game.Title))
-        return;
-
       foreach (var imageType in this.ImageTypes)
       {
         var folder = game.GetImagesFolder(imageType);
@@ -108,55 +95,26 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
           var parent = Path.GetDirectoryName(path);
           var region = string.Equals(parent?.TrimEnd(Path.DirectorySeparatorChar), folder.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase) ? null : Path.GetFileName(parent);
-          this.originalImages.Add(new ImageData(imageType, path, region));
+          yield return new ImageData(imageType, path, region);
         }
       }
-
-      this.Images.AddRange(this.originalImages);
     }
 
     public override void Save(Game game)
     {
-      foreach (var removed in this.originalImages.Where(i => !this.Images.Contains(i)))
-      {
-        try
-        {
-          if (File.Exists(removed.Path))
-            File.Delete(removed.Path);
-        }
-        catch (Exception ex)
-        {
-          Root.Logging?.PublishIgnoredException(ex);
-        }
-      }
-
-      foreach (var added in this.Images.Where(i => !this.originalImages.Contains(i)).ToList())
-      {
-        if (string.IsNullOrWhiteSpace(added.Path) || !File.Exists(added.Path))
-          continue;
-
-        // a download of the media page may already be in the game's folder
-        if (added.Path.StartsWith(game.GetImagesFolder(added.ImageType), StringComparison.OrdinalIgnoreCase))
-          continue;
-
-        try
-        {
-          var destination = game.GetNextAvailableImageFilePath(Path.GetExtension(added.Path), added.ImageType, added.Region);
-          Directory.CreateDirectory(Path.GetDirectoryName(destination));
-          File.Copy(added.Path, destination);
-        }
-        catch (Exception ex)
-        {
-          Root.Logging?.PublishIgnoredException(ex);
-        }
-      }
-
+      base.Save(game);
       game.ClearAllImageCaches();
     }
 
-    public override bool ValidateValues()
+    protected override string GetPath(ImageData file) => file.Path;
+
+    protected override string GetFolder(Game game, ImageData file) => game.GetImagesFolder(file.ImageType);
+
+    protected override void CopyIn(Game game, ImageData file, string folder)
     {
-      return true;
+      var destination = game.GetNextAvailableImageFilePath(Path.GetExtension(file.Path), file.ImageType, file.Region);
+      Directory.CreateDirectory(Path.GetDirectoryName(destination));
+      File.Copy(file.Path, destination);
     }
   }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,9 +11,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
   /// <summary>
   /// The add/edit game dialog's videos page: the game's video files by type (video snap, theme video, trailer).
-  /// Save copies added files into the game's video folders and deletes removed ones.
   /// </summary>
-  public class AddEditGameVideosPageViewModel : AddEditGamePageViewModelBase
+  public class AddEditGameVideosPageViewModel : AddEditGameFilesPageViewModelBase<AddEditGameVideosPageViewModel.VideoData>
   {
     /// <summary>A video file and the video type it stands for.</summary>
     public class VideoData
@@ -32,24 +30,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
       public string FileName => System.IO.Path.GetFileName(this.Path);
     }
 
-    private readonly List<VideoData> originalVideos = new List<VideoData>();
     private VideoData selectedVideo;
     private string selectedVideoType;
 
     public AddEditGameVideosPageViewModel() : base(Strings.LabelVideos)
     {
-      this.Videos = new BindableCollection<VideoData>();
       this.VideoTypes = new BindableCollection<string>(Plugins.Data.VideoTypes.GetList());
       this.selectedVideoType = this.VideoTypes.FirstOrDefault();
     }
 
-    public BindableCollection<VideoData> Videos { get; }
+    public BindableCollection<VideoData> Videos => this.Files;
 
     public BindableCollection<string> VideoTypes { get; }
-
-    public string AddLabel => Strings.LabelAddEllipsis;
-
-    public string RemoveLabel => Strings.LabelRemove;
 
     public VideoData SelectedVideo
     {
@@ -86,66 +78,23 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         this.Videos.Remove(this.SelectedVideo);
     }
 
-    public override void OnFormLoad(AddEditGameViewModel rootModel)
+    protected override IEnumerable<VideoData> LoadFiles(Game game)
     {
-      this.originalVideos.Clear();
-      this.Videos.Clear();
-      var game = rootModel?.Game;
-      if (game == null || string.IsNullOrWhiteSpace(game.Title))
-        return;
-
-      foreach (var videoType in this.VideoTypes)
-      {
-        foreach (var path in game.GetVideoFilePaths(videoType))
-          this.originalVideos.Add(new VideoData(videoType, path));
-      }
-
-      this.Videos.AddRange(this.originalVideos);
+      return this.VideoTypes.SelectMany(videoType => game.GetVideoFilePaths(videoType).Select(path => new VideoData(videoType, path)));
     }
 
-    public override void Save(Game game)
+    protected override string GetPath(VideoData file) => file.Path;
+
+    protected override string GetFolder(Game game, VideoData file) => game.GetVideosFolder(file.VideoType);
+
+    protected override void CopyIn(Game game, VideoData file, string folder)
     {
-      foreach (var removed in this.originalVideos.Where(v => !this.Videos.Contains(v)))
-      {
-        try
-        {
-          if (File.Exists(removed.Path))
-            File.Delete(removed.Path);
-        }
-        catch (Exception ex)
-        {
-          Root.Logging?.PublishIgnoredException(ex);
-        }
-      }
-
-      foreach (var added in this.Videos.Where(v => !this.originalVideos.Contains(v)).ToList())
-      {
-        if (string.IsNullOrWhiteSpace(added.Path) || !File.Exists(added.Path))
-          continue;
-
-        var folder = game.GetVideosFolder(added.VideoType);
-        if (added.Path.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
-          continue;
-
-        try
-        {
-          Directory.CreateDirectory(folder);
-          var name = NamingHelper.CoerceValidFileName(game.Title ?? string.Empty);
-          var destination = Path.Combine(folder, name + Path.GetExtension(added.Path));
-          for (var i = 1; File.Exists(destination); i++)
-            destination = Path.Combine(folder, $"{name}-{i:00}{Path.GetExtension(added.Path)}");
-          File.Copy(added.Path, destination);
-        }
-        catch (Exception ex)
-        {
-          Root.Logging?.PublishIgnoredException(ex);
-        }
-      }
-    }
-
-    public override bool ValidateValues()
-    {
-      return true;
+      Directory.CreateDirectory(folder);
+      var name = NamingHelper.CoerceValidFileName(game.Title ?? string.Empty);
+      var destination = Path.Combine(folder, name + Path.GetExtension(file.Path));
+      for (var i = 1; File.Exists(destination); i++)
+        destination = Path.Combine(folder, $"{name}-{i:00}{Path.GetExtension(file.Path)}");
+      File.Copy(file.Path, destination);
     }
   }
 }
