@@ -12,7 +12,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// </summary>
 public partial class AddEditEmulatorViewModel : DialogViewModelBase
 {
-	private readonly System.Collections.Generic.Dictionary<AddEditEmulatorPageViewModelBase, UIElement> _pageViews = new();
+	private readonly PageViews _pageViews = new();
 	private AddEditEmulatorPageViewModelBase _selectedPageViewModel;
 
 	/// <summary>Adds a new emulator set up for the given platform.</summary>
@@ -73,7 +73,7 @@ public partial class AddEditEmulatorViewModel : DialogViewModelBase
 		}
 	}
 
-	public UIElement SelectedPageView => _selectedPageViewModel == null ? null : GetPageView(_selectedPageViewModel);
+	public UIElement SelectedPageView => _selectedPageViewModel == null ? null : _pageViews.Get(_selectedPageViewModel);
 
 	/// <summary>The page of the given type.</summary>
 	public T GetChild<T>() where T : AddEditEmulatorPageViewModelBase
@@ -117,22 +117,6 @@ public partial class AddEditEmulatorViewModel : DialogViewModelBase
 		}
 
 		Close(true);
-	}
-
-	private UIElement GetPageView(AddEditEmulatorPageViewModelBase page)
-	{
-		if (!_pageViews.TryGetValue(page, out var view))
-		{
-			view = ViewLocator.LocateForModel(page, null, null);
-			if (view is System.Windows.Controls.ContentControl)
-			{
-				ViewModelBinder.Bind(page, view, null);
-			}
-
-			_pageViews[page] = view;
-		}
-
-		return view;
 	}
 
 	// The dependency (BIOS) files page, which needs the emulator integrations: AddEditEmulatorViewModel.WaitingPages.cs.

@@ -13,7 +13,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 /// </summary>
 public partial class AddEditGameViewModel : DialogViewModelBase
 {
-	private readonly System.Collections.Generic.Dictionary<AddEditGamePageViewModelBase, UIElement> _pageViews = new();
+	private readonly PageViews _pageViews = new();
 	private AddEditGamePageViewModelBase _selectedPageViewModel;
 
 	/// <summary>Adds a new game, on the given platform when one is given.</summary>
@@ -79,7 +79,7 @@ public partial class AddEditGameViewModel : DialogViewModelBase
 	}
 
 	/// <summary>The view of the selected page.</summary>
-	public UIElement SelectedPageView => _selectedPageViewModel == null ? null : GetPageView(_selectedPageViewModel);
+	public UIElement SelectedPageView => _selectedPageViewModel == null ? null : _pageViews.Get(_selectedPageViewModel);
 
 	/// <summary>The page of the given type.</summary>
 	public T GetChild<T>() where T : AddEditGamePageViewModelBase
@@ -133,22 +133,6 @@ public partial class AddEditGameViewModel : DialogViewModelBase
 
 		OnGameSaved();
 		Close(true);
-	}
-
-	private UIElement GetPageView(AddEditGamePageViewModelBase page)
-	{
-		if (!_pageViews.TryGetValue(page, out var view))
-		{
-			view = ViewLocator.LocateForModel(page, null, null);
-			if (view is System.Windows.Controls.ContentControl)
-			{
-				ViewModelBinder.Bind(page, view, null);
-			}
-
-			_pageViews[page] = view;
-		}
-
-		return view;
 	}
 
 	// The pages whose files wait for other parts of the program (media, controllers, 3D model settings, startup/pause screens): AddEditGameViewModel.WaitingPages.cs.

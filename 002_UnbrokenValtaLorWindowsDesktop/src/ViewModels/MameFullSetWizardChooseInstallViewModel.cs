@@ -81,14 +81,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			this.NotifyOfPropertyChange(() => this.RomSetVersion);
 		}
 
-		public override void OnCancelled()
-		{
-		}
-
-		public override void OnDeactivated()
-		{
-		}
-
 		public override Boolean Validate()
 		{
 			if (this.Install && !String.IsNullOrWhiteSpace(this.RomSetVersion))

@@ -55,14 +55,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			}
 		}
 
-		public override void OnCancelled()
-		{
-		}
-
-		public override void OnDeactivated()
-		{
-		}
-
 		public override Boolean Validate()
 		{
 			if (this.Emulator == null)

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Caliburn.Micro;
 using Unbroken.ValtaLor.Properties;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
@@ -18,7 +17,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     {
         private readonly List<WizardPageViewModelBase> _pages;
         private readonly Stack<WizardPageViewModelBase> _history = new Stack<WizardPageViewModelBase>();
-        private readonly Dictionary<WizardPageViewModelBase, UIElement> _pageViews = new Dictionary<WizardPageViewModelBase, UIElement>();
+        private readonly PageViews _pageViews = new PageViews();
         private WizardPageViewModelBase _activePageViewModel;
         private bool _nextEnabled = true;
         private bool _backEnabled;
@@ -62,7 +61,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public WizardPageViewModelBase ActivePageViewModel => _activePageViewModel;
 
         /// <summary>The view of the active page, shown in the wizard's content area.</summary>
-        public UIElement ActivePageView => _activePageViewModel == null ? null : GetPageView(_activePageViewModel);
+        public UIElement ActivePageView => _activePageViewModel == null ? null : _pageViews.Get(_activePageViewModel);
 
         public string PageTitle => _activePageViewModel?.Title;
 
@@ -296,21 +295,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 UpdateButtons();
             }
-        }
-
-        private UIElement GetPageView(WizardPageViewModelBase page)
-        {
-            if (!_pageViews.TryGetValue(page, out var view))
-            {
-                view = ViewLocator.LocateForModel(page, null, null);
-                if (view is System.Windows.Controls.ContentControl)
-                {
-                    ViewModelBinder.Bind(page, view, null);
-                }
-                _pageViews[page] = view;
-            }
-
-            return view;
         }
     }
 }
