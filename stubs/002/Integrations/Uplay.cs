@@ -1,5 +1,6 @@
 // Stand-in for the Ubisoft Connect account and its web API (owned games and their pictures).
-// No account can be reached here: nothing owned, no game found by id.
+// No account can be reached here: nothing owned, no game found by id. The launcher and the games installed
+// through it are read from its registry entries by the real code (src/Unbroken/ValtaLor/Windows/Integrations/Uplay/Uplay.cs).
 namespace Unbroken.ValtaLor.Windows.Integrations.Uplay
 {
     using System.Collections.Generic;
@@ -31,19 +32,5 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Uplay.Models
         public string BackgroundImageUrl { get; set; }
 
         public string LogoImageUrl { get; set; }
-    }
-}
-
-namespace Unbroken.ValtaLor.Windows.Integrations.Uplay
-{
-    using System.Collections.Generic;
-
-    public static partial class Uplay
-    {
-        /// <summary>Whether the Ubisoft Connect app is installed (its registry entry): not on this machine.</summary>
-        public static bool IsInstalled => false;
-
-        /// <summary>Installed Ubisoft games by id, from the app's registry entries: none here.</summary>
-        public static Dictionary<string, string> GetInstalledIds() => new Dictionary<string, string>();
     }
 }
