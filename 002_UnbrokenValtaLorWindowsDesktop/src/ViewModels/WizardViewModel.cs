@@ -17,6 +17,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     {
         private readonly List<WizardPageViewModelBase> _pages;
         private readonly Stack<WizardPageViewModelBase> _history = new Stack<WizardPageViewModelBase>();
+
+        // the page being entered, and whether it is entered going back: a page that skips itself
+        // (NextPage from its OnActivated) is not remembered, and going back passes over it
+        private WizardPageViewModelBase _activating;
+        private bool _goingBack;
         private readonly PageViews _pageViews = new PageViews();
         private WizardPageViewModelBase _activePageViewModel;
         private bool _nextEnabled = true;
@@ -123,6 +128,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         /// <summary>Shows the page after the active one (finishes when there is none).</summary>
         public void NextPage()
         {
+            if (_goingBack && _activating != null && _activating == _activePageViewModel)
+            {
+                PreviousPage();
+                return;
+            }
+
             var index = _activePageViewModel == null ? -1 : _pages.IndexOf(_activePageViewModel);
             if (index + 1 >= _pages.Count)
             {
@@ -264,7 +275,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (previous != null)
             {
                 previous.OnDeactivated();
-                if (remember)
+                if (remember && previous != _activating)
                 {
                     _history.Push(previous);
                 }
@@ -274,7 +285,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             UpdateButtons();
             NotifyOfPropertyChange(() => ActivePageViewModel);
             NotifyOfPropertyChange(() => ActivePageView);
+            var activating = _activating;
+            var goingBack = _goingBack;
+            _activating = page;
+            _goingBack = !remember;
             page.OnActivated();
+            _activating = activating;
+            _goingBack = goingBack;
         }
 
         private void UpdateButtons()
