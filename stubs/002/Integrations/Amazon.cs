@@ -1,5 +1,6 @@
-// Stand-in for the Amazon Games account and its web API (sign-in, owned games, installed games as the
-// Amazon Games app reports them). No account can be reached here: never logged in, nothing owned.
+// Stand-in for the Amazon Games account and its web API (sign-in, owned games).
+// No account can be reached here: never logged in, nothing owned. The games installed through the Amazon Games app
+// are read from its install database by the real code (src/Unbroken/ValtaLor/Windows/Integrations/Amazon/AmazonGames.cs).
 namespace Unbroken.ValtaLor.Windows.Integrations.Amazon
 {
     using System.Collections.Generic;
@@ -22,12 +23,10 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Amazon
         }
     }
 
-    public static class AmazonGames
+    public static partial class AmazonGames
     {
         /// <summary>The account's games: none without an account (null means the library could not be read).</summary>
         public static List<AmazonGame> GetLibraryGames() => null;
-
-        public static Dictionary<string, string> GetInstalledGameIds() => new Dictionary<string, string>();
     }
 }
 
