@@ -25,7 +25,7 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Amazon
 
             try
             {
-                var connectionString = new SqliteConnectionStringBuilder { DataSource = file, Mode = SqliteOpenMode.ReadOnly }.ToString();
+                var connectionString = new SqliteConnectionStringBuilder { DataSource = file, Mode = SqliteOpenMode.ReadOnly, Pooling = false }.ToString();
                 using (var connection = new SqliteConnection(connectionString))
                 {
                     connection.Open();
