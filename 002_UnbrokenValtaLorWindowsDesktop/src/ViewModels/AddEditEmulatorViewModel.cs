@@ -1,7 +1,9 @@
 using System.Linq;
 using System.Windows;
 using Caliburn.Micro;
+using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Search;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 
@@ -33,6 +35,8 @@ public partial class AddEditEmulatorViewModel : DialogViewModelBase
 			new AddEditEmulatorDetailsPageViewModel(),
 			new AddEditEmulatorPlatformsPageViewModel(),
 			new AddEditEmulatorPauseScreenPageViewModel(),
+			new AddEditEmulatorAutoHotkeyPageViewModel(Strings.LabelEmulatorAutoHotkeyScript, LocalDbEmulator.GetAutoHotkeyScript,
+				() => Emulator.AutoHotkeyScript, script => Emulator.AutoHotkeyScript = script, isPauseScript: false),
 		};
 		AddWaitingPages();
 
