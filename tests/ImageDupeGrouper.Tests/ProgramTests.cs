@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using Shipwreck.Phash;
-using Shipwreck.Phash.Bitmaps;
 using Xunit;
 
 namespace ImageDupeGrouper.Tests
@@ -50,14 +48,6 @@ namespace ImageDupeGrouper.Tests
 			return path;
 		}
 
-		private static Digest Hash(string path)
-		{
-			using (var bitmap = (Bitmap)Image.FromFile(path))
-			{
-				return ImagePhash.ComputeDigest(bitmap.ToLuminanceImage());
-			}
-		}
-
 		[Fact]
 		public void Main_PrintsGroupsOfLookAlikes_BestCopyFirst_BlankLineAfterEach()
 		{
@@ -85,13 +75,23 @@ namespace ImageDupeGrouper.Tests
 		}
 
 		[Fact]
-		public void CrossCorrelation_KeepsResizedAndResavedCopiesAboveThreshold_AndOtherPicturesBelow()
+		public void Main_PutsTheLargerFileFirst_WhenCopiesHaveTheSamePixelCount()
 		{
-			var original = Hash(MakeImage("original.png", 120, false, ImageFormat.Png));
+			var bitmapCopy = MakeImage("copy.bmp", 100, false, ImageFormat.Bmp);
+			var pngCopy = MakeImage("copy.png", 100, false, ImageFormat.Png);
+			var output = new StringWriter();
+			var stdout = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				Program.Main(new[] { "0.9", bitmapCopy, pngCopy });
+			}
+			finally
+			{
+				Console.SetOut(stdout);
+			}
 
-			Assert.True(ImagePhash.GetCrossCorrelation(original, Hash(MakeImage("resized.png", 333, false, ImageFormat.Png))) > 0.95);
-			Assert.True(ImagePhash.GetCrossCorrelation(original, Hash(MakeImage("resaved.jpg", 120, false, ImageFormat.Jpeg))) > 0.95);
-			Assert.True(ImagePhash.GetCrossCorrelation(original, Hash(MakeImage("other.png", 120, true, ImageFormat.Png))) < 0.5);
+			Assert.Equal(bitmapCopy + "\n" + pngCopy + "\n\n", output.ToString().Replace("\r", ""));
 		}
 	}
 }

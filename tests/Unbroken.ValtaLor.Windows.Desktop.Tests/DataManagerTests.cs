@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Unbroken.ValtaLor;
 using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Data;
@@ -83,6 +84,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Equal(new[] { "Box - Front" }, loaded.Settings.FrontImageTypes);
             Assert.Equal(Settings.AutomatedImport.InstalledOnly, loaded.Settings.SteamAutoImport);
             Assert.Equal(data.Settings.Id, loaded.Settings.Id);
+        }
+
+        [Fact]
+        public void ReloadIfNeededReadsWhatAnotherProgramSavedSinceTheLoad()
+        {
+            var ours = new DataManager(m_Root);
+            var theirs = new DataManager(m_Root);
+            AddGame(theirs, "Doom", "MS-DOS");
+            Thread.Sleep(50);
+            theirs.Save(false);
+
+            ours.ReloadIfNeeded();
+
+            Assert.Equal("Doom", ours.Games.Values.Single().Title);
         }
 
         [Fact]

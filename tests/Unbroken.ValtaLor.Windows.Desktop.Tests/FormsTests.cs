@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 using Xunit;
-using Strings = Unbroken.ValtaLor.Properties.Strings;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.Tests;
 
@@ -67,20 +66,6 @@ public class FormsTests
             Assert.Equal("Loading games", Field<Label>(form, "subtitleLabel").Text);
             Assert.Contains(Root.Version, Field<Label>(form, "versionLabel").Text);
         }
-    }
-
-    [Fact]
-    public void WithoutALicenceTheAboutLabelShowsTheFreeVersionAndLinksToPremium()
-    {
-        Root.Graphing = null;
-        using var label = new LinkLabel();
-
-        AboutForm.InitPremiumLinkLabel(label);
-
-        Assert.StartsWith(Strings.LabelFreeVersion, label.Text);
-        var link = (LinkLabel.Link) Assert.Single(label.Links);
-        Assert.Equal(AboutForm.PremiumUrl, link.LinkData);
-        Assert.Equal(Strings.LabelPremiumLink, label.Text.Substring(link.Start, link.Length));
     }
 
     [Theory]

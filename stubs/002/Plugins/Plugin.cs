@@ -1,28 +1,13 @@
 // Stand-in for the online plugin catalog (the web site's list of published plugins with their versions).
-// No server is reached here: the catalog lists no plugins, so none has an update.
+// No server is reached here: the catalog lists no plugins. What is installed, and which plugin has an update, is
+// worked out by the real code (src/Unbroken/ValtaLor/Plugins/Plugin.cs).
 namespace Unbroken.ValtaLor.Plugins
 {
     using System.Collections.Generic;
 
-    /// <summary>A plugin published in the online catalog.</summary>
-    public class Plugin
+    public partial class Plugin
     {
-        public string Name { get; set; }
-        public string Author { get; set; }
-        public string Version { get; set; }
-        public string InstalledVersion { get; set; }
-
-        /// <summary>The system the plugin is built for ("Windows", "Android").</summary>
-        public string OperatingSystemFamily { get; set; }
-
-        public string Url { get; set; }
-
-        public bool IsInstalled => !string.IsNullOrEmpty(InstalledVersion);
-
-        /// <summary>Installed, and the catalog has a newer version.</summary>
-        public bool HasUpdates => IsInstalled && !string.IsNullOrEmpty(Version) && Version != InstalledVersion;
-
-        /// <summary>The catalog's plugins, with the installed version of each filled in; null when the catalog can't be read.</summary>
-        public static List<Plugin> GetAllPlugins() => new List<Plugin>();
+        /// <summary>The catalog's plugins as the web site lists them; null when it can't be read.</summary>
+        private static List<Plugin> GetCatalog() => new List<Plugin>();
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the RetroAchievements web service that matches platforms and games (console ids, game lists, game
 // achievement data). No server is reached here: no platform has a console id, no console has games, and no game's
 // achievement fields change.
-namespace Unbroken.ValtaLor.Windows.RetroAchievements
+namespace Unbroken.ValtaLor.Integrations.RetroAchievements
 {
     using System;
     using System.Collections.Generic;
@@ -22,29 +22,5 @@ namespace Unbroken.ValtaLor.Windows.RetroAchievements
         public static void UpdateRetroAchievementFields(string username, string apiKey, GameBase game, bool force, string consoleId)
         {
         }
-    }
-}
-
-namespace Unbroken.ValtaLor.Integrations.RetroAchievements
-{
-    using System;
-
-    /// <summary>The name under which the program's startup reaches the RetroAchievements service stand-in.</summary>
-    public static class RetroAchievements
-    {
-        public static Func<string, string> ExtractionAction
-        {
-            get => Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.ExtractionAction;
-            set => Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.ExtractionAction = value;
-        }
-
-        public static string GetConsoleId(string username, string apiKey, Unbroken.ValtaLor.Data.PlatformBase platform) =>
-            Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.GetConsoleId(username, apiKey, platform);
-
-        public static System.Collections.Generic.List<string> GetGamesForConsole(string username, string apiKey, string consoleId) =>
-            Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.GetGamesForConsole(username, apiKey, consoleId);
-
-        public static void UpdateRetroAchievementFields(string username, string apiKey, Unbroken.ValtaLor.Data.GameBase game, bool force, string consoleId) =>
-            Unbroken.ValtaLor.Windows.RetroAchievements.RetroAchievements.UpdateRetroAchievementFields(username, apiKey, game, force, consoleId);
     }
 }

@@ -4,7 +4,6 @@ using Unbroken.ValtaLor.Plugins.RetroAchievements;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Desktop;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
-using Unbroken.ValtaLor.Windows.RetroAchievements;
 using Dr = Unbroken.ValtaLor.Windows.Root;
 using Integrations = Unbroken.ValtaLor.Windows.Integrations;
 using RetroAchievements = Unbroken.ValtaLor.Integrations.RetroAchievements;

@@ -87,8 +87,8 @@ namespace Unbroken.ValtaLor.Data
         public bool Portable { get; set; }
         public bool UseDosBox { get; set; }
         public bool UseScummVm { get; set; }
-        public bool HasSteamAchievements { get; set; }
-        public bool HasGogAchievements { get; set; }
+        public bool? HasSteamAchievements { get; set; }
+        public bool? HasGogAchievements { get; set; }
         public bool HasMameHighScoreSupport { get; set; }
         public bool AggressiveWindowHiding { get; set; }
         public bool DisableShutdownScreen { get; set; }

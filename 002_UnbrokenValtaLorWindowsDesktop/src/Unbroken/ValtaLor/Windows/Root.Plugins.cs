@@ -26,6 +26,9 @@ namespace Unbroken.ValtaLor.Windows
 
         public static Dictionary<string, IGameMenuItemPlugin> GameMenuItemPlugins => GetPlugins<IGameMenuItemPlugin>();
 
+        /// <summary>Every plugin made from the Plugins folder.</summary>
+        public static IReadOnlyList<object> LoadedPlugins => s_Plugins.Value;
+
         private static Dictionary<string, T> GetPlugins<T>() where T : class
         {
             return s_Plugins.Value.OfType<T>().ToDictionary(p => p.GetType().FullName, p => p);

@@ -223,7 +223,7 @@ namespace Unbroken.ValtaLor.Windows.Badges
     {
         public AchievementsBadge() : base("Achievements", "ValtaLor.Achievements") { }
 
-        public override bool AppliesTo(Game game) => game.HasSteamAchievements || game.HasGogAchievements || !string.IsNullOrEmpty(game.RetroAchievementsHash);
+        public override bool AppliesTo(Game game) => game.HasSteamAchievements == true || game.HasGogAchievements == true || !string.IsNullOrEmpty(game.RetroAchievementsHash);
     }
 
     public class HasSavedGameBadge : GameBadgeBase

@@ -124,7 +124,7 @@ namespace Unbroken.ValtaLor.Windows.Data
         }
 
         private static bool HasAchievements(GameBase game) =>
-            game.HasSteamAchievements || game.HasGogAchievements || !string.IsNullOrEmpty(game.RetroAchievementsHash);
+            game.HasSteamAchievements == true || game.HasGogAchievements == true || !string.IsNullOrEmpty(game.RetroAchievementsHash);
 
         private static object GetControllers(GameBase game)
         {

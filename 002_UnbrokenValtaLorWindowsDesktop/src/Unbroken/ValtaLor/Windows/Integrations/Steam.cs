@@ -56,6 +56,15 @@ namespace Unbroken.ValtaLor.Windows.Integrations
 
         public static bool AppIsInstalled(string appId) => !string.IsNullOrEmpty(appId) && GetInstalledAppIds().ContainsKey(appId);
 
+        /// <summary>Brings a Steam game's achievement state up to date from the user's owned games (as the web API gave them).</summary>
+        public static void UpdateAchievementProgress(Unbroken.ValtaLor.Windows.Data.Game game, string appId, Dictionary<int, OwnedSteamGameData> ownedGames)
+        {
+            if (game == null || ownedGames == null || !int.TryParse(appId, out var id) || !ownedGames.TryGetValue(id, out var owned) || owned == null)
+                return;
+
+            game.HasSteamAchievements = owned.HasAchievements;
+        }
+
         private static IEnumerable<string> GetLibraryFolders(string steamPath)
         {
             if (string.IsNullOrEmpty(steamPath) || !Directory.Exists(steamPath))
@@ -91,6 +100,18 @@ namespace Unbroken.ValtaLor.Windows.Integrations
             }
 
             return values;
+        }
+
+        /// <summary>A game the user owns, as the Steam web API describes it.</summary>
+        public class OwnedSteamGameData
+        {
+            public string Name { get; set; }
+
+            public bool HasAchievements { get; set; }
+
+            public int PlayTime { get; set; }
+
+            public DateTime? LastPlayed { get; set; }
         }
     }
 }
