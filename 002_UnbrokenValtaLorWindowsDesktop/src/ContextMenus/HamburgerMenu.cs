@@ -19,7 +19,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ContextMenus
         }
 
         // each Instance is a new menu, so its items can move into the submenu
-        private static MenuItem Submenu(string header, ContextMenu source)
+        internal static MenuItem Submenu(string header, ContextMenu source)
         {
             var item = new MenuItem { Header = header };
             var items = source.Items.Cast<object>().ToList();

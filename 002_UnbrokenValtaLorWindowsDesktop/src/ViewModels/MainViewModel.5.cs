@@ -150,6 +150,8 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
                 Root.DataManager.Settings.DetailsHeight!.Value,
                 Root.DataManager.Settings.DetailsMaximized.Value);
         }
+
+        ShowWelcome();
     }
 
     /// <summary>

@@ -15,6 +15,7 @@ using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
+using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 using Unbroken.ValtaLor.Windows.Desktop.Notifications;
 using Unbroken.ValtaLor.Data;
 using MessageBoxResult = Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls.MessageBoxResult;
@@ -29,6 +30,8 @@ public sealed partial class MainViewModel
 {
     private bool m_ShowUpdateProgress;
     private PauseViewModel m_PauseViewModel;
+    private bool m_WelcomeShown;
+    private NotificationList m_NotificationList;
 
     #region Start
 
@@ -114,6 +117,18 @@ public sealed partial class MainViewModel
         new WindowManager().ShowWindow(m_PauseViewModel);
     }
 
+    /// <summary>Once the window is in place at start: the welcome window on a new install, and the add-games dialog while the library has no games.</summary>
+    private void ShowWelcome()
+    {
+        if (m_WelcomeShown)
+            return;
+        m_WelcomeShown = true;
+        if (Root.StateManager.IsNewInstall)
+            WelcomeMenuAction.Go();
+        if (Root.DataManager.Games.IsEmpty)
+            WelcomeNoGamesMenuAction.Go();
+    }
+
     /// <summary>New MAME high scores were sent: the badges and the details of the games may change.</summary>
     private void OnHighScoresUploaded()
     {
@@ -141,12 +156,35 @@ public sealed partial class MainViewModel
             messageConfiguration.WindowState = WindowState.Minimized;
     }
 
-    /// <summary>The theme's Menu button: opens the tools menu under it.</summary>
+    public string NotificationsText => Strings.LabelNotifications.ToUpper(CultureInfo.CurrentCulture);
+
+    /// <summary>
+    /// The theme's Notifications button: opens the notification list under it. The list is made once and kept, as it
+    /// follows the notifications raised and dismissed from then on; closing it marks them read.
+    /// </summary>
+    public void NotificationsDropDown()
+    {
+        if (m_NotificationList == null)
+        {
+            m_NotificationList = new NotificationList
+            {
+                Placement = PlacementMode.Bottom,
+                PlacementTarget = ((FrameworkElement) View).FindName("NotificationsDropDown") as UIElement,
+                StaysOpen = false,
+            };
+            m_NotificationList.Closed += (sender, e) => m_NotificationList.MarkAllRead();
+        }
+        m_NotificationList.IsOpen = true;
+    }
+
+    public string CloudText => Strings.LabelCloud.ToUpper(CultureInfo.CurrentCulture);
+
+    /// <summary>The theme's Menu button: opens the main menu (Tools, View, help and about) under it.</summary>
     public void MenuDropDown()
     {
         using (new WaitCursor())
         {
-            var menu = ToolsMenu.Instance;
+            var menu = MainMenu.Instance;
             menu.Placement = PlacementMode.Bottom;
             menu.PlacementTarget = _GlobalConfiguration;
             menu.IsOpen = true;
