@@ -174,6 +174,8 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
             : Visibility.Visible;
         Root.Logging.PublishInfo($"{GetType()}.window.StateChanged Before Notify Window Border Visibility");
         NotifyOfPropertyChange<Visibility>(() => WindowBorderVisibility);
+        if (messageConfiguration.WindowState == WindowState.Minimized && Root.DataManager.Settings.MinimizeToSystemTray)
+            SendToTray();
         Root.Logging.PublishInfo($"{GetType()}.window.StateChanged Completed");
     }
 

@@ -74,6 +74,7 @@ public sealed partial class MainViewModel
     {
         if (startBigBox)
             BigBoxOnClose = true;
+        m_Exiting = true;
 
         if (messageConfiguration != null)
             messageConfiguration.Close();

@@ -29,6 +29,7 @@ public sealed partial class MainViewModel
 {
     private bool m_ShowUpdateProgress;
     private PauseViewModel m_PauseViewModel;
+    private bool m_Exiting;
 
     #region Start
 
@@ -189,8 +190,22 @@ public sealed partial class MainViewModel
 
     private void CheckTransformerThread(object sender, CancelEventArgs e)
     {
+        if (!m_Exiting && Root.DataManager.Settings.CloseToSystemTray)
+        {
+            e.Cancel = true;
+            SendToTray();
+            return;
+        }
         RestartTransformerService();
         Music.Stop();
+    }
+
+    /// <summary>The window hides behind the system tray icon (a double-click on the icon shows it again).</summary>
+    private void SendToTray()
+    {
+        App.CreateTaskbarIcon();
+        messageConfiguration.Hide();
+        NotificationCenter.SendSentToTrayNotification();
     }
 
     private void AssetTransformerThread(object sender, EventArgs e)
@@ -325,7 +340,7 @@ public sealed partial class MainViewModel
             MessageBoxManager.ShowError(string.Format(CultureInfo.CurrentCulture, Strings.ErrorValtaLorSetup, ex.Message));
             return;
         }
-        messageConfiguration?.Close();
+        Close();
     }
 
     #endregion
