@@ -31,7 +31,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             else if (string.IsNullOrWhiteSpace(game.ApplicationPath))
                 return Strings.ErrorPleaseEditGameAndChooseApplication;
             else
-                startInfo = GetApplicationStartInfo(game.ApplicationPath, game.CommandLine);
+                startInfo = ClientLaunching.GetStartInfo(game) ?? GetApplicationStartInfo(game.ApplicationPath, game.CommandLine);
             return Start(game, null, startInfo, isAborted);
         }
 

@@ -102,6 +102,24 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Gog
             return null;
         }
 
+        /// <summary>GOG Galaxy's GalaxyClient.exe, from its registry entry, or null when it is not installed.</summary>
+        public static string GetGalaxyClientPath()
+        {
+            try
+            {
+                using (var paths = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\GOG.com\GalaxyClient\paths"))
+                {
+                    var folder = paths?.GetValue("client") as string;
+                    var client = string.IsNullOrWhiteSpace(folder) ? null : Path.Combine(folder, "GalaxyClient.exe");
+                    return client != null && File.Exists(client) ? client : null;
+                }
+            }
+            catch (Exception e) when (e is System.Security.SecurityException || e is IOException || e is UnauthorizedAccessException)
+            {
+                return null;
+            }
+        }
+
         private static string ReadGameId(string infoFile)
         {
             try
