@@ -108,6 +108,8 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
         Game.GameLaunching += this.OnCurrentGameEmulatorLaunching;
         Game.GameExited += this.OnCurrentGameEmulatorStopped;
+        Game.GameLaunching += Integrations.Obs.OnGameLaunching;
+        Game.GameExited += Integrations.Obs.OnGameExited;
 
         #endregion
 
