@@ -270,6 +270,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         NotifyOfPropertyChange(() => WindowControlsMargin);
 
         RegisterKeyBindings();
+        StartGameControllerPolling();
 
         ((FrameworkElement) messageConfiguration).SizeChanged +=
             PostTransformerThread;

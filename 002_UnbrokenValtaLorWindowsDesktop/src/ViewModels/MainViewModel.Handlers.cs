@@ -16,6 +16,7 @@ using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.Notifications;
+using Unbroken.ValtaLor.Windows.GameControllers;
 using Unbroken.ValtaLor.Data;
 using MessageBoxResult = Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls.MessageBoxResult;
 
@@ -30,6 +31,7 @@ public sealed partial class MainViewModel
     private bool m_ShowUpdateProgress;
     private PauseViewModel m_PauseViewModel;
     private bool m_Exiting;
+    private GameControllerPoller m_GameControllers;
 
     #region Start
 
@@ -200,6 +202,17 @@ public sealed partial class MainViewModel
         Music.Stop();
     }
 
+    /// <summary>The game controllers' buttons act on the main window while it is the active one.</summary>
+    private void StartGameControllerPolling()
+    {
+        m_GameControllers = new GameControllerPoller(status =>
+        {
+            if (State.MainWindowActive)
+                Threading.Invoke(() => ProcessJoystickInput(status), DispatcherPriority.Input);
+        });
+        m_GameControllers.Start();
+    }
+
     /// <summary>The window hides behind the system tray icon (a double-click on the icon shows it again).</summary>
     private void SendToTray()
     {
@@ -210,6 +223,7 @@ public sealed partial class MainViewModel
 
     private void AssetTransformerThread(object sender, EventArgs e)
     {
+        m_GameControllers?.Dispose();
         App.CloseTaskbarIcon();
         Application.Current?.Shutdown();
     }

@@ -27,6 +27,15 @@ namespace Unbroken.ValtaLor.Windows.Data
             }
         }
 
+        /// <summary>Every action's buttons.</summary>
+        public static Dictionary<InputAction, int[]> GetAll()
+        {
+            lock (Sync)
+            {
+                return Bindings.ToDictionary(b => b.Key, b => b.Value.ToArray());
+            }
+        }
+
         /// <summary>Binds the buttons to the action (none: unbound) and writes the file.</summary>
         public static void Set(InputAction action, IEnumerable<int> buttons)
         {
