@@ -131,7 +131,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 Game = (Unbroken.ValtaLor.Windows.Data.Game) dataGame;
 
                 dataGame.StarRatingFloat = newStarRating;
-                if ( dataGame.ValtaLorDbId != null )
+                if ( dataGame.ValtaLorDbId != null && Root.DataManager.Settings.UploadStarRatings )
                 {
                     GamesDatabase.SetStarRating( Root.DataManager.Settings.CloudAuthenticationToken
                                                , Root.DataManager.Settings.Id.ToString("D")
