@@ -63,7 +63,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 case "ReleaseType": return g => Text(g.ReleaseType);
                 case "Series": return g => Text(g.Series);
                 case "Source": return g => Text(g.Source);
-                case "StarRating": return g => g.StarRatingFloat > 0.01 ? g.StarRatingFloat : g.CommunityStarRating > 0.01 ? g.CommunityStarRating : (IComparable)null;
+                case "StarRating": return g => g.CommunityOrLocalStarRating > 0.01 ? g.CommunityOrLocalStarRating : (IComparable)null;
                 case "Status": return g => Text(g.Status);
                 case "Version": return g => Text(g.Version);
                 default: return null;

@@ -266,7 +266,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                     this.StarRatingText = string.Format((IFormatProvider)CultureInfo.CurrentCulture, Strings.LabelStarRatingToolTip, (object)str1, (object)str2, (object)str3);
                     if (game.StarRatingFloat <= 0.01)
                     {
-                        this.StarRatingValue = game.CommunityStarRating;
+                        this.StarRatingValue = game.CommunityOrLocalStarRating;
                         this.m_IsCommunityStarRating = true;
                     }
                     else

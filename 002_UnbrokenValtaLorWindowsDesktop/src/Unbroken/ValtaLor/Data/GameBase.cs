@@ -128,8 +128,11 @@ namespace Unbroken.ValtaLor.Data
             set => Genres = SplitValues(value).ToList();
         }
 
+        /// <summary>The user's star rating; without one, the community's when Options consider it and it has enough votes.</summary>
         [XmlIgnore]
-        public float CommunityOrLocalStarRating => StarRatingFloat > 0.01f ? StarRatingFloat : CommunityStarRating;
+        public float CommunityOrLocalStarRating => StarRatingFloat > 0.01f ? StarRatingFloat
+            : Unbroken.ValtaLor.Windows.Root.DataManager?.Settings is { } settings && (!settings.ConsiderCommunityStarRatings
+                || CommunityStarRatingTotalVotes < settings.MinimumCommunityRatingCountBeforeConsidering) ? 0f : CommunityStarRating;
 
         [XmlIgnore]
         public double PlayTimeHours => PlayTime / 3600.0;
