@@ -122,6 +122,7 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
         PluginHelper.ValtaLorMainViewModel = this;
 
         MameHighScores.AfterUpload = this.OnHighScoresUploaded;
+        Game.GameExited += MameHighScores.OnGameExited;
 
         // Badges
         if (global::ValtaLor.Identifiers.FeatureFlags.GridViewBadges())

@@ -12,6 +12,22 @@ namespace Unbroken.ValtaLor.Windows.Integrations.MAME
     {
         public static Action AfterUpload { get; set; }
 
+        /// <summary>
+        /// After a game played with a MAME emulator, when Options upload high scores: the hiscore plugin's file of its ROM set
+        /// (hiscore/&lt;rom&gt;.hi beside the emulator) goes to the leaderboards, and AfterUpload is told when it went.
+        /// </summary>
+        public static void OnGameExited(object sender, EventArgs e)
+        {
+            var settings = Root.DataManager?.Settings;
+            if (!(sender is Unbroken.ValtaLor.Windows.Data.Game game) || settings?.UploadMameCommunityHighScores != true
+                || !Root.DataManager.Emulators.TryGetValue(game.EmulatorId ?? string.Empty, out var emulator) || emulator.Title?.IndexOf("MAME", StringComparison.OrdinalIgnoreCase) < 0)
+                return;
+            var rom = Path.GetFileNameWithoutExtension(game.ApplicationPath ?? string.Empty);
+            var file = Path.Combine(Path.GetDirectoryName(FileHelper.GetFullPath(emulator.ApplicationPath) ?? string.Empty) ?? string.Empty, "hiscore", rom + ".hi");
+            if (File.Exists(file) && Unbroken.ValtaLor.Cloud.GamesDatabase.UploadMameHighScores(settings.CloudAuthenticationToken, settings.Id.ToString("D"), rom, File.ReadAllBytes(file)))
+                AfterUpload?.Invoke();
+        }
+
         public static bool CheckIfSupported(string romFile)
         {
             var rom = Path.GetFileNameWithoutExtension(romFile ?? string.Empty);
