@@ -1,11 +1,11 @@
 // Stand-in for LEDBlinky, the outside program that lights an arcade cabinet's buttons for the selected game or list.
-// The program is not here: nothing is sent to it.
+// The program is not here: it takes the program's LEDBlinky settings and the list, and nothing is sent to it.
 namespace Unbroken.ValtaLor.Windows
 {
-    public static class LedBlinky
+    public static partial class LedBlinky
     {
-        /// <summary>Tells LEDBlinky that the list shown changed to the named platform, playlist or category (null: no list).</summary>
-        public static void ListChange(string listName)
+        /// <summary>Tells LEDBlinky (at the path, with its advanced logic or not) that the list shown changed.</summary>
+        private static void SendListChange(string ledBlinkyPath, bool useAdvancedLogic, string listName)
         {
         }
     }
