@@ -83,9 +83,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Controls
 			var control = (VideoControl)d;
 			control._Media.Stop();
 			control._Media.Source = e.NewValue as Uri;
-			control._Playing = control._Media.Source != null;
+			// without auto-play (AutoPlayDetailsVideo) the video waits, paused, for a click
+			control._Playing = control._Media.Source != null && Root.DataManager?.Settings?.AutoPlayDetailsVideo != false;
 			if (control._Playing)
 				control._Media.Play();
+			else if (control._Media.Source != null)
+				control._Media.Pause();
 		}
 
 		private static void OnControlThread(VideoControl control, Action action)
