@@ -89,6 +89,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
+        /// <summary>Options, Features: the games move only when the scroll bar's thumb is let go (the page keeps the setting inverted).</summary>
+        public bool DeferredScrolling => !Root.DataManager.Settings.UseDeferredScrolling;
+
+        /// <summary>The scroll bar in the selection colour when Options colorize it, else the system's.</summary>
+        public Brush ScrollBarBrush => Root.DataManager.Settings.ColorizeScrollBar ? SelectionBackgroundBrush : SystemColors.ControlBrush;
+
+        /// <summary>The selected games marked in the selection colour when Options colorize them, else the system's.</summary>
+        public Brush GameSelectionBrush => Root.DataManager.Settings.ColorizeGameSelections ? SelectionBackgroundBrush : SystemColors.HighlightBrush;
+
         /// <summary>The height of one line of game text (list rows, box captions).</summary>
         public double FontLineHeight
         {
