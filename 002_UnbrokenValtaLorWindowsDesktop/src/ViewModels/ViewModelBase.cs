@@ -89,6 +89,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             controlsButtonHoverColor = Color.Multiply(ColorHelper.ConvertColor(Root.DataManager.Settings.SelectedBackgroundColor), 20);
             solidContentBackgroundColor = ColorHelper.ConvertColor(Root.DataManager.Settings.HighlightedBackgroundColor);
             fadedSelectionBackgroundColor = ColorHelper.ChangeAlpha(ColorHelper.GetColorAtBrightness(ColorHelper.ConvertColor(Root.DataManager.Settings.LightBackgroundColor), 0.1), (byte)(Root.DataManager.Settings.BoxBackgroundOpacity));
+            // the drop-down and context menus' border (Options, Colors)
+            if (Application.Current != null)
+                Application.Current.Resources[typeof(ContextMenu)] = new Style(typeof(ContextMenu)) { Setters = { new Setter(Control.BorderBrushProperty, new SolidColorBrush(ColorHelper.ConvertColor(Root.DataManager.Settings.MenuBorderColor))) } };
         }
 
         /// <summary>
