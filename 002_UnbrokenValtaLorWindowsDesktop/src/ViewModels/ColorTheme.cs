@@ -2,6 +2,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using Unbroken.ValtaLor.Properties;
 
 /// <summary>A named set of the main window's colours, offered on the colours options page.</summary>
@@ -47,6 +48,21 @@ public class ColorTheme
     new ColorTheme(Strings.LabelCustom, Color.Empty, Color.Empty, Color.Empty, Color.Empty, Color.Empty, Color.Empty, Color.Empty, Color.Empty),
     new ColorTheme(Strings.ValueDefault, Color.FromArgb(255, 64, 64, 64), Color.FromArgb(255, 80, 80, 80), Color.FromArgb(255, 24, 24, 24), Color.FromArgb(255, 80, 80, 80), Color.FromArgb(255, 0, 120, 215), Color.White, Color.FromArgb(255, 0, 120, 215), Color.FromArgb(255, 0, 90, 160)),
   };
+
+  /// <summary>Options' UseRandomColorThemeOnStartup: the settings take the colours of one of the themes (not Custom), picked at random.</summary>
+  public static void ApplyRandomTheme(Unbroken.ValtaLor.Windows.Data.Settings settings)
+  {
+    var themes = Themes.Skip(1).ToList();
+    var theme = themes[Root.Random.Next(themes.Count)];
+    settings.LightBackgroundColor = theme.LightBackgroundColor;
+    settings.WindowBorderColor = theme.WindowBorderColor;
+    settings.DarkBackgroundColor = theme.DarkBackgroundColor;
+    settings.MenuBorderColor = theme.MenuBorderColor;
+    settings.HighlightedBackgroundColor = theme.HighlightedBackgroundColor;
+    settings.ForegroundColor = theme.ForegroundColor;
+    settings.HighlightedBorderColor = theme.HighlightedBorderColor;
+    settings.SelectedBackgroundColor = theme.SelectedBackgroundColor;
+  }
 
   public override string ToString() => this.Name;
 }

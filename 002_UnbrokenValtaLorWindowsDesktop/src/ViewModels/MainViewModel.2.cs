@@ -113,6 +113,8 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
         #endregion
 
+        if (Root.DataManager.Settings.UseRandomColorThemeOnStartup)
+            ColorTheme.ApplyRandomTheme(Root.DataManager.Settings);
         InitializeColors();
 
         NotifyColors();
