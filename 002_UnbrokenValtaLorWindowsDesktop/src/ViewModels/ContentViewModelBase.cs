@@ -385,6 +385,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             App.MainViewModel?.ControlsViewModel?.SelectionChanged(SelectedItems);
             RefreshGameDetails();
+            if (Root.DataManager.Settings.BackgroundBoxArt == true)
+                App.MainViewModel?.UpdateContentBackgroundImage();
         }
     }
 }

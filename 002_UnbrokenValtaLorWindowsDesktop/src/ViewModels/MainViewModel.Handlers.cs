@@ -251,8 +251,8 @@ public sealed partial class MainViewModel
     }
 
     /// <summary>
-    /// Shows a background image behind the content; without one, the default background of the options (the custom image,
-    /// else the desktop wallpaper when chosen), else none.
+    /// Shows a background image behind the content; without one, the default background of the options (the selected game's
+    /// box art blown up, the custom image, or the desktop wallpaper, as chosen), else none.
     /// </summary>
     public void UpdateContentBackgroundImage(string imagePath = null)
     {
@@ -276,9 +276,11 @@ public sealed partial class MainViewModel
         }
     }
 
-    private static string GetDefaultBackgroundImagePath()
+    private string GetDefaultBackgroundImagePath()
     {
         var settings = Root.DataManager.Settings;
+        if (settings.BackgroundBoxArt == true)
+            return ContentViewModel?.SelectedItems.FirstOrDefault()?.Game?.GetActualFrontImages().FirstOrDefault();
         if (!string.IsNullOrEmpty(settings.BackgroundImage))
             return settings.BackgroundImage.GetFullPath();
         if (settings.BackgroundWallpaper == true)
