@@ -82,6 +82,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 window.WindowState = maximized ? WindowState.Maximized : WindowState.Normal;
             }
 
+            // Options, Features: the details window in the colours of the options
+            if (Root.DataManager.Settings.ColorizeGameDetailsPopup)
+            {
+                window.Background = ControlsBackgroundBrush;
+                window.Foreground = ForegroundBrush;
+            }
+
             window.Closed += OnWindowClosed;
         }
 
