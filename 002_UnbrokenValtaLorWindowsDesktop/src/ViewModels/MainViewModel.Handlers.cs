@@ -30,8 +30,6 @@ public sealed partial class MainViewModel
 {
     private bool m_ShowUpdateProgress;
     private PauseViewModel m_PauseViewModel;
-    private bool m_Exiting;
-    private GameControllerPoller m_GameControllers;
 
     #region Start
 
@@ -201,6 +199,9 @@ public sealed partial class MainViewModel
         RestartTransformerService();
         Music.Stop();
     }
+
+    private bool m_Exiting;
+    private GameControllerPoller m_GameControllers;
 
     /// <summary>The game controllers' buttons act on the main window while it is the active one.</summary>
     private void StartGameControllerPolling()
