@@ -108,9 +108,13 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
         Game.GameLaunching += this.OnCurrentGameEmulatorLaunching;
         Game.GameExited += this.OnCurrentGameEmulatorStopped;
+        Game.GameLaunching += Integrations.Obs.OnGameLaunching;
+        Game.GameExited += Integrations.Obs.OnGameExited;
 
         #endregion
 
+        if (Root.DataManager.Settings.UseRandomColorThemeOnStartup)
+            ColorTheme.ApplyRandomTheme(Root.DataManager.Settings);
         InitializeColors();
 
         NotifyColors();
@@ -120,6 +124,7 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
         PluginHelper.ValtaLorMainViewModel = this;
 
         MameHighScores.AfterUpload = this.OnHighScoresUploaded;
+        Game.GameExited += MameHighScores.OnGameExited;
 
         // Badges
         if (global::ValtaLor.Identifiers.FeatureFlags.GridViewBadges())

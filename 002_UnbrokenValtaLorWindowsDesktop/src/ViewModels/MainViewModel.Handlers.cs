@@ -17,6 +17,7 @@ using Unbroken.ValtaLor.Windows.Desktop.ContextMenus;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 using Unbroken.ValtaLor.Windows.Desktop.Notifications;
+using Unbroken.ValtaLor.Windows.GameControllers;
 using Unbroken.ValtaLor.Data;
 using MessageBoxResult = Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls.MessageBoxResult;
 
@@ -227,12 +228,41 @@ public sealed partial class MainViewModel
 
     private void CheckTransformerThread(object sender, CancelEventArgs e)
     {
+        if (!m_Exiting && Root.DataManager.Settings.CloseToSystemTray)
+        {
+            e.Cancel = true;
+            SendToTray();
+            return;
+        }
         RestartTransformerService();
         Music.Stop();
     }
 
+    private bool m_Exiting;
+    private GameControllerPoller m_GameControllers;
+
+    /// <summary>The game controllers' buttons act on the main window while it is the active one.</summary>
+    private void StartGameControllerPolling()
+    {
+        m_GameControllers = new GameControllerPoller(status =>
+        {
+            if (State.MainWindowActive)
+                Threading.Invoke(() => ProcessJoystickInput(status), DispatcherPriority.Input);
+        });
+        m_GameControllers.Start();
+    }
+
+    /// <summary>The window hides behind the system tray icon (a double-click on the icon shows it again).</summary>
+    private void SendToTray()
+    {
+        App.CreateTaskbarIcon();
+        messageConfiguration.Hide();
+        NotificationCenter.SendSentToTrayNotification();
+    }
+
     private void AssetTransformerThread(object sender, EventArgs e)
     {
+        m_GameControllers?.Dispose();
         App.CloseTaskbarIcon();
         Application.Current?.Shutdown();
     }
@@ -260,8 +290,8 @@ public sealed partial class MainViewModel
     }
 
     /// <summary>
-    /// Shows a background image behind the content; without one, the default background of the options (the custom image,
-    /// else the desktop wallpaper when chosen), else none.
+    /// Shows a background image behind the content; without one, the default background of the options (the selected game's
+    /// box art blown up, the custom image, or the desktop wallpaper, as chosen), else none.
     /// </summary>
     public void UpdateContentBackgroundImage(string imagePath = null)
     {
@@ -285,9 +315,11 @@ public sealed partial class MainViewModel
         }
     }
 
-    private static string GetDefaultBackgroundImagePath()
+    private string GetDefaultBackgroundImagePath()
     {
         var settings = Root.DataManager.Settings;
+        if (settings.BackgroundBoxArt == true)
+            return ContentViewModel?.SelectedItems.FirstOrDefault()?.Game?.GetActualFrontImages().FirstOrDefault();
         if (!string.IsNullOrEmpty(settings.BackgroundImage))
             return settings.BackgroundImage.GetFullPath();
         if (settings.BackgroundWallpaper == true)
@@ -363,7 +395,7 @@ public sealed partial class MainViewModel
             MessageBoxManager.ShowError(string.Format(CultureInfo.CurrentCulture, Strings.ErrorValtaLorSetup, ex.Message));
             return;
         }
-        messageConfiguration?.Close();
+        Close();
     }
 
     #endregion
