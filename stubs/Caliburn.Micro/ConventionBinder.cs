@@ -14,7 +14,8 @@ internal static class ConventionBinder
 	/// <summary>
 	/// For every named element of the view: a button without a command, named like a parameterless method of the model, calls it when clicked
 	/// (enabled by a Can{Name} property when there is one); an element named like a property shows it through its main property,
-	/// unless that property is already set or bound in the markup. A content control (named or not) that gets a view model shows the model's view.
+	/// unless that property is already set or bound in the markup; an items control so bound shows its items that are view models as their views.
+	/// A content control (named or not) that gets a view model shows the model's view.
 	/// </summary>
 	public static void Apply(object viewModel, FrameworkElement view)
 	{
@@ -56,13 +57,15 @@ internal static class ConventionBinder
 					BindIfUnset(toggle, ToggleButton.IsCheckedProperty, name, mode);
 					break;
 				case Selector selector:
-					BindIfUnset(selector, ItemsControl.ItemsSourceProperty, name, BindingMode.OneWay);
+					if (BindIfUnset(selector, ItemsControl.ItemsSourceProperty, name, BindingMode.OneWay))
+						ModelContent.ShowItemViews(selector);
 					var selected = "Selected" + Singular(name);
 					if (type.GetProperty(selected) != null)
 						BindIfUnset(selector, Selector.SelectedItemProperty, selected, BindingMode.TwoWay);
 					break;
 				case ItemsControl items:
-					BindIfUnset(items, ItemsControl.ItemsSourceProperty, name, BindingMode.OneWay);
+					if (BindIfUnset(items, ItemsControl.ItemsSourceProperty, name, BindingMode.OneWay))
+						ModelContent.ShowItemViews(items);
 					break;
 				case RangeBase range:
 					BindIfUnset(range, RangeBase.ValueProperty, name, mode);
@@ -77,11 +80,12 @@ internal static class ConventionBinder
 		}
 	}
 
-	private static void BindIfUnset(FrameworkElement element, DependencyProperty property, string path, BindingMode mode)
+	private static bool BindIfUnset(FrameworkElement element, DependencyProperty property, string path, BindingMode mode)
 	{
 		if (element.ReadLocalValue(property) != DependencyProperty.UnsetValue || BindingOperations.IsDataBound(element, property))
-			return;
+			return false;
 		element.SetBinding(property, new Binding(path) { Mode = mode });
+		return true;
 	}
 
 	private static string Singular(string name)

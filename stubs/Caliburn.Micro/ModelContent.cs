@@ -25,6 +25,14 @@ internal static class ModelContent
 		control.ContentTemplateSelector = s_Selector;
 	}
 
+	/// <summary>Lets an items control show each item that is a view model as the model's view (Caliburn.Micro's default item template), unless it has its own template or display path.</summary>
+	public static void ShowItemViews(ItemsControl control)
+	{
+		if (control.ItemTemplate != null || control.ItemTemplateSelector != null || !string.IsNullOrEmpty(control.DisplayMemberPath))
+			return;
+		control.ItemTemplateSelector = s_Selector;
+	}
+
 	private static DataTemplate CreateViewTemplate()
 	{
 		// The template's root gets the content as its DataContext; the binding hands it on to ModelProperty.
