@@ -108,6 +108,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             NotifyOfPropertyChange(() => StarRatingWidth);
+            SaveStarRating();
         }
 
         private void UpdateStarRatingWidth(float starRatingPercent)

@@ -28,7 +28,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             HighScoresSupportedVisibility = Visibility.Collapsed;
         }
 
-        private void ShowGameMenu(FrameworkElement parent)
+        public void ShowGameMenu(FrameworkElement parent)
         {
             var contextMenu = new ContextMenu();
 
@@ -56,7 +56,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             contextMenu.IsOpen = true;
         }
 
-        private void ShowAppMenu(FrameworkElement parent)
+        public void ShowAppMenu(FrameworkElement parent)
         {
             var contextMenu = new ContextMenu();
 
@@ -90,7 +90,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private void ShowGameHamburgerMenu(FrameworkElement parent)
+        public void ShowGameHamburgerMenu(FrameworkElement parent)
         {
             var contextMenu = new ContextMenu();
 

@@ -203,11 +203,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public HeaderValuesPair ReleaseType => m_ReleaseType;
         public HeaderValuesPair MaxPlayers => m_MaxPlayers;
         public HeaderValuesPair[] CustomFields => m_CustomFields;
+        public ICommand PlayGameCommand { get; } = new PlayGameCommand();
+        public ICommand PopOutGameDetailsCommand { get; } = new PopOutGameDetailsCommand();
         public string[] ScreenshotImages => m_ScreenshotImages;
         public string[] FanartImages => m_FanartImages;
         public string DatesText => m_DatesText;
         public string WikipediaUrl => m_WikipediaUrl;
         public string VideoUrl => m_VideoUrl;
+        public Uri VideoSource => string.IsNullOrEmpty(m_VideoPath) ? null : new Uri(m_VideoPath);
 
         public HeaderValuesPair Installed
         {
@@ -420,9 +423,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             set { scrollBarVisibility = value; NotifyOfPropertyChange(() => ScrollBarVisibility); }
         }
 
+        // Set by the constructor (.2): the play and menu buttons, the star rating and the video show only when there is something to show.
+        public Visibility PlayVisibility => m_PlayVisibility;
+        public Visibility StarRatingVisibility => m_StarRatingVisibility;
+        public Visibility VideoVisibility => m_VideoVisibility;
+
+        /// <summary>The MAME high scores show for a MAME game when the community high scores are downloaded.</summary>
+        public Visibility MameHighScoresVisibility => Root.DataManager.Settings.DownloadMameCommunityHighScores && Game?.GetIsMameGame() == true ? Visibility.Visible : Visibility.Collapsed;
+
         #endregion
 
         #region MAME leaderboards
+
+        /// <summary>Opens the game's MAME community leaderboards; a player chosen there opens that player's high scores.</summary>
+        public ICommand ShowMameLeaderboardsCommand => new ActionCommand(() => new WindowManager().ShowDialog(new MameGameLeaderboardsViewModel(Game)));
 
         public List<object> MameLeaderboard
         {
@@ -487,6 +501,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public FontWeight TitleFontWeight => FontWeights.Bold;
         public FontStyle TitleFontStyle => SmallFontStyle;
 
+        public string PlayLabel => Strings.LabelPlayGame;
+        public string HighScoresLabel => Strings.LabelHighScores;
+        public string HighScoresSupportedLabel => Strings.LabelHighScoresSupportedShort;
+        public string HighScoresNotSupportedLabel => Strings.LabelHighScoresNotSupportedShort;
+        public string WeeklyLabel => Strings.LabelWeekly;
+        public string MonthlyLabel => Strings.LabelMonthly;
+        public string YearlyLabel => Strings.LabelYearly;
+        public string AllTimeLabel => Strings.LabelAllTime;
+
         #endregion
 
         #region Star rating
@@ -529,13 +552,28 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 ContentGrid = element.FindName("ContentGrid") as IInputElement ?? element;
                 SystemTextBlock = element.FindName("SystemTextBlock") as TextBlock;
-                AchievementStackPanel = element.FindName("AchievementStackPanel") as StackPanel ?? new StackPanel();
+                var achievementPanel = element.FindName("AchievementStackPanel") as StackPanel;
+                AchievementStackPanel = achievementPanel ?? new StackPanel();
                 Wrapper = element.FindName("Wrapper") as FrameworkElement ?? element;
                 _playButton = element.FindName("PlayButton") as FrameworkElement;
                 _hamburgerButton = element.FindName("HamburgerButton") as FrameworkElement;
-                if (StarRatingValue > 0)
-                    UpdateStarRatingWidth(StarRatingValue / 5f);
+                // The stars' width is known once they are laid out.
+                if (StarRatingValue > 0 && SystemTextBlock != null)
+                    SystemTextBlock.Loaded += (sender, args) => UpdateStarRatingWidth(StarRatingValue / 5f);
+                if (achievementPanel != null)
+                    Threading.Queue(LoadRetroAchievements);
             }
+        }
+
+        /// <summary>Shows the achievements of the game (matched by its RetroAchievements id) that the user's RetroAchievements summary lists.</summary>
+        private void LoadRetroAchievements()
+        {
+            var settings = Root.DataManager.Settings;
+            if (isDisposed || string.IsNullOrWhiteSpace(Game?.RetroAchievementsId) || string.IsNullOrWhiteSpace(settings.RetroAchievementsUsername) || string.IsNullOrWhiteSpace(settings.RetroAchievementsApiKey))
+                return;
+            var summary = RetroAchievementsApi.GetUserSummary(settings.RetroAchievementsUsername, settings.RetroAchievementsApiKey, 5, 10);
+            if (summary?.RecentAchievements != null && summary.RecentAchievements.TryGetValue(Game.RetroAchievementsId, out var achievements) && achievements != null)
+                ShowRetroAchievements(achievements.Values);
         }
 
         private void SelectAchievementsTab()
