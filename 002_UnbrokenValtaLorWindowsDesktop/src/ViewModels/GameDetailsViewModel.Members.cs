@@ -427,6 +427,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public Visibility PlayVisibility => m_PlayVisibility;
         public Visibility StarRatingVisibility => m_StarRatingVisibility;
         public Visibility VideoVisibility => m_VideoVisibility;
+        public Visibility AchievementsVisibility => m_AchievementsVisibility;
 
         /// <summary>The MAME high scores show for a MAME game when the community high scores are downloaded.</summary>
         public Visibility MameHighScoresVisibility => Root.DataManager.Settings.DownloadMameCommunityHighScores && Game?.GetIsMameGame() == true ? Visibility.Visible : Visibility.Collapsed;
@@ -509,6 +510,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public string MonthlyLabel => Strings.LabelMonthly;
         public string YearlyLabel => Strings.LabelYearly;
         public string AllTimeLabel => Strings.LabelAllTime;
+        public string AchievementsLabel => Strings.LabelAchievements;
 
         #endregion
 
@@ -572,8 +574,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (isDisposed || string.IsNullOrWhiteSpace(Game?.RetroAchievementsId) || string.IsNullOrWhiteSpace(settings.RetroAchievementsUsername) || string.IsNullOrWhiteSpace(settings.RetroAchievementsApiKey))
                 return;
             var summary = RetroAchievementsApi.GetUserSummary(settings.RetroAchievementsUsername, settings.RetroAchievementsApiKey, 5, 10);
-            if (summary?.RecentAchievements != null && summary.RecentAchievements.TryGetValue(Game.RetroAchievementsId, out var achievements) && achievements != null)
-                ShowRetroAchievements(achievements.Values);
+            if (summary?.RecentAchievements == null || !summary.RecentAchievements.TryGetValue(Game.RetroAchievementsId, out var achievements) || achievements == null || achievements.Count == 0)
+                return;
+            m_AchievementsVisibility = Visibility.Visible;
+            NotifyOfPropertyChange(() => AchievementsVisibility);
+            ShowRetroAchievements(achievements.Values);
         }
 
         private void SelectAchievementsTab()
