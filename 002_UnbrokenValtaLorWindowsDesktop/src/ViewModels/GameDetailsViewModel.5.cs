@@ -28,7 +28,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             HighScoresSupportedVisibility = Visibility.Collapsed;
         }
 
-        public void ShowGameMenu(FrameworkElement parent)
+        private void ShowGameMenu(FrameworkElement parent)
         {
             var contextMenu = new ContextMenu();
 
@@ -56,7 +56,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             contextMenu.IsOpen = true;
         }
 
-        public void ShowAppMenu(FrameworkElement parent)
+        private void ShowAppMenu(FrameworkElement parent)
         {
             var contextMenu = new ContextMenu();
 
@@ -90,7 +90,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        public void ShowGameHamburgerMenu(FrameworkElement parent)
+        private void ShowGameHamburgerMenu(FrameworkElement parent)
         {
             var contextMenu = new ContextMenu();
 

@@ -204,6 +204,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public HeaderValuesPair MaxPlayers => m_MaxPlayers;
         public HeaderValuesPair[] CustomFields => m_CustomFields;
         public ICommand PlayGameCommand { get; } = new PlayGameCommand();
+        // The menus of .5, each opened under the button that asks for it (GetSenderCommand hands that button on).
+        public ICommand ShowGameMenuCommand => new GetSenderCommand(ShowGameMenu);
+        public ICommand ShowAppMenuCommand => new GetSenderCommand(ShowAppMenu);
+        public ICommand ShowGameHamburgerMenuCommand => new GetSenderCommand(ShowGameHamburgerMenu);
         public ICommand PopOutGameDetailsCommand { get; } = new PopOutGameDetailsCommand();
         public string[] ScreenshotImages => m_ScreenshotImages;
         public string[] FanartImages => m_FanartImages;
