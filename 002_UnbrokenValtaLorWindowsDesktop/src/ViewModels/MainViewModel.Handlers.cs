@@ -67,7 +67,7 @@ public sealed partial class MainViewModel
         if (sender is Game game)
         {
             GameBeingPlayed = game;
-            EmulatorBeingRun = !string.IsNullOrEmpty(game.EmulatorId) && Root.DataManager.Emulators.TryGetValue(game.EmulatorId, out var emulator) ? emulator : null;
+            EmulatorBeingRun = (e as GameLaunchEventArgs)?.Emulator;
             ExeBeingRun = game.ApplicationPath;
             SteamBeingRun = game.HasSteamAppId(out _, true);
         }

@@ -21,7 +21,7 @@ namespace Unbroken.ValtaLor.Windows.Data
         public static readonly string[] MusicExtensions = { ".mp3", ".ogg", ".wav", ".flac", ".wma" };
         public static readonly string[] ManualExtensions = { ".pdf", ".cbz", ".cbr", ".txt", ".htm", ".html", ".doc", ".docx" };
 
-        /// <summary>Raised when a game starts launching, and when it has exited.</summary>
+        /// <summary>Raised when a game starts launching, and when it has exited (with <see cref="GameLaunchEventArgs"/>: the emulator used, if any).</summary>
         public static event EventHandler GameLaunching;
 
         public static event EventHandler GameExited;
@@ -84,9 +84,9 @@ namespace Unbroken.ValtaLor.Windows.Data
         [XmlIgnore] public bool MissingMusic => string.IsNullOrEmpty(GetMusicPath());
         [XmlIgnore] public bool MissingManual => string.IsNullOrEmpty(GetManualPath());
 
-        internal static void OnGameLaunching(Game game) => GameLaunching?.Invoke(game, EventArgs.Empty);
+        internal static void OnGameLaunching(Game game, Emulator emulator) => GameLaunching?.Invoke(game, new GameLaunchEventArgs(emulator));
 
-        internal static void OnGameExited(Game game) => GameExited?.Invoke(game, EventArgs.Empty);
+        internal static void OnGameExited(Game game, Emulator emulator) => GameExited?.Invoke(game, new GameLaunchEventArgs(emulator));
 
         /// <summary>A copy of the game with a new id (its lists copied too), for duplicating.</summary>
         public Game Copy()
@@ -435,5 +435,16 @@ namespace Unbroken.ValtaLor.Windows.Data
                 && fileName.Substring(name.Length + 1).Split('-')[0].All(char.IsDigit));
 
         private static string PickRandom(string[] files) => files.Length == 0 ? null : files[Root.Random.Next(files.Length)];
+    }
+
+    /// <summary>What Game.GameLaunching and Game.GameExited carry: the emulator the game runs in, null for its own program, DOSBox or ScummVM.</summary>
+    public class GameLaunchEventArgs : EventArgs
+    {
+        public GameLaunchEventArgs(Emulator emulator)
+        {
+            Emulator = emulator;
+        }
+
+        public Emulator Emulator { get; }
     }
 }
