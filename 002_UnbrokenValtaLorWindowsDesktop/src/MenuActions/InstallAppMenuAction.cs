@@ -33,6 +33,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 return;
 
             Root.OpenWebLink(StoreInstallLinks.GetInstallLink(app.ApplicationPath, app.GogAppId));
+            var game = GetGame(app);
+            if (game != null)
+                new InstallMonitor(game, null, app).Start();
         }
 
         internal static Game GetGame(AdditionalApplication app)

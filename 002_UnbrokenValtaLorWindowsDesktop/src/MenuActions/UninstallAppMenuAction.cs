@@ -33,6 +33,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 return;
 
             Root.OpenWebLink(StoreInstallLinks.GetUninstallLink(app.ApplicationPath, app.GogAppId));
+            var game = InstallAppMenuAction.GetGame(app);
+            if (game != null)
+                new UninstallMonitor(game, null, app).Start();
         }
     }
 }

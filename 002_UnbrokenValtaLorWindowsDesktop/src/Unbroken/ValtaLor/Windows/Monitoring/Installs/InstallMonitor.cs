@@ -1,4 +1,5 @@
 using System;
+using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Monitoring.Installs
@@ -9,8 +10,8 @@ namespace Unbroken.ValtaLor.Windows.Monitoring.Installs
     /// </summary>
     public class InstallMonitor : GameMonitorBase<InstallMonitor>
     {
-        public InstallMonitor(Game game, TimeSpan? timeout = null)
-            : base(game, timeout ?? TimeSpan.FromHours(2), true)
+        public InstallMonitor(Game game, TimeSpan? timeout = null, AdditionalApplicationBase app = null)
+            : base(game, timeout ?? TimeSpan.FromHours(2), true, app)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using Unbroken.ValtaLor.Data;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Monitoring.Uninstalls
@@ -9,8 +10,8 @@ namespace Unbroken.ValtaLor.Windows.Monitoring.Uninstalls
     /// </summary>
     public class UninstallMonitor : GameMonitorBase<UninstallMonitor>
     {
-        public UninstallMonitor(Game game, TimeSpan? timeout = null)
-            : base(game, timeout ?? TimeSpan.FromHours(1), false)
+        public UninstallMonitor(Game game, TimeSpan? timeout = null, AdditionalApplicationBase app = null)
+            : base(game, timeout ?? TimeSpan.FromHours(1), false, app)
         {
         }
     }
