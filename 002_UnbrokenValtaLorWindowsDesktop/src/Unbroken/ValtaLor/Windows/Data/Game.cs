@@ -365,12 +365,12 @@ namespace Unbroken.ValtaLor.Windows.Data
             }
         }
 
-        /// <summary>Opens the game's folder in the file browser; returns an error message or null.</summary>
+        /// <summary>Opens the game's folder (a ScummVM game's data folder) in the file browser; returns an error message or null.</summary>
         public string OpenFolder()
         {
-            var path = FileHelper.GetFullPath(ApplicationPath);
+            var path = FileHelper.GetFullPath(UseScummVm ? ScummVmGameDataFolderPath : ApplicationPath);
             var folder = File.Exists(path) ? Path.GetDirectoryName(path) : Directory.Exists(path) ? path : null;
-            return folder == null ? "The game's folder does not exist: " + path : StartShell(folder);
+            return folder == null ? string.Format(System.Globalization.CultureInfo.CurrentCulture, Strings.ErrorGameFolderDoesNotExist, path) : StartShell(folder);
         }
 
         public string OpenImagesFolder()
