@@ -20,6 +20,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
 		public override void OnSelect()
 		{
+			if (StartupViewModel.TryShow(Game, AdditionalApplication, false))
+				return;
+
 			using (new WaitCursor())
 			{
 				var errorMessage = AdditionalApplication.Launch(Root.DataManager.Settings.ShowCommands == true, Root.DataManager.Settings.ExitDosBox != false, Root.DataManager.Settings.PauseBeforeCommands == true,

@@ -36,6 +36,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 return;
             }
 
+            if (StartupViewModel.TryShow(Game, null, _skipDependencyCheck))
+                return;
+
             using (new WaitCursor())
             {
 				// Execute

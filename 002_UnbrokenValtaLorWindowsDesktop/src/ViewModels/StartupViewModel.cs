@@ -21,6 +21,47 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             
         }
 
+        // How long the startup screen stays at least (no setting names it).
+        private const int MinimumDisplayTime = 2000;
+
+        /// <summary>
+        /// When the options ask for the startup screen (and neither the emulator nor the game's own startup settings turn it off),
+        /// shows it full screen with the startup theme's view and starts the game, or the additional application, from it; the
+        /// screen closes when the game exits (the main window's exit handler), or at once when no process of the game is left to
+        /// wait for. False when no startup screen is used: the caller starts the game itself.
+        /// </summary>
+        public static bool TryShow(Game game, AdditionalApplication app, bool skipDependencyCheck)
+        {
+            var emulatorId = app == null ? (game.UseDosBox || game.UseScummVm ? null : game.EmulatorId) : app.UseEmulator ? app.EmulatorId ?? game.EmulatorId : null;
+            Root.DataManager.Emulators.TryGetValue(emulatorId ?? string.Empty, out var emulator);
+            if (!Root.DataManager.Settings.UseStartupScreen || !(emulator?.UseStartupScreen ?? true) || (game.OverrideDefaultStartupScreenSettings && !game.UseStartupScreen) || app?.IsManual() == true)
+                return false;
+
+            var viewModel = new StartupViewModel(game, app, null, null, MinimumDisplayTime, game.OverrideDefaultStartupScreenSettings && game.AggressiveWindowHiding, game.StartupLoadDelay, skipDependencyCheck);
+            var view = Caliburn.Micro.ViewLocator.LocateForModel(viewModel, null, null);
+            Caliburn.Micro.ViewModelBinder.Bind(viewModel, view, null);
+            var window = new MainStartupView
+            {
+                Content = view,
+                DataContext = viewModel,
+                WindowStyle = WindowStyle.None,
+                ResizeMode = ResizeMode.NoResize,
+                WindowState = WindowState.Maximized,
+                Topmost = true,
+                Background = System.Windows.Media.Brushes.Black,
+                Title = game.Title ?? string.Empty
+            };
+            viewModel.OnProcessLaunched = () => Threading.Invoke(() =>
+            {
+                window.Topmost = false;
+                if (GameBase.LaunchingProcess?.HasExited != false)
+                    window.CloseAndDispose();
+            });
+            window.Show();
+            viewModel.Start();
+            return true;
+        }
+
         protected override void StartGame()
         {
             if (this.emulator != null)
