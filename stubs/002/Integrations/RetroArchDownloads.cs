@@ -1,20 +1,19 @@
 // Stand-in for the RetroArch download server (buildbot builds, cores and installers): nothing is offered for download.
+// It holds only the server's answers; unpacking the download and making the emulator entry are the program's (src/Unbroken/ValtaLor/Windows/Integrations/RetroArch.cs).
 namespace Unbroken.ValtaLor.Windows.Integrations
 {
     using System;
     using System.Collections.Generic;
     using Unbroken.ValtaLor.Plugins;
-    using Unbroken.ValtaLor.Windows.Data;
 
     public static partial class RetroArch
     {
-        public static Emulator DownloadAndInstall(Action<double> reportProgress, Func<bool> isCancelled, bool addPlatforms, string folder, string version)
+        public static IEnumerable<EmulatorControllerVersion> GetDownloadableVersions() => new EmulatorControllerVersion[0];
+
+        /// <summary>Downloads the RetroArch archive of the version (the newest when null) and answers the downloaded file's path.</summary>
+        internal static string DownloadArchive(string version, Action<double> reportProgress, Func<bool> isCancelled)
         {
             throw new InvalidOperationException("No RetroArch download is available.");
         }
-
-        public static IEnumerable<EmulatorControllerVersion> GetDownloadableVersions() => new EmulatorControllerVersion[0];
-
-        public static EmulatorInstallResponse Install(InstallEmulatorArgs args) => new EmulatorInstallResponse(false, null, "No RetroArch download is available.");
     }
 }

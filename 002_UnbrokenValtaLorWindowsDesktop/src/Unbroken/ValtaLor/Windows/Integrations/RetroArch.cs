@@ -6,10 +6,14 @@ namespace Unbroken.ValtaLor.Windows.Integrations
     using System.IO;
     using System.Linq;
     using Unbroken.ValtaLor.Plugins;
+    using Unbroken.ValtaLor.Properties;
+    using Unbroken.ValtaLor.Windows.Data;
+    using Unbroken.ValtaLor.Windows.Search;
 
     /// <summary>
-    /// RetroArch as the program knows it: the BIOS file each platform's core needs, and retroarch.cfg (read for the folder where
-    /// those files go). Downloading RetroArch is the download server's part (stubs/002).
+    /// RetroArch as the program knows it: the BIOS file each platform's core needs, retroarch.cfg (read for the folder where
+    /// those files go), and its install: the downloaded archive unpacked and its emulator entry made. Downloading RetroArch is the
+    /// download server's part (stubs/002).
     /// </summary>
     public static partial class RetroArch
     {
@@ -99,6 +103,71 @@ namespace Unbroken.ValtaLor.Windows.Integrations
                 settings[trimmed.Substring(0, equals).Trim()] = trimmed.Substring(equals + 1).Trim().Trim('"');
             }
             return settings;
+        }
+
+        /// <summary>
+        /// Downloads RetroArch (the newest when no version is given), unpacks it into the folder (Emulators/RetroArch by default) and
+        /// answers its emulator entry, with the platforms and cores the games database gives RetroArch when asked; throws on failure.
+        /// </summary>
+        public static Emulator DownloadAndInstall(Action<double> reportProgress, Func<bool> isCancelled, bool addPlatforms, string folder, string version)
+        {
+            var archive = DownloadArchive(version, reportProgress, isCancelled);
+            return InstallFromArchive(archive, folder ?? Path.Combine(NamingHelper.RootFolder, "Emulators", "RetroArch"), addPlatforms, isCancelled);
+        }
+
+        /// <summary>
+        /// Unpacks a RetroArch archive (zip, 7z ...) into the folder and makes the emulator entry for the retroarch.exe found in it:
+        /// the games database's AutoHotkey script and, when asked, each platform it lists with its command line (the -L core),
+        /// the default for the platforms that have no emulator yet.
+        /// </summary>
+        internal static Emulator InstallFromArchive(string archivePath, string folder, bool addPlatforms, Func<bool> isCancelled = null)
+        {
+            if (!SevenZip.Extract(archivePath, folder, null, isCancelled))
+                throw new InvalidOperationException(Strings.ErrorArchiveCouldNotBeExtracted);
+            var program = Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories)
+                .FirstOrDefault(f => string.Equals(Path.GetFileName(f), "retroarch.exe", StringComparison.OrdinalIgnoreCase))
+                ?? throw new InvalidOperationException(Strings.ErrorEmulatorPathFileNotFound);
+
+            var emulator = new Emulator { Title = "RetroArch", ApplicationPath = FileHelper.GetRelativePath(program), AutoHotkeyScript = LocalDbEmulator.GetAutoHotkeyScript("RetroArch") };
+            Data.DataManager.GetDefaultEmulatorPauseScreenSettings(emulator.Title, out var usePauseScreen, out var suspendOnPause, out var forceFocus);
+            emulator.UsePauseScreen = usePauseScreen;
+            emulator.SuspendProcessOnPause = suspendOnPause;
+            emulator.ForcefulPauseScreenActivation = forceFocus;
+            if (addPlatforms)
+            {
+                var reference = LocalDbWindows.GetEmulators().FirstOrDefault(e => string.Equals(e.Name, "RetroArch", StringComparison.OrdinalIgnoreCase));
+                foreach (var platform in reference?.Platforms.Where(p => !string.IsNullOrWhiteSpace(p.Platform)) ?? Enumerable.Empty<LocalDbEmulatorPlatform>())
+                {
+                    emulator.Platforms.Add(new EmulatorPlatform
+                    {
+                        Emulator = emulator.Id,
+                        Platform = platform.Platform,
+                        CommandLine = platform.CommandLine,
+                        IsDefault = Root.DataManager?.GetDefaultEmulatorForPlatform(platform.Platform) == null
+                    });
+                }
+            }
+            return emulator;
+        }
+
+        /// <summary>Installs RetroArch for a controller's caller: a new entry (added to the emulators when asked), or the given one's folder updated.</summary>
+        public static EmulatorInstallResponse Install(InstallEmulatorArgs args)
+        {
+            try
+            {
+                var update = args.UpdateEmulator;
+                var folder = update == null ? null : Path.GetDirectoryName(FileHelper.GetFullPath(update.ApplicationPath));
+                var emulator = DownloadAndInstall(p => args.ReportProgress?.Invoke(Strings.LabelDownloadingRetroArch, null, p), args.IsCancelled, update == null, folder, args.Version);
+                if (update != null)
+                    return new EmulatorInstallResponse(true, null, null);
+                if (args.AddToEmulators)
+                    Root.DataManager.Emulators.TryAdd(emulator.Id, emulator);
+                return new EmulatorInstallResponse(true, emulator, null);
+            }
+            catch (Exception ex) when (ex is InvalidOperationException || ex is IOException || ex is UnauthorizedAccessException || ex is System.Net.WebException)
+            {
+                return new EmulatorInstallResponse(false, null, string.Format(System.Globalization.CultureInfo.CurrentCulture, Strings.ErrorInstallingRetroArch, ex.Message));
+            }
         }
 
         /// <summary>The version of the RetroArch program at the path (its file's product version), or null.</summary>
