@@ -31,7 +31,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 		public static SplashForm SplashForm { get; set; }
 
-		public static Monitoring.GameDirectoryMonitor GameDirectoryMonitor { get; set; }
+		/// <summary>Automatic ROM imports: always there (the program tells it of the files it places); it watches only while the setting is on.</summary>
+		public static Monitoring.GameDirectoryMonitor GameDirectoryMonitor { get; set; } = new Monitoring.GameDirectoryMonitor();
 
 		public static FileBridge FileBridge { get; } = new FileBridge();
 
@@ -45,10 +46,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			Root.DataManager = new Unbroken.ValtaLor.Windows.Data.DataManager();
 
 			if (Root.DataManager.Settings.EnableRomAutoImports == true)
-			{
-				GameDirectoryMonitor = new Monitoring.GameDirectoryMonitor();
 				GameDirectoryMonitor.StartWatching();
-			}
 
 			if (Root.DataManager.Settings.AlwaysShowSystemTrayIcon)
 				CreateTaskbarIcon();
