@@ -56,7 +56,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             data.Settings.ShowSideBar = false;
             data.Settings.FormSizeX = 1280;
             data.Settings.DarkBackgroundColor = Color.FromArgb(255, 1, 2, 3);
-            data.Settings.FrontImageTypes.Add("Box - Front");
+            data.Settings.FrontImageTypePriorities = "Box - Front";
             data.Settings.SteamAutoImport = Settings.AutomatedImport.InstalledOnly;
             data.Save(false);
 

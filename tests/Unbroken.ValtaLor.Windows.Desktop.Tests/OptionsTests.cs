@@ -49,6 +49,39 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
         }
 
         [Fact]
+        public void NewLibraryGivesEveryPriorityListItsDefault()
+        {
+            var settings = Root.DataManager.Settings;
+
+            // what the Options priorities pages split
+            Assert.All(typeof(Settings).GetProperties().Where(p => p.Name.EndsWith("TypePriorities")), p => Assert.NotNull(p.GetValue(settings)));
+            Assert.Equal(DataManager.GetFrontImageDefaultPriorities().Split(','), settings.FrontImageTypes);
+            Assert.Equal(DataManager.GetScreenshotImageDefaultPriorities().Split(','), settings.ScreenshotImageTypes);
+            Assert.Empty(settings.Regions);
+        }
+
+        [Fact]
+        public void PrioritiesSavedByOptionsAreTheOnesTheProgramPicks()
+        {
+            // as the Options pages save them
+            Root.DataManager.Settings.FrontImageTypePriorities = "Fanart - Box - Front,Box - Front";
+            Root.DataManager.Settings.RegionPriorities = "Europe,North America";
+            Root.DataManager.Save(false);
+            Root.DataManager = new DataManager(m_Root);
+
+            var game = new Game { Id = "1", Title = "Pong", Platform = "NES" };
+            foreach (var type in new[] { "Box - Front", "Fanart - Box - Front" })
+            {
+                var file = game.GetNextAvailableImageFilePath(".png", type, null);
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, type);
+            }
+
+            Assert.Equal("Fanart - Box - Front", File.ReadAllText(game.GetActualFrontImages().Single()));
+            Assert.Equal("Pong (Europe).nes", Unbroken.ValtaLor.Windows.Processes.WinScanning.GetBestRomFileToUse("NES", new() { "Pong (USA).nes", "Pong (Europe).nes" }));
+        }
+
+        [Fact]
         public void GameModelSettingsAreSavedWithTheGameAndKeepTheirSides()
         {
             var settings = new ModelSettings

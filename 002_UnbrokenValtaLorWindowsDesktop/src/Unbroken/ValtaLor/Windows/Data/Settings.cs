@@ -40,29 +40,29 @@ namespace Unbroken.ValtaLor.Windows.Data
         public bool AutoAddObsRecordings { get; set; }
         public bool AutoPlayDetailsVideo { get; set; } = true;
         public bool? AutoPlayMusic { get; set; }
-        public string BackImageTypePriorities { get; set; }
-        public List<string> BackImageTypes { get; set; } = new List<string>();
+        public string BackImageTypePriorities { get; set; } = DataManager.GetBackImageDefaultPriorities();
+        public List<string> BackImageTypes => SplitPriorities(BackImageTypePriorities);
         public bool? BackgroundBoxArt { get; set; }
         public int BackgroundFade { get; set; } = 200;
         public string BackgroundImage { get; set; }
-        public string BackgroundImageTypePriorities { get; set; }
-        public List<string> BackgroundImageTypes { get; set; } = new List<string>();
+        public string BackgroundImageTypePriorities { get; set; } = DataManager.GetBackgroundImageDefaultPriorities();
+        public List<string> BackgroundImageTypes => SplitPriorities(BackgroundImageTypePriorities);
         public bool BackgroundUpdateDownloads { get; set; }
         public bool? BackgroundWallpaper { get; set; }
         public bool BetaUpgrades { get; set; }
-        public string Box3DImageTypePriorities { get; set; }
-        public List<string> Box3DImageTypes { get; set; } = new List<string>();
+        public string Box3DImageTypePriorities { get; set; } = DataManager.GetBox3dImageDefaultPriorities();
+        public List<string> Box3DImageTypes => SplitPriorities(Box3DImageTypePriorities);
         public bool BoxAlignText { get; set; }
         public int BoxBackgroundOpacity { get; set; } = 255;
         public int BoxTextOutlineOpacity { get; set; } = 255;
         public int BoxTextOutlineThickness { get; set; }
         public bool? ButtonBar { get; set; }
-        public string Cart3DImageTypePriorities { get; set; }
-        public List<string> Cart3DImageTypes { get; set; } = new List<string>();
-        public string CartBackImageTypePriorities { get; set; }
-        public List<string> CartBackImageTypes { get; set; } = new List<string>();
-        public string CartFrontImageTypePriorities { get; set; }
-        public List<string> CartFrontImageTypes { get; set; } = new List<string>();
+        public string Cart3DImageTypePriorities { get; set; } = DataManager.GetCart3dImageDefaultPriorities();
+        public List<string> Cart3DImageTypes => SplitPriorities(Cart3DImageTypePriorities);
+        public string CartBackImageTypePriorities { get; set; } = DataManager.GetCartBackImageDefaultPriorities();
+        public List<string> CartBackImageTypes => SplitPriorities(CartBackImageTypePriorities);
+        public string CartFrontImageTypePriorities { get; set; } = DataManager.GetCartFrontImageDefaultPriorities();
+        public List<string> CartFrontImageTypes => SplitPriorities(CartFrontImageTypePriorities);
         public bool CenterText { get; set; } = true;
         public bool? CheckForUpdates { get; set; }
         public bool CloseToSystemTray { get; set; }
@@ -113,8 +113,8 @@ namespace Unbroken.ValtaLor.Windows.Data
         public bool? FormMaximized { get; set; }
         public int? FormSizeX { get; set; }
         public int? FormSizeY { get; set; }
-        public string FrontImageTypePriorities { get; set; }
-        public List<string> FrontImageTypes { get; set; } = new List<string>();
+        public string FrontImageTypePriorities { get; set; } = DataManager.GetFrontImageDefaultPriorities();
+        public List<string> FrontImageTypes => SplitPriorities(FrontImageTypePriorities);
         public int GameTextSpacingVertical { get; set; }
         public AutomatedImport GogAutoImport { get; set; }
         public bool GogLaunchWithClient { get; set; }
@@ -152,8 +152,8 @@ namespace Unbroken.ValtaLor.Windows.Data
         public Color LightBackgroundColor { get; set; } = Color.FromArgb(255, 64, 64, 64);
         public bool ListView { get; set; }
         public string ListViewVisibleColumnIndexPriorities { get; set; }
-        public string MarqueeImageTypePriorities { get; set; }
-        public List<string> MarqueeImageTypes { get; set; } = new List<string>();
+        public string MarqueeImageTypePriorities { get; set; } = DataManager.GetMarqueeImageDefaultPriorities();
+        public List<string> MarqueeImageTypes => SplitPriorities(MarqueeImageTypePriorities);
         public Color MenuBorderColor { get; set; } = Color.FromArgb(255, 80, 80, 80);
         public bool MinimizeOnGameLaunch { get; set; }
         public bool MinimizeToSystemTray { get; set; }
@@ -176,14 +176,14 @@ namespace Unbroken.ValtaLor.Windows.Data
         public string PossiblePortsXmlString { get; set; }
         public string RecommendedGamesXmlString { get; set; }
         public string RegionPriorities { get; set; }
-        public List<string> Regions { get; set; } = new List<string>();
+        public List<string> Regions => SplitPriorities(RegionPriorities);
         public bool RestoreOnGameExit { get; set; } = true;
         public string RetroAchievementsApiKey { get; set; }
         public string RetroAchievementsUsername { get; set; }
         public string RetroArchNetplayLastNickname { get; set; }
         public string RetroArchNetplayLastServer { get; set; }
-        public List<string> ScreenshotImageTypes { get; set; } = new List<string>();
-        public string ScreenshotsImageTypePriorities { get; set; }
+        public List<string> ScreenshotImageTypes => SplitPriorities(ScreenshotsImageTypePriorities);
+        public string ScreenshotsImageTypePriorities { get; set; } = DataManager.GetScreenshotImageDefaultPriorities();
         public bool? ScrollBar { get; set; }
         public string ScummVmAutoHotkeyScript { get; set; }
         public Color SelectedBackgroundColor { get; set; } = Color.FromArgb(255, 0, 90, 160);
@@ -280,13 +280,17 @@ namespace Unbroken.ValtaLor.Windows.Data
         public bool UseRandomColorThemeOnStartup { get; set; }
         public bool UseStartupScreen { get; set; }
         public string VideoPlaybackEngine { get; set; } = "Windows Media Player";
-        public string VideoTypePriorities { get; set; }
+        public string VideoTypePriorities { get; set; } = DataManager.GetVideoTypeDefaultPriorities();
         public double VolumeNext { get; set; } = 50;
         public Color WindowBorderColor { get; set; } = Color.FromArgb(255, 80, 80, 80);
         public string WindowsAutoHotkeyScript { get; set; }
         public string XboxAuthToken { get; set; }
         public AutomatedImport XboxAutoImport { get; set; }
         public string XboxLoginToken { get; set; }
+
+        /// <summary>A priority list as the Options pages save it (names joined by commas), best first.</summary>
+        private static List<string> SplitPriorities(string priorities) =>
+            (priorities ?? string.Empty).Split(',').Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
 
         private static IEnumerable<PropertyInfo> StoredProperties =>
             typeof(Settings).GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanRead && p.CanWrite);
