@@ -47,7 +47,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
                 var platformImportFolders = new HashSet<string>(Root.DataManager.Platforms.Values.OfType<Platform>().Select(p => FileHelper.GetFullPath(p.GetGamesFolderPath(false), null)));
 
-                foreach (var f in System.IO.Directory.GetDirectories(System.IO.Path.Combine(NamingHelper.RootFolder, "Games"))) {
+                var gamesFolder = System.IO.Path.Combine(NamingHelper.RootFolder, "Games");
+                foreach (var f in System.IO.Directory.Exists(gamesFolder) ? System.IO.Directory.GetDirectories(gamesFolder) : new string[0]) {
                     if (!platformImportFolders.Contains(f)) {
                         try {
                             System.IO.Directory.Delete(f);
