@@ -18,7 +18,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             GalaxyLaunchValue = Root.DataManager.Settings.GogLaunchWithClient;
             OptionsPageViewModelBase.OnDisableCheevoWarningChanged += OnDisableCheevoWarningsChanged;
             OptionsPageViewModelBase.OnBeforeAchievementScan += OnBeforeScan;
-            Root.DataManager.Settings.DisableCheevoWarnings = m_DisableCheevoWarnings;
+            m_DisableCheevoWarnings = Root.DataManager.Settings.DisableCheevoWarnings;
         }
 
         public bool DisableCheevoWarnings

@@ -14,6 +14,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             SteamProfile = Root.DataManager.Settings.SteamUserName;
             SteamApiKey = Root.DataManager.Settings.SteamApiKey;
+            _disableCheevoWarnings = Root.DataManager.Settings.DisableCheevoWarnings;
 
             OnDisableCheevoWarningChanged += HandleDisableCheevoWarningChanged;
             OnBeforeAchievementScan += HandleBeforeAchievementScan;
