@@ -271,9 +271,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				{
 					new(Properties.Strings.LabelDosBox, new OptionsDosboxPageViewModel()),
 					new(Properties.Strings.LabelEmuMovies, new OptionsEmuMoviesPageViewModel()),
+					new(Properties.Strings.ValueEpicGames, new OptionsEpicGamesPageViewModel()),
 					new(Properties.Strings.LabelGog, new OptionsGogPageViewModel(Properties.Strings.LabelGog)),
 					new(Properties.Strings.LabelLEDBlinky, new OptionsLedBlinkyViewModel()),
 					new(Properties.Strings.LabelMame, new OptionsMamePageViewModel(Properties.Strings.LabelMame)),
+					new(Properties.Strings.LabelOrigin, new OptionsOriginPageViewModel(Properties.Strings.LabelOrigin)),
 					new(Properties.Strings.LabelRetroAchievements, new OptionsRetroAchievementsPageViewModel()),
 					new(Properties.Strings.LabelSteam, new OptionsSteamPageViewModel(Properties.Strings.LabelSteam)),
 					new(Properties.Strings.LabelObsStudio, new OptionsObsPageViewModel(Properties.Strings.LabelObsStudio)),
