@@ -38,8 +38,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 		public static string ErrorHeader => Strings.LabelErrors;
 
+		/// <summary>The running program's executable, which a restart starts again with -restartvaltalor.</summary>
+		public static string ExecutablePath => typeof(App).Assembly.Location;
+
 		public App()
 		{
+			if (Environment.GetCommandLineArgs().Skip(1).Contains("-restartvaltalor", StringComparer.OrdinalIgnoreCase))
+				WaitForRestartingProcess();
+
 			ShowSplashForm();
 
 			// the library: settings, platforms, games, playlists
@@ -66,6 +72,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			GameDirectoryMonitor?.StopWatching();
 			CloseTaskbarIcon();
 			base.OnExit(e);
+		}
+
+		/// <summary>A restart: waits (at most half a minute) for the program that started this one to end, so that it no longer holds the library.</summary>
+		private static void WaitForRestartingProcess()
+		{
+			using var current = System.Diagnostics.Process.GetCurrentProcess();
+			foreach (var process in System.Diagnostics.Process.GetProcessesByName(current.ProcessName))
+			{
+				using (process)
+				{
+					if (process.Id != current.Id)
+						process.WaitForExit(30000);
+				}
+			}
 		}
 
 		private static void ShowSplashForm()

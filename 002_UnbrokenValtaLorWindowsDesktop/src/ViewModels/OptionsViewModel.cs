@@ -451,7 +451,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 				if (restartRequired)
 				{
-					System.Diagnostics.Process.Start(System.IO.Path.Combine(NamingHelper.RootFolder, "Core", "ValtaLor.exe"), "-restartvaltalor");
+					System.Diagnostics.Process.Start(App.ExecutablePath, "-restartvaltalor");
 
 					Root.SafeTerminate(0, true);
 				}
