@@ -22,17 +22,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         {
                             var dialog = new SaveFileDialog
                             {
-                                Filter = "7-zip|*.7z",
+                                Filter = DataBackup.Filter,
                                 FileName =
                                     "Custom ValtaLor Data Backup " +
                                     NamingHelper.CoerceValidFileName(DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss",
-                                        CultureInfo.CurrentCulture)) + ".7z",
+                                        CultureInfo.CurrentCulture)) + DataBackup.Extension,
                                 Title = Strings.LabelBrowseForNewDataBackupFile,
                                 OverwritePrompt = true,
                                 CheckFileExists = false,
                                 CheckPathExists = true,
                                 DereferenceLinks = true,
-                                DefaultExt = ".7z",
+                                DefaultExt = DataBackup.Extension,
                                 AddExtension = true,
                                 ValidateNames = true,
                                 InitialDirectory = Path.Combine(NamingHelper.RootFolder, "Backups"),

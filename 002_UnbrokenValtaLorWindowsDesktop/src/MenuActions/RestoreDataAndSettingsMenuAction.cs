@@ -28,12 +28,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         {
                             using (var dialog = new OpenFileDialog()
                             {
-                                Filter = "7-zip|*.7z",
+                                Filter = DataBackup.Filter,
                                 Title = Strings.LabelBrowseForBackupFileToRestore,
                                 CheckFileExists = true,
                                 CheckPathExists = true,
                                 DereferenceLinks = true,
-                                DefaultExt = ".7z",
+                                DefaultExt = DataBackup.Extension,
                                 AddExtension = true,
                                 ValidateNames = true,
                                 InitialDirectory = Path.Combine(NamingHelper.RootFolder, "Backups")
@@ -41,47 +41,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                             {
                                 if (dialog.ShowDialog() != DialogResult.OK) return;
 
-                                if (MessageBoxManager.PromptYesNo(Strings.MessageConfirmRestore, MessageBoxResult.No) ==
-                                    MessageBoxResult.No)
-                                {
-                                    return;
-                                }
-
-                                App.MainViewModel.WorkingViewModel.ShowProgress(0,100,Strings.LabelRestoringBackupFile);
-                                Threading.Queue(() =>
-                                {
-                                    try
-                                    {
-                                        if (DataBackup.Restore(dialog.FileName, (progress) =>
-                                        {
-                                            App.MainViewModel.WorkingViewModel.Value = progress;
-                                        }))
-                                        {
-                                            System.Diagnostics.Process.Start(Path.Combine(NamingHelper.RootFolder, "Core", "ValtaLor.exe"), "-restartvaltalor");
-                                            Root.SafeTerminate(0);
-                                        }
-                                        else
-                                        {
-                                            App.MainViewModel.WorkingViewModel.Hide();
-
-                                            Threading.Invoke(() =>
-                                            {
-                                                MessageBoxManager.ShowError(
-                                                    Strings.ErrorOccurredRestoringBackupFile);
-                                            });
-                                        }
-                                    }
-                                    catch (Exception e)
-                                    {
-                                        App.MainViewModel.WorkingViewModel.Hide();
-
-                                        Threading.Invoke(() =>
-                                        {
-                                            MessageBoxManager.ShowError(
-                                                String.Format(CultureInfo.CurrentCulture, Strings.ErrorUnexpectedOccurredRestoringBackupFile, e.Message));
-                                        });
-                                    }
-                                });
+                                Restore(dialog.FileName);
                             }
                         });
                     });
@@ -94,6 +54,61 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
         }
 
         #endregion
+
+        /// <summary>
+        /// Restores the backup file after the user agrees (a file that is not a backup is refused with a message), then
+        /// starts the program again; this one ends without saving, so the old library is not written over the restored one.
+        /// </summary>
+        public static void Restore(string fileName)
+        {
+            if (!DataBackup.IsBackup(fileName))
+            {
+                MessageBoxManager.ShowError(Strings.ErrorFileIsNotABackup);
+                return;
+            }
+
+            if (MessageBoxManager.PromptYesNo(Strings.MessageConfirmRestore, MessageBoxResult.No) ==
+                MessageBoxResult.No)
+            {
+                return;
+            }
+
+            App.MainViewModel.WorkingViewModel.ShowProgress(0,100,Strings.LabelRestoringBackupFile);
+            Threading.Queue(() =>
+            {
+                try
+                {
+                    if (DataBackup.Restore(fileName, (progress) =>
+                    {
+                        App.MainViewModel.WorkingViewModel.Value = progress;
+                    }))
+                    {
+                        System.Diagnostics.Process.Start(App.ExecutablePath, "-restartvaltalor");
+                        Root.SafeTerminate(0, true);
+                    }
+                    else
+                    {
+                        App.MainViewModel.WorkingViewModel.Hide();
+
+                        Threading.Invoke(() =>
+                        {
+                            MessageBoxManager.ShowError(
+                                Strings.ErrorOccurredRestoringBackupFile);
+                        });
+                    }
+                }
+                catch (Exception e)
+                {
+                    App.MainViewModel.WorkingViewModel.Hide();
+
+                    Threading.Invoke(() =>
+                    {
+                        MessageBoxManager.ShowError(
+                            String.Format(CultureInfo.CurrentCulture, Strings.ErrorUnexpectedOccurredRestoringBackupFile, e.Message));
+                    });
+                }
+            });
+        }
 
         public static void Go()
         {

@@ -32,7 +32,7 @@ public sealed partial class MainViewModel
 
     #region Start
 
-    /// <summary>Copies the library's data files into Backups/&lt;date&gt; once a day (the .2 constructor's last steps).</summary>
+    /// <summary>Writes the library's Data folder as it was loaded to a backup, Backups/ValtaLor Data Backup &lt;date&gt;.zip, once a day (the .2 constructor's last steps).</summary>
     private void AddBackupFinder()
     {
         try
@@ -40,10 +40,10 @@ public sealed partial class MainViewModel
             var dataFolder = Path.Combine(NamingHelper.RootFolder, "Data");
             if (!Directory.Exists(dataFolder))
                 return;
-            var backupFolder = Path.Combine(NamingHelper.RootFolder, "Backups", DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
-            if (Directory.Exists(backupFolder))
+            var backupFile = Path.Combine(NamingHelper.RootFolder, "Backups", "ValtaLor Data Backup " + DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + DataBackup.Extension);
+            if (File.Exists(backupFile))
                 return;
-            FileHelper.CopyFolderWithFilter(dataFolder, backupFolder, "*.xml", true);
+            SevenZip.CreateArchive(backupFile, dataFolder, "*");
         }
         catch (Exception ex)
         {
