@@ -66,6 +66,22 @@ public class LicenceTests : IDisposable
     }
 
     [Fact]
+    public void TheCheckReadsTheLicenceWhereTheRegistrationFormWritesIt()
+    {
+        NamingHelper.RootFolder = m_Folder;
+        // the file LicenseRegistrationForm copies the chosen licence to
+        using (var key = new RSACryptoServiceProvider(2048))
+        {
+            SignedLicence(key).Save(Path.Combine(NamingHelper.RootFolder, "License.xml"));
+        }
+
+        // read (its signature is checked) and refused, as it is not signed by the maker
+        var licence = new Graphing(null);
+        Assert.True(licence.InvalidGraph);
+        Assert.False(licence.Graphed);
+    }
+
+    [Fact]
     public void SignatureHoldsOnlyForTheSigningKeyAndUntouchedContent()
     {
         using var key = new RSACryptoServiceProvider(2048);

@@ -16,15 +16,8 @@ namespace ValtaLor.Schemes;
 /// </summary>
 internal static class DatabaseFacadeSchema
 {
-    /// <summary>License.xml in the root folder, the parent of the Core folder that holds the program.</summary>
-    internal static string LicencePath
-    {
-        get
-        {
-            var programFolder = Path.GetDirectoryName(typeof(DatabaseFacadeSchema).Assembly.Location);
-            return Path.Combine(Path.GetDirectoryName(programFolder) ?? programFolder, "License.xml");
-        }
-    }
+    /// <summary>License.xml in the root folder, where the licence registration form writes it.</summary>
+    internal static string LicencePath => Path.Combine(Unbroken.ValtaLor.NamingHelper.RootFolder, "License.xml");
 
     /// <summary>Loads the licence file; null when it is missing or is not well-formed XML.</summary>
     internal static XmlDocument CheckTransformerCandidate(string path)
