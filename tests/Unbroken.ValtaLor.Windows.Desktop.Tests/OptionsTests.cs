@@ -81,6 +81,44 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Equal("Pong (Europe).nes", Unbroken.ValtaLor.Windows.Processes.WinScanning.GetBestRomFileToUse("NES", new() { "Pong (USA).nes", "Pong (Europe).nes" }));
         }
 
+        private static string[] TitlesOnDisk(string root) => new DataManager(root).Games.Values.Select(g => g.Title).OrderBy(t => t).ToArray();
+
+        private void SaveLibraryWithOneGame()
+        {
+            Root.DataManager.Games.TryAdd("1", new Game { Id = "1", Title = "Kept", Platform = "NES" });
+            Root.DataManager.Save(false);
+        }
+
+        [Fact]
+        public void RestoreWritesTheBackupsLibraryAndALaterSaveDoesNotWriteTheOldOneBack()
+        {
+            SaveLibraryWithOneGame();
+            var backup = Path.Combine(m_Root, "Backups", "Mine" + DataBackup.Extension);
+            Assert.True(DataBackup.Backup(backup, null));
+            Root.DataManager.Games.TryAdd("2", new Game { Id = "2", Title = "Added later", Platform = "NES" });
+            Root.DataManager.Save(false);
+
+            Assert.True(DataBackup.Restore(backup, null));
+            Assert.Equal(new[] { "Kept" }, TitlesOnDisk(m_Root));
+            Root.DataManager.Save(false); // the closing save
+            Assert.Equal(new[] { "Kept" }, TitlesOnDisk(m_Root));
+
+            // the library it replaced is kept as a backup too
+            var before = Directory.GetFiles(Path.Combine(m_Root, "Backups"), "Data before restore *" + DataBackup.Extension).Single();
+            Assert.True(DataBackup.IsBackup(before));
+        }
+
+        [Fact]
+        public void AFileThatIsNotABackupIsRefusedAndTheLibraryStays()
+        {
+            SaveLibraryWithOneGame();
+            var notes = Path.Combine(m_Root, "notes" + DataBackup.Extension);
+            File.WriteAllText(notes, "not an archive");
+
+            Assert.False(DataBackup.Restore(notes, null));
+            Assert.Equal(new[] { "Kept" }, TitlesOnDisk(m_Root));
+        }
+
         [Fact]
         public void GameModelSettingsAreSavedWithTheGameAndKeepTheirSides()
         {
