@@ -31,24 +31,28 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 		public static SplashForm SplashForm { get; set; }
 
-		public static Monitoring.GameDirectoryMonitor GameDirectoryMonitor { get; set; }
+		/// <summary>Automatic ROM imports: always there (the program tells it of the files it places); it watches only while the setting is on.</summary>
+		public static Monitoring.GameDirectoryMonitor GameDirectoryMonitor { get; set; } = new Monitoring.GameDirectoryMonitor();
 
 		public static FileBridge FileBridge { get; } = new FileBridge();
 
 		public static string ErrorHeader => Strings.LabelErrors;
 
+		/// <summary>The running program's executable, which a restart starts again with -restartvaltalor.</summary>
+		public static string ExecutablePath => typeof(App).Assembly.Location;
+
 		public App()
 		{
+			if (Environment.GetCommandLineArgs().Skip(1).Contains("-restartvaltalor", StringComparer.OrdinalIgnoreCase))
+				WaitForRestartingProcess();
+
 			ShowSplashForm();
 
 			// the library: settings, platforms, games, playlists
 			Root.DataManager = new Unbroken.ValtaLor.Windows.Data.DataManager();
 
 			if (Root.DataManager.Settings.EnableRomAutoImports == true)
-			{
-				GameDirectoryMonitor = new Monitoring.GameDirectoryMonitor();
 				GameDirectoryMonitor.StartWatching();
-			}
 
 			if (Root.DataManager.Settings.AlwaysShowSystemTrayIcon)
 				CreateTaskbarIcon();
@@ -68,6 +72,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			GameDirectoryMonitor?.StopWatching();
 			CloseTaskbarIcon();
 			base.OnExit(e);
+		}
+
+		/// <summary>A restart: waits (at most half a minute) for the program that started this one to end, so that it no longer holds the library.</summary>
+		private static void WaitForRestartingProcess()
+		{
+			using var current = System.Diagnostics.Process.GetCurrentProcess();
+			foreach (var process in System.Diagnostics.Process.GetProcessesByName(current.ProcessName))
+			{
+				using (process)
+				{
+					if (process.Id != current.Id)
+						process.WaitForExit(30000);
+				}
+			}
 		}
 
 		private static void ShowSplashForm()
