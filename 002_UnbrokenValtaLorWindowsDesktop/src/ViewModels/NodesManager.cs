@@ -182,14 +182,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                     else if (child.PlatformName != null)
                     {
-                        childNode = new NodeList.Node(FilterTypes.PlatformCategory, child.PlatformName, FilterTypes.Platform + ":" + child.PlatformName)
+                        childNode = new NodeList.Node(FilterTypes.Platform, child.PlatformName, FilterTypes.Platform + ":" + child.PlatformName)
                         {
                             Count = perPlatform.TryGetValue(child.PlatformName, out var n) ? n : 0,
                         };
                     }
                     else if (child.PlaylistId != null && data.Playlists.TryGetValue(child.PlaylistId, out var playlist))
                     {
-                        childNode = new NodeList.Node(FilterTypes.PlatformCategory, playlist.Name, FilterTypes.Playlists + ":" + playlist.PlaylistId) { Count = playlist.Games.Count };
+                        childNode = new NodeList.Node(FilterTypes.Playlists, playlist.Name, FilterTypes.Playlists + ":" + playlist.PlaylistId) { Count = playlist.Games.Count };
                     }
 
                     if (childNode != null)

@@ -638,6 +638,72 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             _SchemaMessage = Guid.NewGuid();
         }
 
+        /// <summary>
+        /// Takes the parts of its view the side bar works with: the tree (an entry chosen there is shown; the Apps key or a right-click
+        /// on an entry opens the entry menu) and the "..." button that places the filter menu.
+        /// </summary>
+        public override void AttachView(object view, object context = null)
+        {
+            base.AttachView(view, context);
+            if (view is not FrameworkElement element)
+            {
+                return;
+            }
+
+            treeView = element.FindName("Nodes") as TreeView;
+            menuButton = element.FindName("Menu") as Button;
+            if (treeView != null)
+            {
+                treeView.SelectedItemChanged += (s, e) => OnSelectedItemChanged(e);
+                treeView.KeyDown += CancelTransformerCustomer;
+                treeView.AddHandler(UIElement.MouseRightButtonUpEvent, new MouseButtonEventHandler(OnTreeMouseRightButtonUp), true);
+            }
+
+            sideBarLoaded = true;
+        }
+
+        // the entry menu waiting for its entry to become the selected one
+        private System.ComponentModel.PropertyChangedEventHandler m_PendingEntryMenu;
+
+        // a right-click selects the entry under the mouse and opens the entry menu there once the side bar has taken that entry
+        private void OnTreeMouseRightButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            var source = e.OriginalSource as DependencyObject;
+            while (source != null && source is not TreeViewItem)
+            {
+                source = source is System.Windows.Media.Visual ? System.Windows.Media.VisualTreeHelper.GetParent(source) : LogicalTreeHelper.GetParent(source);
+            }
+
+            if (source is not TreeViewItem item || item.DataContext is not NodeList.Node node)
+            {
+                return;
+            }
+
+            e.Handled = true;
+            PropertyChanged -= m_PendingEntryMenu;
+            m_PendingEntryMenu = null;
+            if (ReferenceEquals(selectedNode, node))
+            {
+                CalculateTransformerCustomer(PlacementMode.MousePoint, item);
+                return;
+            }
+
+            m_PendingEntryMenu = (s, args) =>
+            {
+                if (args.PropertyName != nameof(SelectedNode) || !ReferenceEquals(selectedNode, node))
+                {
+                    return;
+                }
+
+                PropertyChanged -= m_PendingEntryMenu;
+                m_PendingEntryMenu = null;
+                item.Dispatcher.BeginInvoke(new Action(() => CalculateTransformerCustomer(PlacementMode.MousePoint, item)), DispatcherPriority.Input);
+            };
+            PropertyChanged += m_PendingEntryMenu;
+            item.IsSelected = true;
+            item.Focus();
+        }
+
         // the playlist dialog of the first commit's save-to-playlist flow (uy, .6); no such dialog is in the first commit
         private interface IPlaylistEditor
         {
