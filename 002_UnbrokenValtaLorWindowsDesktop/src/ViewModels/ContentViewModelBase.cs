@@ -17,9 +17,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     /// their order and selection, the scroll position, and keeps the details panel and the controls bar
     /// in step with the selection.
     /// </summary>
-    public abstract class ContentViewModelBase : ViewModelBase
+    public abstract partial class ContentViewModelBase : ViewModelBase
     {
         private BindableCollection<ItemViewModelBase> m_Items = new BindableCollection<ItemViewModelBase>();
+        private double m_FontSize = 13.0;
+        private FontFamily m_FontFamily;
         private string m_Title;
         private Visibility m_LogoVisibility;
         private ScrollBarVisibility m_ScrollBarVisibility;
@@ -89,16 +91,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        /// <summary>The height of one line of game text (list rows, box captions).</summary>
-        public double FontLineHeight
-        {
-            get
-            {
-                var fontSize = Application.Current?.TryFindResource("DefaultFontSize") is double size ? size : 13.0;
-                var fontFamily = Application.Current?.TryFindResource("DefaultFontFamily") as FontFamily ?? SystemFonts.MessageFontFamily;
-                return Math.Ceiling(fontFamily.LineSpacing * fontSize);
-            }
-        }
+        /// <summary>The height of one line of game text (list rows, box captions), in the theme's font once the view shows.</summary>
+        public double FontLineHeight => Math.Ceiling((m_FontFamily ?? SystemFonts.MessageFontFamily).LineSpacing * m_FontSize);
 
         /// <summary>The room of one box (image, caption and spacing) at the current box size.</summary>
         public virtual Size BoxChildSize
@@ -255,6 +249,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (view is FrameworkElement element)
             {
                 element.Loaded += (s, e) => ApplyPendingScrollPosition();
+
+                // The theme's font keys are in the view's dictionaries (its Fonts.xaml), not in the application's.
+                if (element.TryFindResource("DefaultFontSize") is double size)
+                {
+                    m_FontSize = size;
+                }
+
+                m_FontFamily = element.TryFindResource("DefaultFontFamily") as FontFamily;
+                NotifyOfPropertyChange(() => FontLineHeight);
+                if (element.FindName("Items") is Control items)
+                {
+                    items.ContextMenuOpening += OnItemsContextMenuOpening;
+                    items.MouseDoubleClick += OnItemsMouseDoubleClick;
+                }
             }
         }
 
@@ -306,7 +314,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             base.Dispose(disposing);
         }
 
-        private static ImageSource GetIconSource(object icon)
+        /// <summary>The picture of an icon: a WpfResources image name, an ImageSource or a System.Drawing image; null when there is none.</summary>
+        internal static ImageSource GetIconSource(object icon)
         {
             try
             {

@@ -1,9 +1,15 @@
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
     /// <summary>
-    /// The games as a list (one row per game with its fields).
+    /// The games as a list (one row per game with its fields); the columns shown are the ones the settings keep,
+    /// chosen in the menu of the column headers.
     /// </summary>
     public class ListContentViewModel : ContentViewModelBase
     {
@@ -12,6 +18,48 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
         }
 
+        public override void AttachView(object view, object context = null)
+        {
+            base.AttachView(view, context);
+            var visible = ListViewColumns.GetVisibleIndexes(Root.DataManager.Settings.ListViewVisibleColumnIndexPriorities);
+            if (visible == null || (view as FrameworkElement)?.FindName("Items") is not DataGrid dataGrid)
+            {
+                return;
+            }
+
+            for (var i = 0; i < dataGrid.Columns.Count; i++)
+            {
+                dataGrid.Columns[i].Visibility = visible.Contains(i) ? Visibility.Visible : Visibility.Collapsed;
+            }
+        }
+
         protected override ItemViewModelBase CreateItem(Game game, bool selected) => new ListItemViewModel(game, selected);
+
+        /// <summary>On a column header, the menu of the columns (each shown or not); elsewhere the base's menu.</summary>
+        protected override ContextMenu GetContextMenu(ItemsControl items, DependencyObject source)
+        {
+            for (var element = source; element != null && element != items; element = element is System.Windows.Media.Visual ? System.Windows.Media.VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element))
+            {
+                if (element is DataGridColumnHeader && items is DataGrid dataGrid)
+                {
+                    return GetColumnMenu(dataGrid);
+                }
+            }
+
+            return base.GetContextMenu(items, source);
+        }
+
+        private static ContextMenu GetColumnMenu(DataGrid dataGrid)
+        {
+            var menu = new ContextMenu();
+            foreach (var column in dataGrid.Columns)
+            {
+                var header = column.Header as string ?? (column.Header as Panel)?.Children.OfType<TextBlock>().FirstOrDefault()?.Text;
+                var item = AddMenuItem(menu, header, isChecked: column.Visibility == Visibility.Visible);
+                item.Click += (s, e) => new ShowListContentGridColumnMenuAction(dataGrid, column, item).OnSelect();
+            }
+
+            return menu;
+        }
     }
 }

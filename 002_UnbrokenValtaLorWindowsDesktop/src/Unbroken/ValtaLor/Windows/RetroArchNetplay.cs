@@ -94,7 +94,7 @@ namespace Unbroken.ValtaLor.Windows
         }
 
         /// <summary>The game's own emulator when it is RetroArch, else the first RetroArch emulator that runs the game's platform, else any RetroArch.</summary>
-        private static Emulator FindRetroArch(Game game)
+        internal static Emulator FindRetroArch(Game game)
         {
             if (Root.DataManager == null)
                 return null;
