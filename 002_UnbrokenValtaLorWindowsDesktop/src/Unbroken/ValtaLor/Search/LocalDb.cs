@@ -175,7 +175,17 @@ namespace Unbroken.ValtaLor.Search
                         {
                             Name = (string)element.Element("Name"),
                             IsEmulated = ReadBool(element, "Emulated"),
-                            UseMameFiles = ReadBool(element, "UseMameFiles")
+                            UseMameFiles = ReadBool(element, "UseMameFiles"),
+                            ReleaseDate = DateTime.TryParse((string)element.Element("ReleaseDate"), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out var released) ? released : (DateTime?)null,
+                            Developer = (string)element.Element("Developer"),
+                            Manufacturer = (string)element.Element("Manufacturer"),
+                            Cpu = (string)element.Element("Cpu"),
+                            Memory = (string)element.Element("Memory"),
+                            Graphics = (string)element.Element("Graphics"),
+                            Sound = (string)element.Element("Sound"),
+                            Display = (string)element.Element("Display"),
+                            Media = (string)element.Element("Media"),
+                            MaxControllers = (string)element.Element("MaxControllers")
                         });
                     }
 

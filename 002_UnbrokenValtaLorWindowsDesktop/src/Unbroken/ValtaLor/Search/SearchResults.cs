@@ -91,5 +91,27 @@ namespace Unbroken.ValtaLor.Search
         public bool IsEmulated { get; set; }
 
         public bool UseMameFiles { get; set; }
+
+        // the platform's facts, shown in the platform details
+
+        public DateTime? ReleaseDate { get; set; }
+
+        public string Developer { get; set; }
+
+        public string Manufacturer { get; set; }
+
+        public string Cpu { get; set; }
+
+        public string Memory { get; set; }
+
+        public string Graphics { get; set; }
+
+        public string Sound { get; set; }
+
+        public string Display { get; set; }
+
+        public string Media { get; set; }
+
+        public string MaxControllers { get; set; }
     }
 }
