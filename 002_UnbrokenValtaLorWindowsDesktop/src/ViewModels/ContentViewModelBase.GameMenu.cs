@@ -13,10 +13,13 @@ using Unbroken.ValtaLor.Windows.Monitoring.Installs;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
-    // What the games shown (boxes, list) offer with the mouse: the right-click menu of the selected games, and a double-click plays one.
+    // What the games shown (boxes, list) offer with the mouse and keys: the right-click menu of the selected games, a double-click plays one, Delete deletes them.
     public abstract partial class ContentViewModelBase
     {
         private readonly PlayGameCommand m_PlayGameCommand = new PlayGameCommand();
+
+        /// <summary>Deletes the selected games (the views' Delete key).</summary>
+        public ICommand DeleteSelectedGamesCommand { get; } = new DeleteSelectedGamesCommand();
 
         /// <summary>The menu of the selected games: play, edit, playlists, ROM files, metadata, install and the game plugins; null when none is selected.</summary>
         public ContextMenu GetGameMenu()
