@@ -258,7 +258,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 m_FontFamily = element.TryFindResource("DefaultFontFamily") as FontFamily;
                 NotifyOfPropertyChange(() => FontLineHeight);
-                if (element.FindName("Items") is Control items)
+                if (element.FindName("Items") is ItemsControl items)
                 {
                     items.ContextMenuOpening += OnItemsContextMenuOpening;
                     items.MouseDoubleClick += OnItemsMouseDoubleClick;
