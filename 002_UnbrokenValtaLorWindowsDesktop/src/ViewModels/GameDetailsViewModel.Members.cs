@@ -625,6 +625,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (handlers.game == null)
                 return menu;
             AddSuggestedGameMenuItem(menu, Strings.LabelPlayGame, handlers.OnPlayClick);
+            if (handlers.game.Installed == false && MenuActions.StoreInstallLinks.GetInstallLink(handlers.game.ApplicationPath, handlers.game.GogAppId) != null)
+                AddSuggestedGameMenuItem(menu, Strings.LabelInstallEllipsis, handlers.OnInstallClick);
             AddSuggestedGameMenuItem(menu, Strings.LabelEditEllipsis, handlers.OnEditClick);
             AddSuggestedGameMenuItem(menu, Strings.LabelView, handlers.OnViewDetailsClick);
             return menu;

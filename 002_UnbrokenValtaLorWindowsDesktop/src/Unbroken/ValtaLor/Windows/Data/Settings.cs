@@ -1,11 +1,9 @@
 namespace Unbroken.ValtaLor.Windows.Data
 {
     using System;
-    using System.Collections;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Drawing;
-    using System.Globalization;
     using System.Linq;
     using System.Reflection;
     using System.Xml;
@@ -14,7 +12,7 @@ namespace Unbroken.ValtaLor.Windows.Data
 
     /// <summary>
     /// The user's settings, saved as Data/Settings.xml. Each public read/write property is one element,
-    /// written with its type converter (colours, fonts, enums, numbers, dates) and lists as Item children.
+    /// written with its type converter (colours, fonts, enums, numbers, dates); the priority lists are read from their comma strings.
     /// </summary>
     [XmlRoot("Settings")]
     public class Settings : IXmlSerializable
@@ -308,18 +306,7 @@ namespace Unbroken.ValtaLor.Windows.Data
                 }
 
                 writer.WriteStartElement(property.Name);
-                if (value is IList list && property.PropertyType.IsGenericType)
-                {
-                    foreach (var item in list)
-                    {
-                        writer.WriteElementString("Item", Convert.ToString(item, CultureInfo.InvariantCulture));
-                    }
-                }
-                else
-                {
-                    writer.WriteString(GetConverter(property.PropertyType).ConvertToInvariantString(value));
-                }
-
+                writer.WriteString(GetConverter(property.PropertyType).ConvertToInvariantString(value));
                 writer.WriteEndElement();
             }
         }
@@ -339,28 +326,6 @@ namespace Unbroken.ValtaLor.Windows.Data
                 if (!properties.TryGetValue(reader.LocalName, out var property))
                 {
                     reader.Skip();
-                    continue;
-                }
-
-                if (typeof(IList).IsAssignableFrom(property.PropertyType))
-                {
-                    var list = new List<string>();
-                    if (reader.IsEmptyElement)
-                    {
-                        reader.Read();
-                    }
-                    else
-                    {
-                        reader.ReadStartElement();
-                        while (reader.MoveToContent() == XmlNodeType.Element)
-                        {
-                            list.Add(reader.ReadElementContentAsString());
-                        }
-
-                        reader.ReadEndElement();
-                    }
-
-                    property.SetValue(this, list);
                     continue;
                 }
 
