@@ -160,7 +160,7 @@ namespace Unbroken.ValtaLor.Windows.Data
         public int MinimumCommunityRatingCountBeforeConsidering { get; set; } = 5;
         public int NextBoxPaddingHorizontal { get; set; } = 6;
         public int NextBoxPaddingVertical { get; set; } = 6;
-        public float NextBoxSize { get; set; } = 200f;
+        public float NextBoxSize { get; set; } = 0.1f;
         public int NextBoxSpacingHorizontal { get; set; } = 10;
         public int NextBoxSpacingVertical { get; set; } = 10;
         public int NextBoxTextLines { get; set; } = 2;
