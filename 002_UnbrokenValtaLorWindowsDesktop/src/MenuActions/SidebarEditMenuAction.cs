@@ -124,7 +124,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 }
                 else if( filterType == FilterTypes.Platform ) {
                     if( !((DataManagerBase)Root.DataManager).Platforms.TryGetValue( filterName, out PlatformBase platform ) ) {
-                        MessageBoxManager.ShowError( Strings.ErrorPlatformDoesNotExist );
+                        MessageBoxManager.ShowError( string.Format( System.Globalization.CultureInfo.CurrentCulture, Strings.ErrorPlatformDoesNotExist, filterName ) );
                         App.MainViewModel.SideBarViewModel.Repopulate( true );
                         return;
                     }

@@ -32,6 +32,18 @@ public class AuditViewModel : ViewModelBase
 
     public string CloseLabel => Strings.LabelOk;
 
+    public string TitleLabel => Strings.LabelTitle;
+    public string PlatformLabel => Strings.FieldPlatform;
+    public string NoFileLabel => Strings.LabelAuditNoFile;
+    public string NoBoxFrontLabel => Strings.LabelAuditNoBoxFront;
+    public string NoClearLogoLabel => Strings.LabelAuditNoClearLogo;
+    public string NoBackgroundLabel => Strings.LabelAuditNoBackground;
+    public string NoScreenshotLabel => Strings.LabelAuditNoScreenshot;
+    public string NoVideoLabel => Strings.LabelAuditNoVideo;
+    public string NoMusicLabel => Strings.LabelAuditNoMusic;
+    public string NoManualLabel => Strings.LabelAuditNoManual;
+    public string OnlyIncompleteLabel => Strings.LabelAuditOnlyIncomplete;
+
     public BindableCollection<AuditRow> Games => new BindableCollection<AuditRow>(m_OnlyIncomplete ? m_Rows.Where(r => r.LacksAnything) : m_Rows);
 
     public bool OnlyIncomplete

@@ -364,6 +364,12 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         catch (Exception e)
         {
             Root.Logging.PublishIgnoredException(e);
+            if (showProgress)
+            {
+                m_ShowUpdateProgress = false;
+                WorkingViewModel.Hide();
+                MessageBoxManager.ShowError(string.Format(System.Globalization.CultureInfo.CurrentCulture, Strings.ErrorUpdateCheckFailed, e.Message));
+            }
         }
     }
 

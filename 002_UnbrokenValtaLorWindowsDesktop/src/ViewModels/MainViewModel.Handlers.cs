@@ -276,6 +276,8 @@ public sealed partial class MainViewModel
             {
                 if (e.Error != null)
                     Root.Logging.PublishIgnoredException(e.Error);
+                if (showProgress && e.Error != null)
+                    MessageBoxManager.ShowError(string.Format(CultureInfo.CurrentCulture, Strings.ErrorUpdateCheckFailed, e.Error.Message));
                 return;
             }
             var lines = (e.Result ?? string.Empty).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()).ToArray();
