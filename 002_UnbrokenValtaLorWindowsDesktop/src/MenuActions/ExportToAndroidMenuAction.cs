@@ -84,7 +84,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                     try
                     {
-                        System.IO.Directory.Delete(System.IO.Path.Combine(folderVM.FolderPath, "Android"), recursive: true);
+                        System.IO.Directory.Delete(System.IO.Path.Combine(folderVM.FolderPath, "ValtaLor"), recursive: true);
                     }
                     catch (Exception ex) { Root.Logging.PublishIgnoredException(ex); }
                 }, System.Windows.Threading.DispatcherPriority.Input);
