@@ -14,8 +14,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
     /// <summary>
     /// Loads the pictures of the shown games (of the main window's image group, the back when a box is flipped)
-    /// in the background, scaled to the box size and kept as PNG files in the images cache folder (one folder per
-    /// size), and hands each picture with its average colour to its item view model.
+    /// in the background, scaled to the box size and kept as PNG files in the images cache folder (the size at the
+    /// end of the file name; Refresh All Images clears the folder), and hands each picture with its average colour
+    /// to its item view model.
     /// </summary>
     public static class BoxImageCache
     {
@@ -53,20 +54,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         /// <summary>Deletes the cached pictures of the other box sizes.</summary>
         public static void ClearCacheForOtherSizes()
         {
-            var current = GetSizeFolderName(GetPixelHeight());
+            var current = GetSizeSuffix(GetPixelHeight());
             var root = Paths.GetValtaLorImagesCacheFolderPath();
             Threading.Queue(() =>
             {
-                foreach (var folder in Directory.GetDirectories(root, SizeFolderPrefix + "*"))
+                foreach (var file in Directory.GetFiles(root, "*.png"))
                 {
-                    if (string.Equals(Path.GetFileName(folder), current, StringComparison.OrdinalIgnoreCase))
+                    if (file.EndsWith(current, StringComparison.OrdinalIgnoreCase))
                     {
                         continue;
                     }
 
                     try
                     {
-                        Directory.Delete(folder, true);
+                        File.Delete(file);
                     }
                     catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                     {
@@ -76,17 +77,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             });
         }
 
-        internal const string SizeFolderPrefix = "Boxes-";
+        internal static string GetSizeSuffix(int pixelHeight) => "-" + pixelHeight + ".png";
 
-        internal static string GetSizeFolderName(int pixelHeight) => SizeFolderPrefix + pixelHeight;
-
-        /// <summary>The cache file of a picture at a size: the game id first (Game.ClearAllImageCaches finds it), then a hash of the source and its date.</summary>
+        /// <summary>The cache file of a picture at a size: the game id first (Game.ClearAllImageCaches finds it), then a hash of the source and its date, then the size.</summary>
         internal static string GetCacheFileName(string gameId, string sourcePath, DateTime sourceWriteTime, int pixelHeight)
         {
             using (var md5 = MD5.Create())
             {
                 var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(sourcePath.ToLowerInvariant() + "|" + sourceWriteTime.Ticks + "|" + pixelHeight));
-                return gameId + "-" + BitConverter.ToString(hash).Replace("-", string.Empty).Substring(0, 16) + ".png";
+                return gameId + "-" + BitConverter.ToString(hash).Replace("-", string.Empty).Substring(0, 16) + GetSizeSuffix(pixelHeight);
             }
         }
 
@@ -221,8 +220,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // The picture scaled to the height (never enlarged), made once per size and source date.
         private static string GetCachedFile(Game game, string sourcePath, int pixelHeight)
         {
-            var folder = Path.Combine(Paths.GetValtaLorImagesCacheFolderPath(), GetSizeFolderName(pixelHeight));
-            Directory.CreateDirectory(folder);
+            var folder = Paths.GetValtaLorImagesCacheFolderPath();
             var cachePath = Path.Combine(folder, GetCacheFileName(game.Id, sourcePath, File.GetLastWriteTimeUtc(sourcePath), pixelHeight));
             if (File.Exists(cachePath))
             {
