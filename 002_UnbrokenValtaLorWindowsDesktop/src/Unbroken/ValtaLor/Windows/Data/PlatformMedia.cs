@@ -18,8 +18,17 @@ namespace Unbroken.ValtaLor.Windows.Data
                 : new string[0];
         }
 
-        public static string GetNewVideoPath(string name, string extension) =>
-            Path.Combine("Videos", "Platforms", NamingHelper.CoerceValidFileName(name ?? string.Empty) + extension);
+        /// <summary>
+        /// The relative path for a new video of the platform, with the extension of what the caller passes (an extension,
+        /// or the address or file the video comes from; .mp4 when it has none); the folder is made.
+        /// </summary>
+        public static string GetNewVideoPath(string name, string extension)
+        {
+            Directory.CreateDirectory(Path.Combine(NamingHelper.RootFolder, "Videos", "Platforms"));
+            var source = Uri.TryCreate(extension, UriKind.Absolute, out var uri) ? uri.AbsolutePath : extension ?? string.Empty;
+            var ext = Path.GetExtension(source);
+            return Path.Combine("Videos", "Platforms", NamingHelper.CoerceValidFileName(name ?? string.Empty) + (string.IsNullOrEmpty(ext) ? ".mp4" : ext));
+        }
 
         /// <summary>
         /// The platform's video: the one set by the user when it exists, otherwise the one found in the videos folder;
