@@ -420,19 +420,31 @@ namespace Unbroken.ValtaLor.Windows.Data
                 return new string[0];
             }
 
-            var name = NamingHelper.CoerceValidFileName(Title);
-            var fileNameTitle = string.IsNullOrEmpty(ApplicationPath) ? null : Path.GetFileNameWithoutExtension(ApplicationPath);
+            var names = GetMediaFileNames();
             return Directory.GetFiles(folder)
                 .Where(f => extensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
-                .Where(f => MatchesName(Path.GetFileNameWithoutExtension(f), name) || (fileNameTitle != null && MatchesName(Path.GetFileNameWithoutExtension(f), fileNameTitle)))
+                .Where(f => GetMediaNamesOf(Path.GetFileNameWithoutExtension(f)).Any(n => names.Contains(n, StringComparer.OrdinalIgnoreCase)))
                 .OrderBy(f => f, StringComparer.OrdinalIgnoreCase)
                 .ToArray();
         }
 
-        private static bool MatchesName(string fileName, string name) =>
-            string.Equals(fileName, name, StringComparison.OrdinalIgnoreCase)
-            || (fileName.StartsWith(name + "-", StringComparison.OrdinalIgnoreCase)
-                && fileName.Substring(name.Length + 1).Split('-')[0].All(char.IsDigit));
+        /// <summary>The names that this game's media files are named after: the file-safe title and the application file's name.</summary>
+        internal string[] GetMediaFileNames() =>
+            new[] { NamingHelper.CoerceValidFileName(Title ?? string.Empty), Path.GetFileNameWithoutExtension(ApplicationPath ?? string.Empty) }
+                .Where(n => !string.IsNullOrEmpty(n)).ToArray();
+
+        /// <summary>The names a media file (its name without extension) can belong to: the whole name, and what stands before each "-" that digits follow ("Title-01", "Title-01-Japan").</summary>
+        internal static IEnumerable<string> GetMediaNamesOf(string fileName)
+        {
+            yield return fileName;
+            for (var i = fileName.IndexOf('-'); i >= 0; i = fileName.IndexOf('-', i + 1))
+            {
+                if (fileName.Substring(i + 1).Split('-')[0].All(char.IsDigit))
+                {
+                    yield return fileName.Substring(0, i);
+                }
+            }
+        }
 
         private static string PickRandom(string[] files) => files.Length == 0 ? null : files[Root.Random.Next(files.Length)];
     }

@@ -4,17 +4,15 @@ namespace Unbroken.ValtaLor.Windows.Data
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using System.Text.RegularExpressions;
 
     /// <summary>
     /// Finds media files (images, videos, manuals, music) in a platform's media folders that belong to no game of
-    /// that platform: a file belongs to a game when its name, less the "-01" number, is the game's file-safe title
-    /// (or, scanning rough, the same letters and digits ignoring case), or when the game points at it.
+    /// that platform: a file belongs to a game by the game's own rule (its name, less a "-01" number and what follows,
+    /// is the game's file-safe title or application file name; scanning rough, the same letters and digits ignoring
+    /// case), or when the game points at it.
     /// </summary>
     public static class MediaCleanUp
     {
-        private static readonly Regex Number = new Regex(@"-\d{2,}$", RegexOptions.Compiled);
-
         public static List<string> FindUnusedFiles(IEnumerable<string> platforms, bool images, bool videos, bool manuals, bool music, bool scanRough)
         {
             var unused = new List<string>();
@@ -24,7 +22,7 @@ namespace Unbroken.ValtaLor.Windows.Data
                     .OfType<Game>()
                     .Where(g => string.Equals(g.Platform, platform, StringComparison.OrdinalIgnoreCase))
                     .ToList();
-                var names = new HashSet<string>(games.Select(g => Key(NamingHelper.CoerceValidFileName(g.Title ?? string.Empty), scanRough)), StringComparer.OrdinalIgnoreCase);
+                var names = new HashSet<string>(games.SelectMany(g => g.GetMediaFileNames()).Select(n => Key(n, scanRough)), StringComparer.OrdinalIgnoreCase);
                 var pointedAt = new HashSet<string>(
                     games.SelectMany(g => new[] { g.ManualPath, g.MusicPath })
                         .Where(p => !string.IsNullOrWhiteSpace(p))
@@ -50,8 +48,8 @@ namespace Unbroken.ValtaLor.Windows.Data
                     foreach (var file in Directory.GetFiles(root, "*", SearchOption.AllDirectories)
                                  .Where(f => kind.Extensions.Contains(Path.GetExtension(f), StringComparer.OrdinalIgnoreCase)))
                     {
-                        var name = Number.Replace(Path.GetFileNameWithoutExtension(file), string.Empty);
-                        if (!names.Contains(Key(name, scanRough)) && !pointedAt.Contains(Path.GetFullPath(file)))
+                        var belongs = Game.GetMediaNamesOf(Path.GetFileNameWithoutExtension(file)).Any(n => names.Contains(Key(n, scanRough)));
+                        if (!belongs && !pointedAt.Contains(Path.GetFullPath(file)))
                         {
                             unused.Add(file);
                         }
