@@ -38,5 +38,44 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        // The scan takes as games what the ROM import does: not the tracks of a .cue sheet the library has, not saves or
+        // release notes, not the files inside a game that is a folder.
+        [Fact]
+        public void ScanForNewRomsUsesTheRomImportsRuleOfWhichFilesAreGames()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "vl-scan-" + Guid.NewGuid().ToString("N"));
+            var folderGame = Path.Combine(folder, "Folder Game");
+            Directory.CreateDirectory(folderGame);
+            var cue = Path.Combine(folder, "Disc Game.cue");
+            File.WriteAllText(cue, "FILE \"Disc Game (Track 1).bin\" BINARY\r\n  TRACK 01 MODE1/2352\r\nFILE \"Disc Game (Track 2).bin\" BINARY\r\n");
+            var added = Path.Combine(folder, "Added.nes");
+            foreach (var file in new[] { "Disc Game (Track 1).bin", "Disc Game (Track 2).bin", "notes.nfo", "Added.sav", "Added.nes", Path.Combine("Folder Game", "EBOOT.BIN"), Path.Combine("Folder Game", "data.pak") })
+                File.WriteAllText(Path.Combine(folder, file), "x");
+
+            var data = new DataManager(folder);
+            var previous = Root.DataManager;
+            Root.DataManager = data;
+            try
+            {
+                foreach (var path in new[] { cue, folderGame })
+                {
+                    var game = new Game { Title = Path.GetFileNameWithoutExtension(path), Platform = "PS3", ApplicationPath = path };
+                    data.Games.TryAdd(game.Id, game);
+                }
+
+                WinScanning.FilePathCachePopulated = false;
+
+                var found = WinScanning.ScanForNewRoms(new Platform("PS3") { Folder = folder }, null);
+
+                Assert.Equal(new[] { Path.GetFullPath(added) }, found.ToArray());
+            }
+            finally
+            {
+                Root.DataManager = previous;
+                WinScanning.FilePathCachePopulated = false;
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -29,6 +29,9 @@ namespace Unbroken.ValtaLor.Windows.Processes
         // Files that only go with a sheet file of the same name (the .bin tracks of a .cue, the .img/.sub of a .ccd, ...).
         private static readonly string[] SheetExtensions = { ".cue", ".gdi", ".ccd", ".m3u", ".mds" };
 
+        // Files that are never games: saves and release notes.
+        private static readonly string[] NotGameExtensions = { ".sav", ".srm", ".nfo" };
+
         /// <summary>
         /// Adds the ROM files of <paramref name="paths"/> (files, or folders searched with their subfolders) to the import
         /// into <paramref name="platform"/>, launched by the emulator <paramref name="emulatorId"/>: manuals and images are
@@ -87,7 +90,7 @@ namespace Unbroken.ValtaLor.Windows.Processes
             return string.IsNullOrWhiteSpace(title) ? Path.GetFileNameWithoutExtension(file) : title;
         }
 
-        /// <summary>The ROM files among the paths: folders give their files (subfolders too), without manuals, images and sheet tracks.</summary>
+        /// <summary>The ROM files among the paths: folders give their files (subfolders too), without manuals, images, saves, release notes and sheet tracks.</summary>
         public static List<string> GetRomFiles(IEnumerable<string> paths)
         {
             var files = new List<string>();
@@ -103,7 +106,7 @@ namespace Unbroken.ValtaLor.Windows.Processes
             }
 
             files = files.Select(Path.GetFullPath).Distinct(StringComparer.OrdinalIgnoreCase)
-                .Where(f => !FileHelper.IsManualFile(f) && !NamingHelper.IsImage(f)).ToList();
+                .Where(f => !FileHelper.IsManualFile(f) && !NamingHelper.IsImage(f) && !NotGameExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())).ToList();
 
             var sheets = new HashSet<string>(files.Where(f => SheetExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
                 .Select(f => Path.Combine(Path.GetDirectoryName(f), Path.GetFileNameWithoutExtension(f))), StringComparer.OrdinalIgnoreCase);

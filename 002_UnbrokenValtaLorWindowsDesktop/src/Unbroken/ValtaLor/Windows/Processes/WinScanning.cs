@@ -30,8 +30,9 @@ namespace Unbroken.ValtaLor.Windows.Processes
         }
 
         /// <summary>
-        /// The files in the platform's games folder (and its subfolders) that no game or additional application of the
-        /// library launches, leaving out manuals and the paths in <paramref name="items"/>.
+        /// The files in the platform's games folder (and its subfolders) that the ROM import takes as games
+        /// (<see cref="RomImportTask.GetRomFiles"/>) and that no game or additional application of the library launches,
+        /// nor lies in a game's folder, leaving out the paths in <paramref name="items"/>.
         /// </summary>
         public static List<string> ScanForNewRoms(Platform platform, List<string> items)
         {
@@ -67,10 +68,12 @@ namespace Unbroken.ValtaLor.Windows.Processes
                     known.Add(FileHelper.GetFullPath(item));
             }
 
-            foreach (var file in Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
+            var root = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            var gameFolders = known.Where(p => p.StartsWith(root, StringComparison.OrdinalIgnoreCase) && Directory.Exists(p))
+                .Select(p => p.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar).ToList();
+            foreach (var full in RomImportTask.GetRomFiles(new[] { folder }))
             {
-                var full = Path.GetFullPath(file);
-                if (!known.Contains(full) && !FileHelper.IsManualFile(full) && !NamingHelper.IsImage(full))
+                if (!known.Contains(full) && !gameFolders.Any(f => full.StartsWith(f, StringComparison.OrdinalIgnoreCase)))
                     found.Add(full);
             }
 
