@@ -91,7 +91,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                             if( windowManager.ShowDialog( viewModel ) == true ) {
                                 if( oldName != platformCategory.Name ) {
                                     Root.DataManager.PlatformCategories.TryAdd( platformCategory.Name, platformCategory );
-                                    Root.DataManager.PlatformCategories.TryRemove( oldName, out platformCategory );
+                                    DataManager.RemoveRenamed( Root.DataManager.PlatformCategories, oldName, platformCategory.Name, out platformCategory );
 
                                     foreach( Parent game in Root.DataManager.Parents.Values.Where( p => p.ParentPlatformCategoryName == oldName ) ) {
                                         game.ParentPlatformCategoryName = platformCategory.Name;
@@ -160,7 +160,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                                     }
                                 }
 
-                                ((DataManagerBase)Root.DataManager).Platforms.TryRemove( oldName, out platform );
+                                DataManager.RemoveRenamed( ((DataManagerBase)Root.DataManager).Platforms, oldName, platform.Name, out platform );
                                 string oldPath = Path.Combine( NamingHelper.RootFolder, "Data", "Platforms", NamingHelper.CoerceValidFileName( oldName ) + ".xml" );
                                 if( File.Exists( oldPath ) ) {
                                     File.Delete( oldPath );

@@ -659,6 +659,25 @@ namespace Unbroken.ValtaLor.Windows.Data
             return true;
         }
 
+        /// <summary>
+        /// Takes a renamed platform's or category's old name out of its dictionary (which ignores case); when the new name
+        /// differs only in letter case the entry stays, under the new name.
+        /// </summary>
+        public static bool RemoveRenamed<T>(ConcurrentDictionary<string, T> items, string oldName, string newName, out T item)
+        {
+            if (!items.TryRemove(oldName, out item))
+            {
+                return false;
+            }
+
+            if (NameIs(oldName, newName))
+            {
+                items[newName] = item;
+            }
+
+            return true;
+        }
+
         public List<string> GetAllPlaylistNames() =>
             Playlists.Values.Select(p => p.Name).Where(n => !string.IsNullOrEmpty(n)).OrderBy(n => n, StringComparer.CurrentCultureIgnoreCase).ToList();
 
