@@ -80,28 +80,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 return;
             }
 
-            List<Unbroken.ValtaLor.Windows.Data.Game> allGames;
-
-            if (task.GameIds != null)
-            {
-                allGames = new List<Unbroken.ValtaLor.Windows.Data.Game>();
-                foreach (var gameId in task.GameIds)
-                {
-                    GameBase gameBase;
-                    if (((DataManagerBase)Root.DataManager).Games.TryGetValue(gameId, out gameBase))
-                    {
-                        if (gameBase is Unbroken.ValtaLor.Windows.Data.Game game)
-                        {
-                            allGames.Add(game);
-                        }
-                    }
-                }
-            }
-            else
-            {
-                allGames = new List<Unbroken.ValtaLor.Windows.Data.Game>(
-                    ((DataManagerBase)Root.DataManager).Games.Values.Cast<Unbroken.ValtaLor.Windows.Data.Game>());
-            }
+            List<Unbroken.ValtaLor.Windows.Data.Game> allGames = task.GetGames();
 
             for (int i = 0; i < allGames.Count; i++)
             {
@@ -171,26 +150,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             {
                 if (task.DownloadSystemBezels || task.DownloadThemeBezels)
                 {
-                    allGames.Clear();
-                    if (task.GameIds == null)
-                    {
-                        allGames.AddRange(
-                            ((DataManagerBase)Root.DataManager).Games.Values.Cast<Unbroken.ValtaLor.Windows.Data.Game>());
-                    }
-                    else
-                    {
-                        foreach (var gameId in task.GameIds)
-                        {
-                            GameBase gameBase;
-                            if (((DataManagerBase)Root.DataManager).Games.TryGetValue(gameId, out gameBase))
-                            {
-                                if (gameBase is Unbroken.ValtaLor.Windows.Data.Game game)
-                                {
-                                    allGames.Add(game);
-                                }
-                            }
-                        }
-                    }
+                    allGames = task.GetGames();
 
                     BulkImageDownloader.QueueBezels(allGames, task.DownloadSystemBezels,
                         task.DownloadThemeBezels,

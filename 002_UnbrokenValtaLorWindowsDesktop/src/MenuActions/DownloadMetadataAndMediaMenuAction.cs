@@ -189,10 +189,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                             }
                         }
                         pages.Add(new DownloadMetadataMediaModeSelectPageViewModel());
-                        pages.Add(new DownloadMetadataMediaReadyPageViewModel());
+                        var readyPage = new DownloadMetadataMediaReadyPageViewModel();
+                        pages.Add(readyPage);
                         var wizard = new WizardViewModel(Strings.LabelDownloadMetadataAndMediaWizard, new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/WpfResources/Download.png")),
                             ResizeMode.CanResizeWithGrip, pages);
-                        Threading.Invoke(delegate { App.MainViewModel.AddDialog(wizard); }, DispatcherPriority.Input);
+                        bool? finished = null;
+                        Threading.Invoke(delegate { finished = App.MainViewModel.AddDialog(wizard); }, DispatcherPriority.Input);
+                        if (finished == true)
+                        {
+                            Threading.PriorityQueue(() => DownloadInBackground(readyPage.GetTask(games)));
+                        }
                     }
                     else
                     {
@@ -338,8 +344,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         var playlistWasGame = new List<string>();
                         foreach (var playlist in task.NewPlaylists)
                         {
-                            var gameBaseCount = playlist.Value.Games.Count(x => x is GameBase);
-                            var gameCount = playlist.Value.Games.Count(x => x is Game);
+                            // entries whose game the library has (a Game), and entries that are only the playlist's record of a game
+                            var gameBaseCount = playlist.Value.Games.Count(x => !Root.DataManager.Games.ContainsKey(x.GameId ?? string.Empty));
+                            var gameCount = playlist.Value.Games.Count(x => Root.DataManager.Games.ContainsKey(x.GameId ?? string.Empty));
                             if (gameBaseCount > 0 && gameCount == 0)
                             {
                                 playlistWasGameBase.Add(playlist.Value.Title);
@@ -355,7 +362,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         Playlist playlistBase;
                         foreach (var playlistTitle in playlistWasGameBase)
                         {
-                            if (Root.DataManager.Playlists.TryGetValue(playlistTitle, out playlistBase))
+                            if ((playlistBase = Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Title == playlistTitle)) != null)
                             {
                                 if (playlistBase != null)
                                 {
@@ -407,7 +414,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         }
                         foreach (var playlistTitle in playlistWasGame)
                         {
-                            if (Root.DataManager.Playlists.TryGetValue(playlistTitle, out playlistBase))
+                            if ((playlistBase = Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Title == playlistTitle)) != null)
                             {
                                 if (playlistBase != null)
                                 {
@@ -476,6 +483,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 Threading.InvokeNormal(delegate
                 {
                     task.Background();
+                    onCompleteAction?.Invoke(task.Games);
 
                 }, DispatcherPriority.Input);
             }, DispatcherPriority.Input);

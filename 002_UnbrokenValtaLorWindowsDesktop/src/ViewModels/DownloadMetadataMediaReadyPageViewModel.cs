@@ -78,7 +78,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     : addBezelProjectBezels.DownloadOptions.IndexOf(addBezelProjectBezels.SelectedOption);
             }
 
-            return new DownloadMetadataTask(gameIds?.ToList() ?? new List<string>(),
+            var task = new DownloadMetadataTask(gameIds?.ToList(),
                                             WizardViewModel?.GetPage<DownloadMetadataMediaModeSelectPageViewModel>()
                                                               ?.DownloadMode ??
                                             DownloadMode.NoOverwrite,
@@ -114,6 +114,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                             (addBezelProjectBezels.SelectedOption?.DownloadThemeBezels ?? false),
                                             addBezelProjectBezels?.IsApplicable != true ||
                                             (addBezelProjectBezels.SelectedOption?.PreferThemeBezels ?? true));
+
+            // All games (no ids): the library's playlists are written again for the full-screen front end when the task finishes.
+            if (task.GameIds == null)
+            {
+                task.ModeName = Strings.LabelAll;
+                foreach (var playlist in Root.DataManager.Playlists.Values)
+                {
+                    task.NewPlaylists[playlist.PlaylistId] = playlist;
+                }
+            }
+
+            return task;
         }
 
         public override void OnActivated()

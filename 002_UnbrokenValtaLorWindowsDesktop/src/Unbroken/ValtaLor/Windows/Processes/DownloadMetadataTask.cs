@@ -99,6 +99,12 @@ namespace Unbroken.ValtaLor.Windows.Processes
         /// <summary>Playlists the download adds, by id.</summary>
         public ConcurrentDictionary<string, Playlist> NewPlaylists { get; } = new ConcurrentDictionary<string, Playlist>();
 
+        /// <summary>The library's games that the task updates: those of <see cref="GameIds"/> still in the library, or all when it is null.</summary>
+        public List<Game> GetGames() =>
+            GameIds == null
+                ? Root.DataManager.Games.Values.OfType<Game>().ToList()
+                : GameIds.Select(id => Root.DataManager.Games.TryGetValue(id, out var game) ? game as Game : null).Where(g => g != null).ToList();
+
         /// <summary>Reports the end of the work done in the background: raises <see cref="Worked"/> and then <see cref="Finished"/>.</summary>
         public void Background()
         {
