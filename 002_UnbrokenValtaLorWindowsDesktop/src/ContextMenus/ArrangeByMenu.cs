@@ -6,7 +6,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ContextMenus
     /// <summary>The Arrange By drop-down: the fields the games can be arranged by; choosing the current one reverses the order.</summary>
     public static class ArrangeByMenu
     {
-        private static readonly string[] Fields = { "Title", "Platform", "ReleaseDate", "DateAdded", "LastPlayed", "PlayCount", "StarRating", "Developer", "Publisher", "Genre" };
+        internal static readonly string[] Fields = { "Title", "Platform", "ReleaseDate", "DateAdded", "LastPlayed", "PlayCount", "StarRating", "Developer", "Publisher", "Genre" };
 
         public static ContextMenu Instance
         {

@@ -208,7 +208,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             var baseName = string.IsNullOrWhiteSpace(name) ? Strings.LabelFilter : name;
             var unique = baseName;
-            for (var i = 2; Root.DataManager.Playlists.Values.Any(p => p.Name == unique); i++)
+            for (var i = 2; Root.DataManager.IsPlaylistNameUsed(unique, playlist); i++)
             {
                 unique = baseName + " (" + i + ")";
             }

@@ -678,6 +678,16 @@ namespace Unbroken.ValtaLor.Windows.Data
             return true;
         }
 
+        /// <summary>
+        /// Whether a playlist other than <paramref name="playlist"/> already has the name: playlists are saved to files
+        /// named after them, so names that only differ in case (or in characters a file name cannot hold) clash too.
+        /// </summary>
+        public bool IsPlaylistNameUsed(string name, Playlist playlist)
+        {
+            var path = GetPlaylistPath(new Playlist(name));
+            return Playlists.Values.Any(p => p.PlaylistId != playlist?.PlaylistId && string.Equals(GetPlaylistPath(p), path, StringComparison.OrdinalIgnoreCase));
+        }
+
         public List<string> GetAllPlaylistNames() =>
             Playlists.Values.Select(p => p.Name).Where(n => !string.IsNullOrEmpty(n)).OrderBy(n => n, StringComparer.CurrentCultureIgnoreCase).ToList();
 

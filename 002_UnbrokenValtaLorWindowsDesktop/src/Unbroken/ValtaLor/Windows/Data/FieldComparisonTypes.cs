@@ -64,6 +64,9 @@ namespace Unbroken.ValtaLor.Windows.Data
 
         public static FieldComparisonType GetByKey(string key) => m_All.FirstOrDefault(c => c.Key == key);
 
+        /// <summary>Every comparison, as the playlist dialog offers them.</summary>
+        public static FieldComparisonType[] All => m_All.ToArray();
+
         // a store comparison passes when the field's values (the game's store keys) hold its own key
         private static FieldComparisonType Store(string key, string label) =>
             new FieldComparisonType(key, label, (v, f) => Texts(v).Contains(key));
