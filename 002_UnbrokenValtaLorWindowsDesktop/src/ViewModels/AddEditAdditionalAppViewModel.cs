@@ -65,6 +65,14 @@ public class AddEditAdditionalAppViewModel : DialogViewModelBase
 
 	public string BrowseLabel => Strings.LabelBrowse;
 
+	public string UseEmulatorLabel => Strings.LabelUseAnEmulatorBare;
+
+	public string AutoRunBeforeLabel => Strings.LabelAutoRunBefore;
+
+	public string AutoRunAfterLabel => Strings.LabelAutoRunAfter;
+
+	public string WaitForExitLabel => Strings.LabelWaitForExit;
+
 	public BindableCollection<Emulator> Emulators { get; }
 
 	public string Name

@@ -119,6 +119,8 @@ public class AddEditGameMetadataPageViewModel : AddEditGamePageViewModelBase
 
 	public string TitleLabel => Strings.LabelTitle;
 
+	public string ValtaLorDbIdLabel => Strings.LabelValtaLorDatabaseIdBare;
+
 	public string DeveloperLabel => Strings.FieldDeveloper;
 
 	public string PublisherLabel => Strings.FieldPublisher;
