@@ -659,6 +659,35 @@ namespace Unbroken.ValtaLor.Windows.Data
             return true;
         }
 
+        /// <summary>
+        /// Takes a renamed platform's or category's old name out of its dictionary (which ignores case); when the new name
+        /// differs only in letter case the entry stays, under the new name.
+        /// </summary>
+        public static bool RemoveRenamed<T>(ConcurrentDictionary<string, T> items, string oldName, string newName, out T item)
+        {
+            if (!items.TryRemove(oldName, out item))
+            {
+                return false;
+            }
+
+            if (NameIs(oldName, newName))
+            {
+                items[newName] = item;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Whether a playlist other than <paramref name="playlist"/> already has the name: playlists are saved to files
+        /// named after them, so names that only differ in case (or in characters a file name cannot hold) clash too.
+        /// </summary>
+        public bool IsPlaylistNameUsed(string name, Playlist playlist)
+        {
+            var path = GetPlaylistPath(new Playlist(name));
+            return Playlists.Values.Any(p => p.PlaylistId != playlist?.PlaylistId && string.Equals(GetPlaylistPath(p), path, StringComparison.OrdinalIgnoreCase));
+        }
+
         public List<string> GetAllPlaylistNames() =>
             Playlists.Values.Select(p => p.Name).Where(n => !string.IsNullOrEmpty(n)).OrderBy(n => n, StringComparer.CurrentCultureIgnoreCase).ToList();
 
