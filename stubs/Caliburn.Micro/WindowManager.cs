@@ -6,16 +6,8 @@ using System.Windows.Data;
 
 namespace Caliburn.Micro;
 
-/// <summary>Shows a view model's view in a window.</summary>
-public interface IWindowManager
-{
-	bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null);
-
-	void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null);
-}
-
 /// <summary>Shows a view model's view in a window (the view itself when it is a window), its DataContext set to the model.</summary>
-public class WindowManager : IWindowManager
+public class WindowManager
 {
 	private static readonly DependencyProperty IsDialogProperty = DependencyProperty.RegisterAttached("IsDialog", typeof(bool), typeof(WindowManager), new PropertyMetadata(false));
 

@@ -1,30 +1,12 @@
 // Stand-in for System.Windows.Interactivity's Behavior (Blend SDK, served by no registry here).
 namespace System.Windows.Interactivity;
 
-/// <summary>Behaviour added to an element; <see cref="OnAttached"/> runs once it knows the element.</summary>
+/// <summary>Behaviour added to an element: the element it works on.</summary>
 public abstract class Behavior : DependencyObject, IAttachedObject
 {
 	protected DependencyObject AssociatedObject { get; private set; }
 
 	DependencyObject IAttachedObject.AssociatedObject => AssociatedObject;
 
-	public void Attach(DependencyObject dependencyObject)
-	{
-		AssociatedObject = dependencyObject;
-		OnAttached();
-	}
-
-	public void Detach()
-	{
-		OnDetaching();
-		AssociatedObject = null;
-	}
-
-	protected virtual void OnAttached()
-	{
-	}
-
-	protected virtual void OnDetaching()
-	{
-	}
+	public void Attach(DependencyObject dependencyObject) => AssociatedObject = dependencyObject;
 }

@@ -7,6 +7,4 @@ public interface IAttachedObject
 	DependencyObject AssociatedObject { get; }
 
 	void Attach(DependencyObject dependencyObject);
-
-	void Detach();
 }

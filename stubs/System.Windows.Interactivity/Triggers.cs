@@ -1,6 +1,5 @@
-// Stand-in for System.Windows.Interactivity's triggers, actions and Interaction.Triggers (Blend SDK, served by no registry here).
+// Stand-in for System.Windows.Interactivity's event triggers and their actions (Blend SDK, served by no registry here): what the program's RoutedEventTrigger derives from and calls.
 using System.Collections.ObjectModel;
-using System.Reflection;
 using System.Windows.Markup;
 
 namespace System.Windows.Interactivity;
@@ -11,8 +10,6 @@ public abstract class TriggerAction : DependencyObject, IAttachedObject
 	public DependencyObject AssociatedObject { get; private set; }
 
 	public void Attach(DependencyObject dependencyObject) => AssociatedObject = dependencyObject;
-
-	public void Detach() => AssociatedObject = null;
 
 	/// <summary>Runs the action; <paramref name="parameter"/> is what fired the trigger (e.g. the event arguments).</summary>
 	protected internal abstract void Invoke(object parameter);
@@ -48,14 +45,6 @@ public abstract class TriggerBase : DependencyObject, IAttachedObject
 		OnAttached();
 	}
 
-	public void Detach()
-	{
-		foreach (var action in Actions)
-			action.Detach();
-		Actions.AssociatedObject = null;
-		AssociatedObject = null;
-	}
-
 	protected virtual void OnAttached()
 	{
 	}
@@ -74,17 +63,6 @@ public abstract class EventTriggerBase : TriggerBase
 	/// <summary>The name of the element's event the trigger listens to.</summary>
 	protected abstract string GetEventName();
 
-	/// <summary>Listens to the element's event named by <see cref="GetEventName"/>.</summary>
-	protected override void OnAttached()
-	{
-		var eventInfo = AssociatedObject.GetType().GetEvent(GetEventName(), BindingFlags.Public | BindingFlags.Instance)
-			?? throw new ArgumentException("The element has no event " + GetEventName() + ".");
-		var handler = Delegate.CreateDelegate(eventInfo.EventHandlerType, this, typeof(EventTriggerBase).GetMethod(nameof(OnSourceEvent), BindingFlags.NonPublic | BindingFlags.Instance));
-		eventInfo.AddEventHandler(AssociatedObject, handler);
-	}
-
-	private void OnSourceEvent(object sender, EventArgs eventArgs) => OnEvent(eventArgs);
-
 	/// <summary>Fires the trigger: runs its actions with the event's arguments.</summary>
 	protected virtual void OnEvent(EventArgs eventArgs)
 	{
@@ -96,44 +74,4 @@ public abstract class EventTriggerBase : TriggerBase
 public abstract class EventTriggerBase<T> : EventTriggerBase where T : class
 {
 	protected new T AssociatedObject => base.AssociatedObject as T;
-}
-
-/// <summary>The triggers of an element; each is attached to it when added.</summary>
-public class TriggerCollection : Collection<TriggerBase>
-{
-	internal TriggerCollection(DependencyObject owner)
-	{
-		Owner = owner;
-	}
-
-	internal DependencyObject Owner { get; }
-
-	protected override void InsertItem(int index, TriggerBase item)
-	{
-		base.InsertItem(index, item);
-		item.Attach(Owner);
-	}
-
-	protected override void RemoveItem(int index)
-	{
-		this[index].Detach();
-		base.RemoveItem(index);
-	}
-}
-
-/// <summary>Holds the <c>Interaction.Triggers</c> attached property.</summary>
-public static class Interaction
-{
-	private static readonly DependencyProperty TriggersProperty = DependencyProperty.RegisterAttached("ShadowTriggers", typeof(TriggerCollection), typeof(Interaction), new PropertyMetadata(null));
-
-	/// <summary>The element's triggers, made on first use.</summary>
-	public static TriggerCollection GetTriggers(DependencyObject obj)
-	{
-		if (obj.GetValue(TriggersProperty) is not TriggerCollection triggers)
-		{
-			triggers = new TriggerCollection(obj);
-			obj.SetValue(TriggersProperty, triggers);
-		}
-		return triggers;
-	}
 }

@@ -1,5 +1,4 @@
 using CefSharp;
-using CefSharp.Wpf;
 using System.Runtime.CompilerServices;
 using System.Web;
 using System.Windows;

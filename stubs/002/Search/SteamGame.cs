@@ -27,9 +27,7 @@ namespace Unbroken.ValtaLor.Search
 
             public IdDescription[] Categories { get; set; }
 
-            public string Short_description { get; set; }
-
-            public string ShortDescription => Short_description;
+            public string ShortDescription { get; set; }
 
             public ReleaseDate Release_date { get; set; }
 
