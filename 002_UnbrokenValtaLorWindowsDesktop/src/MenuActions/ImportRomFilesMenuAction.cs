@@ -43,9 +43,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
         private void ShowImportWizard()
         {
-            var platform = App.MainViewModel?.SideBarViewModel?.SelectedFilterType == FilterTypes.Platform
-                ? App.MainViewModel?.SideBarViewModel?.SelectedFilterValue
-                : null;
+            var platform = GetSelectedPlatform();
 
             var locationPage = new RomImportLocationSelectViewModel();
             var platformPage = new ImportWizardPlatformSelectViewModel(platform, locationPage);
@@ -98,6 +96,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
             ShowImportWizardDialog(new WizardViewModel(Strings.LabelImportRomFiles, new BitmapImage(new Uri("pack://application:,,,/WpfResources/OpenGameFolder.png")),
                 ResizeMode.CanResizeWithGrip, pages), wizard => DragDropGameSelectViewModel.GetRomTask(wizard, queriesPathDict), Strings.ErrorCouldNotImportGameFromRomFile);
+        }
+
+        /// <summary>The platform the side bar shows, or null when it shows none (another filter, or its All, None or Exists entry), as AddMenuAction takes it.</summary>
+        protected static string GetSelectedPlatform()
+        {
+            var sideBar = App.MainViewModel?.SideBarViewModel;
+            var settings = Root.DataManager.Settings;
+            var value = sideBar?.SelectedFilterType == FilterTypes.Platform ? sideBar.SelectedFilterValue : null;
+            return value == settings.SidebarAllText || value == settings.SidebarNoneText || value == settings.SidebarExistsText ? null : value;
         }
 
         private static bool IsArcade(string platform, string scrapeAs, string emulatorTitle) =>

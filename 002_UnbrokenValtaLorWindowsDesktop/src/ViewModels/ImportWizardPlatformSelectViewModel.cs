@@ -168,6 +168,8 @@ public class ImportWizardPlatformSelectViewModel : WizardPageViewModelBase
                 {
                     Root.Logging.PublishIgnoredException(e);
                 }
+
+                NotifyOfPropertyChange(() => Platform);
             }
         }
 

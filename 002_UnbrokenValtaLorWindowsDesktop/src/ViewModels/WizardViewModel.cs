@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using Unbroken.ValtaLor.Properties;
 
@@ -110,6 +112,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         /// <summary>Validates the active page, then finishes the wizard or shows the next page.</summary>
         public void Next()
         {
+            CommitFocusedText();
             var page = _activePageViewModel;
             if (page == null || !page.Validate())
             {
@@ -235,6 +238,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 // the first page is entered once the wizard is shown
                 _started = true;
                 _activePageViewModel?.OnActivated();
+            }
+        }
+
+        // Enter presses Next while a box still has the focus: what was typed in it reaches the page before the page is checked
+        private static void CommitFocusedText()
+        {
+            if (Keyboard.FocusedElement is TextBox box)
+            {
+                box.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
+                (box.TemplatedParent as ComboBox)?.GetBindingExpression(ComboBox.TextProperty)?.UpdateSource();
             }
         }
 
