@@ -45,9 +45,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             var modeSelectPage = new DragDropImportModeSelectViewModel();
             pages.Add(modeSelectPage);
 
-            string platform = App.MainViewModel?.SideBarViewModel?.SelectedFilterType == FilterTypes.Platform
-                ? App.MainViewModel?.SideBarViewModel?.SelectedFilterValue
-                : null;
+            string platform = GetSelectedPlatform();
 
             try
             {
@@ -71,9 +69,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             var installEmulatorPage = new ImportWizardInstallEmulatorViewModel();
             pages.Add(installEmulatorPage);
 
+            var installRetroArchPage = new ImportWizardInstallRetroArchViewModel();
+            pages.Add(installRetroArchPage);
+
             var emulatorPage = new ImportWizardEmulatorViewModel(
                 () => modeSelectPage.Mode != DragDropImportModeSelectViewModel.ImportMode.RomFiles
-                      || installEmulatorPage.InstallEmulator,
+                      || installEmulatorPage.InstallEmulator || installRetroArchPage.InstallRetroArch,
                 () => !installEmulatorPage.CanInstallEmulator
                       ? typeof(ImportWizardPlatformSelectViewModel)
                       : typeof(ImportWizardInstallRetroArchViewModel));
@@ -85,6 +86,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                                                                               : typeof(ImportWizardInstallRetroArchViewModel)
             );
             pages.Add(emulatorBiosPage);
+            pages.Add(new ImportWizardRetroArchBiosViewModel(null));
 
             pages.Add(new ImportWizardMoveFilesViewModel(
                               () => modeSelectPage.Mode != DragDropImportModeSelectViewModel.ImportMode.DosFiles

@@ -8,6 +8,8 @@ using Unbroken.ValtaLor.Plugins;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Search;
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Integrations;
+using Unbroken.ValtaLor.Windows.Search;
 using Unbroken.ValtaLor.Windows.Processes;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
@@ -204,7 +206,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private static Emulator GetEmulator(WizardViewModel wizard, string platform, ImportTask task)
         {
             Emulator emulator = null;
-            var controller = wizard?.GetPage<ImportWizardInstallEmulatorViewModel>()?.Controller;
+            var controller = wizard?.GetPage<ImportWizardInstallEmulatorViewModel>()?.Controller
+                ?? (wizard?.GetPage<ImportWizardInstallRetroArchViewModel>()?.InstallRetroArch == true ? Root.EmulatorPlugins.OfType<RetroArchEmulatorPlugin>().FirstOrDefault() : null);
             if (controller != null)
             {
                 var response = controller.InstallEmulator(new InstallEmulatorArgs(platform, (status, details, progress) => { }, () => false, null, null, true));
@@ -214,14 +217,67 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     task.Errors.Add(response.Message ?? controller.EmulatorName);
             }
 
-            emulator = emulator ?? wizard?.GetPage<ImportWizardEmulatorViewModel>()?.Emulator ?? Root.DataManager.GetDefaultEmulatorForPlatform(platform);
+            var emulatorPage = wizard?.GetPage<ImportWizardEmulatorViewModel>();
+            if (emulator == null && emulatorPage?.Emulator != null)
+            {
+                emulator = emulatorPage.Emulator;
+                ApplyEmulatorChoice(emulatorPage, emulator, platform, task);
+            }
+
+            emulator = emulator ?? Root.DataManager.GetDefaultEmulatorForPlatform(platform);
             CopyBiosFiles(wizard, emulator, task);
             return emulator;
+        }
+
+        // The emulator chosen runs the platform from now on: it gets the platform (with the RetroArch core chosen, downloaded
+        // when asked and missing), and its controller gets the import options chosen on the page.
+        private static void ApplyEmulatorChoice(ImportWizardEmulatorViewModel page, Emulator emulator, string platform, ImportTask task)
+        {
+            var core = page.CoreVisibility == System.Windows.Visibility.Visible ? page.Core : null;
+            var emulatorPlatform = emulator.Platforms.FirstOrDefault(p => string.Equals(p.Platform, platform, StringComparison.OrdinalIgnoreCase));
+            if (emulatorPlatform == null)
+            {
+                emulatorPlatform = new EmulatorPlatform
+                {
+                    Emulator = emulator.Id,
+                    Platform = platform,
+                    CommandLine = string.IsNullOrWhiteSpace(core) ? null : $"-L \"cores\\{core}.dll\"",
+                    IsDefault = Root.DataManager.GetDefaultEmulatorForPlatform(platform) == null
+                };
+                emulator.Platforms.Add(emulatorPlatform);
+            }
+
+            core = core ?? LocalDbWindows.GetCommandLineOrCore(true, emulatorPlatform.CommandLine, true);
+            if (page.DownloadRetroArchCore && !string.IsNullOrWhiteSpace(core) && !string.IsNullOrWhiteSpace(emulator.ApplicationPath)
+                && !File.Exists(Path.Combine(Path.GetDirectoryName(FileHelper.GetFullPath(emulator.ApplicationPath)), "cores", core + ".dll")))
+            {
+                try
+                {
+                    RetroArch.DownloadCore(emulator.ApplicationPath, core);
+                }
+                catch (Exception e)
+                {
+                    task.Errors.Add(e.Message);
+                }
+            }
+
+            if (page.EmulatorActions?.Count > 0)
+                Root.GetBestEmulatorController(emulator, platform)?.ApplyImportActions(emulator, platform, page.EmulatorActions);
         }
 
         private static void CopyBiosFiles(WizardViewModel wizard, Emulator emulator, ImportTask task)
         {
             var biosFiles = wizard?.GetPage<ImportWizardEmulatorBiosViewModel>()?.GetBiosFilesToCopy();
+            var retroArchBios = wizard?.GetPage<ImportWizardRetroArchBiosViewModel>()?.BiosFilePath;
+            if (!string.IsNullOrWhiteSpace(retroArchBios) && File.Exists(retroArchBios) && !string.IsNullOrWhiteSpace(emulator?.ApplicationPath))
+            {
+                // the RetroArch BIOS page's file goes into RetroArch's system folder
+                (biosFiles ??= new Dictionary<EmulatorBiosFile, string>())[new EmulatorBiosFile
+                {
+                    RelativePath = Path.Combine(RetroArch.GetSystemFolder(FileHelper.GetFullPath(emulator.ApplicationPath)), Path.GetFileName(retroArchBios))
+                }] = retroArchBios;
+            }
+
             if (emulator == null || biosFiles == null || biosFiles.Count == 0 || string.IsNullOrWhiteSpace(emulator.ApplicationPath))
                 return;
 

@@ -2,20 +2,18 @@ using Unbroken.ValtaLor.Properties;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
-    /// <summary>The first page of an import of dropped files: what the files are (ROM files, MS-DOS games, or ROM files to set an emulator up for).</summary>
+    /// <summary>The first page of an import of dropped files: what the files are (ROM files, whose platform and emulator are asked next, or MS-DOS games).</summary>
     public class DragDropImportModeSelectViewModel : WizardPageViewModelBase
     {
         public enum ImportMode
         {
-            /// <summary>ROM files of a platform whose emulator is set up already.</summary>
+            /// <summary>ROM files of an emulated platform: their platform and emulator are chosen.</summary>
             RomFiles,
-            /// <summary>ROM files with the choice of an emulator for their platform.</summary>
-            RomFilesWithEmulator,
             /// <summary>Folders of MS-DOS games.</summary>
             DosFiles
         }
 
-        private ImportMode _mode = ImportMode.RomFilesWithEmulator;
+        private ImportMode _mode = ImportMode.RomFiles;
 
         public ImportMode Mode
         {
@@ -25,18 +23,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 _mode = value;
                 NotifyOfPropertyChange(() => Mode);
                 NotifyOfPropertyChange(() => IsRomFiles);
-                NotifyOfPropertyChange(() => IsRomFilesWithEmulator);
                 NotifyOfPropertyChange(() => IsDosFiles);
             }
         }
 
         public bool IsRomFiles { get => Mode == ImportMode.RomFiles; set { if (value) Mode = ImportMode.RomFiles; } }
-        public bool IsRomFilesWithEmulator { get => Mode == ImportMode.RomFilesWithEmulator; set { if (value) Mode = ImportMode.RomFilesWithEmulator; } }
         public bool IsDosFiles { get => Mode == ImportMode.DosFiles; set { if (value) Mode = ImportMode.DosFiles; } }
 
-        public string RomFilesLabel => Strings.LabelImportRomFiles;
-        public string RomFilesWithEmulatorLabel => Strings.LabelWhatEmulatorWouldYouLikeToUse;
-        public string DosFilesLabel => Strings.LabelInstallMsDosGames;
+        public string RomFilesLabel => Strings.MessageImportRomFiles;
+        public string DosFilesLabel => Strings.MessageImportMsDosGames;
 
         public DragDropImportModeSelectViewModel()
         {
@@ -55,6 +50,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
         }
 
-        public override bool Validate() => true;
+        /// <summary>MS-DOS games need no platform, emulator or BIOS pages: Next goes on to what is done with the files (whose Back comes here).</summary>
+        public override bool Validate()
+        {
+            if (Mode != ImportMode.DosFiles)
+                return true;
+
+            WizardViewModel?.GoToPageType(typeof(ImportWizardMoveFilesViewModel));
+            return false;
+        }
     }
 }

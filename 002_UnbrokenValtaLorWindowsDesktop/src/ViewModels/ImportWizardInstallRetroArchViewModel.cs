@@ -42,7 +42,8 @@ public class ImportWizardInstallRetroArchViewModel : WizardPageViewModelBase
     }
     public override void OnActivated()
     {
-        if (!Root.DataManager.Emulators.Values.Any(e => e.Title?.Contains("retroarch", StringComparison.OrdinalIgnoreCase) == true || e.ApplicationPath?.EndsWith("retroarch.exe", StringComparison.OrdinalIgnoreCase) == true))
+        // not asked again when the page before offered to install an emulator for the platform
+        if (WizardViewModel?.GetPage<ImportWizardInstallEmulatorViewModel>()?.CanInstallEmulator != true && !Root.DataManager.Emulators.Values.Any(e => e.Title?.Contains("retroarch", StringComparison.OrdinalIgnoreCase) == true || e.ApplicationPath?.EndsWith("retroarch.exe", StringComparison.OrdinalIgnoreCase) == true))
         {
             var platform = LocalDbWindows.GetEmulators().FirstOrDefault(e => e.Name?.Equals("RetroArch", StringComparison.OrdinalIgnoreCase) == true);
             if (platform == null)

@@ -63,7 +63,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             this.BackType = this._backTypeFunc?.Invoke();
             this._biosFileName = GetBiosFileName(this.WizardViewModel.GetPage<ImportWizardInstallRetroArchViewModel>(), this.WizardViewModel.GetPage<ImportWizardEmulatorViewModel>(), this.WizardViewModel.GetPage<ImportWizardPlatformSelectViewModel>());
-            if (!string.IsNullOrWhiteSpace(this._biosFileName))
+            // not asked when the dependency page before listed the emulator's files
+            var biosPage = this.WizardViewModel.GetPage<ImportWizardEmulatorBiosViewModel>();
+            if (!string.IsNullOrWhiteSpace(this._biosFileName) && (biosPage?.GroupedDependencies?.Count ?? 0) + (biosPage?.IndividualDependencies?.Count ?? 0) == 0)
             {
                 var platformPage = this.WizardViewModel.GetPage<ImportWizardPlatformSelectViewModel>();
                 this.BiosRequiredLabel = string.Format(CultureInfo.CurrentCulture, Strings.LabelBiosRequired, platformPage.Platform, this._biosFileName);

@@ -16,5 +16,11 @@ namespace Unbroken.ValtaLor.Windows.Integrations
         public static IEnumerable<EmulatorControllerVersion> GetDownloadableVersions() => new EmulatorControllerVersion[0];
 
         public static EmulatorInstallResponse Install(InstallEmulatorArgs args) => new EmulatorInstallResponse(false, null, "No RetroArch download is available.");
+
+        /// <summary>Downloads a core (its file name without .dll) into the cores folder of the RetroArch at the path.</summary>
+        public static void DownloadCore(string applicationPath, string core)
+        {
+            throw new InvalidOperationException("No RetroArch core download is available: " + core);
+        }
     }
 }

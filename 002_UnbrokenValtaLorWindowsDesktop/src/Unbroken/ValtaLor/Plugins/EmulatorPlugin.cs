@@ -35,6 +35,11 @@ namespace Unbroken.ValtaLor.Plugins
 
         public virtual IEnumerable<EmulatorImportAction> GetImportActions() => new EmulatorImportAction[0];
 
+        /// <summary>Does what the options of GetImportActions ask, as the user set them, when games of the platform are imported for the emulator; a controller that offers none has nothing to do.</summary>
+        public virtual void ApplyImportActions(Emulator emulator, string platform, IEnumerable<EmulatorImportAction> actions)
+        {
+        }
+
         /// <summary>The dependency files that the emulator needs for the platform, or null when it needs none.</summary>
         public virtual EmulatorBiosFile[] GetBiosFilesForPlatform(string applicationPath, string platform, string commandLine) => null;
 
