@@ -2079,44 +2079,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                 try
                 {
-                    string targetFolder;
-                    if (dosImportTask.RenameFolders)
-                    {
-                        var label = setGame.Title;
-                        if (setGame.ReleaseDate != null)
-                        {
-                            label += " [" + setGame.ReleaseDate.Value.Year.ToString(CultureInfo.InvariantCulture) + "]";
-                        }
-
-                        targetFolder = Path.Combine(FileHelper.GetFullPath(Root.DataManager.GetPlatformFolder(platform)),
-                            NamingHelper.CoerceValidFileName(label));
-                    }
-                    else
-                    {
-                        targetFolder = Path.Combine(FileHelper.GetFullPath(Root.DataManager.GetPlatformFolder(platform)),
-                            Path.GetFileName(setGame.RootFolder));
-                    }
-
-                    if (Directory.Exists(targetFolder))
-                    {
-                        targetFolder = FileHelper.GetIncrementedFolderName(targetFolder);
-                    }
-
-                    App.GameDirectoryMonitor.IgnoreFile(setGame.RootFolder);
-                    App.GameDirectoryMonitor.IgnoreFile(targetFolder);
-                    if (task.CopyMode == ImportCopyMode.Copy)
-                    {
-                        Paths.CopyFolder(FileHelper.GetFullPath(setGame.RootFolder), targetFolder);
-                    }
-                    else
-                    {
-                        Directory.Move(FileHelper.GetFullPath(setGame.RootFolder), targetFolder);
-                    }
-
-                    setGame.ApplicationPath =
-                        FileHelper.GetRelativePath(FileHelper.GetFullPath(setGame.ApplicationPath)
-                            .Replace(FileHelper.GetFullPath(setGame.RootFolder), targetFolder));
-                    setGame.RootFolder = FileHelper.GetRelativePath(targetFolder);
+                    dosImportTask.MoveOrCopyGameFolder(setGame, platform, App.GameDirectoryMonitor);
                 }
                 catch (Exception ex)
                 {

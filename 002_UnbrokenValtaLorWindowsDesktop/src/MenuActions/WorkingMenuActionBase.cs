@@ -242,22 +242,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 		{
 			try
 			{
-				var name = Path.Combine(FileHelper.GetFullPath(Root.DataManager.GetPlatformFolder((string)platform)), Path.GetFileNameWithoutExtension((string)folderPath));
-				var num = 1;
-				while (Directory.Exists(name))
-				{
-					var fullPath = FileHelper.GetFullPath(Root.DataManager.GetPlatformFolder((string)platform));
-					name = Path.Combine(fullPath, $"{Path.GetFileNameWithoutExtension((string)folderPath)}-{num++:00}");
-				}
-
-				App.GameDirectoryMonitor.IgnoreFile(name);
-				App.GameDirectoryMonitor.IgnoreFile((string)folderPath);
-				if (((ImportTask)task).CopyMode == ImportCopyMode.Copy)
-					FileHelper.CopyFolderWithFilter((string)folderPath, name, "*.*", true);
-				else
-					Directory.Move((string)folderPath, name);
-
-				return name;
+				return ((RomImportTask)task).MoveOrCopyRomFolder((string)folderPath, (string)platform, App.GameDirectoryMonitor);
 			}
 			catch (Exception exception)
 			{

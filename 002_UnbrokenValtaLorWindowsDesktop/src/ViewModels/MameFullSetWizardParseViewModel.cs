@@ -80,6 +80,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				{
 					String temppath = Paths.GetTempFilePath();
 					ds.WriteXml(temppath);
+					Directory.CreateDirectory(Path.Combine(NamingHelper.RootFolder, "Metadata"));
 					File.Copy(temppath, Path.Combine(NamingHelper.RootFolder, "Metadata", "Mame.xml"), overwrite: true);
 				}
 

@@ -6,6 +6,7 @@ namespace Unbroken.ValtaLor.Windows.Processes
     using System.IO;
     using System.Linq;
     using Unbroken.ValtaLor.Search;
+    using Unbroken.ValtaLor.Windows.Monitoring;
 
     /// <summary>An import of ROM files for emulated platforms.</summary>
     public class RomImportTask : ImportTask
@@ -25,6 +26,31 @@ namespace Unbroken.ValtaLor.Windows.Processes
         public bool UseMameData { get; set; }
 
         public List<string> TaskResults { get; } = new List<string>();
+
+        /// <summary>
+        /// Moves or copies (as CopyMode says) a folder of ROM files into the platform's games folder, which is created when
+        /// missing, under its own name (numbered when that is taken); returns the new folder.
+        /// </summary>
+        public string MoveOrCopyRomFolder(string folderPath, string platform, GameDirectoryMonitor monitor)
+        {
+            var name = Path.Combine(FileHelper.GetFullPath(Root.DataManager.GetPlatformFolder(platform)), Path.GetFileNameWithoutExtension(folderPath));
+            var num = 1;
+            while (Directory.Exists(name))
+            {
+                var fullPath = FileHelper.GetFullPath(Root.DataManager.GetPlatformFolder(platform));
+                name = Path.Combine(fullPath, $"{Path.GetFileNameWithoutExtension(folderPath)}-{num++:00}");
+            }
+
+            Paths.CreateDirectory(Path.GetDirectoryName(name));
+            monitor?.IgnoreFile(name);
+            monitor?.IgnoreFile(folderPath);
+            if (CopyMode == ImportCopyMode.Copy)
+                FileHelper.CopyFolderWithFilter(folderPath, name, "*.*", true);
+            else
+                Directory.Move(folderPath, name);
+
+            return name;
+        }
 
         // Files that only go with a sheet file of the same name (the .bin tracks of a .cue, the .img/.sub of a .ccd, ...).
         private static readonly string[] SheetExtensions = { ".cue", ".gdi", ".ccd", ".m3u", ".mds" };
