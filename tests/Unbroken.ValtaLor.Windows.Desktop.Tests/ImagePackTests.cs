@@ -5,6 +5,7 @@ using Unbroken.Records;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.ImagePacks;
+using Unbroken.ValtaLor.Windows.Processes;
 using Xunit;
 
 public class ImagePackTests
@@ -34,6 +35,39 @@ public class ImagePackTests
             Assert.Equal(2, records.Count);
             Assert.EndsWith("[4242].png", records.Single(r => r.Game == byId).FilePath);
             Assert.Equal(Path.Combine(work, "target", "Other Game.png"), records.Single(r => r.Game == byTitle).ComputeInvalidMethod());
+        }
+        finally
+        {
+            Directory.Delete(work, true);
+        }
+    }
+
+    // The wizard's copy modes as the import applies them, into an image type folder that does not exist yet.
+    [Fact]
+    public void AnImagePackImageSkipsReplacesOrIsAddedAsTheCopyModeAsks()
+    {
+        var work = Path.Combine(Path.GetTempPath(), "imagepack-mode-" + Guid.NewGuid().ToString("N"));
+        Unbroken.ValtaLor.NamingHelper.RootFolder = work;
+        Directory.CreateDirectory(work);
+        try
+        {
+            var png = Path.Combine(work, "pack.png");
+            File.WriteAllBytes(png, new byte[] { 137, 80, 78, 71, 1 });
+            var errors = new System.Collections.Generic.List<string>();
+            var game = new Game { Title = "Sonic", Platform = "Sega Genesis" };
+
+            Assert.True(ImagePackHelp.ApplyImage(game, png, "Box - Front", null, DownloadMode.OnlyIfNoExisting, errors.Add));
+            var first = Assert.Single(game.GetImageFilePathsForAllRegions("Box - Front"));
+
+            Assert.False(ImagePackHelp.ApplyImage(game, png, "Box - Front", null, DownloadMode.GalleryLibrary, errors.Add));
+            Assert.Single(game.GetImageFilePathsForAllRegions("Box - Front"));
+
+            Assert.True(ImagePackHelp.ApplyImage(game, png, "Box - Front", null, DownloadMode.OnlyIfNoExisting, errors.Add));
+            Assert.Equal(2, game.GetImageFilePathsForAllRegions("Box - Front").Length);
+
+            Assert.True(ImagePackHelp.ApplyImage(game, png, "Box - Front", null, DownloadMode.GalleryReplace, errors.Add));
+            Assert.Equal(new[] { first }, game.GetImageFilePathsForAllRegions("Box - Front"));
+            Assert.Empty(errors);
         }
         finally
         {

@@ -7,6 +7,7 @@ using System.Windows.Media.Imaging;
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Desktop.Forms;
+using Unbroken.ValtaLor.Windows.ImagePacks;
 using Unbroken.ValtaLor.Windows.Processes;
 using Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 using Unbroken.ValtaLor.Windows.Desktop.Views;
@@ -56,40 +57,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                     App.MainViewModel.WorkingViewModel.ReportProgress(itemCount, items.Count, Strings.LabelApplyingImagePackEllipsis, game.Title);
 
-                    var replaceTargets = game.GetImageFilePathsForAllRegions(platformSelect.ImageType);
-                    if (replaceTargets is not null && replaceTargets.Length > 0)
+                    if (ImagePackHelp.ApplyImage(game, item.File, platformSelect.ImageType, platformSelect.Region, mode, error => App.MainViewModel.WorkingViewModel.AddError(errors, error)))
                     {
-                        if (mode == DownloadMode.GalleryLibrary)
-                        {
-                            continue;
-                        }
-                        else if (mode == DownloadMode.GalleryReplace)
-                        {
-                            foreach (var replaceTarget in replaceTargets)
-                            {
-                                try
-                                {
-                                    File.Delete(replaceTarget);
-                                }
-                                catch
-                                {
-                                    App.MainViewModel.WorkingViewModel.AddError(errors, String.Format(System.Globalization.CultureInfo.CurrentCulture, Strings.ErrorFailedToRemoveExistingMediaWithReason, replaceTarget));
-                                }
-                            }
-                        }
-                    }
-
-                    var destinationFilePath = game.GetNextAvailableImageFilePath(Path.GetExtension(item.File), platformSelect.ImageType, platformSelect.Region);
-                    try
-                    {
-                        File.Copy(item.File, destinationFilePath);
                         successes++;
                     }
-                    catch
-                    {
-                        App.MainViewModel.WorkingViewModel.AddError(errors, String.Format(System.Globalization.CultureInfo.CurrentCulture, Strings.ErrorFailedToCopyImageWithReason, item.File));
-                    }
-                    game.ClearAllImageCaches();
                 }
 
                 if (!errors.Any())

@@ -66,7 +66,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public void DoNotUpdate()
         {
-            Mode = DownloadMode.OnlyIfExisting;
+            Mode = DownloadMode.GalleryLibrary;
             if (WizardViewModel != null) WizardViewModel.NextPage();
         }
 
@@ -84,7 +84,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public void Replace()
         {
-            Mode = DownloadMode.Replace;
+            Mode = DownloadMode.GalleryReplace;
             if (WizardViewModel != null) WizardViewModel.NextPage();
         }
 

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Unbroken.ValtaLor;
 using Unbroken.ValtaLor.Data;
+using Unbroken.ValtaLor.Properties;
+using Unbroken.ValtaLor.Windows.Processes;
 using Unbroken.ValtaLor.Windows;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.Records;
@@ -13,6 +15,52 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
 {
     static class ImagePackHelp
     {
+        /// <summary>
+        /// Puts an image of an image pack among the game's images of the type (and region) as the wizard's copy mode asks:
+        /// with GalleryLibrary a game that has such images already is skipped, with GalleryReplace they are deleted first,
+        /// otherwise the image is added beside them; the image type's folder is created when missing. True when copied.
+        /// </summary>
+        internal static bool ApplyImage(Game game, string file, string imageType, string region, DownloadMode mode, Action<string> addError)
+        {
+            var replaceTargets = game.GetImageFilePathsForAllRegions(imageType);
+            if (replaceTargets is not null && replaceTargets.Length > 0)
+            {
+                if (mode == DownloadMode.GalleryLibrary)
+                {
+                    return false;
+                }
+                else if (mode == DownloadMode.GalleryReplace)
+                {
+                    foreach (var replaceTarget in replaceTargets)
+                    {
+                        try
+                        {
+                            File.Delete(replaceTarget);
+                        }
+                        catch
+                        {
+                            addError(String.Format(System.Globalization.CultureInfo.CurrentCulture, Strings.ErrorFailedToRemoveExistingMediaWithReason, replaceTarget));
+                        }
+                    }
+                }
+            }
+
+            var copied = false;
+            var destinationFilePath = game.GetNextAvailableImageFilePath(Path.GetExtension(file), imageType, region);
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(destinationFilePath));
+                File.Copy(file, destinationFilePath);
+                copied = true;
+            }
+            catch
+            {
+                addError(String.Format(System.Globalization.CultureInfo.CurrentCulture, Strings.ErrorFailedToCopyImageWithReason, file));
+            }
+            game.ClearAllImageCaches();
+            return copied;
+        }
+
         internal static bool CreateFile(
             string saveFolder,
             string fileName,
