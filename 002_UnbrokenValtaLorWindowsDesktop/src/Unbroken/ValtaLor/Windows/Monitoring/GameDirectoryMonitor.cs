@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Monitoring
@@ -20,6 +22,10 @@ namespace Unbroken.ValtaLor.Windows.Monitoring
         private readonly ConcurrentDictionary<string, string> m_Pending = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly object m_Lock = new object();
         private Timer m_ImportTimer;
+        private bool m_Watching;
+
+        /// <summary>Raised after files dropped in the games folders were added as games: how many platforms and games, and what was done, a line each.</summary>
+        public static event Action<int, int, IList<string>> GamesImported;
 
         /// <summary>How long a file announced by <see cref="IgnoreFile"/> is left alone.</summary>
         private static readonly TimeSpan IgnoreTime = TimeSpan.FromMinutes(2);
@@ -30,10 +36,24 @@ namespace Unbroken.ValtaLor.Windows.Monitoring
             var platforms = Root.DataManager?.Platforms.Values.OfType<Platform>().ToList() ?? new List<Platform>();
             lock (m_Lock)
             {
+                m_Watching = true;
                 m_ImportTimer ??= new Timer(_ => ImportPending(), null, Timeout.Infinite, Timeout.Infinite);
                 foreach (var platform in platforms)
                     StartWatching(platform);
             }
+
+            // a platform added later is watched once the library is saved with it
+            if (Root.DataManager != null)
+            {
+                Root.DataManager.Modified -= OnLibraryModified;
+                Root.DataManager.Modified += OnLibraryModified;
+            }
+        }
+
+        private void OnLibraryModified(object sender, string what)
+        {
+            if (m_Watching)
+                StartWatching();
         }
 
         private void StartWatching(Platform platform)
@@ -62,6 +82,7 @@ namespace Unbroken.ValtaLor.Windows.Monitoring
         {
             lock (m_Lock)
             {
+                m_Watching = false;
                 foreach (var watcher in m_Watchers.Values)
                     watcher.Dispose();
                 m_Watchers.Clear();
@@ -117,6 +138,8 @@ namespace Unbroken.ValtaLor.Windows.Monitoring
             if (dataManager == null)
                 return;
             var added = 0;
+            var platforms = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var results = new List<string>();
             foreach (var path in m_Pending.Keys.ToList())
             {
                 if (!m_Pending.TryRemove(path, out var platform) || IsIgnored(path) || !(File.Exists(path) || Directory.Exists(path)))
@@ -142,9 +165,14 @@ namespace Unbroken.ValtaLor.Windows.Monitoring
                 };
                 dataManager.Games[game.Id] = game;
                 added++;
+                platforms.Add(platform);
+                results.Add(string.Format(CultureInfo.CurrentCulture, Strings.MessageAddedGamePlatformFile, game.Title, platform, path));
             }
             if (added > 0)
+            {
                 dataManager.Save();
+                GamesImported?.Invoke(platforms.Count, added, results);
+            }
         }
 
         private static bool IsFileLocked(string path)
