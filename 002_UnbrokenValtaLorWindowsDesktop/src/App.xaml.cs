@@ -61,6 +61,37 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 		{
 			base.OnStartup(e);
 			CloseSplashForm();
+			StartAutomaticImports();
+		}
+
+		// Once the main window shows: the games the ROM folder watcher adds are announced, the stores' automatic imports run,
+		// and a library that never chose about automatic ROM imports is told of them once.
+		private static void StartAutomaticImports()
+		{
+			Monitoring.GameDirectoryMonitor.GamesImported += (platforms, games, results) =>
+			{
+				MainViewModel?.SideBarViewModel?.Repopulate(true, true, platformEmulatorMapsChanged: true);
+				Notifications.NotificationCenter.SendAutomaticRomImportNotification(platforms, games, results);
+			};
+
+			if (Root.DataManager.Settings.EnableRomAutoImports == null)
+			{
+				Root.DataManager.Settings.EnableRomAutoImports = false;
+				Root.DataManager.Save(Unbroken.ValtaLor.Windows.Data.DataFile.Settings);
+				Notifications.NotificationCenter.SendAutomaticRomImportFeatureNotification();
+			}
+
+			Threading.Queue(() =>
+			{
+				try
+				{
+					Processes.AutomaticImports.Run();
+				}
+				catch (Exception ex)
+				{
+					Root.Logging.PublishIgnoredException(ex);
+				}
+			});
 		}
 
 		protected override void OnExit(ExitEventArgs e)

@@ -3,8 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Microsoft.Win32;
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.Desktop.Processes;
+using Unbroken.ValtaLor.Windows.Integrations.Gog;
 using Unbroken.ValtaLor.Windows.Monitoring;
+using Unbroken.ValtaLor.Windows.Processes;
 using Xunit;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.Tests
@@ -53,6 +57,69 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
                 monitor.StopWatching();
                 Root.DataManager = previous;
                 Directory.Delete(root, true);
+            }
+        }
+
+        // The automatic import's GOG branches split what the GOG reader gives at '|' into the game's name and folder.
+        [Fact]
+        public void AnInstalledGogGameIsReadAsNameAndFolder()
+        {
+            var keyName = @"Software\vl-tests-" + Guid.NewGuid().ToString("N");
+            try
+            {
+                using (var games = Registry.CurrentUser.CreateSubKey(keyName))
+                {
+                    using (var game = games.CreateSubKey("1207658924"))
+                    {
+                        game.SetValue("gameName", "The Witcher: Enhanced Edition");
+                        game.SetValue("path", @"C:\GOG Games\The Witcher Enhanced Edition");
+                    }
+
+                    var split = Gog.GetInstalledAppIds(games)["1207658924"].Split(new[] { '|' }, 2);
+
+                    Assert.Equal(new[] { "The Witcher: Enhanced Edition", @"C:\GOG Games\The Witcher Enhanced Edition" }, split);
+                }
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(keyName, false);
+            }
+        }
+
+        // The stores' automatic import adds what the library lacks, once; a game the user deleted stays out.
+        [Fact]
+        public void TheStoresGamesFoundAreAddedOnceAndDeletedOnesStayOut()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "vl-autostore-" + Guid.NewGuid().ToString("N"));
+            var previous = Root.DataManager;
+            NamingHelper.RootFolder = root;
+            Root.DataManager = new DataManager(root);
+            try
+            {
+                var portal = new Game { Title = "Portal", Platform = "Windows", ApplicationPath = "steam://rungameid/400" };
+                Root.DataManager.Games.TryAdd(portal.Id, portal);
+                Root.DataManager.IgnoredGameIds.TryAdd("steam://rungameid/620", null);
+                var found = new Dictionary<string, AutoImportGame>
+                {
+                    ["steam://rungameid/400"] = new AutoImportGame { Title = "Portal", ApplicationPath = "steam://rungameid/400" },
+                    ["steam://rungameid/620"] = new AutoImportGame { Title = "Portal 2", ApplicationPath = "steam://rungameid/620" },
+                    ["gog://1207658924"] = new AutoImportGogGame { Title = "The Witcher", GogAppId = "1207658924", GameFolder = @"C:\GOG Games\The Witcher", IsInstalled = true }
+                };
+
+                var witcher = Assert.Single(AutomaticImports.AddGames(found));
+
+                Assert.Equal("The Witcher", witcher.Title);
+                Assert.Equal("Windows", witcher.Platform);
+                Assert.Equal(@"C:\GOG Games\The Witcher", witcher.RootFolder);
+                Assert.True(witcher.Installed);
+                Assert.Equal(2, Root.DataManager.Games.Count);
+                Assert.Empty(AutomaticImports.AddGames(found));
+            }
+            finally
+            {
+                Root.DataManager = previous;
+                if (Directory.Exists(root))
+                    Directory.Delete(root, true);
             }
         }
     }

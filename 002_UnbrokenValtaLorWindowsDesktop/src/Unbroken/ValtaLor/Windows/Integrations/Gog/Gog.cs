@@ -29,23 +29,27 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Gog
             return result;
         }
 
-        /// <summary>Games installed through GOG Galaxy: GOG id to name.</summary>
+        /// <summary>Games installed through GOG Galaxy: GOG id to "name|folder" (the automatic import splits the two at '|').</summary>
         public static Dictionary<string, string> GetInstalledAppIds()
         {
-            var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             try
             {
                 using (var games = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\GOG.com\Games"))
-                {
-                    foreach (var id in games?.GetSubKeyNames() ?? new string[0])
-                    {
-                        using (var game = games.OpenSubKey(id))
-                            result[id] = game?.GetValue("gameName") as string ?? id;
-                    }
-                }
+                    return GetInstalledAppIds(games);
             }
             catch (Exception e) when (e is System.Security.SecurityException || e is IOException || e is UnauthorizedAccessException)
             {
+                return new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            }
+        }
+
+        internal static Dictionary<string, string> GetInstalledAppIds(RegistryKey games)
+        {
+            var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var id in games?.GetSubKeyNames() ?? new string[0])
+            {
+                using (var game = games.OpenSubKey(id))
+                    result[id] = (game?.GetValue("gameName") as string ?? id) + "|" + (game?.GetValue("path") as string);
             }
 
             return result;
