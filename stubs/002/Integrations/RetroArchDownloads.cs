@@ -15,5 +15,11 @@ namespace Unbroken.ValtaLor.Windows.Integrations
         {
             throw new InvalidOperationException("No RetroArch download is available.");
         }
+
+        /// <summary>Downloads a core (its file name without .dll) into the cores folder of the RetroArch at the path.</summary>
+        public static void DownloadCore(string applicationPath, string core)
+        {
+            throw new InvalidOperationException("No RetroArch core download is available: " + core);
+        }
     }
 }
