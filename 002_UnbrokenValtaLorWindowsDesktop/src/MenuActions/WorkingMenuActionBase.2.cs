@@ -39,7 +39,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             var dosImportOperation = operation as DosImportOperation;
             var steamImportOperation = operation as SteamImportOperation;
             var eaImportOperation = operation as EaImportOperation;
-            var originImportOperation = operation as OriginImportOperation;
             var epicGamesImportOperation = operation as EpicGamesImportOperation;
             var uplayImportOperation = operation as UplayImportOperation;
             var xboxImportOperation = operation as XboxImportOperation;
@@ -151,19 +150,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 setGame.OriginInstallPath = eaImportOperation.Game.RegistryKey;
                 setGame.PlayTime = (int)eaImportOperation.Game.PlayTime;
                 setGame.LastPlayedDate = eaImportOperation.Game.LastPlayed;
-            }
-            else if (originImportOperation != null)
-            {
-                if (originImportOperation.Game == null)
-                {
-                    return null;
-                }
-
-                setGame.ApplicationPath = string.Format(CultureInfo.InvariantCulture, "origin2://game/launch?offerIds={0}", originImportOperation.Game.OriginId);
-                setGame.Installed = originImportOperation.Game.IsInstalled;
-                setGame.Status = "Imported from Origin";
-                setGame.Source = "Origin";
-                setGame.OriginAppId = originImportOperation.Game.OriginId;
             }
             else if (uplayImportOperation != null)
             {
@@ -595,13 +581,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             else if (eaImportOperation != null)
             {
                 if (!task.Duplicates && Root.DataManager.ContainsOriginId(eaImportOperation.Game.AppId))
-                {
-                    return null;
-                }
-            }
-            else if (originImportOperation != null)
-            {
-                if (!task.Duplicates && Root.DataManager.ContainsOriginId(originImportOperation.Game.OriginId))
                 {
                     return null;
                 }
