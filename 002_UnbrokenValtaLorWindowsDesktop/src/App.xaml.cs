@@ -68,14 +68,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			StartAutomaticImports();
 		}
 
-		// Once the main window shows: the games the ROM folder watcher adds are announced, the stores' automatic imports run,
-		// and a library that never chose about automatic ROM imports is told of them once.
+		// Once the main window shows: the games the ROM folder watcher adds are announced and get their metadata and media in the
+		// background, the stores' automatic imports run, and a library that never chose about automatic ROM imports is told of them once.
 		private static void StartAutomaticImports()
 		{
 			Monitoring.GameDirectoryMonitor.GamesImported += (platforms, games, results) =>
 			{
 				MainViewModel?.SideBarViewModel?.Repopulate(true, true, platformEmulatorMapsChanged: true);
-				Notifications.NotificationCenter.SendAutomaticRomImportNotification(platforms, games, results);
+				Notifications.NotificationCenter.SendAutomaticRomImportNotification(platforms, games.Count, results);
+				new MenuActions.DownloadMetadataAndMediaMenuAction(games.ToList()).OnSelect(true);
 			};
 
 			if (Root.DataManager.Settings.EnableRomAutoImports == null)

@@ -16,7 +16,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
     public class AutomaticImportTests
     {
         // A ROM dropped into the games folder of a platform added after the watching started is imported, and the
-        // import is announced with its counts and the line of what was done (what the notification shows).
+        // import is announced with its counts and the line of what was done (what the notification shows), and hands on
+        // the game added (for its metadata and media download).
         [Fact]
         public void ARomDroppedForAPlatformAddedLaterIsImportedAndAnnounced()
         {
@@ -27,8 +28,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Root.DataManager = data;
             var monitor = new GameDirectoryMonitor();
             var announced = new ManualResetEventSlim();
-            (int Platforms, int Games, IList<string> Results) announcement = default;
-            Action<int, int, IList<string>> handler = (platforms, games, results) =>
+            (int Platforms, IList<Game> Games, IList<string> Results) announcement = default;
+            Action<int, IList<Game>, IList<string>> handler = (platforms, games, results) =>
             {
                 announcement = (platforms, games, results);
                 announced.Set();
@@ -45,9 +46,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
 
                 Assert.True(announced.Wait(TimeSpan.FromSeconds(30)));
                 Assert.Equal(1, announcement.Platforms);
-                Assert.Equal(1, announcement.Games);
                 Assert.Contains(rom, Assert.Single(announcement.Results));
                 var game = data.Games.Values.Single();
+                Assert.Same(game, Assert.Single(announcement.Games));
                 Assert.Equal("Sega Genesis", game.Platform);
                 Assert.Equal(Path.Combine("Games", "Sega Genesis", "Sonic the Hedgehog (USA).md"), game.ApplicationPath);
             }

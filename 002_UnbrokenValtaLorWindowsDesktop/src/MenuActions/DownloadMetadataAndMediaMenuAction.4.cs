@@ -17,13 +17,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
     public partial class DownloadMetadataAndMediaMenuAction : WorkingMenuActionBase
     {
         /// <summary>
-        /// Submits the selected games to be processed.
+        /// Submits the selected games to be processed; the games database is searched when Options allow the metadata search.
         /// </summary>
         private void LoginTransformerObserver()
         {
             var p = m_Games?.Select( g => g.Id ).ToList();
 
-            var t = new DownloadMetadataTask( p, DownloadMode.All, true, new List<string>(), GetDefaultImageTypes(), false, false, false, false, false, false, false, 1, false, false, false );
+            var t = new DownloadMetadataTask( p, DownloadMode.All, Root.DataManager.Settings.EnableLocalDbSearch, new List<string>(), GetDefaultImageTypes(), false, false, false, false, false, false, false, 1, false, false, false );
 
             DownloadInBackground( t, true );
         }

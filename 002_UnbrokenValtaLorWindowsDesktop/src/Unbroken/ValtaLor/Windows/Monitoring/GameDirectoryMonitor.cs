@@ -24,8 +24,8 @@ namespace Unbroken.ValtaLor.Windows.Monitoring
         private Timer m_ImportTimer;
         private bool m_Watching;
 
-        /// <summary>Raised after files dropped in the games folders were added as games: how many platforms and games, and what was done, a line each.</summary>
-        public static event Action<int, int, IList<string>> GamesImported;
+        /// <summary>Raised after files dropped in the games folders were added as games: how many platforms, the games, and what was done, a line each.</summary>
+        public static event Action<int, IList<Game>, IList<string>> GamesImported;
 
         /// <summary>How long a file announced by <see cref="IgnoreFile"/> is left alone.</summary>
         private static readonly TimeSpan IgnoreTime = TimeSpan.FromMinutes(2);
@@ -137,7 +137,7 @@ namespace Unbroken.ValtaLor.Windows.Monitoring
             var dataManager = Root.DataManager;
             if (dataManager == null)
                 return;
-            var added = 0;
+            var added = new List<Game>();
             var platforms = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             var results = new List<string>();
             foreach (var path in m_Pending.Keys.ToList())
@@ -164,11 +164,11 @@ namespace Unbroken.ValtaLor.Windows.Monitoring
                     DateModified = DateTime.Now
                 };
                 dataManager.Games[game.Id] = game;
-                added++;
+                added.Add(game);
                 platforms.Add(platform);
                 results.Add(string.Format(CultureInfo.CurrentCulture, Strings.MessageAddedGamePlatformFile, game.Title, platform, path));
             }
-            if (added > 0)
+            if (added.Count > 0)
             {
                 dataManager.Save();
                 GamesImported?.Invoke(platforms.Count, added, results);
