@@ -100,6 +100,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         /// <summary>The selected games marked in the selection colour when Options colorize them, else the system's.</summary>
         public Brush GameSelectionBrush => Root.DataManager.Settings.ColorizeGameSelections ? SelectionBackgroundBrush : SystemColors.HighlightBrush;
 
+        /// <summary>The lines between the games (the list's rows) in the selection colour when Options colorize them, else the theme's separator colour.</summary>
+        public Brush GameDividerBrush => Root.DataManager.Settings.ColorizeGameDividers ? SelectionBackgroundBrush : SeparatorBrush;
+
         /// <summary>The height of one line of game text (list rows, box captions), in the theme's font once the view shows.</summary>
         public double FontLineHeight => Math.Ceiling((m_FontFamily ?? SystemFonts.MessageFontFamily).LineSpacing * m_FontSize);
 
