@@ -1,5 +1,6 @@
 using Caliburn.Micro;
 using Unbroken.ValtaLor.Windows.Data;
+using Unbroken.ValtaLor.Windows.GameControllers;
 
 #pragma warning disable CS1591
 
@@ -103,8 +104,23 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
+        // While the page shows, the buttons pressed on a controller go to the row that waits for them ("Set").
+        public override void OnPageEnter()
+        {
+            m_Controllers = new GameControllerPoller(status => Threading.Invoke(() =>
+            {
+                foreach (var binding in Bindings)
+                {
+                    binding.TakeInput(status.PressedButtons);
+                }
+            }));
+            m_Controllers.Start();
+        }
+
         public override void OnPageLeave()
         {
+            m_Controllers?.Dispose();
+            m_Controllers = null;
             OnBindingChanged();
         }
 
@@ -117,5 +133,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         private readonly BindableCollection<ControllerBindingViewModel> m_Bindings;
+
+        private GameControllerPoller m_Controllers;
     }
 }

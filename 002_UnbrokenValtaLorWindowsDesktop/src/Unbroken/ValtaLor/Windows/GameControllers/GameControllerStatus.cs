@@ -22,6 +22,9 @@ namespace Unbroken.ValtaLor.Windows.GameControllers
             m_PreviouslyPressed = new HashSet<int>(previouslyPressedButtons ?? Enumerable.Empty<int>());
         }
 
+        /// <summary>The buttons down now (what a mapping that waits for input takes).</summary>
+        public IEnumerable<int> PressedButtons => m_Pressed;
+
         public bool GetWasBindingJustPressedForAction(InputAction action)
         {
             return IsDown(action, m_Pressed) && !IsDown(action, m_PreviouslyPressed);
