@@ -16,7 +16,8 @@ namespace Unbroken.ValtaLor.Windows.Data
         /// <summary>The AutoHotkey script run while a game plays in this emulator (for instance to close it with a key).</summary>
         public string AutoHotkeyScript { get; set; }
         public bool UsePauseScreen { get; set; }
-        public bool UseStartupScreen { get; set; }
+        /// <summary>Whether this emulator's games may show the startup screen (no page of the emulator dialog sets it: the options and the game decide).</summary>
+        public bool UseStartupScreen { get; set; } = true;
         public bool SuspendProcessOnPause { get; set; }
         public bool ForcefulPauseScreenActivation { get; set; }
         public bool SkipVersionCheck { get; set; }
