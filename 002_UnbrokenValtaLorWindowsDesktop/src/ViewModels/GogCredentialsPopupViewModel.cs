@@ -21,7 +21,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public string ProfileNameLabel { get { return Strings.LabelProfileNameColon; } }
         public string Title { get { return Strings.LabelEnterGogProfileName; } }
 
-        private ThemedWindow _view;
+        private Window _view;
 
         public GogCredentialsPopupViewModel()
             : base()
@@ -37,8 +37,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (view is ThemedWindow window)
             {
                 window.MinMaxVisibility = Visibility.Collapsed;
-                _view = window;
             }
+            _view = view as Window;
         }
 
         public void Save()

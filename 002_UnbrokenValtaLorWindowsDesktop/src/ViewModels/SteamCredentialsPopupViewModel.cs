@@ -8,7 +8,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
     public class SteamCredentialsPopupViewModel : ViewModelBase
     {
-        private ThemedWindow view;
+        private Window view;
         private string apiKey;
         private string profileName;
 
@@ -42,8 +42,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 if (window != null)
                 {
                     window.MinMaxVisibility = Visibility.Hidden;
-                    this.view = window;
                 }
+                this.view = view as Window;
             }
         }
 
