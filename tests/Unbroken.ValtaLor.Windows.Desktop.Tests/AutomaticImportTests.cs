@@ -123,5 +123,31 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
                     Directory.Delete(root, true);
             }
         }
+
+        // An EA game found (not installed, so nothing launches it yet) is added once, and once deleted it stays out.
+        [Fact]
+        public void AnEaGameFoundIsAddedOnceAndStaysOutOnceDeleted()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "vl-autoea-" + Guid.NewGuid().ToString("N"));
+            var previous = Root.DataManager;
+            Root.DataManager = new DataManager(root);
+            try
+            {
+                var found = new Dictionary<string, AutoImportGame> { ["ea://71171"] = new AutoImportGame { Title = "Mass Effect" } };
+
+                var game = Assert.Single(AutomaticImports.AddGames(found));
+                Assert.Empty(AutomaticImports.AddGames(found));
+
+                Root.DataManager.Games.TryRemove(game.Id, out _);
+                Root.DataManager.IgnoredGameIds.TryAdd(Desktop.MenuActions.DeleteMenuAction.GetIgnoreString(game), null);
+                Assert.Empty(AutomaticImports.AddGames(found));
+            }
+            finally
+            {
+                Root.DataManager = previous;
+                if (Directory.Exists(root))
+                    Directory.Delete(root, true);
+            }
+        }
     }
 }

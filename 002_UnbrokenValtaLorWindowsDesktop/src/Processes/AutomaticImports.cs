@@ -37,8 +37,10 @@ public static class AutomaticImports
         }
     }
 
-    // The key a game has among the scan's results: gog://<id> for a GOG game, else what launches it.
-    private static string GetKey(Game game) => !string.IsNullOrWhiteSpace(game.GogAppId) ? "gog://" + game.GogAppId : game.ApplicationPath;
+    // The key a game has among the scan's results (and among the ignored games, as deleting it records it): gog://<id> for a
+    // GOG game, ea://<id> for an EA game, else what launches it.
+    private static string GetKey(Game game) => !string.IsNullOrWhiteSpace(game.GogAppId) ? "gog://" + game.GogAppId
+        : !string.IsNullOrWhiteSpace(game.OriginAppId) ? "ea://" + game.OriginAppId : game.ApplicationPath;
 
     /// <summary>
     /// The games found that the library has not (nor had and deleted) become games of the Windows platform, as the store
@@ -70,6 +72,7 @@ public static class AutomaticImports
                 LastPlayedDate = item.LastPlayed,
                 HasGogAchievements = gog != null && item.HasAchievements,
                 HasSteamAchievements = gog == null && item.HasAchievements,
+                OriginAppId = pair.Key.StartsWith("ea://", StringComparison.Ordinal) ? pair.Key.Substring("ea://".Length) : null,
                 OriginInstallPath = item.EaRegistryKey,
                 DateAdded = DateTime.Now,
                 DateModified = DateTime.Now
