@@ -158,6 +158,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 				}
 			}
 
+			if ((task.DownloadSystemBezels || task.DownloadThemeBezels) && !task.Games.IsEmpty)
+				BulkImageDownloader.QueueBezels(task.Games.ToList(), task.DownloadSystemBezels, task.DownloadThemeBezels, task.PreferThemeBezels);
+
 			if (task.EmuMoviesMediaTypes.Count > 0)
 				BulkImageDownloader.Queue(task.MediaLimit, task.Games, task.EmuMoviesMediaTypes);
 		}

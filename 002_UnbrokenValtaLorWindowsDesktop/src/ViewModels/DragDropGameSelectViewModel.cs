@@ -99,6 +99,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             var customPage = wizard?.GetPage<DragDropImportCustomOptionsViewModel>();
             var mamePage = wizard?.GetPage<RomImportMameOptionsViewModel>();
             var copyMode = wizard?.GetPage<ImportWizardMoveFilesViewModel>()?.ImportCopyMode ?? ImportCopyMode.None;
+            var bezels = wizard?.GetPage<BezelProjectWizardPageViewModel>();
+            var bezelOption = bezels != null && bezels.IsApplicable && bezels.DownloadBezels ? bezels.SelectedOption : null;
 
             var task = new RomImportTask(copyMode,
                 customPage?.ImportDuplicates ?? false,
@@ -111,7 +113,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 imagePage?.MediaLimit ?? Root.DataManager.Settings.ImportDefaultMediaLimit)
             {
                 UseFolderNames = metadataPage?.UseFolderNames ?? false,
-                UseMameData = customPage?.UseMameMetadata == true || (mamePage != null && !mamePage.Skipped && mamePage.UseMameData)
+                UseMameData = customPage?.UseMameMetadata == true || (mamePage != null && !mamePage.Skipped && mamePage.UseMameData),
+                DownloadSystemBezels = bezelOption?.DownloadSystemBezels ?? false,
+                DownloadThemeBezels = bezelOption?.DownloadThemeBezels ?? false,
+                PreferThemeBezels = bezelOption?.PreferThemeBezels ?? false
             };
 
             foreach (var pair in filesByPlatform)

@@ -47,6 +47,13 @@ namespace Unbroken.ValtaLor.Windows.Processes
 
         public int? MediaLimit { get; set; }
 
+        /// <summary>The Bezel Project bezels fetched for the games made (as the wizard's bezel page chose).</summary>
+        public bool DownloadSystemBezels { get; set; }
+
+        public bool DownloadThemeBezels { get; set; }
+
+        public bool PreferThemeBezels { get; set; }
+
         public ConcurrentBag<Game> Games { get; } = new ConcurrentBag<Game>();
 
         public ConcurrentBag<string> Errors { get; } = new ConcurrentBag<string>();

@@ -23,12 +23,6 @@ namespace Unbroken.ValtaLor.Windows.Processes
 
         public string EmulatorId { get; set; }
 
-        public bool DownloadSystemBezels { get; set; }
-
-        public bool DownloadThemeBezels { get; set; }
-
-        public bool PreferThemeBezels { get; set; }
-
         /// <summary>Playlists by MAME publisher.</summary>
         public bool CreateMamePlaylists { get; set; }
 
