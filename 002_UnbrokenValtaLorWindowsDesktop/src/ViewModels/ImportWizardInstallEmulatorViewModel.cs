@@ -25,6 +25,10 @@ public class ImportWizardInstallEmulatorViewModel : WizardPageViewModelBase
 
     public string AbleToInstallEmulatorLabel => string.Format(CultureInfo.CurrentCulture, Strings.LabelAbleToInstallEmulator, _controller?.EmulatorName, _platform);
 
+    public string InstallEmulatorLabel => string.Format(CultureInfo.CurrentCulture, Strings.LabelInstallVersionFormatEllipsis, _controller?.EmulatorName);
+
+    public string DoNotInstallEmulatorLabel => Strings.LabelDoNotInstallRetroArchDesc;
+
     public bool CanInstallEmulator { get; private set; }
 
     /// <summary>Whether the user chose to install the emulator; choosing moves on to the next page.</summary>
@@ -60,6 +64,7 @@ public class ImportWizardInstallEmulatorViewModel : WizardPageViewModelBase
         CanInstallEmulator = true;
         Title = string.Format(CultureInfo.CurrentCulture, Strings.LabelWouldYouLikeToInstallEmulator, _controller.EmulatorName);
         NotifyOfPropertyChange(() => AbleToInstallEmulatorLabel);
+        NotifyOfPropertyChange(() => InstallEmulatorLabel);
     }
 
     public void SelectInstallEmulator() => InstallEmulator = true;
