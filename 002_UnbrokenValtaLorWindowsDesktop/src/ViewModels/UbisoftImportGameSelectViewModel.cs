@@ -174,8 +174,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 					});
 				}
 				ImportWizardImageTypesViewModel imagesViewModel = WizardViewModel.GetPage<ImportWizardImageTypesViewModel>();
-				EaImportCustomOptionsViewModel importCustomOptionsViewModel = WizardViewModel?.GetPage<EaImportCustomOptionsViewModel>();
-				EaImportMetadataOptionsViewModel importMetadataOptionsViewModel = WizardViewModel?.GetPage<EaImportMetadataOptionsViewModel>();
+				UbisoftImportCustomOptionsViewModel importCustomOptionsViewModel = WizardViewModel?.GetPage<UbisoftImportCustomOptionsViewModel>();
+				UbisoftImportMetadataOptionsViewModel importMetadataOptionsViewModel = WizardViewModel?.GetPage<UbisoftImportMetadataOptionsViewModel>();
 				ImportWizardEmuMoviesViewModel importWizardEmuMoviesViewModel = WizardViewModel?.GetPage<ImportWizardEmuMoviesViewModel>();
 				bool importDuplicates = importCustomOptionsViewModel != null && importCustomOptionsViewModel.ImportDuplicates;
 				bool searchLocalDatabase = importMetadataOptionsViewModel?.SearchLocalDb ?? true;

@@ -84,10 +84,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         } );
 
                     ImportWizardImageTypesViewModel imageTypePage = WizardViewModel.GetPage<ImportWizardImageTypesViewModel>();
-                    EpicGamesImportCustomOptionsViewModel epicPage = WizardViewModel?.GetPage<EpicGamesImportCustomOptionsViewModel>();
-                    EpicGamesImportMetadataOptionsViewModel metadataPage = WizardViewModel?.GetPage<EpicGamesImportMetadataOptionsViewModel>();
+                    XboxImportCustomOptionsViewModel optionsPage = WizardViewModel?.GetPage<XboxImportCustomOptionsViewModel>();
+                    XboxImportWizardMetadataOptionsViewModel metadataPage = WizardViewModel?.GetPage<XboxImportWizardMetadataOptionsViewModel>();
                     ImportWizardEmuMoviesViewModel movieTypePage = WizardViewModel?.GetPage<ImportWizardEmuMoviesViewModel>();
-                    bool overwrite = epicPage?.ForceImportDuplicates ?? false;
+                    bool overwrite = optionsPage?.ImportDuplicates ?? false;
                     bool searchLocalDb = metadataPage?.SearchLocalDb ?? true;
                     List<string>? mediaTypes = movieTypePage?.MediaTypes?.Where( t => t.Download ).Select( t => t.Type?.Name ).ToList();
                     IEnumerable<string> imageTypes = imageTypePage?.ImageTypes?.Where( i => i.Download && i.ImageType != Strings.ValueBigBoxCinematixThemeVideo ).Select( i => i.ImageType );
@@ -156,7 +156,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 WizardViewModel?.GetPage<EpicGamesImportCustomOptionsViewModel>()?.LookForManuals ??
                 Root.DataManager.Settings.ImportDefaultLookForPdfFiles;
             Root.DataManager.Settings.ImportDefaultSearchGamesDatabase =
-                WizardViewModel?.GetPage<EpicGamesImportMetadataOptionsViewModel>()?.SearchLocalDb ??
+                WizardViewModel?.GetPage<XboxImportWizardMetadataOptionsViewModel>()?.SearchLocalDb ??
                 Root.DataManager.Settings.ImportDefaultSearchGamesDatabase;
             Root.DataManager.Settings.ImportDefaultRemoveRoughMatches =
                 WizardViewModel?.GetPage<ImportWizardImageTypesViewModel>()?.RemoveRoughMatches ??
