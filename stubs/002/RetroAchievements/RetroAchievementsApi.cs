@@ -5,7 +5,7 @@ namespace Unbroken.ValtaLor.Windows
     using System.Collections.Generic;
     using Unbroken.ValtaLor.Plugins.RetroAchievements;
 
-    public static class RetroAchievementsApi
+    public static partial class RetroAchievementsApi
     {
         public static bool TestCredentials(string username, string apiKey) => false;
 
@@ -16,10 +16,5 @@ namespace Unbroken.ValtaLor.Windows
         public static List<KeyValuePair<string, string>> GetGlobalLeaderboard(string username, string apiKey) => new List<KeyValuePair<string, string>>();
 
         public static List<GameCompletionProgress> GetAllUserCompletionProgress(string username, string apiKey, string user) => new List<GameCompletionProgress>();
-
-        /// <summary>Reads the user's progress in every game into the library; the server gives none, so nothing changes.</summary>
-        public static void UpdateAllGameProgress()
-        {
-        }
     }
 }
