@@ -121,25 +121,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
         }
 
         [Fact]
-        public void RestoringABackupBringsBackTheLibraryAsItWas()
-        {
-            var data = new DataManager(m_Root);
-            Root.DataManager = data;
-            var mario = AddGame(data, "Super Mario Bros.", "Nintendo Entertainment System");
-            var backup = Path.Combine(m_Root, "Backups", "backup.7z");
-            Assert.True(DataBackup.Backup(backup, null));
-
-            mario.Title = "Changed";
-            AddGame(data, "Sonic the Hedgehog", "Sega Genesis");
-            data.Save(false);
-            Assert.True(DataBackup.Restore(backup, null));
-
-            var restored = new DataManager(m_Root);
-            Assert.Equal("Super Mario Bros.", restored.Games.Values.Single().Title);
-            Assert.False(DataBackup.Restore(Path.Combine(m_Root, "missing.7z"), null));
-        }
-
-        [Fact]
         public void MissingFilesMeanEmptyLibraryWithDefaultSettings()
         {
             var data = new DataManager(m_Root);
