@@ -10,7 +10,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs;
 /// <summary>How a common file dialog was closed.</summary>
 public enum CommonFileDialogResult
 {
-	None,
 	Ok,
 	Cancel,
 }
