@@ -4,13 +4,7 @@ namespace Unbroken.ValtaLor.Windows.Integrations.EpicGames
 {
     public class EpicAccount
     {
-        public bool IsLoggedIn { get; private set; }
-
         /// <summary>Asks the store to sign in; false when no sign-in took place.</summary>
-        public bool Login()
-        {
-            IsLoggedIn = false;
-            return IsLoggedIn;
-        }
+        public bool Login() => false;
     }
 }
