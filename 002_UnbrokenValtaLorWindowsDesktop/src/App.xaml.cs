@@ -66,6 +66,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			base.OnStartup(e);
 			CloseSplashForm();
 			StartAutomaticImports();
+			Threading.Queue(Unbroken.ValtaLor.Windows.Data.StartupAppSettings.StartAll);
 		}
 
 		// Once the main window shows: the games the ROM folder watcher adds are announced and get their metadata and media in the
