@@ -90,11 +90,16 @@ public sealed partial class MainViewModel
         SteamBeingRun = false;
     }
 
-    /// <summary>Whether the pause key may open the pause screen: a game started from here is running.</summary>
+    /// <summary>
+    /// Whether the pause key may open the pause screen: a game started from here is running, and the pause screen is on for it
+    /// (the game's own pause settings when they override, a premium setting, else its emulator's).
+    /// </summary>
     public bool GamePauseValid()
     {
         var process = GameBase.LaunchingProcess;
-        return GameBeingPlayed != null && process != null && !process.HasExited;
+        var game = GameBeingPlayed;
+        return game != null && process != null && !process.HasExited
+            && (game.OverrideDefaultPauseScreenSettings && Root.IsValtaLorPremium ? game.UsePauseScreen : EmulatorBeingRun?.UsePauseScreen ?? true);
     }
 
     /// <summary>Opens the pause screen over the running game, or closes it (resuming the game) when it is open.</summary>

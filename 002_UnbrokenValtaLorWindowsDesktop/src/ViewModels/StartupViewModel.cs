@@ -34,10 +34,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             var emulatorId = app == null ? (game.UseDosBox || game.UseScummVm ? null : game.EmulatorId) : app.UseEmulator ? app.EmulatorId ?? game.EmulatorId : null;
             Root.DataManager.Emulators.TryGetValue(emulatorId ?? string.Empty, out var emulator);
-            if (!Root.DataManager.Settings.UseStartupScreen || !(emulator?.UseStartupScreen ?? true) || (game.OverrideDefaultStartupScreenSettings && !game.UseStartupScreen) || app?.IsManual() == true)
+            // the game's own startup settings are a premium setting
+            var overrides = game.OverrideDefaultStartupScreenSettings && Root.IsValtaLorPremium;
+            if (!Root.DataManager.Settings.UseStartupScreen || !(emulator?.UseStartupScreen ?? true) || (overrides && !game.UseStartupScreen) || app?.IsManual() == true)
                 return false;
 
-            var viewModel = new StartupViewModel(game, app, null, null, MinimumDisplayTime, game.OverrideDefaultStartupScreenSettings && game.AggressiveWindowHiding, game.StartupLoadDelay, skipDependencyCheck);
+            var viewModel = new StartupViewModel(game, app, null, null, MinimumDisplayTime, overrides && game.AggressiveWindowHiding, game.StartupLoadDelay, skipDependencyCheck);
             var view = Caliburn.Micro.ViewLocator.LocateForModel(viewModel, null, null);
             Caliburn.Micro.ViewModelBinder.Bind(viewModel, view, null);
             var window = new MainStartupView
