@@ -23,6 +23,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Views
                     _viewModel.PropertyChanged += OnViewModelPropertyChanged;
                 ShowPage();
             };
+            // the dialog's pages stop listening to each other's static events (achievement scans, warnings) once it is closed
+            Closed += (sender, e) => _viewModel?.Dispose();
         }
 
         private void OnTreeSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
