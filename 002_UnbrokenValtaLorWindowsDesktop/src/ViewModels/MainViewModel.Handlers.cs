@@ -33,6 +33,7 @@ public sealed partial class MainViewModel
     private PauseViewModel m_PauseViewModel;
     private bool m_WelcomeShown;
     private NotificationList m_NotificationList;
+    private bool m_MusicPausedForGame;
 
     #region Start
 
@@ -75,6 +76,7 @@ public sealed partial class MainViewModel
             ExeBeingRun = game.ApplicationPath;
             SteamBeingRun = game.HasSteamAppId(out _, true);
         }
+        m_MusicPausedForGame = Music.IsPlaying;
         Music.Pause();
         PopTransformerThread(sender, e);
     }
@@ -88,6 +90,11 @@ public sealed partial class MainViewModel
         EmulatorBeingRun = null;
         ExeBeingRun = null;
         SteamBeingRun = false;
+        if (m_MusicPausedForGame)
+        {
+            m_MusicPausedForGame = false;
+            Music.Play();
+        }
     }
 
     /// <summary>
