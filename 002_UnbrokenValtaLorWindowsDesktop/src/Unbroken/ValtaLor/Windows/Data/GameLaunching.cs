@@ -39,11 +39,13 @@ namespace Unbroken.ValtaLor.Windows.Data
                 startInfo = GetScummVmStartInfo(game);
                 script = settings?.ScummVmAutoHotkeyScript;
             }
-            else if (string.IsNullOrWhiteSpace(game.ApplicationPath))
-                return Strings.ErrorPleaseEditGameAndChooseApplication;
             else
             {
-                startInfo = ClientLaunching.GetStartInfo(game) ?? GetApplicationStartInfo(game.ApplicationPath, game.CommandLine);
+                // A store game with no path (owned, not installed) can still start through its client, which installs it
+                startInfo = ClientLaunching.GetStartInfo(game);
+                if (startInfo == null && string.IsNullOrWhiteSpace(game.ApplicationPath))
+                    return Strings.ErrorPleaseEditGameAndChooseApplication;
+                startInfo = startInfo ?? GetApplicationStartInfo(game.ApplicationPath, game.CommandLine);
                 script = settings?.WindowsAutoHotkeyScript;
             }
             return Start(game, GetAutoApps(game, null), startInfo, null, script, updateProgress, showStartupUntil, isAborted, loadDelay);
