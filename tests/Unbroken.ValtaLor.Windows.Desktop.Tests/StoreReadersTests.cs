@@ -34,8 +34,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             var library = Path.Combine(m_Folder, "Second Library");
             Write(Path.Combine("Steam", "steamapps", "libraryfolders.vdf"),
                 "\"libraryfolders\"\n{\n\t\"0\"\n\t{\n\t\t\"path\"\t\t\"" + steam.Replace("\\", "\\\\") + "\"\n\t}\n\t\"1\"\n\t{\n\t\t\"path\"\t\t\"" + library.Replace("\\", "\\\\") + "\"\n\t}\n}\n");
-            Write(Path.Combine("Steam", "steamapps", "appmanifest_220.acf"), "\"AppState\"\n{\n\t\"appid\"\t\t\"220\"\n\t\"name\"\t\t\"Half-Life 2\"\n}\n");
-            Write(Path.Combine("Second Library", "steamapps", "appmanifest_70.acf"), "\"AppState\"\n{\n\t\"appid\"\t\t\"70\"\n\t\"name\"\t\t\"Half-Life\"\n}\n");
+            Write(Path.Combine("Steam", "steamapps", "appmanifest_220.acf"), "\"AppState\"\n{\n\t\"appid\"\t\t\"220\"\n\t\"name\"\t\t\"Half-Life 2\"\n\t\"StateFlags\"\t\t\"4\"\n}\n");
+            // Installed, an update downloading (UpdateStarted, FullyInstalled, UpdateRequired)
+            Write(Path.Combine("Second Library", "steamapps", "appmanifest_70.acf"), "\"AppState\"\n{\n\t\"appid\"\t\t\"70\"\n\t\"name\"\t\t\"Half-Life\"\n\t\"StateFlags\"\t\t\"1030\"\n}\n");
+            // Still downloading its first install (UpdateStarted, UpdateRequired)
+            Write(Path.Combine("Steam", "steamapps", "appmanifest_240.acf"), "\"AppState\"\n{\n\t\"appid\"\t\t\"240\"\n\t\"name\"\t\t\"Counter-Strike: Source\"\n\t\"StateFlags\"\t\t\"1026\"\n}\n");
             Write(Path.Combine("Steam", "steamapps", "notes.txt"), "\"appid\"\t\t\"999\"");
 
             var installed = Steam.GetInstalledAppIds(steam);

@@ -16,7 +16,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             var steam = Path.Combine(Path.GetTempPath(), "vl-steam-" + Guid.NewGuid().ToString("N"));
             var manifest = Path.Combine(steam, "steamapps", "appmanifest_220.acf");
             Directory.CreateDirectory(Path.GetDirectoryName(manifest));
-            File.WriteAllText(manifest, "\"AppState\"\n{\n\t\"appid\"\t\t\"220\"\n\t\"name\"\t\t\"Half-Life 2\"\n}\n");
+            File.WriteAllText(manifest, "\"AppState\"\n{\n\t\"appid\"\t\t\"220\"\n\t\"name\"\t\t\"Half-Life 2\"\n\t\"StateFlags\"\t\t\"4\"\n}\n");
             var previous = Registry.GetValue(@"HKEY_CURRENT_USER\Software\Valve\Steam", "SteamPath", null);
             Registry.SetValue(@"HKEY_CURRENT_USER\Software\Valve\Steam", "SteamPath", steam);
             var game = new Game { Title = "Half-Life 2", ApplicationPath = "steam://rungameid/220", Installed = true };

@@ -45,8 +45,11 @@ namespace Unbroken.ValtaLor.Windows.Integrations
 
                 foreach (var manifest in Directory.GetFiles(steamApps, "appmanifest_*.acf"))
                 {
+                    // Steam writes the manifest when the download starts: StateFlags is a bit field whose 4 (FullyInstalled) comes once
+                    // the game is playable (a first download, 1026, lacks it); an installed game being updated keeps it beside the update bits
                     var values = ReadValues(manifest);
-                    if (values.TryGetValue("appid", out var appId) && !result.ContainsKey(appId))
+                    if (values.TryGetValue("appid", out var appId) && !result.ContainsKey(appId)
+                        && values.TryGetValue("StateFlags", out var flags) && int.TryParse(flags, out var state) && (state & 4) != 0)
                         result.Add(appId, values.TryGetValue("name", out var name) ? name : appId);
                 }
             }
