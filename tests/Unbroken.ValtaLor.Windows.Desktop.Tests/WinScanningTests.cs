@@ -40,17 +40,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
         }
 
         // The scan takes as games what the ROM import does: not the tracks of a .cue sheet the library has, not saves or
-        // release notes, not the files inside a game that is a folder.
+        // release notes, not the files inside a game that is a folder, nor those under an MS-DOS game's root folder.
         [Fact]
         public void ScanForNewRomsUsesTheRomImportsRuleOfWhichFilesAreGames()
         {
             var folder = Path.Combine(Path.GetTempPath(), "vl-scan-" + Guid.NewGuid().ToString("N"));
             var folderGame = Path.Combine(folder, "Folder Game");
             Directory.CreateDirectory(folderGame);
+            var doom = Path.Combine(folder, "Doom");
+            Directory.CreateDirectory(doom);
             var cue = Path.Combine(folder, "Disc Game.cue");
             File.WriteAllText(cue, "FILE \"Disc Game (Track 1).bin\" BINARY\r\n  TRACK 01 MODE1/2352\r\nFILE \"Disc Game (Track 2).bin\" BINARY\r\n");
             var added = Path.Combine(folder, "Added.nes");
-            foreach (var file in new[] { "Disc Game (Track 1).bin", "Disc Game (Track 2).bin", "notes.nfo", "Added.sav", "Added.nes", Path.Combine("Folder Game", "EBOOT.BIN"), Path.Combine("Folder Game", "data.pak") })
+            foreach (var file in new[] { "Disc Game (Track 1).bin", "Disc Game (Track 2).bin", "notes.nfo", "Added.sav", "Added.nes", Path.Combine("Folder Game", "EBOOT.BIN"), Path.Combine("Folder Game", "data.pak"), Path.Combine("Doom", "DOOM.EXE"), Path.Combine("Doom", "DOOM.WAD"), Path.Combine("Doom", "SETUP.EXE") })
                 File.WriteAllText(Path.Combine(folder, file), "x");
 
             var data = new DataManager(folder);
@@ -63,6 +65,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
                     var game = new Game { Title = Path.GetFileNameWithoutExtension(path), Platform = "PS3", ApplicationPath = path };
                     data.Games.TryAdd(game.Id, game);
                 }
+                var dos = new Game { Title = "Doom", Platform = "MS-DOS", RootFolder = doom, ApplicationPath = Path.Combine(doom, "DOOM.EXE") };
+                data.Games.TryAdd(dos.Id, dos);
 
                 WinScanning.FilePathCachePopulated = false;
 

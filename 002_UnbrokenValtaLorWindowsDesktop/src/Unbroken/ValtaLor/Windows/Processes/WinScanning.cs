@@ -32,7 +32,7 @@ namespace Unbroken.ValtaLor.Windows.Processes
         /// <summary>
         /// The files in the platform's games folder (and its subfolders) that the ROM import takes as games
         /// (<see cref="RomImportTask.GetRomFiles"/>) and that no game or additional application of the library launches,
-        /// nor lies in a game's folder, leaving out the paths in <paramref name="items"/>.
+        /// nor lies in a game's folder or root folder, leaving out the paths in <paramref name="items"/>.
         /// </summary>
         public static List<string> ScanForNewRoms(Platform platform, List<string> items)
         {
@@ -49,7 +49,8 @@ namespace Unbroken.ValtaLor.Windows.Processes
                     filePathCache = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                     foreach (var game in Root.DataManager.Games.Values)
                     {
-                        foreach (var path in new[] { game.ApplicationPath }.Concat(game.AdditionalApplications.Select(a => a.ApplicationPath)))
+                        // An MS-DOS game is its root folder with the program inside: every file under the folder is the game's
+                        foreach (var path in new[] { game.ApplicationPath, game.RootFolder }.Concat(game.AdditionalApplications.Select(a => a.ApplicationPath)))
                         {
                             if (!string.IsNullOrWhiteSpace(path) && !path.Contains("://"))
                                 filePathCache.Add(FileHelper.GetFullPath(path));
