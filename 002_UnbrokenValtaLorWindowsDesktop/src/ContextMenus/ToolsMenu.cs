@@ -25,7 +25,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ContextMenus
                 menu.Items.Add(new Separator());
 
                 var download = new ContextMenu();
-                MenuItems.Add(download, Strings.LabelDownloadMetadataAndMediaAllGames, () => DownloadMetadataAndMediaMenuAction.Go(Root.DataManager.GetAllGames()));
+                MenuItems.Add(download, Strings.LabelDownloadMetadataAndMediaAllGames, DownloadMetadataAndMediaMenuAction.GoAllGames);
                 MenuItems.Add(download, Strings.LabelUpdateLocalGamesDatabase, UpdateLocalDbMenuAction.Go);
                 MenuItems.Add(download, Strings.LabelDownloadStarRatings, DownloadStarRatingsMenuAction.Go);
                 MenuItems.Add(download, Strings.LabelDownloadPlatformPlaylistThemeVideos, DownloadPlatformThemeVideosMenuAction.Go);

@@ -61,7 +61,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     List<string> games = null;
                     if ((m_Games?.Count ?? 0) <= 0)
                     {
-                        var selected = App.MainViewModel?.ContentViewModel?.SelectedItems;
+                        var selected = m_AllGames ? null : App.MainViewModel?.ContentViewModel?.SelectedItems;
                         if (selected != null && selected.Count > 0)
                         {
                             games = selected.Where(x => !(x is ArcadeItemViewModel)).Select(x => x.DatabaseID).ToList();
@@ -321,6 +321,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             new DownloadMetadataAndMediaMenuAction(games).OnSelect();
         }
 
+        /// <summary>Every game of the library, whatever is selected: no list, so the ready page's task is the all-games one (its playlists too).</summary>
+        public static void GoAllGames()
+        {
+            new DownloadMetadataAndMediaMenuAction { m_AllGames = true }.OnSelect();
+        }
+
         protected static void Finish(DownloadMetadataTask task, Action<ConcurrentBag<Game>> onCompleteAction)
         {
             Threading.Invoke(delegate
@@ -495,6 +501,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
 
         private readonly List<Game> m_Games;
+        private bool m_AllGames;
         private readonly Action<ConcurrentBag<Game>> m_OnCompleteAction;
         private Dictionary<string, AmazonGame> m_AmazonGames;
         private bool m_HasAmazonGames;
