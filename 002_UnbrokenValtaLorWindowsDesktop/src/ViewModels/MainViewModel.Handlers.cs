@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;
@@ -34,6 +35,7 @@ public sealed partial class MainViewModel
     private bool m_WelcomeShown;
     private NotificationList m_NotificationList;
     private bool m_MusicPausedForGame;
+    private Process m_SuspendedProcess;
 
     #region Start
 
@@ -109,13 +111,26 @@ public sealed partial class MainViewModel
             && (game.OverrideDefaultPauseScreenSettings && Root.IsValtaLorPremium ? game.UsePauseScreen : EmulatorBeingRun?.UsePauseScreen ?? true);
     }
 
-    /// <summary>Opens the pause screen over the running game, or closes it (resuming the game) when it is open.</summary>
+    [DllImport("ntdll.dll")]
+    private static extern int NtSuspendProcess(IntPtr process);
+
+    [DllImport("ntdll.dll")]
+    private static extern int NtResumeProcess(IntPtr process);
+
+    /// <summary>
+    /// Opens the pause screen over the running game, muting it (Options › Game Pause) and suspending its process (as its pause
+    /// settings say, chosen as in GamePauseValid), or closes it, resuming and unmuting the game, when it is open.
+    /// </summary>
     public void GamePause()
     {
         if (m_PauseViewModel != null)
         {
             var open = m_PauseViewModel;
             m_PauseViewModel = null;
+            if (m_SuspendedProcess != null)
+                NtResumeProcess(m_SuspendedProcess.Handle);
+            m_SuspendedProcess = null;
+            AudioManager.UnmuteIfNeeded();
             GameTimeTracker.Resume();
             var window = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext == open);
             window?.Close();
@@ -126,7 +141,15 @@ public sealed partial class MainViewModel
             return;
 
         GameTimeTracker.Pause();
-        m_PauseViewModel = new PauseViewModel(GameBeingPlayed);
+        if (Root.DataManager.Settings.PauseScreenMuting)
+            AudioManager.MuteIfNeeded();
+        var game = GameBeingPlayed;
+        if (game.OverrideDefaultPauseScreenSettings && Root.IsValtaLorPremium ? game.SuspendProcessOnPause : EmulatorBeingRun?.SuspendProcessOnPause == true)
+        {
+            m_SuspendedProcess = GameBase.LaunchingProcess;
+            NtSuspendProcess(m_SuspendedProcess.Handle);
+        }
+        m_PauseViewModel = new PauseViewModel(game);
         new WindowManager().ShowWindow(m_PauseViewModel);
     }
 
