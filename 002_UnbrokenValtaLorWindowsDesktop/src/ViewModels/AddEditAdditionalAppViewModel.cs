@@ -9,7 +9,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels;
 
 /// <summary>
 /// The add/edit additional application dialog of the add/edit game dialog: name, application path, command line,
-/// emulator and when it runs. OK writes the fields into the application (a new one for an add).
+/// emulator and when it runs. OK writes the fields into the application (a new one for an add, a copy for an edit).
 /// </summary>
 public class AddEditAdditionalAppViewModel : DialogViewModelBase
 {
@@ -133,7 +133,13 @@ public class AddEditAdditionalAppViewModel : DialogViewModelBase
 			return;
 		}
 
-		var app = AdditionalApplication;
+		Write(AdditionalApplication);
+		Close(true);
+	}
+
+	/// <summary>Writes the fields into the application: the one edited here, then the library's own when the game dialog saves.</summary>
+	public void Write(AdditionalApplication app)
+	{
 		app.ApplicationPath = ApplicationPath.Trim();
 		app.Name = string.IsNullOrWhiteSpace(Name) ? System.IO.Path.GetFileNameWithoutExtension(app.ApplicationPath) : Name.Trim();
 		app.CommandLine = CommandLine;
@@ -142,6 +148,5 @@ public class AddEditAdditionalAppViewModel : DialogViewModelBase
 		app.AutoRunBefore = AutoRunBefore;
 		app.AutoRunAfter = AutoRunAfter;
 		app.WaitForExit = WaitForExit;
-		Close(true);
 	}
 }

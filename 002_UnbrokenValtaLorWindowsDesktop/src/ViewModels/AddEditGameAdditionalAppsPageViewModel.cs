@@ -22,6 +22,8 @@ public class AddEditGameAdditionalAppsPageViewModel : AddEditGamePageViewModelBa
     private string m_GameId;
     private AdditionalApplicationBase m_AdditionalAppSelected;
     private readonly BindableCollection<AdditionalApplicationBase> _AdditionalApps;
+    // The edited copies listed, with the application each stands for and the edit that Save writes into it.
+    private readonly System.Collections.Generic.Dictionary<AdditionalApplicationBase, (AdditionalApplication Original, AddEditAdditionalAppViewModel Edit)> m_Edits = new();
 
     public AddEditGameAdditionalAppsPageViewModel() :
         base(Strings.FieldAdditionalApps)
@@ -101,8 +103,10 @@ public class AddEditGameAdditionalAppsPageViewModel : AddEditGamePageViewModelBa
     {
         if (AdditionalAppSelected != null)
         {
+            var selected = (AdditionalApplication)AdditionalAppSelected;
+            var original = m_Edits.TryGetValue(selected, out var edit) ? edit.Original : selected;
             var appVm = new AddEditAdditionalAppViewModel(
-                (AdditionalApplication)AdditionalAppSelected);
+                (AdditionalApplication)selected.CopyFor(selected.GameId));
             Threading.PriorityQueue(
                 delegate
                 {
@@ -113,10 +117,8 @@ public class AddEditGameAdditionalAppsPageViewModel : AddEditGamePageViewModelBa
                         var result = manager.ShowDialog(appVm);
                         if (!result.GetValueOrDefault())
                             return;
-                        var list = new System.Collections.Generic.List<AdditionalApplicationBase>();
-                        list.AddRange(AdditionalApps);
-                        AdditionalApps.Clear();
-                        AdditionalApps.AddRange(list);
+                        AdditionalApps[AdditionalApps.IndexOf(selected)] = appVm.AdditionalApplication;
+                        m_Edits[appVm.AdditionalApplication] = (original, appVm);
                     },
                     DispatcherPriority.Input);
                 });
@@ -225,8 +227,14 @@ public class AddEditGameAdditionalAppsPageViewModel : AddEditGamePageViewModelBa
             remaining.Add(additionalApplication);
         }
 
-        foreach (var additionalApplication in AdditionalApps)
+        foreach (var listed in AdditionalApps)
         {
+            var additionalApplication = listed;
+            if (m_Edits.TryGetValue(listed, out var edit))
+            {
+                edit.Edit.Write(edit.Original);
+                additionalApplication = edit.Original;
+            }
             game.AdditionalApplications.Add(additionalApplication);
             remaining.Remove(additionalApplication);
         }
