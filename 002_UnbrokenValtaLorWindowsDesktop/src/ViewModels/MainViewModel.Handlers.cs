@@ -147,7 +147,8 @@ public sealed partial class MainViewModel
         if (game.OverrideDefaultPauseScreenSettings && Root.IsValtaLorPremium ? game.SuspendProcessOnPause : EmulatorBeingRun?.SuspendProcessOnPause == true)
         {
             m_SuspendedProcess = GameBase.LaunchingProcess;
-            NtSuspendProcess(m_SuspendedProcess.Handle);
+            if (m_SuspendedProcess != null)
+                NtSuspendProcess(m_SuspendedProcess.Handle);
         }
         m_PauseViewModel = new PauseViewModel(game);
         new WindowManager().ShowWindow(m_PauseViewModel);
