@@ -21,8 +21,28 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public override void AttachView(object view, object context = null)
         {
             base.AttachView(view, context);
+            if ((view as FrameworkElement)?.FindName("Items") is not DataGrid dataGrid)
+            {
+                return;
+            }
+
+            // The grid keeps rows only for the games on screen, and the row style hands the selection only to those:
+            // each game the grid selects or deselects (a click, a Shift range, Ctrl+A) takes it, whether or not it has a row.
+            dataGrid.SelectionChanged += (s, e) =>
+            {
+                foreach (var item in e.RemovedItems.OfType<ItemViewModelBase>())
+                {
+                    item.IsSelected = false;
+                }
+
+                foreach (var item in e.AddedItems.OfType<ItemViewModelBase>())
+                {
+                    item.IsSelected = true;
+                }
+            };
+
             var visible = ListViewColumns.GetVisibleIndexes(Root.DataManager.Settings.ListViewVisibleColumnIndexPriorities);
-            if (visible == null || (view as FrameworkElement)?.FindName("Items") is not DataGrid dataGrid)
+            if (visible == null)
             {
                 return;
             }
