@@ -164,7 +164,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 m_PendingScrollPosition = scrollPosition;
                 ApplyPendingScrollPosition();
-                OnSelectionChanged();
+
+                // The games were read anew: the details show the selected game's current data, even when it was shown already.
+                OnSelectionChanged(true);
             });
         }
 
@@ -193,8 +195,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             action?.Invoke();
         }
 
-        /// <summary>Shows the selected game in the details panel (when the panel is shown).</summary>
-        public void RefreshGameDetails()
+        /// <summary>Shows the selected game's current data in the details panel (when the panel is shown), even when it is the game shown already.</summary>
+        public void RefreshGameDetails() => ShowSelectedGameDetails(true);
+
+        // refresh: the game shown already is shown anew (its data or pictures changed); else only another game is shown
+        private void ShowSelectedGameDetails(bool refresh)
         {
             var main = App.MainViewModel;
             if (main == null || !main.ShowGameDetails)
@@ -203,7 +208,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             var game = GetSelectedItem()?.Game;
-            if (game == null || main.GameDetailsViewModel?.Game == game)
+            if (game == null || (!refresh && main.GameDetailsViewModel?.Game == game))
             {
                 return;
             }
@@ -252,7 +257,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public virtual void OnActivated()
         {
             ApplyPendingScrollPosition();
-            RefreshGameDetails();
+            ShowSelectedGameDetails(false);
         }
 
         public override void AttachView(object view, object context = null)
@@ -388,7 +393,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }), DispatcherPriority.Input);
         }
 
-        private void OnSelectionChanged()
+        private void OnSelectionChanged(bool refreshDetails = false)
         {
             if (disposed)
             {
@@ -396,7 +401,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             App.MainViewModel?.ControlsViewModel?.SelectionChanged(SelectedItems);
-            RefreshGameDetails();
+            ShowSelectedGameDetails(refreshDetails);
             if (Root.DataManager.Settings.BackgroundBoxArt == true)
                 App.MainViewModel?.UpdateContentBackgroundImage();
         }
