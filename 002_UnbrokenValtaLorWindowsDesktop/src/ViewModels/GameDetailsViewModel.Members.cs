@@ -212,6 +212,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public string[] ScreenshotImages => m_ScreenshotImages;
         public string[] FanartImages => m_FanartImages;
         public string DatesText => m_DatesText;
+        public Visibility DatesVisibility => m_DatesVisibility;
         public string WikipediaUrl => m_WikipediaUrl;
         public string VideoUrl => m_VideoUrl;
         public Uri VideoSource => string.IsNullOrEmpty(m_VideoPath) ? null : new Uri(m_VideoPath);
@@ -515,6 +516,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public string YearlyLabel => Strings.LabelYearly;
         public string AllTimeLabel => Strings.LabelAllTime;
         public string AchievementsLabel => Strings.LabelAchievements;
+        public string SimilarGamesLabel => Strings.LabelSimilarGames;
+        public string RecommendedGamesLabel => Strings.LabelRecommendedGames;
+        public string PossiblePortsLabel => Strings.LabelPossiblePorts;
 
         #endregion
 
