@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using Unbroken.ValtaLor.Plugins.Data;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
@@ -6,8 +7,9 @@ using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 namespace Unbroken.ValtaLor.Windows.Desktop.ContextMenus
 {
     /// <summary>
-    /// The side bar's entry menu: add an entry; edit or delete the selected one (a platform, category or playlist); for a platform,
-    /// scan for its added or removed ROMs, audit it and create its missing arcade playlists.
+    /// The side bar's entry menu: in the platform and category lists add a platform, category or playlist, in the playlists list a
+    /// playlist; edit or delete the selected platform, category or playlist; for a platform, scan for its added or removed ROMs,
+    /// audit it and create its missing arcade playlists.
     /// </summary>
     public static class SideBarMenu
     {
@@ -19,8 +21,23 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ContextMenus
                 var sideBar = App.MainViewModel?.SideBarViewModel;
                 var type = sideBar?.SelectedFilterType;
                 var value = sideBar?.SelectedFilterValue;
-                MenuItems.Add(menu, Strings.LabelAdd, () => new SidebarAddMenuAction(sideBar?.SelectedListTypeItem, type, null).OnSelect());
-                if (string.IsNullOrEmpty(value) || sideBar.SelectedNode?.IsAll == true)
+                var listType = sideBar?.SelectedListTypeItem;
+                if (listType == FilterTypes.Playlists)
+                    MenuItems.Add(menu, Strings.LabelAdd, () => new SidebarAddMenuAction(listType, FilterTypes.Playlists, null).OnSelect());
+                else if (listType == FilterTypes.Platform || listType == FilterTypes.PlatformCategory)
+                {
+                    // a new entry goes under the selected category; a new playlist also under the selected platform
+                    IPlatform category = type == FilterTypes.PlatformCategory && value != null && Root.DataManager.PlatformCategories.TryGetValue(value, out var c) ? c : null;
+                    var playlistParent = category ?? (type == FilterTypes.Platform ? Root.DataManager.GetPlatform(value) : null);
+                    var add = new ContextMenu();
+                    MenuItems.Add(add, Strings.LabelPlatform, () => new SidebarAddMenuAction(listType, FilterTypes.Platform, category).OnSelect());
+                    MenuItems.Add(add, Strings.LabelCategory, () => new SidebarAddMenuAction(listType, FilterTypes.PlatformCategory, category).OnSelect());
+                    MenuItems.Add(add, Strings.LabelPlaylist, () => new SidebarAddMenuAction(listType, FilterTypes.Playlists, playlistParent).OnSelect());
+                    menu.Items.Add(HamburgerMenu.Submenu(Strings.LabelAdd, add));
+                }
+
+                if (string.IsNullOrEmpty(value) || sideBar.SelectedNode?.IsAll == true
+                    || (type != FilterTypes.Platform && type != FilterTypes.PlatformCategory && type != FilterTypes.Playlists))
                     return menu;
 
                 MenuItems.Add(menu, Strings.LabelEditEllipsis, () => new SidebarEditMenuAction(type, value).OnSelect());

@@ -129,7 +129,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                     contextMenu.Placement = this.m_SchemaQueue;
                     contextMenu.PlacementTarget = this._PageQueue;
-                    contextMenu.IsOpen = true;
+                    contextMenu.IsOpen = contextMenu.HasItems;
                 }
             }
         }
