@@ -21,8 +21,8 @@ namespace Unbroken.ValtaLor.Windows.Badges
 
         public string UniqueId { get; }
 
-        /// <summary>The program's badges have no built-in picture: theirs are the files Images\Badges\&lt;name&gt;.png.</summary>
-        public Image DefaultIcon => null;
+        /// <summary>The picture shown where no Images\Badges\&lt;name&gt;.png exists: the program's one plain placeholder.</summary>
+        public Image DefaultIcon => Properties.Resources.Badge;
 
         public bool GetAppliesToGame(IGame game) => game is Game g && AppliesTo(g);
 

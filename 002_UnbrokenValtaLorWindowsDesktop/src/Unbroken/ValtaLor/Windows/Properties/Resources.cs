@@ -13,6 +13,9 @@ internal static class Resources
     internal static ResourceManager ResourceManager =>
         resourceMan ??= new ResourceManager("Unbroken.ValtaLor.Windows.Properties.Resources", typeof(Resources).Assembly);
 
+    /// <summary>A plain placeholder picture, for the badges that have none in Images\Badges.</summary>
+    internal static Bitmap Badge => (Bitmap)ResourceManager.GetObject("Badge");
+
     internal static Bitmap DosBox => (Bitmap)ResourceManager.GetObject("DosBox");
 
     internal static Icon ValtaLor => (Icon)ResourceManager.GetObject("ValtaLor");
