@@ -52,5 +52,30 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void ShippedMameListsAreInTheProgramsFolderWithTheSectionsTheirEntriesGoUnder()
+        {
+            var shipped = Path.Combine(Path.GetDirectoryName(typeof(MameDataExtractor).Assembly.Location), "ThirdParty", "MAME");
+            var folder = Path.Combine(Path.GetTempPath(), "mame-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var entries = new[] { "sf2=Fighter / Versus", "sf2=2P sim", "[English]\nsf2", "[Street Fighter]\nsf2" };
+            var files = new[] { "catver.ini", "nplayers.ini", "languages.ini", "series.ini" }.Select(name => Path.Combine(folder, name)).ToArray();
+            try
+            {
+                for (var i = 0; i < files.Length; i++)
+                    File.WriteAllText(files[i], File.ReadAllText(Path.Combine(shipped, Path.GetFileName(files[i]))) + entries[i] + "\n");
+                using (var data = MameDataExtractor.GetMameDataSet(new StringReader("<mame><machine name=\"sf2\"><description>Street Fighter II</description></machine></mame>"),
+                           files[0], files[1], files[2], files[3]))
+                {
+                    var row = data.Tables["MameFile"].Rows[0];
+                    Assert.Equal(new object[] { "Fighter / Versus", "2P sim", "English", "Street Fighter" }, new[] { row["Category"], row["Players"], row["Languages"], row["Series"] });
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
