@@ -19,6 +19,4 @@ public interface IViewAware
 public class ViewAttachedEventArgs : EventArgs
 {
 	public object View { get; set; }
-
-	public object Context { get; set; }
 }

@@ -31,7 +31,7 @@ public class Screen : PropertyChangedBase, IViewAware
 	public virtual void AttachView(object view, object context = null)
 	{
 		m_View = view;
-		ViewAttached?.Invoke(this, new ViewAttachedEventArgs { View = view, Context = context });
+		ViewAttached?.Invoke(this, new ViewAttachedEventArgs { View = view });
 	}
 
 	public virtual object GetView(object context = null) => m_View;

@@ -4,9 +4,7 @@ namespace System.Windows.Interactivity;
 /// <summary>Behaviour added to an element: the element it works on.</summary>
 public abstract class Behavior : DependencyObject, IAttachedObject
 {
-	protected DependencyObject AssociatedObject { get; private set; }
+	protected DependencyObject AssociatedObject { get; }
 
 	DependencyObject IAttachedObject.AssociatedObject => AssociatedObject;
-
-	public void Attach(DependencyObject dependencyObject) => AssociatedObject = dependencyObject;
 }

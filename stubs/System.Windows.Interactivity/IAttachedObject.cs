@@ -5,6 +5,4 @@ namespace System.Windows.Interactivity;
 public interface IAttachedObject
 {
 	DependencyObject AssociatedObject { get; }
-
-	void Attach(DependencyObject dependencyObject);
 }

@@ -38,8 +38,6 @@ namespace Unbroken.ValtaLor.Search
 
         public class IdDescription
         {
-            public string Id { get; set; }
-
             public string Description { get; set; }
         }
 
