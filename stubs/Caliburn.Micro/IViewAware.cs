@@ -11,12 +11,9 @@ public interface IViewAware
 
 	/// <summary>The view last attached for the context, or null.</summary>
 	object GetView(object context = null);
-
-	event EventHandler<ViewAttachedEventArgs> ViewAttached;
 }
 
-/// <summary>Tells which view was attached.</summary>
+/// <summary>The arguments of a view model's ViewAttached event (the program's ViewModelBase raises it; nothing reads them).</summary>
 public class ViewAttachedEventArgs : EventArgs
 {
-	public object View { get; set; }
 }

@@ -26,12 +26,9 @@ public class Screen : PropertyChangedBase, IViewAware
 		}
 	}
 
-	public event EventHandler<ViewAttachedEventArgs> ViewAttached;
-
 	public virtual void AttachView(object view, object context = null)
 	{
 		m_View = view;
-		ViewAttached?.Invoke(this, new ViewAttachedEventArgs { View = view });
 	}
 
 	public virtual object GetView(object context = null) => m_View;
