@@ -87,6 +87,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				Notifications.NotificationCenter.SendAutomaticRomImportFeatureNotification();
 			}
 
+			// Manage Storefronts' "Enable automatic imports on startup" (on until it is unchecked)
+			if (Root.DataManager.Settings.EnableAutomatedImports == false)
+				return;
+
 			Threading.Queue(() =>
 			{
 				try
