@@ -13,7 +13,7 @@ public class BootstrapperBase
 	private readonly bool m_UseApplication;
 	private bool m_Initialized;
 
-	protected BootstrapperBase(bool useApplication = true)
+	protected BootstrapperBase(bool useApplication)
 	{
 		m_UseApplication = useApplication;
 	}
@@ -52,9 +52,9 @@ public class BootstrapperBase
 	}
 
 	/// <summary>Makes the view model and shows its view as the application's main window.</summary>
-	protected void DisplayRootViewFor<TViewModel>(IDictionary<string, object> settings = null)
+	protected void DisplayRootViewFor<TViewModel>()
 	{
 		var viewModel = IoC.GetAllInstances(typeof(TViewModel)).FirstOrDefault() ?? Activator.CreateInstance(typeof(TViewModel));
-		new WindowManager().ShowWindow(viewModel, null, settings);
+		new WindowManager().ShowWindow(viewModel);
 	}
 }

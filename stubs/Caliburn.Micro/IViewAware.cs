@@ -8,9 +8,6 @@ public interface IViewAware
 {
 	/// <summary>Called by <see cref="ViewModelBinder.Bind"/> with the view bound to this model.</summary>
 	void AttachView(object view, object context = null);
-
-	/// <summary>The view last attached for the context, or null.</summary>
-	object GetView(object context = null);
 }
 
 /// <summary>The arguments of a view model's ViewAttached event (the program's ViewModelBase raises it; nothing reads them).</summary>

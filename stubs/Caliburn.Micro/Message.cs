@@ -19,8 +19,6 @@ public static class Message
 
 	public static void SetAttach(DependencyObject d, string attachText) => d.SetValue(AttachProperty, attachText);
 
-	public static string GetAttach(DependencyObject d) => (string)d.GetValue(AttachProperty);
-
 	private static void OnAttachChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 	{
 		if (e.OldValue != null)

@@ -31,10 +31,8 @@ public class Screen : PropertyChangedBase, IViewAware
 		m_View = view;
 	}
 
-	public virtual object GetView(object context = null) => m_View;
-
 	/// <summary>Closes the window that shows this screen; a shown dialog gets the result as its DialogResult.</summary>
-	public virtual void TryClose(bool? dialogResult = null)
+	public virtual void TryClose(bool? dialogResult)
 	{
 		Execute.OnUIThread(() =>
 		{

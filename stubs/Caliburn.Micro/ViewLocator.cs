@@ -28,7 +28,7 @@ public static class ViewLocator
 	};
 
 	/// <summary>Models in <paramref name="nsSource"/> (or below it) get their views from <paramref name="nsTarget"/>, named with <paramref name="viewSuffix"/> in place of "ViewModel".</summary>
-	public static void AddSubNamespaceMapping(string nsSource, string nsTarget, string viewSuffix = "View")
+	public static void AddSubNamespaceMapping(string nsSource, string nsTarget, string viewSuffix)
 	{
 		s_Mappings.Add((nsSource, nsTarget, viewSuffix));
 	}
