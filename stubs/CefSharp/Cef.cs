@@ -15,14 +15,14 @@ public static class Cef
 public interface ICookieManager : IDisposable
 {
 	/// <summary>Deletes the cookies set for <paramref name="url"/> (every site when null) named <paramref name="name"/> (every name when null); true when the store took the request.</summary>
-	bool DeleteCookies(string url = null, string name = null);
+	bool DeleteCookies(string url, string name);
 }
 
 internal sealed class CookieManager : ICookieManager
 {
 	private bool m_Disposed;
 
-	public bool DeleteCookies(string url = null, string name = null)
+	public bool DeleteCookies(string url, string name)
 	{
 		if (m_Disposed)
 			throw new ObjectDisposedException(nameof(CookieManager));

@@ -51,7 +51,7 @@ public class CommonOpenFileDialog
 	public string FileName { get; private set; }
 
 	/// <summary>Shows the dialog over the window (none: over the active one) and returns how it was closed.</summary>
-	public CommonFileDialogResult ShowDialog(Window ownerWindow = null)
+	public CommonFileDialogResult ShowDialog(Window ownerWindow)
 	{
 		var owner = ownerWindow != null ? new OwnerHandle(new WindowInteropHelper(ownerWindow).Handle) : null;
 		var startDirectory = !string.IsNullOrEmpty(InitialDirectory) ? InitialDirectory : DefaultDirectory;
