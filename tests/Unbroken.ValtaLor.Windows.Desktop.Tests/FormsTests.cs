@@ -45,6 +45,31 @@ public class FormsTests
     }
 
     [Fact]
+    public void ShippedDefaultDosBoxConfigurationIsInTheProgramsFolderAndKeepsWhatTheFormSaves()
+    {
+        var path = Path.GetTempFileName();
+        File.Copy(Path.Combine(Path.GetDirectoryName(typeof(DosBoxConfigForm).Assembly.Location), "ThirdParty", "DOSBox", "dosbox.conf"), path, true);
+        try
+        {
+            using (var form = new DosBoxConfigForm(path))
+            {
+                form.Show();
+                ((CheckBox)form.Controls.Find("startFullscreenCheckBox", true).Single()).Checked = true;
+                form.Controls.Find("autoexecTextBox", true).Single().Text = "mount c c:\\dos";
+                Field<Button>(form, "okButton").PerformClick();
+            }
+
+            var conf = new IniFile(path);
+            Assert.Equal(new[] { "true", "svga_s3" }, new[] { conf.ReadValue("sdl", "fullscreen"), conf.ReadValue("dosbox", "machine") });
+            Assert.EndsWith("[autoexec]\r\nmount c c:\\dos", File.ReadAllText(path).TrimEnd());
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
     public void ErrorsFormListsTheErrorsGiven()
     {
         using (var form = new ErrorsForm("Some downloads failed", new[] { "first error", " ", "second error" }))
