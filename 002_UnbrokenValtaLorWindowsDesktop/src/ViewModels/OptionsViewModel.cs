@@ -504,6 +504,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			SelectedOptionsPageViewModel?.OnPageLeave();
 
 			OptionsPageViewModelBase.ClearEvents();
+
+			// the dialog colours the dialog theme page showed as a preview give way to the saved ones (OK saved them; Cancel or the close box did not)
+			App.UpdateDialogColorsFromSettings(true);
 		}
 	}
 }
