@@ -63,6 +63,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public void ResetToDefault(string emulatorName)
         {
             Script = m_GetDefault?.Invoke(emulatorName) ?? string.Empty;
+            NotifyOfPropertyChange(() => Script);
         }
 
         public override void Save(Emulator emulator)

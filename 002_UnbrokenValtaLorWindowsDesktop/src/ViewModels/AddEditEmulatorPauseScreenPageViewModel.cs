@@ -36,6 +36,7 @@ public class AddEditEmulatorPauseScreenPageViewModel : AddEditEmulatorPageViewMo
 		set
 		{
 			_forceActivation = value;
+			NotifyOfPropertyChange(() => ForceActivation);
 		}
 	}
 
@@ -50,6 +51,7 @@ public class AddEditEmulatorPauseScreenPageViewModel : AddEditEmulatorPageViewMo
 		set
 		{
 			_suspendEmulatorProcess = value;
+			NotifyOfPropertyChange(() => SuspendEmulatorProcess);
 		}
 	}
 
