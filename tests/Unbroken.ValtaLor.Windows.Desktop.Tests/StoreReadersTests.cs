@@ -70,6 +70,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Write(Path.Combine("Manifests", "A1.item"), "{\n\t\"DisplayName\": \"Control \\\"Ultimate\\\"\",\n\t\"AppName\": \"Calluna\"\n}");
             Write(Path.Combine("Manifests", "B2.item"), "{\n\t\"AppName\": \"Fortnite\"\n}");
             Write(Path.Combine("Manifests", "broken.item"), "{ \"DisplayName\": \"No id\" }");
+            // The launcher writes the manifest when the download starts, and one for each installed DLC of a game
+            Write(Path.Combine("Manifests", "C3.item"), "{\n\t\"bIsIncompleteInstall\": true,\n\t\"AppName\": \"Sugar\",\n\t\"MainGameAppName\": \"Sugar\"\n}");
+            Write(Path.Combine("Manifests", "D4.item"), "{\n\t\"bIsIncompleteInstall\": false,\n\t\"AppName\": \"CallunaExpansion1\",\n\t\"MainGameAppName\": \"Calluna\"\n}");
 
             var installed = Epic.GetInstalledGames(Path.Combine(m_Folder, "Manifests"));
 

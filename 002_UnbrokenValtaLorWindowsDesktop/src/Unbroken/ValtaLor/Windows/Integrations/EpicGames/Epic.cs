@@ -35,8 +35,12 @@ namespace Unbroken.ValtaLor.Windows.Integrations.EpicGames
                     continue;
                 }
 
+                // The launcher writes the manifest when the download starts (bIsIncompleteInstall until it is done), and one for
+                // each installed DLC, whose MainGameAppName is its game's
                 var appName = ReadString(text, "AppName");
-                if (!string.IsNullOrEmpty(appName) && !result.ContainsKey(appName))
+                var mainGame = ReadString(text, "MainGameAppName");
+                if (!string.IsNullOrEmpty(appName) && !result.ContainsKey(appName) && !Regex.IsMatch(text, "\"bIsIncompleteInstall\"\\s*:\\s*true")
+                    && (string.IsNullOrEmpty(mainGame) || string.Equals(mainGame, appName, StringComparison.OrdinalIgnoreCase)))
                     result.Add(appName, ReadString(text, "DisplayName") ?? appName);
             }
 
