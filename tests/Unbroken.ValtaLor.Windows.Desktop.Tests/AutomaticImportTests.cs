@@ -43,12 +43,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
 
                 var rom = Path.Combine(root, "Games", "Sega Genesis", "Sonic the Hedgehog (USA).md");
                 File.WriteAllText(rom, "rom");
+                // Dropped with it, what the ROM import takes as no game: its save, and the track of a disc image (its sheet is the game)
+                File.WriteAllText(Path.Combine(root, "Games", "Sega Genesis", "Sonic the Hedgehog (USA).sav"), "save");
+                File.WriteAllText(Path.Combine(root, "Games", "Sega Genesis", "Sonic CD (USA) (Track 1).bin"), "track");
+                File.WriteAllText(Path.Combine(root, "Games", "Sega Genesis", "Sonic CD (USA).cue"), "FILE \"Sonic CD (USA) (Track 1).bin\" BINARY\r\n");
 
                 Assert.True(announced.Wait(TimeSpan.FromSeconds(30)));
                 Assert.Equal(1, announcement.Platforms);
-                Assert.Contains(rom, Assert.Single(announcement.Results));
-                var game = data.Games.Values.Single();
-                Assert.Same(game, Assert.Single(announcement.Games));
+                Assert.Equal(2, announcement.Results.Count);
+                Assert.Equal(2, data.Games.Count);
+                var game = data.Games.Values.Single(g => g.ApplicationPath.EndsWith(".md"));
+                Assert.Contains(announcement.Results, r => r.Contains(rom));
+                Assert.Contains(game, announcement.Games);
                 Assert.Equal("Sega Genesis", game.Platform);
                 Assert.Equal(Path.Combine("Games", "Sega Genesis", "Sonic the Hedgehog (USA).md"), game.ApplicationPath);
             }

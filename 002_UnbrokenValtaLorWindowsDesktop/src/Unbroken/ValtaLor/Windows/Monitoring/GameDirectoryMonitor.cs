@@ -140,9 +140,11 @@ namespace Unbroken.ValtaLor.Windows.Monitoring
             var added = new List<Game>();
             var platforms = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             var results = new List<string>();
+            // of the files dropped, those the ROM import takes as games (no saves, notes, pictures, nor a sheet's tracks)
+            var roms = new HashSet<string>(Processes.RomImportTask.GetRomFiles(m_Pending.Keys.Where(File.Exists)), StringComparer.OrdinalIgnoreCase);
             foreach (var path in m_Pending.Keys.ToList())
             {
-                if (!m_Pending.TryRemove(path, out var platform) || IsIgnored(path) || !(File.Exists(path) || Directory.Exists(path)))
+                if (!m_Pending.TryRemove(path, out var platform) || IsIgnored(path) || !(roms.Contains(path) || Directory.Exists(path)))
                     continue;
                 if (IsFileLocked(path))
                 {
