@@ -35,8 +35,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ContextMenus
                 MenuItems.Add(roms, Strings.LabelScanForAddedRomsAllPlatforms, ScanForAddedRomsForAllPlatformsMenuAction.Go);
                 MenuItems.Add(roms, Strings.LabelScanForRemovedRomsAllPlatforms, ScanForRemovedRomsForAllPlatformsMenuAction.Go);
                 roms.Items.Add(new Separator());
-                MenuItems.Add(roms, Strings.LabelChangeRomsFolderPath, ChangeRomsFolderPathMenuAction.Go);
-                MenuItems.Add(roms, Strings.LabelConsolidateRoms, ConsolidateRomsMenuAction.Go);
+                // these act on the selected games and on the platform selected in the side bar (not its All entry)
+                var sideBar = App.MainViewModel?.SideBarViewModel;
+                MenuItems.Add(roms, Strings.LabelChangeRomsFolderPath, ChangeRomsFolderPathMenuAction.Go).IsEnabled = App.MainViewModel?.ContentViewModel?.SelectedItems.Count > 0;
+                MenuItems.Add(roms, Strings.LabelConsolidateRoms, ConsolidateRomsMenuAction.Go).IsEnabled = sideBar?.SelectedFilterType == FilterTypes.Platform && sideBar.SelectedNode?.IsAll == false;
                 menu.Items.Add(HamburgerMenu.Submenu(Strings.LabelRoms, roms));
 
                 var emulation = new ContextMenu();
