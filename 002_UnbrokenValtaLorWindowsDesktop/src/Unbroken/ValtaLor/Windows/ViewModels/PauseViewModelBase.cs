@@ -13,6 +13,8 @@ namespace Unbroken.ValtaLor.Windows.ViewModels
 
         public Game Game { get; }
 
+        public string ResumeGameLabel => Unbroken.ValtaLor.Properties.Strings.LabelResumeGame;
+
         /// <summary>Resumes the game; true when the pause screen should stay open.</summary>
         public virtual bool ResumeGame() => false;
 
