@@ -37,6 +37,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
                 Assert.Empty(otherPlatform);
                 Assert.Equal("Sega Genesis", LocalDb.GetValidPlatformName("sega genesis"));
                 Assert.Equal("Single Player", LocalDb.GetGameById(1).GetPlayModeString());
+                // the import wizards' platform list with its Show Default Platforms box: the database's platforms, for an empty library too
+                Assert.Equal(new[] { "Nintendo Entertainment System", "Sega Genesis" }, new Data.DataManager(Path.Combine(folder, "library")).GetAllPlatformsWithDefaults(true).ToArray());
             }
             finally
             {

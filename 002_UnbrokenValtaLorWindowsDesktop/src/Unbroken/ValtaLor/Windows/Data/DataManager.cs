@@ -544,10 +544,11 @@ namespace Unbroken.ValtaLor.Windows.Data
             return names;
         }
 
-        /// <summary>The library's platforms together with the platforms its games name and the names they are scraped as.</summary>
+        /// <summary>The library's platforms together with the platforms its games name, the names they are scraped as and the games database's platforms.</summary>
         public CaseInsensitiveStringCollection GetAllPlatformsWithDefaults(bool emulated)
         {
             var names = GetAllPlatforms(emulated);
+            names.AddRange(global::Unbroken.ValtaLor.Search.LocalDb.GetPlatforms().Where(p => emulated || !p.IsEmulated).Select(p => p.Name));
             names.AddRange(Games.Values.Select(g => g.Platform));
             names.AddRange(Platforms.Values.Select(p => p.ScrapeAs));
             names.Sort();
