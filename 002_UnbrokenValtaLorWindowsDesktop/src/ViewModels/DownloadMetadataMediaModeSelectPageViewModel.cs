@@ -40,7 +40,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public void DoNotUpdate()
         {
-            DownloadMode = DownloadMode.NoDownload;
+            DownloadMode = DownloadMode.UnmatchedGamesOnly;
             WizardViewModel?.NextPage();
         }
 
@@ -58,7 +58,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public void Replace()
         {
-            DownloadMode = DownloadMode.Overwrite;
+            DownloadMode = DownloadMode.RedownloadMetadata;
             WizardViewModel?.NextPage();
         }
 
