@@ -89,7 +89,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public override void OnActivated()
         {
-            
+            // shown again (Back): its view, attached once, gets its buttons' clicks back
+            if (m_WholeCollectionButton == null && View != null)
+                AttachView(View);
         }
 
         public override void OnDeactivated()
