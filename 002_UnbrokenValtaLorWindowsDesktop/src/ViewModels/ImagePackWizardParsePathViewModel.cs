@@ -66,7 +66,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (!String.IsNullOrWhiteSpace(m_LastFilePath)
                 && m_LastFilePath.Equals(path))
             {
-                WizardViewModel?.NextPage();
+                // the same pack again, matched to the platform and image type chosen now, before the preview reads it
                 Images = new List<ImagePackRecord>();
                 Images.AddRange(
                     ImagePackRecord.CreateIndex(
@@ -76,6 +76,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         platformSelect?.ImageType
                     )
                 );
+                WizardViewModel?.NextPage();
                 return;
             }
             if (String.IsNullOrWhiteSpace(path))
