@@ -111,10 +111,7 @@ public partial class AddEditGameViewModel : DialogViewModelBase
 
 		Root.DataManager.ReloadIfNeeded();
 		DataManagerBase.MarkGamePlatformChanged(Game);
-		if (IsAddingGame || !Root.DataManager.Games.ContainsKey(Game.Id))
-		{
-			Root.DataManager.Games.TryAdd(Game.Id, Game);
-		}
+		Root.DataManager.Games[Game.Id] = Game;
 
 		Root.DataManager.Save();
 		return true;
