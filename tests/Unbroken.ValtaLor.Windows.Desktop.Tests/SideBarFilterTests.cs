@@ -70,5 +70,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Equal(1, NodeList.GetByValue(nodes, "Puzzle").Count);
             Assert.Equal(1, NodeList.GetByValue(nodes, data.Settings.SidebarNoneText).Count);
         }
+
+        [Fact]
+        public void NestedEntriesAreSortedAtEveryLevel()
+        {
+            var root = new NodeList.Node(FilterTypes.PlatformCategory, "Retro");
+            var nintendo = new NodeList.Node(FilterTypes.PlatformCategory, "Nintendo");
+            root.Add(nintendo);
+            nintendo.Add(new NodeList.Node(FilterTypes.Platform, "SNES"));
+            nintendo.Add(new NodeList.Node(FilterTypes.Platform, "Game Boy"));
+
+            NodeList.GetSortedNodes(new[] { root });
+
+            Assert.Equal(new[] { "Game Boy", "SNES" }, nintendo.Nodes.Select(n => n.Value));
+        }
     }
 }

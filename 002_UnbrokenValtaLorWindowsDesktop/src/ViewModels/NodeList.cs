@@ -94,7 +94,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 .OrderBy(n => n.IsAll ? 0 : n.BackendValue == noneText || n.BackendValue == existsText ? 2 : 1)
                 .ThenBy(n => n.Value, StringComparer.CurrentCultureIgnoreCase)
                 .ToList();
-            foreach (var node in sorted.Where(n => n.Nodes.Count > 1))
+            foreach (var node in sorted.Where(n => n.Nodes.Count > 0))
             {
                 var children = GetSortedNodes(node.Nodes);
                 node.Nodes.Clear();
