@@ -72,6 +72,42 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
         }
 
         [Fact]
+        public void PlaylistAndCategoryCountsAreTheGamesTheyShow()
+        {
+            var data = Root.DataManager;
+            var hidden = new Game { Title = "D", Platform = "Game Boy", Hide = true };
+            var action = new Game { Title = "C", Platform = "Game Boy", Genres = { "Action" } };
+            foreach (var game in new[] { new Game { Title = "A", Platform = "SNES", Genres = { "Action" } }, new Game { Title = "B", Platform = "SNES" }, action, hidden })
+            {
+                data.Games.TryAdd(game.Id, game);
+            }
+
+            var mine = new Playlist("Mine");
+            mine.AddGame(action);
+            mine.AddGame(hidden);
+            var best = new Playlist("Best");
+            var filter = best.AddNewPlaylistFilter();
+            filter.FieldKey = Fields.Genre.Key;
+            filter.ComparisonTypeKey = FieldComparisonTypes.EqualTo.Key;
+            filter.Value = "Action";
+            data.Playlists.TryAdd(mine.PlaylistId, mine);
+            data.Playlists.TryAdd(best.PlaylistId, best);
+            data.PlatformCategories.TryAdd("Nintendo", new PlatformCategory("Nintendo"));
+            foreach (var parent in new[] { new Parent("SNES", null, null, null, null, "Nintendo"), new Parent("Game Boy", null, null, null, null, "Nintendo"), new Parent(null, mine.PlaylistId, null, null, null, "Nintendo") })
+            {
+                data.Parents.TryAdd(parent.Id, parent);
+            }
+
+            // the category shows the games of its platforms (A, B, C), a playlist the visible games it holds or its filters pick
+            var categories = NodesManager.GetFilterValuesWithCounts(FilterTypes.PlatformCategory, false, true, false, false, false, false, false).ToList();
+            Assert.Equal(3, NodeList.GetByValue(categories, "Nintendo").Count);
+            Assert.Equal(1, NodeList.GetByValue(categories, "Mine").Count);
+            var playlists = NodesManager.GetFilterValuesWithCounts(FilterTypes.Playlists, false, true, false, false, false, false, false).ToList();
+            Assert.Equal(2, NodeList.GetByValue(playlists, "Best").Count);
+            Assert.Equal(1, NodeList.GetByValue(playlists, "Mine").Count);
+        }
+
+        [Fact]
         public void NestedEntriesAreSortedAtEveryLevel()
         {
             var root = new NodeList.Node(FilterTypes.PlatformCategory, "Retro");

@@ -89,6 +89,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
+        /// <summary>Whether a playlist holds the game: by its filters when it is auto-populated, else by its list of games.</summary>
+        internal static bool IsInPlaylist(Game game, Playlist playlist) =>
+            playlist.AutoPopulate
+                ? playlist.Filters.Count > 0 && playlist.GetAllPlaylistFilters().All(f => f.Matches(game))
+                : playlist.Games.Any(p => p.GameId == game.Id);
+
         private static IEnumerable<NodeList.Node> GetNodes(string filterType, List<Game> games, bool withCounts)
         {
             if (filterType == FilterTypes.PlatformCategory)
@@ -98,7 +104,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             if (filterType == FilterTypes.Playlists)
             {
-                return GetPlaylistTree(withCounts);
+                return GetPlaylistTree(games, withCounts);
             }
 
             var settings = Root.DataManager?.Settings ?? new Settings();
@@ -189,12 +195,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                     else if (child.PlaylistId != null && data.Playlists.TryGetValue(child.PlaylistId, out var playlist))
                     {
-                        childNode = new NodeList.Node(FilterTypes.Playlists, playlist.Name, FilterTypes.Playlists + ":" + playlist.PlaylistId) { Count = playlist.Games.Count };
+                        childNode = new NodeList.Node(FilterTypes.Playlists, playlist.Name, FilterTypes.Playlists + ":" + playlist.PlaylistId) { Count = games.Count(g => IsInPlaylist(g, playlist)) };
                     }
 
                     if (childNode != null)
                     {
-                        total += childNode.Count ?? 0;
+                        // the category shows the games of its platforms, not those of the playlists placed under it
+                        total += child.PlaylistId == null ? childNode.Count ?? 0 : 0;
                         node.Add(childNode);
                     }
                 }
@@ -216,7 +223,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         /// <summary>Playlists, nested under their parent playlists.</summary>
-        private static IEnumerable<NodeList.Node> GetPlaylistTree(bool withCounts)
+        private static IEnumerable<NodeList.Node> GetPlaylistTree(List<Game> games, bool withCounts)
         {
             var data = Root.DataManager;
             if (data == null)
@@ -225,7 +232,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             var nodes = data.Playlists.Values.ToDictionary(p => p.PlaylistId,
-                p => new NodeList.Node(FilterTypes.Playlists, p.Name, FilterTypes.Playlists + ":" + p.PlaylistId) { Count = withCounts ? p.Games.Count : (int?)null });
+                p => new NodeList.Node(FilterTypes.Playlists, p.Name, FilterTypes.Playlists + ":" + p.PlaylistId) { Count = withCounts ? games.Count(g => IsInPlaylist(g, p)) : (int?)null });
             var roots = new List<NodeList.Node>();
             foreach (var pair in nodes)
             {

@@ -121,12 +121,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 case FilterTypes.Playlists:
                     var playlist = Root.DataManager.Playlists.Values.FirstOrDefault(p => FilterTypes.Playlists + ":" + p.PlaylistId == uniqueId)
                                    ?? Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Name == value);
-                    return playlist != null && IsInPlaylist(game, playlist);
+                    return playlist != null && NodesManager.IsInPlaylist(game, playlist);
                 case FilterTypes.PlatformCategory:
                     if (uniqueId != null && uniqueId.StartsWith(FilterTypes.Playlists + ":", StringComparison.Ordinal))
                     {
                         var inCategory = Root.DataManager.Playlists.Values.FirstOrDefault(p => FilterTypes.Playlists + ":" + p.PlaylistId == uniqueId);
-                        return inCategory != null && IsInPlaylist(game, inCategory);
+                        return inCategory != null && NodesManager.IsInPlaylist(game, inCategory);
                     }
 
                     return GetCategoryPlatforms(value).Contains(game.Platform ?? string.Empty);
@@ -145,11 +145,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             return values.Contains(value, StringComparer.CurrentCultureIgnoreCase);
         }
-
-        private static bool IsInPlaylist(Game game, Playlist playlist) =>
-            playlist.AutoPopulate
-                ? playlist.Filters.Count > 0 && playlist.GetAllPlaylistFilters().All(f => f.Matches(game))
-                : playlist.Games.Any(p => p.GameId == game.Id);
 
         // a platform, or the platforms under a category and its sub-categories
         private static HashSet<string> GetCategoryPlatforms(string name)
