@@ -120,5 +120,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
 
             Assert.Equal(new[] { "Game Boy", "SNES" }, nintendo.Nodes.Select(n => n.Value));
         }
+
+        [Fact]
+        public void AdvancedSearchLooksInTheFieldsItsHelpNames()
+        {
+            var game = new Game { Title = "Echo", Rating = "T", ReleaseDate = new DateTime(1994, 6, 1), Favorite = true };
+
+            Assert.False(Unbroken.ValtaLor.Data.DataManagerBase.SearchValueFound("rating:E", game, true));
+            Assert.True(Unbroken.ValtaLor.Data.DataManagerBase.SearchValueFound("year:1994", game, true));
+            Assert.True(Unbroken.ValtaLor.Data.DataManagerBase.SearchValueFound("favorite:" + Strings.ValueYes, game, true));
+            Assert.False(Unbroken.ValtaLor.Data.DataManagerBase.SearchValueFound("completed:" + Strings.ValueYes, game, true));
+        }
     }
 }

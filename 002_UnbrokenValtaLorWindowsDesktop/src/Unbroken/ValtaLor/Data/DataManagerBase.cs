@@ -45,7 +45,8 @@ namespace Unbroken.ValtaLor.Data
         /// <summary>
         /// Whether a game matches a search. Plain search: the text is found in the title or an alternate name.
         /// Advanced search: every term (a word or "quoted phrase") must be found; a term written field:value looks
-        /// only in that field (title, platform, developer, publisher, genre, series, region, status, source, notes);
+        /// only in that field (title, platform, developer, publisher, genre, series, region, status, source, notes, rating, year;
+        /// favorite, completed and installed are Yes or No);
         /// a term starting with - must not be found.
         /// </summary>
         public static bool SearchValueFound(string searchText, GameBase game, bool advancedSyntax)
@@ -121,6 +122,8 @@ namespace Unbroken.ValtaLor.Data
             }
         }
 
+        private static string YesNo(bool value) => value ? Properties.Strings.ValueYes : Properties.Strings.ValueNo;
+
         private static IEnumerable<string> GetSearchValues(GameBase game, string field)
         {
             switch (field)
@@ -135,6 +138,11 @@ namespace Unbroken.ValtaLor.Data
                 case "status": return new[] { game.Status };
                 case "source": return new[] { game.Source };
                 case "notes": return new[] { game.Notes };
+                case "rating": return new[] { game.Rating };
+                case "year": return new[] { game.ReleaseDate?.Year.ToString(System.Globalization.CultureInfo.InvariantCulture) };
+                case "favorite": return new[] { YesNo(game.Favorite) };
+                case "completed": return new[] { YesNo(game.Completed) };
+                case "installed": return new[] { game.Installed is bool installed ? YesNo(installed) : null };
                 default:
                     return new[] { game.Title, game.SortTitle, game.Platform, game.Developer, game.Publisher, game.Series, game.Region }
                         .Concat(game.Genres ?? new List<string>())
