@@ -130,6 +130,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.True(Unbroken.ValtaLor.Data.DataManagerBase.SearchValueFound("year:1994", game, true));
             Assert.True(Unbroken.ValtaLor.Data.DataManagerBase.SearchValueFound("favorite:" + Strings.ValueYes, game, true));
             Assert.False(Unbroken.ValtaLor.Data.DataManagerBase.SearchValueFound("completed:" + Strings.ValueYes, game, true));
+            Assert.False(Unbroken.ValtaLor.Data.DataManagerBase.SearchValueFound("Echo Wars:", game, true));
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Unbroken.ValtaLor.Data
                 var term = negate ? rawTerm.Substring(1) : rawTerm;
                 string field = null;
                 var colon = term.IndexOf(':');
-                if (colon > 0)
+                if (colon > 0 && SearchFields.Contains(term.Substring(0, colon).ToLowerInvariant()))
                 {
                     field = term.Substring(0, colon).ToLowerInvariant();
                     term = term.Substring(colon + 1).Trim('"');
@@ -88,6 +88,10 @@ namespace Unbroken.ValtaLor.Data
 
             return true;
         }
+
+        // the fields a term written field:value looks in; any other word with a colon ("Wars:") is searched as it is
+        private static readonly string[] SearchFields =
+            { "title", "platform", "developer", "publisher", "genre", "series", "region", "status", "source", "notes", "rating", "year", "favorite", "completed", "installed" };
 
         private static bool Contains(string value, string term) =>
             !string.IsNullOrEmpty(value) && value.IndexOf(term, StringComparison.CurrentCultureIgnoreCase) >= 0;
