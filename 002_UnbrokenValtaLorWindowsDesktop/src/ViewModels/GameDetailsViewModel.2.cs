@@ -114,8 +114,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                 this.Title = this.GetTitleText(game);
                 this.PlatformReleaseDate = this.GetPlatformReleaseDateText(game);
                 this.m_DeveloperPublisherLine = game.GetDeveloperPublisherLine();
-                if (Root.DataManager.Settings.ShowDetailPlatform)
+                if (Root.DataManager.Settings.ShowDetailPlatform) {
                     this.m_Platform = new HeaderValuesPair(Strings.LabelPlatform, game.Platform, FilterTypes.Platform);
+                    ((Collection<HeaderValuesPair>)this.VisibleMetadata).Add(this.m_Platform);
+                }
                 if (Root.DataManager.Settings.ShowDetailDeveloper && !string.IsNullOrWhiteSpace(game.Developer)) {
                     this.Developer = new HeaderValuesPair(Strings.LabelDeveloperPair, game.Developer, FilterTypes.Developer);
                     ((Collection<HeaderValuesPair>)this.VisibleMetadata).Add(this.Developer);
@@ -302,7 +304,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                         this.m_FanartVisibility = Visibility.Collapsed;
                 }
                 string manualPath = game.GetManualPath();
-                if (!string.IsNullOrWhiteSpace(manualPath) && System.IO.File.Exists(manualPath))
+                if (!string.IsNullOrWhiteSpace(manualPath) && System.IO.File.Exists(FileHelper.GetFullPath(manualPath)))
                     ((Collection<GameDetailsViewModel.GameDocument>)this.Documents).Add(new GameDetailsViewModel.GameDocument(this.Game));
                 foreach (AdditionalApplication additionalApplication in ((GameBase)this.Game).AdditionalApplications.Cast<AdditionalApplication>()) {
                     if (additionalApplication.IsManual())
