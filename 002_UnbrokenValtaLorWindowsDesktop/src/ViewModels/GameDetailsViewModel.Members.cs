@@ -215,6 +215,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public Visibility DatesVisibility => m_DatesVisibility;
         public string WikipediaUrl => m_WikipediaUrl;
         public string VideoUrl => m_VideoUrl;
+        public Visibility WikipediaUrlVisibility => m_WikipediaUrlVisibility;
+        public Visibility VideoUrlVisibility => m_VideoUrlVisibility;
+        public void OpenWikipediaUrl() => Root.OpenWebLink(WikipediaUrl);
+        public void OpenVideoUrl() => Root.OpenWebLink(VideoUrl);
         public Uri VideoSource => string.IsNullOrEmpty(m_VideoPath) ? null : new Uri(m_VideoPath);
 
         public HeaderValuesPair Installed
