@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -108,7 +109,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             NotifyOfPropertyChange(() => StarRatingWidth);
-            SaveStarRating();
+            SaveStarRating(starRating);
+            OnGameChanged();
         }
 
         private void UpdateStarRatingWidth(float starRatingPercent)
@@ -165,6 +167,27 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         private bool IsCurrentGame(ItemViewModelBase item) => ReferenceEquals(item.Game, Game);
+
+        public void ToggleFavorite()
+        {
+            SaveFavorite(!Game.Favorite);
+            OnGameChanged();
+        }
+
+        public void ToggleCompleted()
+        {
+            SaveCompleted(!Game.Completed);
+            OnGameChanged();
+        }
+
+        // A value of the game set here: the library is written, the details' colours and the game's items show it.
+        private void OnGameChanged()
+        {
+            Root.DataManager.Save(false);
+            InitializeVisuals(BackgroundBrush);
+            foreach (var item in App.MainViewModel.ContentViewModel.Items.Where(IsCurrentGame))
+                item.Refresh();
+        }
 
         #endregion
 

@@ -523,6 +523,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public string SimilarGamesLabel => Strings.LabelSimilarGames;
         public string RecommendedGamesLabel => Strings.LabelRecommendedGames;
         public string PossiblePortsLabel => Strings.LabelPossiblePorts;
+        public string FavoriteLabel => Strings.FieldFavorite;
+        public string CompletedLabel => Strings.FieldComplete;
 
         #endregion
 
