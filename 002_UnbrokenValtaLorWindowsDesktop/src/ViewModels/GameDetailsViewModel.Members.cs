@@ -215,6 +215,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public Visibility DatesVisibility => m_DatesVisibility;
         public string WikipediaUrl => m_WikipediaUrl;
         public string VideoUrl => m_VideoUrl;
+        public Visibility WikipediaUrlVisibility => m_WikipediaUrlVisibility;
+        public Visibility VideoUrlVisibility => m_VideoUrlVisibility;
+        public void OpenWikipediaUrl() => Root.OpenWebLink(WikipediaUrl);
+        public void OpenVideoUrl() => Root.OpenWebLink(VideoUrl);
         public Uri VideoSource => string.IsNullOrEmpty(m_VideoPath) ? null : new Uri(m_VideoPath);
 
         public HeaderValuesPair Installed
@@ -519,6 +523,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public string SimilarGamesLabel => Strings.LabelSimilarGames;
         public string RecommendedGamesLabel => Strings.LabelRecommendedGames;
         public string PossiblePortsLabel => Strings.LabelPossiblePorts;
+        public string FavoriteLabel => Strings.FieldFavorite;
+        public string CompletedLabel => Strings.FieldComplete;
 
         #endregion
 
