@@ -56,9 +56,27 @@ public class GameLaunchingTests : IDisposable
         Assert.True(GameBase.LaunchingProcess.WaitForExit(10000));
         Thread.Sleep(500);
 
-        Assert.Equal(new[] { "-fullscreen", "-nes", Path.Combine(m_Folder, "rom one.nes") }, ReadArgs("args.txt"));
+        Assert.Equal(new[] { "-nes", Path.Combine(m_Folder, "rom one.nes") }, ReadArgs("args.txt"));
         Assert.InRange(game.PlayTime, 1, 5);
         Assert.NotNull(game.PlayEmulator(Root.DataManager, null, game.ApplicationPath, "no such emulator", null, null));
+    }
+
+    [Fact]
+    public void TheGamesOrTheApplicationsOwnCommandLineReplacesThePlatformsAndTheEmulatorsDefault()
+    {
+        var game = MakeEmulatorGame();
+        var emulator = Root.DataManager.Emulators[game.EmulatorId];
+        var rom = "\"" + game.ApplicationPath + "\"";
+        Assert.Equal("-fullscreen " + rom, GameLaunching.GetEmulatorCommandLine(game, emulator, "Sega Genesis", game.ApplicationPath));
+        game.CommandLine = "-L \"cores\\mesen_libretro.dll\"";
+        Assert.Equal(game.CommandLine + " " + rom, GameLaunching.GetEmulatorCommandLine(game, emulator, game.Platform, game.ApplicationPath));
+
+        // A second disc played in the emulator starts with the command line of its own
+        var disc = new AdditionalApplication { Name = "Disc 2", ApplicationPath = Path.Combine(m_Folder, "disc two.cue"), UseEmulator = true, EmulatorId = emulator.Id, CommandLine = "-disc2" };
+        game.AdditionalApplications.Add(disc);
+        Assert.Null(disc.Launch(false, true, false, false, game));
+        Assert.True(GameBase.LaunchingProcess.WaitForExit(10000));
+        Assert.Equal(new[] { "-disc2", disc.ApplicationPath }, ReadArgs("args.txt"));
     }
 
     [Fact]

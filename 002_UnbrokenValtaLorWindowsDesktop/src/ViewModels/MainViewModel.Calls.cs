@@ -36,7 +36,7 @@ public sealed partial class MainViewModel
         using (new WaitCursor())
         {
             var romPath = FileHelper.GetFullPath(additionalApplication?.ApplicationPath ?? game.ApplicationPath);
-            var commandLine = GameLaunching.GetEmulatorCommandLine(game, emulator, game.Platform, romPath);
+            var commandLine = GameLaunching.GetEmulatorCommandLine(game, emulator, game.Platform, romPath, additionalApplication);
             if (!string.IsNullOrWhiteSpace(extraArguments))
                 commandLine = (commandLine + " " + extraArguments.Trim()).Trim();
 

@@ -55,7 +55,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             string platformName, string commandLine, DateTime? showStartupUntil = null, Func<bool> isAborted = null, int loadDelay = 0,
             bool ignoreEmulatorStdWindow = false, bool skipDependencyCheck = false)
         {
-            return GetEmulatorStartInfo(game, emulatorId, platformName ?? game.Platform, romPath, commandLine, out var emulator, out var startInfo)
+            return GetEmulatorStartInfo(game, emulatorId, platformName ?? game.Platform, romPath, null, commandLine, out var emulator, out var startInfo)
                 ?? Start(game, GetAutoApps(game, null), startInfo, emulator, emulator.AutoHotkeyScript, updateProgress, showStartupUntil, isAborted, loadDelay);
         }
 
@@ -66,7 +66,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             var path = FileHelper.GetFullPath(app.ApplicationPath);
             var autoApps = runAutoApps ? GetAutoApps(game, app) : new List<AdditionalApplicationBase>();
             if (app.UseEmulator && !string.IsNullOrEmpty(app.EmulatorId ?? game?.EmulatorId))
-                return GetEmulatorStartInfo(game, app.EmulatorId ?? game.EmulatorId, game?.Platform, path, null, out var emulator, out var emulatorStartInfo)
+                return GetEmulatorStartInfo(game, app.EmulatorId ?? game.EmulatorId, game?.Platform, path, app, null, out var emulator, out var emulatorStartInfo)
                     ?? Start(game, autoApps, emulatorStartInfo, emulator, emulator.AutoHotkeyScript, updateProgress, showStartupUntil, isAborted, loadDelay);
             if (string.IsNullOrWhiteSpace(app.ApplicationPath))
                 return Strings.ErrorPleaseEditGameAndChooseApplication;
@@ -75,16 +75,20 @@ namespace Unbroken.ValtaLor.Windows.Data
             return Start(game, autoApps, startInfo, null, script, updateProgress, showStartupUntil, isAborted, loadDelay);
         }
 
-        /// <summary>The emulator's arguments: its own command line, then the platform's, then the game's, then the quoted ROM path.</summary>
-        public static string GetEmulatorCommandLine(Game game, Emulator emulator, string platformName, string romPath)
+        /// <summary>
+        /// The emulator's arguments: the custom command line of the additional application started, else of the game, else the
+        /// platform's own command line, else the emulator's default; then the quoted ROM path.
+        /// </summary>
+        public static string GetEmulatorCommandLine(Game game, Emulator emulator, string platformName, string romPath, AdditionalApplicationBase app = null)
         {
             var platformCommandLine = emulator.Platforms?.FirstOrDefault(p => string.Equals(p.Platform, platformName, StringComparison.OrdinalIgnoreCase))?.CommandLine;
-            var parts = new[] { emulator.CommandLine, platformCommandLine, game?.CommandLine, string.IsNullOrEmpty(romPath) ? null : "\"" + romPath + "\"" };
+            var commandLine = new[] { app?.CommandLine, game?.CommandLine, platformCommandLine, emulator.CommandLine }.FirstOrDefault(c => !string.IsNullOrWhiteSpace(c));
+            var parts = new[] { commandLine, string.IsNullOrEmpty(romPath) ? null : "\"" + romPath + "\"" };
             return string.Join(" ", parts.Where(p => !string.IsNullOrWhiteSpace(p)).Select(p => p.Trim()));
         }
 
         /// <summary>The emulator and its start: its program with the command line given, else the one made for the platform and ROM; null, else the error.</summary>
-        private static string GetEmulatorStartInfo(Game game, string emulatorId, string platformName, string romPath, string commandLine, out Emulator emulator, out ProcessStartInfo startInfo)
+        private static string GetEmulatorStartInfo(Game game, string emulatorId, string platformName, string romPath, AdditionalApplicationBase app, string commandLine, out Emulator emulator, out ProcessStartInfo startInfo)
         {
             startInfo = null;
             if (!Root.DataManager.Emulators.TryGetValue(emulatorId, out emulator))
@@ -93,7 +97,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             if (string.IsNullOrWhiteSpace(emulatorPath) || !File.Exists(emulatorPath))
                 return Strings.ErrorEmulatorPathFileNotFound;
 
-            var arguments = commandLine ?? GetEmulatorCommandLine(game, emulator, platformName, romPath);
+            var arguments = commandLine ?? GetEmulatorCommandLine(game, emulator, platformName, romPath, app);
             startInfo = new ProcessStartInfo(emulatorPath, arguments)
             {
                 UseShellExecute = false,
@@ -270,7 +274,7 @@ namespace Unbroken.ValtaLor.Windows.Data
             ProcessStartInfo startInfo = null;
             var path = FileHelper.GetFullPath(app.ApplicationPath);
             if (app.UseEmulator && !string.IsNullOrEmpty(app.EmulatorId ?? game?.EmulatorId))
-                GetEmulatorStartInfo(game, app.EmulatorId ?? game.EmulatorId, game?.Platform, path, null, out _, out startInfo);
+                GetEmulatorStartInfo(game, app.EmulatorId ?? game.EmulatorId, game?.Platform, path, app, null, out _, out startInfo);
             else if (app.UseDosBox)
                 startInfo = GetDosBoxStartInfo(game, path, false, true, false, false);
             else if (!string.IsNullOrWhiteSpace(app.ApplicationPath))
