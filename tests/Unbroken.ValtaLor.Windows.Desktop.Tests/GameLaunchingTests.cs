@@ -68,6 +68,8 @@ public class GameLaunchingTests : IDisposable
         var emulator = Root.DataManager.Emulators[game.EmulatorId];
         var rom = "\"" + game.ApplicationPath + "\"";
         Assert.Equal("-fullscreen " + rom, GameLaunching.GetEmulatorCommandLine(game, emulator, "Sega Genesis", game.ApplicationPath));
+        emulator.CommandLine = "-rompath %romlocation%";
+        Assert.Equal("-rompath \"" + m_Folder + "\" " + rom, GameLaunching.GetEmulatorCommandLine(game, emulator, "Arcade", game.ApplicationPath));
         game.CommandLine = "-L \"cores\\mesen_libretro.dll\"";
         Assert.Equal(game.CommandLine + " " + rom, GameLaunching.GetEmulatorCommandLine(game, emulator, game.Platform, game.ApplicationPath));
 

@@ -77,12 +77,15 @@ namespace Unbroken.ValtaLor.Windows.Data
 
         /// <summary>
         /// The emulator's arguments: the custom command line of the additional application started, else of the game, else the
-        /// platform's own command line, else the emulator's default; then the quoted ROM path.
+        /// platform's own command line, else the emulator's default (%romlocation% in it standing for the ROM's quoted folder, as in
+        /// the MAME full-set import's -rompath); then the quoted ROM path.
         /// </summary>
         public static string GetEmulatorCommandLine(Game game, Emulator emulator, string platformName, string romPath, AdditionalApplicationBase app = null)
         {
             var platformCommandLine = emulator.Platforms?.FirstOrDefault(p => string.Equals(p.Platform, platformName, StringComparison.OrdinalIgnoreCase))?.CommandLine;
             var commandLine = new[] { app?.CommandLine, game?.CommandLine, platformCommandLine, emulator.CommandLine }.FirstOrDefault(c => !string.IsNullOrWhiteSpace(c));
+            if (!string.IsNullOrEmpty(romPath))
+                commandLine = commandLine?.Replace("%romlocation%", "\"" + Path.GetDirectoryName(romPath) + "\"");
             var parts = new[] { commandLine, string.IsNullOrEmpty(romPath) ? null : "\"" + romPath + "\"" };
             return string.Join(" ", parts.Where(p => !string.IsNullOrWhiteSpace(p)).Select(p => p.Trim()));
         }
