@@ -300,6 +300,7 @@ public sealed partial class MainViewModel
     {
         m_GameControllers?.Dispose();
         App.CloseTaskbarIcon();
+        StartBigBoxIfAsked();
         Application.Current?.Shutdown();
     }
 
