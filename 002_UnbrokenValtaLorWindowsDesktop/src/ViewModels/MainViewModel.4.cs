@@ -466,6 +466,15 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         Root.DataManager.Settings.FormMaximized = messageConfiguration.WindowState ==
                                                   WindowState.Maximized;
 
+        if (_RecordConfiguration?.Window is { } detailsWindow)
+        {
+            Root.DataManager.Settings.DetailsLocationX = detailsWindow.Left;
+            Root.DataManager.Settings.DetailsLocationY = detailsWindow.Top;
+            Root.DataManager.Settings.DetailsWidth = detailsWindow.Width;
+            Root.DataManager.Settings.DetailsHeight = detailsWindow.Height;
+            Root.DataManager.Settings.DetailsMaximized = detailsWindow.WindowState == WindowState.Maximized;
+        }
+
         Root.DataManager.Settings.DefaultImageGroup = ImageGroup;
         Root.DataManager.Settings.NextBoxSize = (float) BoxSize;
         Root.DataManager.Settings.ListView = ListView;
