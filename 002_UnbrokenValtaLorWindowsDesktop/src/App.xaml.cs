@@ -181,7 +181,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 					return;
 				MainView.Show();
 				if (MainView.WindowState == WindowState.Minimized)
-					MainView.WindowState = WindowState.Normal;
+					SystemCommands.RestoreWindow(MainView);
 				MainView.Activate();
 			};
 		}
