@@ -474,6 +474,11 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
             Root.DataManager.Settings.DetailsHeight = detailsWindow.Height;
             Root.DataManager.Settings.DetailsMaximized = detailsWindow.WindowState == WindowState.Maximized;
         }
+        else
+        {
+            // the details are in the main window: the next start leaves them there
+            Root.DataManager.Settings.DetailsMaximized = null;
+        }
 
         Root.DataManager.Settings.DefaultImageGroup = ImageGroup;
         Root.DataManager.Settings.NextBoxSize = (float) BoxSize;
