@@ -182,6 +182,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Same(marked, data.GetDefaultEmulatorForPlatform("Sega Genesis"));
             Assert.Same(marked, data.GetDefaultEmulatorForPlatform("Sega CD"));
             Assert.Null(data.GetDefaultEmulatorForPlatform("Atari 2600"));
+
+            // the emulator dialog's OK: the one marked last is the platform's only default
+            first.Platforms[0].IsDefault = true;
+            data.KeepOneDefaultEmulator(first);
+            marked.Platforms[0].IsDefault = true;
+            data.KeepOneDefaultEmulator(marked);
+            Assert.Same(marked, data.GetDefaultEmulatorForPlatform("Sega Genesis"));
+            Assert.False(first.Platforms[0].IsDefault);
         }
 
         [Fact]

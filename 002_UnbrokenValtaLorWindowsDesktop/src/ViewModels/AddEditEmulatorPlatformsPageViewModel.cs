@@ -77,5 +77,6 @@ public class AddEditEmulatorPlatformsPageViewModel : AddEditEmulatorPageViewMode
 				IsDefault = p.IsDefault
 			})
 			.ToList();
+		Root.DataManager.KeepOneDefaultEmulator(emulator);
 	}
 }

@@ -717,6 +717,17 @@ namespace Unbroken.ValtaLor.Windows.Data
                    ?? emulators.FirstOrDefault();
         }
 
+        /// <summary>A platform has one default emulator: the other emulators lose their mark on the platforms this one is marked the default of.</summary>
+        public void KeepOneDefaultEmulator(Emulator emulator)
+        {
+            foreach (var platform in Emulators.Values.Where(e => e.Id != emulator.Id && e.Platforms != null).SelectMany(e => e.Platforms)
+                         .Where(p => p.IsDefault && emulator.Platforms.Any(d => d.IsDefault && NameIs(d.Platform, p.Platform))))
+            {
+                platform.IsDefault = false;
+                EmulatorsChanged = true;
+            }
+        }
+
         /// <summary>
         /// The pause screen settings a newly added emulator starts with: all use the pause screen; emulators that pause
         /// themselves (RetroArch, MAME) are not suspended; none is forced to the front.
