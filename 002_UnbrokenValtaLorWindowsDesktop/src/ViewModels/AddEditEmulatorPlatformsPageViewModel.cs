@@ -31,7 +31,7 @@ public class AddEditEmulatorPlatformsPageViewModel : AddEditEmulatorPageViewMode
 
 	public BindableCollection<PlatformRecord> Platforms { get; } = new BindableCollection<PlatformRecord>();
 
-	/// <summary>The names a row can take: the library's platforms.</summary>
+	/// <summary>The names a row can take: the library's platforms and the games database's, as the import wizard offers them.</summary>
 	public BindableCollection<string> PlatformNames { get; } = new BindableCollection<string>();
 
 	public string PlatformLabel => Strings.FieldPlatform;
@@ -44,7 +44,7 @@ public class AddEditEmulatorPlatformsPageViewModel : AddEditEmulatorPageViewMode
 
 	public override void OnFormLoad(AddEditEmulatorViewModel rootModel)
 	{
-		PlatformNames.AddRange(Root.DataManager.Platforms.Keys.OrderBy(p => p));
+		PlatformNames.AddRange(Root.DataManager.GetAllPlatformsWithDefaults(true));
 		foreach (var platform in rootModel.Emulator.Platforms)
 		{
 			var match = CorePattern.Match(platform.CommandLine ?? string.Empty);
