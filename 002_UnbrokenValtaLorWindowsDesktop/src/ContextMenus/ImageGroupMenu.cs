@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Windows.Controls;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 
@@ -7,15 +6,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ContextMenus
     /// <summary>The Image Group drop-down: which image type the boxes show.</summary>
     public static class ImageGroupMenu
     {
-        private static readonly string[] Defaults = { "Box - Front", "Box - 3D", "Cart - Front", "Cart - 3D", "Clear Logo", "Fanart - Background", "Screenshot - Gameplay", "Arcade - Marquee" };
+        // The groups BoxImageCache.GetImageTypes knows (each stands for the image types ranked in Options for it).
+        private static readonly string[] Groups = { "Boxes", "3D Boxes", "Carts", "3D Carts", "Clear Logos", "Backgrounds", "Screenshots", "Marquees", "Steam Banners" };
 
         public static ContextMenu Instance
         {
             get
             {
                 var menu = new ContextMenu();
-                var groups = Defaults.Concat(Root.DataManager?.ImageTypeSettings.Keys ?? Enumerable.Empty<string>()).Distinct().ToList();
-                foreach (var group in groups)
+                foreach (var group in Groups)
                     MenuItems.Add(menu, group, () => new ImageTypeMenuAction(group).OnSelect(), App.MainViewModel?.ImageGroup == group);
                 return menu;
             }
