@@ -10,7 +10,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
   /// <summary>
   /// An add/edit game page listing the game's files of one kind (images, videos). Save deletes the removed files and
-  /// copies in the added ones (files already in the game's folder, such as media page downloads, stay as they are).
+  /// copies in the added ones (the game's own files in its folder, such as media page downloads, stay as they are).
   /// </summary>
   public abstract class AddEditGameFilesPageViewModelBase<TFile> : AddEditGamePageViewModelBase
   {
@@ -53,6 +53,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
       }
 
+      var own = this.LoadFiles(game).Select(this.GetPath).ToList();
       foreach (var added in this.Files.Where(f => !this.originalFiles.Contains(f)).ToList())
       {
         var path = this.GetPath(added);
@@ -60,7 +61,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
           continue;
 
         var folder = this.GetFolder(game, added);
-        if (path.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
+        if (path.StartsWith(folder, StringComparison.OrdinalIgnoreCase) && own.Contains(path, StringComparer.OrdinalIgnoreCase))
           continue;
 
         try
