@@ -48,5 +48,39 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
                     Directory.Delete(root, true);
             }
         }
+
+        // Renaming a platform with games: its emulator still runs them, and their media (looked up by the platform's
+        // name) and manual paths follow to the new name's folders.
+        [Fact]
+        public void ARenamedPlatformKeepsItsEmulatorAndItsGamesMedia()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "vl-rename-" + Guid.NewGuid().ToString("N"));
+            NamingHelper.RootFolder = root;
+            try
+            {
+                var data = new DataManager(root);
+                var emulator = new Emulator { Title = "Mesen" };
+                emulator.Platforms.Add(new EmulatorPlatform { Platform = "NES", IsDefault = true });
+                data.Emulators.TryAdd(emulator.Id, emulator);
+                var game = new Game { Title = "Zelda", Platform = "NES", ManualPath = Path.Combine("Manuals", "NES", "Zelda.pdf") };
+                data.Games.TryAdd(game.Id, game);
+                Directory.CreateDirectory(Path.Combine(root, "Images", "NES", "Box - Front"));
+                File.WriteAllText(Path.Combine(root, "Images", "NES", "Box - Front", "Zelda-01.png"), "");
+                Directory.CreateDirectory(Path.Combine(root, "Manuals", "NES"));
+                File.WriteAllText(Path.Combine(root, "Manuals", "NES", "Zelda.pdf"), "");
+
+                data.RenamePlatformLinks("NES", "Nintendo Entertainment System");
+                game.Platform = "Nintendo Entertainment System";
+
+                Assert.Same(emulator, data.GetDefaultEmulatorForPlatform(game.Platform));
+                Assert.Single(game.GetImageFilePaths("Box - Front", null));
+                Assert.True(File.Exists(FileHelper.GetFullPath(game.ManualPath)));
+            }
+            finally
+            {
+                if (Directory.Exists(root))
+                    Directory.Delete(root, true);
+            }
+        }
     }
 }

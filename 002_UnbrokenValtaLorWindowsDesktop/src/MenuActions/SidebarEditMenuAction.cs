@@ -160,6 +160,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                                     }
                                 }
 
+                                Root.DataManager.RenamePlatformLinks( oldName, platform.Name );
                                 DataManager.RemoveRenamed( ((DataManagerBase)Root.DataManager).Platforms, oldName, platform.Name, out platform );
                                 string oldPath = Path.Combine( NamingHelper.RootFolder, "Data", "Platforms", NamingHelper.CoerceValidFileName( oldName ) + ".xml" );
                                 if( File.Exists( oldPath ) ) {

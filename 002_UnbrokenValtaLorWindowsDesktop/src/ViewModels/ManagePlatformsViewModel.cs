@@ -276,6 +276,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 						}
 						value.Platform = newName;
 					}
+					Root.DataManager.RenamePlatformLinks(oldName, newName);
 					Unbroken.ValtaLor.Windows.Data.DataManager.RemoveRenamed(Root.DataManager.Platforms, oldName, newName, out PlatformBase _);
 					string str = Path.Combine(NamingHelper.RootFolder, "Data", "Platforms", NamingHelper.CoerceValidFileName(oldName) + ".xml");
 					try

@@ -680,6 +680,42 @@ namespace Unbroken.ValtaLor.Windows.Data
         }
 
         /// <summary>
+        /// Moves to a renamed platform's new name what is kept under its name: the emulators' links to it, and the media
+        /// folders its games' media are looked up in (Images, Videos, Manuals, Music/&lt;platform&gt;) with the games'
+        /// manual and music paths into them; a folder stays where the new name already has one.
+        /// </summary>
+        public void RenamePlatformLinks(string oldName, string newName)
+        {
+            foreach (var link in Emulators.Values.SelectMany(e => e.Platforms ?? new List<EmulatorPlatform>()).Where(p => NameIs(p.Platform, oldName)))
+            {
+                link.Platform = newName;
+                EmulatorsChanged = true;
+            }
+
+            foreach (var kind in NameIs(oldName, newName) ? new string[0] : new[] { "Images", "Videos", "Manuals", "Music" })
+            {
+                var from = FileHelper.GetFullPath(Path.Combine(kind, NamingHelper.CoerceValidFileName(oldName)));
+                var to = FileHelper.GetFullPath(Path.Combine(kind, NamingHelper.CoerceValidFileName(newName)));
+                if (!Directory.Exists(from) || Directory.Exists(to))
+                {
+                    continue;
+                }
+
+                Directory.Move(from, to);
+                foreach (var game in Games.Values)
+                {
+                    game.ManualPath = MovedPath(game.ManualPath, from, to);
+                    game.MusicPath = MovedPath(game.MusicPath, from, to);
+                }
+            }
+        }
+
+        private static string MovedPath(string path, string from, string to) =>
+            !string.IsNullOrWhiteSpace(path) && FileHelper.GetFullPath(path).StartsWith(from + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)
+                ? FileHelper.GetRelativePath(to + FileHelper.GetFullPath(path).Substring(from.Length))
+                : path;
+
+        /// <summary>
         /// Whether a playlist other than <paramref name="playlist"/> already has the name: playlists are saved to files
         /// named after them, so names that only differ in case (or in characters a file name cannot hold) clash too.
         /// </summary>
