@@ -90,8 +90,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             filter.FieldKey = Fields.Genre.Key;
             filter.ComparisonTypeKey = FieldComparisonTypes.EqualTo.Key;
             filter.Value = "Action";
+            var fromMine = new Playlist("From Mine");
+            var named = fromMine.AddNewPlaylistFilter();
+            named.FieldKey = Fields.Playlist.Key;
+            named.ComparisonTypeKey = FieldComparisonTypes.EqualTo.Key;
+            named.Value = "Mine";
             data.Playlists.TryAdd(mine.PlaylistId, mine);
             data.Playlists.TryAdd(best.PlaylistId, best);
+            data.Playlists.TryAdd(fromMine.PlaylistId, fromMine);
             data.PlatformCategories.TryAdd("Nintendo", new PlatformCategory("Nintendo"));
             foreach (var parent in new[] { new Parent("SNES", null, null, null, null, "Nintendo"), new Parent("Game Boy", null, null, null, null, "Nintendo"), new Parent(null, mine.PlaylistId, null, null, null, "Nintendo") })
             {
@@ -105,6 +111,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             var playlists = NodesManager.GetFilterValuesWithCounts(FilterTypes.Playlists, false, true, false, false, false, false, false).ToList();
             Assert.Equal(2, NodeList.GetByValue(playlists, "Best").Count);
             Assert.Equal(1, NodeList.GetByValue(playlists, "Mine").Count);
+            Assert.Equal(1, NodeList.GetByValue(playlists, "From Mine").Count);
         }
 
         [Fact]

@@ -57,7 +57,9 @@ namespace Unbroken.ValtaLor.Windows.Data
         public static readonly Field Installed = new Field("Installed", Strings.FieldInstalled, g => g.Installed);
         public static readonly Field MaxPlayers = new Field("MaxPlayers", Strings.FieldMaxPlayers, g => g.MaxPlayers);
         public static readonly Field Platform = new Field("Platform", Strings.FieldPlatform, g => g.Platform);
-        public static readonly Field Playlist = new Field("Playlist", FilterTypes.Playlists, g => null);
+        // the playlists that list the game (a filter naming an auto-populated playlist stands for that playlist's filters)
+        public static readonly Field Playlist = new Field("Playlist", FilterTypes.Playlists,
+            g => Root.DataManager?.Playlists.Values.Where(p => p.Games.Any(x => x.GameId == g.Id)).Select(p => p.Name).ToArray());
         public static readonly Field PlayMode = new Field("PlayMode", Strings.FieldPlayMode, g => g.PlayModes);
         public static readonly Field Portable = new Field("Portable", FilterTypes.Portable, g => g.Portable);
         public static readonly Field Publisher = new Field("Publisher", FilterTypes.Publisher, g => g.Publishers);
