@@ -100,6 +100,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                                     foreach( Parent game in Root.DataManager.Parents.Values.Where( p => p.PlatformCategoryName == oldName ) ) {
                                         game.PlatformCategoryName = platformCategory.Name;
                                     }
+
+                                    foreach( Playlist playlist in Root.DataManager.Playlists.Values.Where( p => p.Category == oldName ) ) {
+                                        playlist.Category = platformCategory.Name;
+                                    }
                                 }
 
                                 DataManager.PlatformsChanged = true;

@@ -56,6 +56,11 @@ public class AddEditPlatformCategoryViewModel : DialogViewModelBase
 		}
 		else
 		{
+			if (Category.NestedName == Category.Name)
+			{
+				Category.NestedName = name;
+			}
+
 			Category.Name = name;
 		}
 

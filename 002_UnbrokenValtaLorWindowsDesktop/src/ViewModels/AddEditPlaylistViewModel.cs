@@ -137,11 +137,12 @@ public class AddEditPlaylistViewModel : DialogViewModelBase
 			return;
 		}
 
-		Playlist.Name = Name.Trim();
-		if (string.IsNullOrWhiteSpace(Playlist.NestedName))
+		if (string.IsNullOrWhiteSpace(Playlist.NestedName) || Playlist.NestedName == Playlist.Name)
 		{
-			Playlist.NestedName = Playlist.Name;
+			Playlist.NestedName = Name.Trim();
 		}
+
+		Playlist.Name = Name.Trim();
 
 		Playlist.AutoPopulate = AutoPopulate;
 		Playlist.Filters = Filters.Where(f => !string.IsNullOrEmpty(f.FieldKey) && !string.IsNullOrEmpty(f.ComparisonTypeKey))
