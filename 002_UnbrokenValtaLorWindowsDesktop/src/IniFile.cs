@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using Unbroken.ValtaLor.Windows.Native;
 
 namespace Unbroken.ValtaLor.Windows.Desktop
@@ -36,6 +37,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
             if (sectionLocation >= 0 && content.Length > index + 10)
             {
                 content = content.Substring(index + 10);
+                content = content.Substring(0, AutoexecEnd(content));
                 content = content.Replace("# Lines in this section will be run at startup.", string.Empty);
                 content = content.Replace("# You can put your MOUNT lines here.", string.Empty);
                 content = content.Replace("# This is run at startup, but ONLY IF the Application Path is not set.", string.Empty);
@@ -52,12 +54,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop
             int sectionLocation;
             if ((sectionLocation = content.IndexOf("[autoexec]", StringComparison.OrdinalIgnoreCase)) >= 0)
             {
-                content = content.Substring(0, sectionLocation);
+                var after = content.Substring(sectionLocation + 10);
+                content = content.Substring(0, sectionLocation).Trim() + "\r\n\r\n" + after.Substring(AutoexecEnd(after));
             }
             content = content.Trim();
             content += "\r\n\r\n[autoexec]\r\n";
             content += value;
             File.WriteAllText(_path, content);
+        }
+
+        // The autoexec lines end where the next section's header line is, as DOSBox reads them (new sections are added at the end of the file)
+        private static int AutoexecEnd(string afterHeader)
+        {
+            var header = Regex.Match(afterHeader, @"^[ \t]*\[.*\][ \t\r]*$", RegexOptions.Multiline);
+            return header.Success ? header.Index : afterHeader.Length;
         }
     }
 }

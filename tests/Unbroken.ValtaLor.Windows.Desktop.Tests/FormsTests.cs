@@ -70,6 +70,31 @@ public class FormsTests
     }
 
     [Fact]
+    public void DosBoxConfigFormSavesSettingsOfSectionsTheConfigLacksOrHasAfterAutoexec()
+    {
+        var path = Path.GetTempFileName();
+        File.WriteAllText(path, "[sdl]\r\nfullscreen=false\r\n\r\n[autoexec]\r\nmount c c:\\games\r\n\r\n[render]\r\naspect=false\r\n");
+        try
+        {
+            using (var form = new DosBoxConfigForm(path))
+            {
+                form.Show();
+                Assert.EndsWith("mount c c:\\games", form.Controls.Find("autoexecTextBox", true).Single().Text);
+                ((CheckBox)form.Controls.Find("aspectCorrectionCheckBox", true).Single()).Checked = true;
+                Field<Button>(form, "okButton").PerformClick();
+            }
+
+            var conf = new IniFile(path);
+            Assert.Equal(new[] { "true", "svga_s3" }, new[] { conf.ReadValue("render", "aspect"), conf.ReadValue("dosbox", "machine") });
+            Assert.EndsWith("[autoexec]\r\n# This is run at startup, but ONLY IF the Application Path is not set.\r\n\r\nmount c c:\\games", File.ReadAllText(path));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
     public void ErrorsFormListsTheErrorsGiven()
     {
         using (var form = new ErrorsForm("Some downloads failed", new[] { "first error", " ", "second error" }))
