@@ -21,17 +21,17 @@ public class OptionsGamePausePageViewModel : OptionsPageViewModelBase
 
     public bool PauseScreenMuting { get; set; }
 
-    /// <summary>The pause hotkey as a Windows virtual-key code; 0 for none.</summary>
+    /// <summary>The pause hotkey as a WPF Key, as the screen capture page keeps its key; 0 for none.</summary>
     public int KeyboardGamePause { get; set; }
 
-    public string KeyboardGamePauseText => KeyboardGamePause == 0 ? string.Empty : KeyInterop.KeyFromVirtualKey(KeyboardGamePause).ToString();
+    public string KeyboardGamePauseText => KeyboardGamePause == 0 ? string.Empty : ((Key)KeyboardGamePause).ToString();
 
     public List<string> PauseThemes { get; }
 
     /// <summary>Takes the pressed key as the pause hotkey; Delete or Back clears it.</summary>
     public void SetPauseKey(Key key)
     {
-        KeyboardGamePause = key == Key.Delete || key == Key.Back ? 0 : KeyInterop.VirtualKeyFromKey(key);
+        KeyboardGamePause = key == Key.Delete || key == Key.Back ? 0 : (int)key;
         NotifyOfPropertyChange(() => KeyboardGamePauseText);
     }
 

@@ -10,7 +10,7 @@ namespace Unbroken.ValtaLor.Windows
 {
     /// <summary>
     /// Global keyboard keys while a game runs: a low-level keyboard hook that opens the pause screen on the pause key
-    /// and saves a picture of the screen on the screenshot key. Keys are virtual-key codes, modifiers are
+    /// and saves a picture of the screen on the screenshot key. Keys are WPF Key values as Options keeps them, modifiers are
     /// <see cref="Keys"/> modifier flags (0 for none); a key of 0 is off.
     /// </summary>
     public static class KeyboardAutomation
@@ -47,8 +47,8 @@ namespace Unbroken.ValtaLor.Windows
         public static void Initialize(bool exitEnabled, int exitKey, int exitModifiers, int exitHoldKey, int exitHoldModifiers, int exitHoldSeconds,
             int pauseKey, int pauseModifiers, Action pause, Func<bool> pauseValid, int screenshotKey, int screenshotModifiers)
         {
-            m_PauseKey = pauseKey == 0 ? Keys.None : (Keys)pauseKey | (Keys)pauseModifiers;
-            m_ScreenshotKey = screenshotKey == 0 ? Keys.None : (Keys)screenshotKey | (Keys)screenshotModifiers;
+            m_PauseKey = ToKeys(pauseKey, pauseModifiers);
+            m_ScreenshotKey = ToKeys(screenshotKey, screenshotModifiers);
             m_Pause = pause;
             m_PauseValid = pauseValid;
 
@@ -72,6 +72,10 @@ namespace Unbroken.ValtaLor.Windows
                 m_Hook = IntPtr.Zero;
             }
         }
+
+        /// <summary>A key as the options pages keep it (WPF's Key, 0 for none) with its modifiers, as the hook reads keys.</summary>
+        internal static Keys ToKeys(int key, int modifiers) =>
+            key == 0 ? Keys.None : (Keys)System.Windows.Input.KeyInterop.VirtualKeyFromKey((System.Windows.Input.Key)key) | (Keys)modifiers;
 
         /// <summary>The key with the modifiers held now, as one <see cref="Keys"/> value.</summary>
         internal static Keys WithModifiers(Keys key, Keys modifiers) => key | (modifiers & Keys.Modifiers);
