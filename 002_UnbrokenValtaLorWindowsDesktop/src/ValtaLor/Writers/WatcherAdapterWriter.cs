@@ -196,6 +196,10 @@ namespace ValtaLor.Writers
                                         Integrations.Steam.UpdateAchievementProgress(g, steamGameId,
                                             ownedSteamGames);
                                     }
+                                    else if (game is Unbroken.ValtaLor.Windows.Data.Game gogGame && gogGame.HasGogAppId(out var gogGameId, true))
+                                    {
+                                        Integrations.Gog.Gog.UpdateAchievementProgress(gogGame, gogGameId);
+                                    }
                                     else if (raIntegration && cheevosConsoleId != null)
                                     {
                                         RetroAchievements.RetroAchievements.UpdateRetroAchievementFields(username, apiKey,
