@@ -669,7 +669,7 @@ public static class Scanning
                             HasAchievements = pair.Value.HasAchievements,
                             IsInstalled = installedAppIds.ContainsKey(pair.Key.ToString()),
                             LastPlayed = pair.Value.LastPlayed,
-                            PlayTime = pair.Value.PlayTime,
+                            PlayTime = pair.Value.PlayTime * 60,
                             PosterImageType = "Steam Poster",
                             PosterUrl = "https://steamcdn-a.akamaihd.net/steam/apps/" + pair.Key + 
                                                        "/library_600x900_2x.jpg",

@@ -284,7 +284,7 @@ public class SteamImportGameSelectViewModel : WizardPageViewModelBase
             Title = data.Name.Trim();
             _isInstalled = Steam.AppIsInstalled(steamAppId.ToString());
             IsChecked = IsInstalled;
-            _playTime = data.PlayTime;
+            _playTime = data.PlayTime * 60;
             _hasAchievements = data.HasAchievements;
             _lastPlayed = data.LastPlayed;
         }
