@@ -40,7 +40,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
         }
 
         // The scan takes as games what the ROM import does: not the tracks of a .cue sheet the library has, not saves or
-        // release notes, not the files inside a game that is a folder, nor those under an MS-DOS game's root folder.
+        // release notes, not the discs a .m3u playlist the library has lists, not the files inside a game that is a folder,
+        // nor those under an MS-DOS game's root folder.
         [Fact]
         public void ScanForNewRomsUsesTheRomImportsRuleOfWhichFilesAreGames()
         {
@@ -52,7 +53,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             var cue = Path.Combine(folder, "Disc Game.cue");
             File.WriteAllText(cue, "FILE \"Disc Game (Track 1).bin\" BINARY\r\n  TRACK 01 MODE1/2352\r\nFILE \"Disc Game (Track 2).bin\" BINARY\r\n");
             var added = Path.Combine(folder, "Added.nes");
-            foreach (var file in new[] { "Disc Game (Track 1).bin", "Disc Game (Track 2).bin", "notes.nfo", "Added.sav", "Added.nes", Path.Combine("Folder Game", "EBOOT.BIN"), Path.Combine("Folder Game", "data.pak"), Path.Combine("Doom", "DOOM.EXE"), Path.Combine("Doom", "DOOM.WAD"), Path.Combine("Doom", "SETUP.EXE") })
+            var m3u = Path.Combine(folder, "Multi.m3u");
+            File.WriteAllText(m3u, "Multi (Disc 1).cue\r\nMulti (Disc 2).cue\r\n");
+            foreach (var disc in new[] { 1, 2 })
+                File.WriteAllText(Path.Combine(folder, $"Multi (Disc {disc}).cue"), $"FILE \"Multi (Disc {disc}).bin\" BINARY\r\n");
+            foreach (var file in new[] { "Disc Game (Track 1).bin", "Disc Game (Track 2).bin", "notes.nfo", "Added.sav", "Added.nes", "Multi (Disc 1).bin", "Multi (Disc 2).bin", Path.Combine("Folder Game", "EBOOT.BIN"), Path.Combine("Folder Game", "data.pak"), Path.Combine("Doom", "DOOM.EXE"), Path.Combine("Doom", "DOOM.WAD"), Path.Combine("Doom", "SETUP.EXE") })
                 File.WriteAllText(Path.Combine(folder, file), "x");
 
             var data = new DataManager(folder);
@@ -60,7 +65,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Root.DataManager = data;
             try
             {
-                foreach (var path in new[] { cue, folderGame })
+                foreach (var path in new[] { cue, m3u, folderGame })
                 {
                     var game = new Game { Title = Path.GetFileNameWithoutExtension(path), Platform = "PS3", ApplicationPath = path };
                     data.Games.TryAdd(game.Id, game);

@@ -61,7 +61,7 @@ namespace Unbroken.ValtaLor.Windows.Processes
         /// <summary>
         /// Adds the ROM files of <paramref name="paths"/> (files, or folders searched with their subfolders) to the import
         /// into <paramref name="platform"/>, launched by the emulator <paramref name="emulatorId"/>: manuals and images are
-        /// left out, as are the track files of a .cue/.gdi/.ccd sheet; files of one title (discs, regions, versions) become
+        /// left out, as are the track files of a .cue/.gdi/.ccd sheet and the discs of a .m3u; files of one title (discs, regions, versions) become
         /// one operation whose file is the best of them and whose CombinedRomFileNames lists them all. With UseMameData the
         /// MAME records name the games. Returns the number of operations added.
         /// </summary>
@@ -146,8 +146,9 @@ namespace Unbroken.ValtaLor.Windows.Processes
                 }
             }
 
-            return files.Where(f => SheetExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())
-                                    || (!tracks.Contains(f) && !sheets.Contains(Path.Combine(Path.GetDirectoryName(f), Path.GetFileNameWithoutExtension(f)))))
+            // a sheet listed by another one (the .cue discs of a .m3u) goes with it too
+            return files.Where(f => !tracks.Contains(f) && (SheetExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())
+                                    || !sheets.Contains(Path.Combine(Path.GetDirectoryName(f), Path.GetFileNameWithoutExtension(f)))))
                 .ToList();
         }
 
