@@ -69,7 +69,8 @@ namespace Unbroken.ValtaLor.Windows.Processes
         }
 
         /// <summary>
-        /// Makes a game of each additional application (other than manuals) that launches another file than its game;
+        /// Makes a game of each additional application (other than manuals and programs run before or after the game) that
+        /// launches another file than its game;
         /// returns the number of games made.
         /// </summary>
         public static int Expand(IEnumerable<Game> games)
@@ -78,7 +79,7 @@ namespace Unbroken.ValtaLor.Windows.Processes
             foreach (var game in games ?? Enumerable.Empty<Game>())
             {
                 var versions = game.AdditionalApplications.Where(a =>
-                    !string.IsNullOrWhiteSpace(a.ApplicationPath) && !a.IsManual() &&
+                    !string.IsNullOrWhiteSpace(a.ApplicationPath) && !a.IsManual() && !a.AutoRunBefore && !a.AutoRunAfter &&
                     !string.Equals(a.ApplicationPath, game.ApplicationPath, StringComparison.OrdinalIgnoreCase)).ToList();
 
                 foreach (var app in versions)
