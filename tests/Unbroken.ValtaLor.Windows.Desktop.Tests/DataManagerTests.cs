@@ -118,6 +118,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.False(Search.RomFiles.Exists(Path.Combine(folder, "added later.nes")));
             Assert.False(Search.RomFiles.Exists(Path.Combine(folder, "Zelda.nes")));
             Assert.True(Search.RomFiles.Exists(typeof(DataManagerTests).Assembly.Location));
+            // a game that is a folder (a PS3 game) is there too, inside a platform folder or elsewhere
+            Assert.True(Search.RomFiles.Exists(Path.Combine(folder, "USA")));
+            Assert.True(Search.RomFiles.Exists(Path.GetDirectoryName(typeof(DataManagerTests).Assembly.Location)));
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace Unbroken.ValtaLor.Windows.Search
         private static HashSet<string> s_Files = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private static HashSet<string> s_Folders = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>Reads again the files under every platform's games folder (and its subfolders).</summary>
+        /// <summary>Reads again the files and folders under every platform's games folder (and its subfolders).</summary>
         public static void PopulateFiles()
         {
             var files = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -25,7 +25,7 @@ namespace Unbroken.ValtaLor.Windows.Search
             {
                 try
                 {
-                    files.UnionWith(Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).Select(Normalize));
+                    files.UnionWith(Directory.EnumerateFileSystemEntries(folder, "*", SearchOption.AllDirectories).Select(Normalize));
                     folders.Add(folder);
                 }
                 catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
@@ -38,7 +38,7 @@ namespace Unbroken.ValtaLor.Windows.Search
             s_Folders = folders;
         }
 
-        /// <summary>Whether a file exists: answered from the files read when it lies under a folder read, else from the disk.</summary>
+        /// <summary>Whether a file (or a game that is a folder) exists: answered from the files read when it lies under a folder read, else from the disk.</summary>
         public static bool Exists(string fullPath)
         {
             if (string.IsNullOrWhiteSpace(fullPath) || fullPath.IndexOf("://", StringComparison.Ordinal) >= 0)
@@ -52,7 +52,7 @@ namespace Unbroken.ValtaLor.Windows.Search
                     return false;
             }
 
-            return File.Exists(path);
+            return File.Exists(path) || Directory.Exists(path);
         }
 
         private static string Normalize(string path) => Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar);
