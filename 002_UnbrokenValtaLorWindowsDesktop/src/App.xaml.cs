@@ -183,6 +183,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				if (MainView.WindowState == WindowState.Minimized)
 					SystemCommands.RestoreWindow(MainView);
 				MainView.Activate();
+				// the icon stood for the hidden window only, unless Options › System Tray always shows it
+				if (!Root.DataManager.Settings.AlwaysShowSystemTrayIcon)
+					MainView.Dispatcher.BeginInvoke(new Action(CloseTaskbarIcon));
 			};
 		}
 
