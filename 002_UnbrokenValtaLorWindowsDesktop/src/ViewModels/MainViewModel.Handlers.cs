@@ -97,6 +97,9 @@ public sealed partial class MainViewModel
             m_MusicPausedForGame = false;
             Music.Play();
         }
+
+        // the details show the play count, last played and play time the game got (the clock adds the play time when this event is done)
+        Application.Current?.Dispatcher.BeginInvoke(new Action(() => ContentViewModel?.RefreshGameDetails()), DispatcherPriority.Background);
     }
 
     /// <summary>
