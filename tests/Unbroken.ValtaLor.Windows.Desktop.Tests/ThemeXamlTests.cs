@@ -39,6 +39,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
 		}
 
 		[Fact]
+		public void AViewThePreviousVersionWroteIsReplaced()
+		{
+			ThemeXaml.WriteDefaultTheme(m_Root);
+			File.WriteAllBytes(View("SideBarView"), Properties.OldThemedViews.SideBarView);
+
+			ThemeXaml.WriteDefaultTheme(m_Root);
+
+			Assert.NotEqual(Properties.OldThemedViews.SideBarView, Properties.ThemedViews.SideBarView);
+			Assert.Equal(Properties.ThemedViews.SideBarView, File.ReadAllBytes(View("SideBarView")));
+		}
+
+		[Fact]
 		public void DefaultStartupAndPauseThemesAreWritten()
 		{
 			ThemeXaml.WriteDefaultStartupTheme(m_Root);
