@@ -203,7 +203,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
     private string GetGameTitleByApplicationFileName()
     {
-      if(!File.Exists(this.ApplicationPath))
+      if(!File.Exists(FileHelper.GetFullPath(this.ApplicationPath)))
         return string.Empty;
       string ext = Path.GetExtension(this.ApplicationPath);
       if(ext.Equals(".exe", StringComparison.OrdinalIgnoreCase) || ext.Equals(".com", StringComparison.OrdinalIgnoreCase) || ext.Equals(".bat", StringComparison.OrdinalIgnoreCase))

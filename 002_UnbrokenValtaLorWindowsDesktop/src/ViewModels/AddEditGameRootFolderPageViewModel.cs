@@ -189,7 +189,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return true;
             if (string.IsNullOrWhiteSpace(RootFolder))
             {
-                if (string.IsNullOrWhiteSpace(mLaunchingPageViewModel?.ApplicationPath) || mLaunchingPageViewModel.ApplicationPath.Trim().StartsWith("steam://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ApplicationPath.Trim().StartsWith("http://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ApplicationPath.Trim().StartsWith("https://", StringComparison.OrdinalIgnoreCase) || !File.Exists(mLaunchingPageViewModel.ApplicationPath.Trim()))
+                if (string.IsNullOrWhiteSpace(mLaunchingPageViewModel?.ApplicationPath) || mLaunchingPageViewModel.ApplicationPath.Trim().StartsWith("steam://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ApplicationPath.Trim().StartsWith("http://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ApplicationPath.Trim().StartsWith("https://", StringComparison.OrdinalIgnoreCase) || !File.Exists(FileHelper.GetFullPath(mLaunchingPageViewModel.ApplicationPath.Trim())))
                 {
                     string configurationPath;
                     if (mLaunchingPageViewModel == null)
@@ -200,7 +200,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     {
                         configurationPath = mLaunchingPageViewModel.ConfigurationPath;
                     }
-                    if (string.IsNullOrWhiteSpace(configurationPath) || mLaunchingPageViewModel.ConfigurationPath.Trim().StartsWith("steam://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ConfigurationPath.Trim().StartsWith("http://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ConfigurationPath.Trim().StartsWith("https://", StringComparison.OrdinalIgnoreCase) || !File.Exists(mLaunchingPageViewModel.ConfigurationPath.Trim()))
+                    if (string.IsNullOrWhiteSpace(configurationPath) || mLaunchingPageViewModel.ConfigurationPath.Trim().StartsWith("steam://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ConfigurationPath.Trim().StartsWith("http://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ConfigurationPath.Trim().StartsWith("https://", StringComparison.OrdinalIgnoreCase) || !File.Exists(FileHelper.GetFullPath(mLaunchingPageViewModel.ConfigurationPath.Trim())))
                         return true;
                 }
                 DetectRootFolder();
