@@ -76,7 +76,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
       if (game != null)
         this.Saves.AddRange(GetSaveItems(game));
 
-      this.BackupCommand = new BackupSaveCommand(() => this.Saves.ToList(), () => this.rootModel?.Game);
+      this.BackupCommand = new BackupSaveCommand(() => this.Saves.Where(s => s.IsBackup).ToList(), () => this.rootModel?.Game);
       this.BackupCommand.OnBackupSuccess += e =>
       {
         if (!this.Saves.Contains(e.Backup))
