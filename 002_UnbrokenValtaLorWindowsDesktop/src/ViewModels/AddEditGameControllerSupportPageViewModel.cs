@@ -176,8 +176,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private void Initialize()
 		{
             List<ControllerData> oldGameControllers = GameControllers.ToList();
-            
-            GameControllers.Clear();
             if (!m_Initialized)
 			{
 				m_Initialized = true;
