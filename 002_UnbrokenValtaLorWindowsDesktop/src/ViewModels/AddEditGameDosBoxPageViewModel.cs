@@ -292,7 +292,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     DosboxEnabled = false;
                     DisabledReason = Strings.MessageDosBoxCannotBeEnabledWithScummVm;
                 }
-                else if (!string.IsNullOrWhiteSpace(rootModel.Game.EmulatorId))
+                else if (!string.IsNullOrWhiteSpace(rootModel.Game.EmulatorId) || rootModel.GetChild<AddEditGameEmulationPageViewModel>()?.UseEmulator == true)
                 {
                     UseDosbox = false;
                     DosboxEnabled = false;
