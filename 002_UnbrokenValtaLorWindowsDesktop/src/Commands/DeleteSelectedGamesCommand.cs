@@ -10,7 +10,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Commands
 
         public bool CanExecute(object parameter)
         {
-            return true;
+            return App.MainViewModel?.ContentViewModel?.SelectedItems.Count > 0;
         }
 
         public void Execute(object parameter)
