@@ -36,7 +36,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 		public static FileBridge FileBridge { get; } = new FileBridge();
 
-		public static string ErrorHeader => Strings.LabelErrors;
+		public static string ErrorHeader => Strings.MessageFollowingErrorsOccurred.TrimEnd(':');
 
 		/// <summary>The running program's executable, which a restart starts again with -restartvaltalor.</summary>
 		public static string ExecutablePath => typeof(App).Assembly.Location;

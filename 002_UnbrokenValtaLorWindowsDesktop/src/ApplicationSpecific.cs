@@ -1,4 +1,3 @@
-using System.Globalization;
 using Unbroken.ValtaLor.Properties;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
@@ -10,7 +9,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
     {
         public void ShowEmulatorNotConfiguredMessage(Game game)
         {
-            MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageNeedToSpecifyEmulator, game?.Platform));
+            MessageBoxManager.ShowInfo(Strings.ErrorPleaseEditGameAndChooseApplication);
         }
 
         /// <summary>Asks whether to launch although dependency files are missing; true stops the launch.</summary>

@@ -84,7 +84,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 Root.Logging?.PublishIgnoredException(ex);
                 Threading.Invoke(() =>
                 {
-                    MessageBoxManager.ShowError(WizardViewModel?.Window, string.Format(CultureInfo.CurrentCulture, Strings.ErrorOccurredWhileCopyingFilesToTheDestinationFolder, ex.Message));
+                    MessageBoxManager.ShowError(WizardViewModel?.Window, string.Format(CultureInfo.CurrentCulture, Strings.ErrorUnableToMoveOrCopyFolder, source, ex.Message));
                     WizardViewModel?.GoToPageType(typeof(ExportToAndroidBrowseWizardPageViewModel));
                 }, DispatcherPriority.Input);
             }

@@ -59,7 +59,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		{
 			if (this.Emulator == null)
 			{
-				MessageBoxManager.ShowError(this.WizardViewModel?.Window, Strings.MessageNeedToSpecifyEmulator);
+				MessageBoxManager.ShowError(this.WizardViewModel?.Window, Strings.LabelChooseAnEmulator);
 				return false;
 			}
 
