@@ -18,7 +18,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ContextMenus
                 foreach (var badge in BadgeManager.Badges)
                     MenuItems.Add(menu, badge.Name, () => MainViewModel.ToggleBadge(badge), active.Contains(badge.UniqueId));
                 menu.Items.Add(new Separator());
-                MenuItems.Add(menu, Strings.MessageChangeBadgeImages, MainViewModel.ChangeBadgeImages);
+                MenuItems.Add(menu, Strings.LabelChangeBadgeImages, MainViewModel.ChangeBadgeImages);
                 return menu;
             }
         }
