@@ -54,6 +54,35 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
         }
 
         [Fact]
+        public void WizardDefaultsKeepArcadeGamesWhenTheShippedListsHaveNoEntries()
+        {
+            var shipped = Path.Combine(Path.GetDirectoryName(typeof(MameDataExtractor).Assembly.Location), "ThirdParty", "MAME");
+            var folder = Path.Combine(Path.GetTempPath(), "mame-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var listXml =
+                "<mame><machine name=\"sf2\"><description>Street Fighter II (World 910522)</description><driver status=\"good\"/></machine>" +
+                "<machine name=\"sf2j\" cloneof=\"sf2\"><description>Street Fighter II (Japan 911210)</description><driver status=\"good\"/></machine></mame>";
+            try
+            {
+                using (var data = MameDataExtractor.GetMameDataSet(new StringReader(listXml), Path.Combine(shipped, "catver.ini"), Path.Combine(shipped, "nplayers.ini"),
+                           Path.Combine(shipped, "languages.ini"), Path.Combine(shipped, "series.ini")))
+                    data.WriteXml(Path.Combine(folder, "Mame.xml"));
+                LocalDb.MetadataFolder = folder;
+
+                // the MAME full set wizard's filter page as it opens (MameFullSetWizardFilterViewModel's defaults)
+                var game = Assert.Single(LocalDb.GetMameFullSet(null, false, true, true, true, true, true, true, false, false, true, true, false, true, true, true, true, false,
+                    null, false, false, false, false, false, true));
+                Assert.Equal("sf2", game.FilePath);
+                Assert.Equal("sf2j", Assert.Single(game.Clones).FilePath);
+            }
+            finally
+            {
+                LocalDb.MetadataFolder = null;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void ShippedMameListsAreInTheProgramsFolderWithTheSectionsTheirEntriesGoUnder()
         {
             var shipped = Path.Combine(Path.GetDirectoryName(typeof(MameDataExtractor).Assembly.Location), "ThirdParty", "MAME");

@@ -1,7 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Threading;
 using Unbroken.ValtaLor.Windows.Data;
 using Unbroken.ValtaLor.Windows.Desktop.MenuActions;
 
@@ -41,6 +44,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
             };
 
+            // A refilled list (Populate) brings its games back selected as they were; the grid takes the whole selection, not
+            // only the rows it has on screen, so the next click or range deselects the games scrolled out of view as well.
+            PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(Items))
+                {
+                    dataGrid.Dispatcher.BeginInvoke(new Action(() => SelectInGrid(dataGrid)), DispatcherPriority.Loaded);
+                }
+            };
+
             var visible = ListViewColumns.GetVisibleIndexes(Root.DataManager.Settings.ListViewVisibleColumnIndexPriorities);
             if (visible == null)
             {
@@ -50,6 +63,27 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             for (var i = 0; i < dataGrid.Columns.Count; i++)
             {
                 dataGrid.Columns[i].Visibility = visible.Contains(i) ? Visibility.Visible : Visibility.Collapsed;
+            }
+        }
+
+        private void SelectInGrid(DataGrid dataGrid)
+        {
+            var selected = SelectedItems;
+            if (dataGrid.ItemsSource != Items || selected.Count == 0)
+            {
+                return;
+            }
+
+            if (selected.Count == Items.Count)
+            {
+                dataGrid.SelectAll();
+                return;
+            }
+
+            var known = new HashSet<object>(dataGrid.SelectedItems.Cast<object>());
+            foreach (var item in selected.Where(i => !known.Contains(i)))
+            {
+                dataGrid.SelectedItems.Add(item);
             }
         }
 

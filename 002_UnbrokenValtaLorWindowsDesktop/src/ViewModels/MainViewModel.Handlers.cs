@@ -129,12 +129,7 @@ public sealed partial class MainViewModel
         if (m_PauseViewModel != null)
         {
             var open = m_PauseViewModel;
-            m_PauseViewModel = null;
-            if (m_SuspendedProcess != null)
-                NtResumeProcess(m_SuspendedProcess.Handle);
-            m_SuspendedProcess = null;
-            AudioManager.UnmuteIfNeeded();
-            GameTimeTracker.Resume();
+            ResumePausedGame();
             var window = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext == open);
             window?.Close();
             return;
@@ -153,8 +148,28 @@ public sealed partial class MainViewModel
             if (m_SuspendedProcess != null)
                 NtSuspendProcess(m_SuspendedProcess.Handle);
         }
-        m_PauseViewModel = new PauseViewModel(game);
-        new WindowManager().ShowWindow(m_PauseViewModel);
+        var model = m_PauseViewModel = new PauseViewModel(game);
+        new WindowManager().ShowWindow(model);
+
+        // the pause window closed by itself (its close box, Alt+F4, the front end closing) resumes the game as well
+        var shown = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext == model);
+        if (shown != null)
+            shown.Closed += (sender, e) =>
+            {
+                if (m_PauseViewModel == model)
+                    ResumePausedGame();
+            };
+    }
+
+    /// <summary>The pause screen is done with: the game's process resumed, its sound unmuted and its play-time clock going on.</summary>
+    private void ResumePausedGame()
+    {
+        m_PauseViewModel = null;
+        if (m_SuspendedProcess != null)
+            NtResumeProcess(m_SuspendedProcess.Handle);
+        m_SuspendedProcess = null;
+        AudioManager.UnmuteIfNeeded();
+        GameTimeTracker.Resume();
     }
 
     /// <summary>Once the window is in place at start: the welcome window on a new install, and the add-games dialog while the library has no games.</summary>

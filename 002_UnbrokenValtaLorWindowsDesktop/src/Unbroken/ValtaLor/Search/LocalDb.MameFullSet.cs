@@ -106,8 +106,7 @@ namespace Unbroken.ValtaLor.Search
         }
 
         private static bool IsNonArcade(string category) =>
-            string.IsNullOrEmpty(category)
-            || new[] { "System /", "Computer", "Handheld", "Game Console", "Calculator", "Utilities", "Electronic Game" }
+            new[] { "System /", "Computer", "Handheld", "Game Console", "Calculator", "Utilities", "Electronic Game" }
                 .Any(c => category.IndexOf(c, StringComparison.OrdinalIgnoreCase) >= 0);
     }
 }
