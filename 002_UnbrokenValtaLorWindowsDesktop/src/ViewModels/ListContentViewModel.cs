@@ -44,15 +44,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
             };
 
-            // A refilled list (Populate) brings its games back selected as they were; the grid takes the whole selection, not
-            // only the rows it has on screen, so the next click or range deselects the games scrolled out of view as well.
+            // A list filled before the view or refilled (Populate) brings its games selected as they were; the grid takes the whole
+            // selection, not only the rows it has on screen, so the next click or range deselects the games scrolled out of view as well.
+            void SelectInGridLater() => dataGrid.Dispatcher.BeginInvoke(new Action(() => SelectInGrid(dataGrid)), DispatcherPriority.Loaded);
             PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == nameof(Items))
                 {
-                    dataGrid.Dispatcher.BeginInvoke(new Action(() => SelectInGrid(dataGrid)), DispatcherPriority.Loaded);
+                    SelectInGridLater();
                 }
             };
+            SelectInGridLater();
 
             var visible = ListViewColumns.GetVisibleIndexes(Root.DataManager.Settings.ListViewVisibleColumnIndexPriorities);
             if (visible == null)
