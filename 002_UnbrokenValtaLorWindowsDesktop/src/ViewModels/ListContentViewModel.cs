@@ -68,27 +68,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private void SelectInGrid(DataGrid dataGrid)
-        {
-            var selected = SelectedItems;
-            if (dataGrid.ItemsSource != Items || selected.Count == 0)
-            {
-                return;
-            }
-
-            if (selected.Count == Items.Count)
-            {
-                dataGrid.SelectAll();
-                return;
-            }
-
-            var known = new HashSet<object>(dataGrid.SelectedItems.Cast<object>());
-            foreach (var item in selected.Where(i => !known.Contains(i)))
-            {
-                dataGrid.SelectedItems.Add(item);
-            }
-        }
-
         protected override ItemViewModelBase CreateItem(Game game, bool selected) => new ListItemViewModel(game, selected);
 
         /// <summary>On a column header, the menu of the columns (each shown or not); elsewhere the base's menu.</summary>
@@ -116,6 +95,28 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             return menu;
+        }
+
+        /// <summary>Adds to the grid's selection the selected games it doesn't hold (all of them at once when every game is selected).</summary>
+        private void SelectInGrid(DataGrid dataGrid)
+        {
+            var selected = SelectedItems;
+            if (dataGrid.ItemsSource != Items || selected.Count == 0)
+            {
+                return;
+            }
+
+            if (selected.Count == Items.Count)
+            {
+                dataGrid.SelectAll();
+                return;
+            }
+
+            var known = new HashSet<object>(dataGrid.SelectedItems.Cast<object>());
+            foreach (var item in selected.Where(i => !known.Contains(i)))
+            {
+                dataGrid.SelectedItems.Add(item);
+            }
         }
     }
 }
