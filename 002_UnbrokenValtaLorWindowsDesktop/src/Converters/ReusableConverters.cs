@@ -56,4 +56,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => throw new NotImplementedException();
     }
+
+    /// <summary>A size in pixels as a grid row's or column's length, and back (a splitter's drag hands the new length back to the size).</summary>
+    public class DoubleToGridLengthConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => new System.Windows.GridLength(value is double pixels ? pixels : 0);
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => value is System.Windows.GridLength length ? length.Value : 0D;
+    }
 }
