@@ -121,8 +121,8 @@ public sealed partial class MainViewModel
     private static extern int NtResumeProcess(IntPtr process);
 
     /// <summary>
-    /// Opens the pause screen over the running game, muting it (Options › Game Pause) and suspending its process (as its pause
-    /// settings say, chosen as in GamePauseValid), or closes it, resuming and unmuting the game, when it is open.
+    /// Opens the pause screen over the running game, muting it (Options › Game Pause), suspending its process and forcing the pause window
+    /// to the front (as its pause settings say, chosen as in GamePauseValid), or closes it, resuming and unmuting the game, when it is open.
     /// </summary>
     public void GamePause()
     {
@@ -159,6 +159,13 @@ public sealed partial class MainViewModel
                 if (m_PauseViewModel == model)
                     ResumePausedGame();
             };
+
+        // forceful pause screen activation (the game's or its emulator's pause settings, chosen as in GamePauseValid): the pause window in front of the game and active
+        if (shown != null && (game.OverrideDefaultPauseScreenSettings && Root.IsValtaLorPremium ? game.ForcefulPauseScreenActivation : EmulatorBeingRun?.ForcefulPauseScreenActivation == true))
+        {
+            shown.Topmost = true;
+            shown.Activate();
+        }
     }
 
     /// <summary>The pause screen is done with: the game's process resumed, its sound unmuted and its play-time clock going on.</summary>
