@@ -250,6 +250,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         this._PageContent = value;
 
         NotifyOfPropertyChange(() => PageContent);
+        NotifyOfPropertyChange(() => PageContentVisibility);
         NotifyOfPropertyChange(() => ConfigureVisibility);
       }
     }
