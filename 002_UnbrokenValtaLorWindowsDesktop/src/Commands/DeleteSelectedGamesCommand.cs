@@ -6,7 +6,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Commands
 {
     public class DeleteSelectedGamesCommand : ICommand
     {
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
 
         public bool CanExecute(object parameter)
         {
