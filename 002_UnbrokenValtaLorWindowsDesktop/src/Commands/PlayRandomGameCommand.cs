@@ -7,7 +7,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Commands
 {
     public class PlayRandomGameCommand : ICommand
     {
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
 
         public bool CanExecute(object parameter)
         {
