@@ -38,7 +38,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Converters
             if (value is bool v && v == true)
                 return 1;
 
-            return double.TryParse(parameter?.ToString() ?? string.Empty, out var opacity) ? opacity : 0.4;
+            return double.TryParse(parameter?.ToString() ?? string.Empty, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var opacity) ? opacity : 0.4;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => throw new NotImplementedException();
