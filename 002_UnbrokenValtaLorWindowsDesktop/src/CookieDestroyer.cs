@@ -1,6 +1,7 @@
 namespace Unbroken.ValtaLor.Windows.Desktop
 {
     using System;
+    using System.Collections.Generic;
     using CefSharp;
 
     /// <summary>
@@ -17,15 +18,28 @@ namespace Unbroken.ValtaLor.Windows.Desktop
                 throw new ArgumentNullException(nameof(cookieManager));
             }
 
+            var includeSubDomains = (domain ?? string.Empty).Trim().StartsWith(".", StringComparison.Ordinal);
             var host = (domain ?? string.Empty).Trim().TrimStart('.');
             if (host.Length == 0)
             {
                 return;
             }
 
-            // The browser deletes by URL: the cookies that URL would be sent, host-only and domain cookies alike.
+            // Deleting by URL alone removes only the host cookies of that host; domain and sub-domain cookies are deleted by name below.
             cookieManager.DeleteCookies("https://" + host, null);
             cookieManager.DeleteCookies("http://" + host, null);
+
+            // The caller disposes the manager on return, so the visit is waited for.
+            foreach (var cookie in cookieManager.VisitAllCookiesAsync().Result ?? new List<Cookie>())
+            {
+                var cookieHost = (cookie.Domain ?? string.Empty).TrimStart('.');
+                if (cookieHost.Equals(host, StringComparison.OrdinalIgnoreCase)
+                    || (includeSubDomains && cookieHost.EndsWith("." + host, StringComparison.OrdinalIgnoreCase)))
+                {
+                    cookieManager.DeleteCookies("https://" + cookieHost, cookie.Name);
+                    cookieManager.DeleteCookies("http://" + cookieHost, cookie.Name);
+                }
+            }
         }
     }
 }

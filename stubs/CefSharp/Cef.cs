@@ -1,6 +1,8 @@
 // Stand-in for CefSharp's Cef and ICookieManager (CefSharp, the embedded Chromium browser, is served by no registry here and is not rebuilt).
 // No embedded browser runs, so its cookie store is always empty: deleting cookies succeeds with nothing to delete.
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace CefSharp;
 
@@ -31,4 +33,18 @@ internal sealed class CookieManager : ICookieManager
 	}
 
 	public void Dispose() => m_Disposed = true;
+}
+
+/// <summary>A cookie in the embedded browser's store.</summary>
+public sealed class Cookie
+{
+	public string Name { get; set; }
+	public string Domain { get; set; }
+}
+
+/// <summary>The cookie store's asynchronous visits.</summary>
+public static class AsyncExtensions
+{
+	/// <summary>Every cookie in the store; the store holds none.</summary>
+	public static Task<List<Cookie>> VisitAllCookiesAsync(this ICookieManager cookieManager) => Task.FromResult(new List<Cookie>());
 }
