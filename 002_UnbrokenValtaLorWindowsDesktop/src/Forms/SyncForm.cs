@@ -66,6 +66,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms {
                                     Invoke(
                                         (MethodInvoker)delegate {
                                             MessageBoxHelper.ShowError(this, Strings.ErrorSyncing);
+                                            Close();
                                         }
                                     );
                                 } catch {
@@ -74,6 +75,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms {
                                     } catch { }
                                     return;
                                 }
+                                return;
                             }
                         }
                     } catch {
