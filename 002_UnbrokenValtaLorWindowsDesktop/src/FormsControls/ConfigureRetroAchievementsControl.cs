@@ -235,7 +235,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.FormsControls
 
             try
             {
-                string result = RetroAchievementsApi.TestCredentials(usernameTextBox.Text, apiKeyTextBox.Text) ? Strings.LabelSuccessfullyConnectedToRetroAchievements : Strings.LabelInvalidRetroAchievementsCredentials;
+                string username = null, apiKey = null;
+                Invoke(() =>
+                {
+                    username = usernameTextBox.Text;
+                    apiKey = apiKeyTextBox.Text;
+                });
+
+                string result = RetroAchievementsApi.TestCredentials(username, apiKey) ? Strings.LabelSuccessfullyConnectedToRetroAchievements : Strings.LabelInvalidRetroAchievementsCredentials;
 
                 Invoke(() =>
                 {
@@ -251,8 +258,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.FormsControls
             }
             finally
             {
-                Cursor = Cursors.Default;
-                testButton.Enabled = true;
+                Invoke(() =>
+                {
+                    Cursor = Cursors.Default;
+                    testButton.Enabled = true;
+                });
             }
         }
     }
