@@ -17,6 +17,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
                 Threading.PriorityQueue(() =>
                 {
                     // Subscribe to image download "error" event
+                    BulkImageDownloader.ErrorCaught -= OnImageDownloadError;
                     BulkImageDownloader.ErrorCaught += OnImageDownloadError;
 
                     var result = BulkImageDownloader.ProcessQueue(() =>
