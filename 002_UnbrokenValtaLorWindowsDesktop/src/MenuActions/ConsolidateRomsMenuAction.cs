@@ -209,6 +209,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                                                     g.ApplicationPath, platform.Name, g);
                                             }).ToList();
                                         romFiles = RomFile.PrioritizeFiles(romFiles, Root.DataManager.Settings.Regions);
+                                        if (romFiles.Count == 0)
+                                        {
+                                            continue;
+                                        }
 
                                         GameBase bestFirst = romFiles[0].Game;
 
@@ -250,6 +254,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                                             .Where(g => !string.IsNullOrEmpty(g.ApplicationPath))
                                             .Select(g => { return LocalDb.GetMameFileResult(g.ApplicationPath, false, g); }).ToList();
                                         mfilesorted = RomFile.PrioritizeMameFiles(mfilesorted, Root.DataManager.Settings.Regions);
+                                        if (mfilesorted.Count == 0)
+                                        {
+                                            continue;
+                                        }
 
                                         GameBase bestFirst = mfilesorted[0].Game;
 
