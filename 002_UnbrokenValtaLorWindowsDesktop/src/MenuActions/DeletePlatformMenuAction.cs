@@ -89,6 +89,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             };
             Threading.PriorityQueue(() =>
             {
+                try
+                {
                 foreach (Game game in games)
                 {
                     displayProgress.ProgressValue += 1;
@@ -170,6 +172,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     return;
                 }
                 displayProgress.Close();
+                }
+                catch
+                {
+                    deleting = false;
+                    displayProgress.Close();
+                    throw;
+                }
             });
             var windowManager = new WindowManager();
             windowManager.ShowDialog(displayProgress);
