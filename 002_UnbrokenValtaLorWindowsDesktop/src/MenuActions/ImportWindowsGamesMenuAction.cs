@@ -75,7 +75,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         var task = target.GetPage<WindowsImportGameListViewModel>()?.GetTask();
 
                         if (task == null)
-                        { return; }
+                        {
+                            App.MainViewModel.WorkingViewModel.Hide();
+                            return;
+                        }
 
                         try
                         {
