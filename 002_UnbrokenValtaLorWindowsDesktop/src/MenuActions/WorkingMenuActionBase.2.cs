@@ -2062,7 +2062,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 setGame.Region = !string.IsNullOrEmpty(mameFileResult.Region) ? mameFileResult.Region : setGame.Region;
                 setGame.Version = !string.IsNullOrEmpty(mameFileResult.Version) ? mameFileResult.Version : setGame.Version;
                 setGame.CloneOf = !string.IsNullOrEmpty(mameFileResult.CloneOf) ? mameFileResult.CloneOf : setGame.CloneOf;
-                setGame.Title =  mameFileResult.Name?.Replace(" - ", ": ");
+                setGame.Title = !string.IsNullOrEmpty(mameFileResult.Name) ? mameFileResult.Name.Replace(" - ", ": ") : setGame.Title;
                 setGame.Publisher = !string.IsNullOrEmpty(mameFileResult.Publisher) ? mameFileResult.Publisher : setGame.Publisher;
                 setGame.Developer = !string.IsNullOrEmpty(mameFileResult.Developer) ? mameFileResult.Developer : setGame.Developer;
                 setGame.Series = !string.IsNullOrEmpty(mameFileResult.Series) ? mameFileResult.Series : setGame.Series;
