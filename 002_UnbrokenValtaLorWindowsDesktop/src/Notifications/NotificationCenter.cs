@@ -280,11 +280,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 				case (int)NotificationTypes.WindowsNotifications:
 					if (Environment.OSVersion.Version.Major >= 10)
 					{
-						Win10Notifications.SendAutomaticImportNotification();
+						Win10Notifications.SendInfoNotification(Strings.MessageValtaLorCanAutoImportRoms);
 					}
 					else
 					{
-						Win7Notifications.SendInfoNotification(Strings.MessageGamesWereAutomaticallyImportedNoInput);
+						Win7Notifications.SendInfoNotification(Strings.MessageValtaLorCanAutoImportRoms);
 					}
 
 					return;
