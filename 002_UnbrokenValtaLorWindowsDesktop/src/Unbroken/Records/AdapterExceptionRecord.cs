@@ -41,7 +41,11 @@ namespace Unbroken.Records
                         {
                             if (!Directory.Exists(path2))
                                 Directory.CreateDirectory(path2);
-                            File.Copy(itemAnnotationMessage.FilePath, Path.Combine(path2, itemAnnotationMessage.InstantiateTransformerClient()));
+                            string targetName = itemAnnotationMessage.InstantiateTransformerClient();
+                            string targetPath = Path.Combine(path2, targetName);
+                            for (int n = 1; File.Exists(targetPath); ++n)
+                                targetPath = Path.Combine(path2, Path.GetFileNameWithoutExtension(targetName) + "-" + n.ToString("00") + Path.GetExtension(targetName));
+                            File.Copy(itemAnnotationMessage.FilePath, targetPath);
                         }
                         catch (Exception ex)
                         {
@@ -119,7 +123,6 @@ namespace Unbroken.Records
                         }
                         if (string.IsNullOrWhiteSpace(registry.ApplicationPath) && !registry.ValtaLorDbId.HasValue)
                         {
-                            gameBaseList.Add(registry);
                             continue;
                         }
                         foreach (string file in r.Files)
@@ -147,6 +150,8 @@ namespace Unbroken.Records
                         }
                         foreach (string file in r.Files)
                         {
+                            if (stringList.Contains(file))
+                                continue;
                             string input = RegExp.Replace(Path.GetFileNameWithoutExtension(file), "\\[[^\\]]*\\]", string.Empty);
                             if (!string.IsNullOrWhiteSpace(input) && RegExp.IsMatch(input, "-\\d{2}"))
                             {
@@ -164,11 +169,13 @@ namespace Unbroken.Records
                     // Application file name without tags
                     foreach (Unbroken.ValtaLor.Data.GameBase registry in r.Games)
                     {
-                        if (!(registry is Unbroken.ValtaLor.Windows.Data.Game) || string.IsNullOrWhiteSpace(registry.ApplicationPath))
+                        if (!(registry is Unbroken.ValtaLor.Windows.Data.Game))
                         {
                             gameBaseList.Add(registry);
                             continue;
                         }
+                        if (string.IsNullOrWhiteSpace(registry.ApplicationPath))
+                            continue;
                         foreach (string file in r.Files)
                         {
                             string fileName = StripTags(Path.GetFileNameWithoutExtension(file));
