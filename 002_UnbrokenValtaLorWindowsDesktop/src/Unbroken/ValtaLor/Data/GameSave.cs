@@ -55,10 +55,21 @@ namespace Unbroken.ValtaLor.Data
                 return null;
             }
 
-            using (var md5 = MD5.Create())
-            using (var stream = File.OpenRead(path))
+            try
             {
-                return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
+                using (var md5 = MD5.Create())
+                using (var stream = File.OpenRead(path))
+                {
+                    return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
+                }
+            }
+            catch (IOException)
+            {
+                return null;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return null;
             }
         }
     }
