@@ -111,7 +111,7 @@ namespace Unbroken.ValtaLor.Windows.Data
                 IsSatisfied = IsPresent(Bios, m_ApplicationPath);
                 if (!IsSatisfied && !string.IsNullOrWhiteSpace(otherFolder) && Directory.Exists(otherFolder) && !string.IsNullOrEmpty(FileName))
                 {
-                    TempFileLocation = Directory.EnumerateFiles(otherFolder, FileName, SearchOption.AllDirectories).FirstOrDefault(f => Matches(Bios, f));
+                    TempFileLocation = Paths.GetFolderFiles(otherFolder, FileName, SearchOption.AllDirectories).FirstOrDefault(f => Matches(Bios, f));
                     IsSatisfied = TempFileLocation != null;
                 }
                 NotifyOfPropertyChange(nameof(IsSatisfied));
