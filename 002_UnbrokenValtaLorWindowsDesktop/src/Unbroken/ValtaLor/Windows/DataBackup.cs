@@ -80,8 +80,10 @@ namespace Unbroken.ValtaLor.Windows
             if (Directory.Exists(old))
             {
                 var backups = Path.Combine(Path.GetDirectoryName(dataFolder), "Backups");
-                SevenZip.CreateArchive(Path.Combine(backups, "Data before restore " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss", CultureInfo.InvariantCulture) + Extension), old, "*");
-                Directory.Delete(old, true);
+                if (SevenZip.CreateArchive(Path.Combine(backups, "Data before restore " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss", CultureInfo.InvariantCulture) + Extension), old, "*"))
+                {
+                    Directory.Delete(old, true);
+                }
             }
 
             progress?.Invoke(100);
