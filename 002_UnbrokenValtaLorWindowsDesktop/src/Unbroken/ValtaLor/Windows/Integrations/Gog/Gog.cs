@@ -19,7 +19,7 @@ namespace Unbroken.ValtaLor.Windows.Integrations.Gog
             if (string.IsNullOrEmpty(directory) || !Directory.Exists(directory))
                 return result;
 
-            foreach (var file in Directory.EnumerateFiles(directory, "goggame-*.info", topOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories))
+            foreach (var file in Paths.GetFolderFiles(directory, "goggame-*.info", topOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories))
             {
                 var id = ReadGameId(file);
                 if (!string.IsNullOrEmpty(id) && !result.ContainsKey(id))
