@@ -62,6 +62,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             Assert.Equal(Path.Combine(platformFolder, "Final Fantasy VII-01"), second);
             Assert.True(File.Exists(Path.Combine(first, "disc1.cue")));
             Assert.True(File.Exists(Path.Combine(second, "disc2.cue")));
+            Assert.Equal(Path.Combine(platformFolder, "Dr. Mario"), task.MoveOrCopyRomFolder(MakeFolder("Dr. Mario", "rom.cue"), "Sony Playstation", null));
         }
     }
 }

@@ -33,12 +33,12 @@ namespace Unbroken.ValtaLor.Windows.Processes
         /// </summary>
         public string MoveOrCopyRomFolder(string folderPath, string platform, GameDirectoryMonitor monitor)
         {
-            var name = Path.Combine(FileHelper.GetFullPath(Root.DataManager.GetPlatformFolder(platform)), Path.GetFileNameWithoutExtension(folderPath));
+            var name = Path.Combine(FileHelper.GetFullPath(Root.DataManager.GetPlatformFolder(platform)), Path.GetFileName(folderPath));
             var num = 1;
             while (Directory.Exists(name))
             {
                 var fullPath = FileHelper.GetFullPath(Root.DataManager.GetPlatformFolder(platform));
-                name = Path.Combine(fullPath, $"{Path.GetFileNameWithoutExtension(folderPath)}-{num++:00}");
+                name = Path.Combine(fullPath, $"{Path.GetFileName(folderPath)}-{num++:00}");
             }
 
             Paths.CreateDirectory(Path.GetDirectoryName(name));
