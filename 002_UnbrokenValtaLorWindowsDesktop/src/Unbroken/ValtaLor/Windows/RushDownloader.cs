@@ -127,7 +127,20 @@ namespace Unbroken.ValtaLor.Windows
 
             var response = request.GetResponse();
             length = response.ContentLength;
-            return new ResponseStream(response);
+            var stream = new ResponseStream(response);
+            if (offset > 0 && response is HttpWebResponse http && http.StatusCode != HttpStatusCode.PartialContent)
+            {
+                // The whole file came back: skip the part that is already there.
+                var skip = new byte[81920];
+                var left = offset;
+                int n;
+                while (left > 0 && (n = stream.Read(skip, 0, (int)Math.Min(skip.Length, left))) > 0)
+                    left -= n;
+                if (length > 0)
+                    length = Math.Max(0, length - offset);
+            }
+
+            return stream;
         }
 
         /// <summary>The local file path of a file:// URL or a plain path; null for web addresses.</summary>
