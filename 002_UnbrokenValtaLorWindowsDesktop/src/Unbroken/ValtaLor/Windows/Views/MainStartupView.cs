@@ -10,9 +10,11 @@ namespace Unbroken.ValtaLor.Windows.Views
             Instance = this;
             Closed += (s, e) =>
             {
-                IsAborted = true;
                 if (Instance == this)
+                {
+                    IsAborted = true;
                     Instance = null;
+                }
             };
         }
 
