@@ -78,7 +78,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
       set
       {
         this.bottomControlsEnabled = value && this.EntirePageEnabled;
-        if(this.bottomControlsEnabled)
+        if(!this.bottomControlsEnabled)
         {
           this.ApplicationParameters = string.Empty;
           this.ConfigurationPath = string.Empty;
