@@ -96,7 +96,7 @@ public class DownloadImagesViewModel : ViewModelBase
         using (new WaitCursor())
         using (var client = new WebClient())
         {
-            foreach (var download in Downloads.Where(d => d.IsSelected))
+            foreach (var download in Downloads.Where(d => d.IsSelected && d.DestinationFilePath == null))
             {
                 try
                 {
