@@ -241,7 +241,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
                 else if (type == VideoDownloadType.PlatformCategory)
                 {
-                    platformCategory = Root.DataManager.PlatformCategories.Values.FirstOrDefault(p => p.Name == platformName);
+                    platformCategory = Root.DataManager.PlatformCategories.Values.FirstOrDefault(p => p.NestedName == platformName);
                     if (platformCategory != null)
                     {
                         platformName = platformCategory.NestedName;
