@@ -143,15 +143,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     newWidth = (int)(newHeight * aspectRatio);
                 }
 
-                var newImage = new System.Drawing.Bitmap(newWidth, newHeight);
-
-                using (var graphics = System.Drawing.Graphics.FromImage(newImage))
+                using (var newImage = new System.Drawing.Bitmap(newWidth, newHeight))
                 {
-                    graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-                    graphics.DrawImage(sourceImage, new System.Drawing.Rectangle(0, 0, newWidth, newHeight), 0, 0, sourceImage.Width, sourceImage.Height, System.Drawing.GraphicsUnit.Pixel);
-                }
+                    using (var graphics = System.Drawing.Graphics.FromImage(newImage))
+                    {
+                        graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                        graphics.DrawImage(sourceImage, new System.Drawing.Rectangle(0, 0, newWidth, newHeight), 0, 0, sourceImage.Width, sourceImage.Height, System.Drawing.GraphicsUnit.Pixel);
+                    }
 
-                newImage.Save(destination);
+                    newImage.Save(destination);
+                }
             }
         }
 
@@ -397,7 +398,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                                     ProcessBinCueSources(sourceFile, destPath);
 
-                                    game.ApplicationPath = $"Games/{platformDir}/{destName}";
+                                    game.ApplicationPath = $"Games/{platformDir}/{Path.GetFileName(destPath)}";
                                 }
                             }
 
@@ -441,7 +442,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                                     ProcessBinCueSources(sourceFile, destPath);
 
-                                    additionalApp.ApplicationPath = $"Games/{platformDir}/{destName}";
+                                    additionalApp.ApplicationPath = $"Games/{platformDir}/{Path.GetFileName(destPath)}";
                                 }
                                 else if (supportsAdditionalVersions && !string.Equals((FileHelper.GetFullPath(additionalApp.ApplicationPath)), (FileHelper.GetFullPath(game.ApplicationPath)), StringComparison.OrdinalIgnoreCase))
                                 {
