@@ -20,7 +20,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			{
 				return false;
 			}
-			return App.MainViewModel.GameDetailsViewModel == this || this.IsInWindow || this.isActiveCheck?.Invoke() != true;
+			return App.MainViewModel.GameDetailsViewModel == this || this.IsInWindow || this.isActiveCheck?.Invoke() == true;
 		}
 
 		public ImageSource GameBackgroundImage
