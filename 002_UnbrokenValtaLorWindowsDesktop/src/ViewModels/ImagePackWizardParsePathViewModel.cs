@@ -94,7 +94,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     Guid.NewGuid().ToString()
                 );
                 if (File.Exists(path)
-                    && (path.EndsWith(".zip") || path.EndsWith(".7z")))
+                    && (path.EndsWith(".zip", StringComparison.OrdinalIgnoreCase) || path.EndsWith(".7z", StringComparison.OrdinalIgnoreCase)))
                 {
                     var tempPath = Paths.GetTempFilePath();
                     SevenZip.Extract(
@@ -117,14 +117,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         ++ProgressValue;
                         try
                         {
-                            var image = ImageProcessor
+                            using (var stream = File.OpenRead(file))
+                            using (var source = new System.Drawing.Bitmap(stream))
+                            using (var image = ImageProcessor
                                 .ScaleImage(
-                                    new System.Drawing.Bitmap(File.OpenRead(file)),
+                                    source,
                                     300,
                                     300,
                                     true,
                                     false
-                                );
+                                ))
                             if (image != null)
                             {
                                 // Copy to temp path
