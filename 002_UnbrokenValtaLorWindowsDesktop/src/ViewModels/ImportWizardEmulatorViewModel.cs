@@ -341,7 +341,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public override Boolean Validate()
         {
             if (m_CoreVisibility == System.Windows.Visibility.Visible && Core == null)
-                throw new NullReferenceException("Core");
+                return false;
 
             return true;
         }
