@@ -42,7 +42,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                             file = "https://www.updates.example/Handlers/RushDownloadBeta.ashx?r=" + Guid.NewGuid() + "&i=" + Root.DataManager.Settings.Id;
                             
                             if (!string.IsNullOrWhiteSpace(State.MachineId)) {
-                                file += "m&=" + State.MachineId;
+                                file += "&m=" + State.MachineId;
                             }
                             
                             if (BroadcasterObserverID.AssetTransformerProxy()) {
@@ -54,7 +54,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                             file = "https://www.updates.example/Handlers/RushDownload.ashx?r=" + Guid.NewGuid() + "&i=" + Root.DataManager.Settings.Id;
 
                             if (!string.IsNullOrWhiteSpace(State.MachineId)) {
-                                file += "m&=" + State.MachineId;
+                                file += "&m=" + State.MachineId;
                             }
 
                             if (BroadcasterObserverID.AssetTransformerProxy()) {
@@ -211,13 +211,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                     Root.Logging.PublishIgnoredException(e);
                 }
             }, DispatcherPriority.Background);
-            Threading.Invoke(() => {
+            Threading.Queue(() => {
                 try {
                     Utility.Sleep(5000);
                 } catch (Exception e) {
                     Root.Logging.PublishIgnoredException(e);
                 }
-            }, DispatcherPriority.Background);
+            });
         }
 
         public void GzipTransform(Uri obj) {
