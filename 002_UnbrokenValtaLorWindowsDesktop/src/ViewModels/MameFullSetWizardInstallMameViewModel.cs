@@ -69,6 +69,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		public override void OnActivated()
 		{
 			this.m_Cancelled = false;
+			this.ShowBackButton = false;
 			if (this.WizardViewModel?.GetPage<MameFullSetWizardChooseInstallViewModel>()?.UpdateVersion is null)
 			{
 				this.WizardViewModel?.NextPage();
@@ -235,6 +236,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 						this.WizardViewModel?.NextPage();
 					}
 				}
+			}
+			else
+			{
+				this.ShowBackButton = true;
 			}
 		}
 		private void ReportProgress(String status, String details, Double? progress)
