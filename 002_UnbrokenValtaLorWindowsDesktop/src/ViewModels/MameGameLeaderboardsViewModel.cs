@@ -342,7 +342,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return;
             }
 
-            string playerName = source.GamerTag ?? source.Name;
+            string playerName = source.GetType().GetProperty("GamerTag")?.GetValue(source, null) ?? source.GetType().GetProperty("Name")?.GetValue(source, null);
 
             if (!string.IsNullOrWhiteSpace(playerName))
             {
