@@ -59,6 +59,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             if (!OriginAccount.Login())
             {
+                _InProgress = false;
                 Threading.Invoke(() => { WizardViewModel?.GoToPageType(typeof(OriginImportNoAccessViewModel)); }, DispatcherPriority.Input);
             }
             else
