@@ -124,7 +124,7 @@ using Unbroken.ValtaLor.Properties;
                     "Connection error"));
                 if (this.View is Window window)
                 {
-                    Threading.Invoke(() => window.DialogResult = true, DispatcherPriority.Input);
+                    Threading.Invoke(() => window.DialogResult = false, DispatcherPriority.Input);
                 }
             };
             this.downloader.Progress += this.Downloader_Progress;
