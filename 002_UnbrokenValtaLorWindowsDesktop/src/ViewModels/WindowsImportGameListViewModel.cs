@@ -104,15 +104,22 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                             foreach (var name in key.GetSubKeyNames())
                             {
-                                using (var entry = key.OpenSubKey(name))
+                                try
                                 {
-                                    var title = entry?.GetValue("DisplayName") as string;
-                                    if (string.IsNullOrWhiteSpace(title) || (entry.GetValue("SystemComponent") as int?) == 1)
-                                        continue;
+                                    using (var entry = key.OpenSubKey(name))
+                                    {
+                                        var title = entry?.GetValue("DisplayName") as string;
+                                        if (string.IsNullOrWhiteSpace(title) || (entry.GetValue("SystemComponent") as int?) == 1)
+                                            continue;
 
-                                    var exe = GetProgramFile(entry.GetValue("DisplayIcon") as string, entry.GetValue("InstallLocation") as string);
-                                    if (exe != null && !found.ContainsKey(exe))
-                                        found.Add(exe, new InstalledGame { Title = title.Trim(), ApplicationPath = exe });
+                                        var exe = GetProgramFile(entry.GetValue("DisplayIcon") as string, entry.GetValue("InstallLocation") as string);
+                                        if (exe != null && !found.ContainsKey(exe))
+                                            found.Add(exe, new InstalledGame { Title = title.Trim(), ApplicationPath = exe });
+                                    }
+                                }
+                                catch (Exception ex) when (ex is System.Security.SecurityException || ex is UnauthorizedAccessException || ex is IOException)
+                                {
+                                    Root.Logging?.PublishIgnoredException(ex);
                                 }
                             }
                         }
