@@ -42,6 +42,38 @@ public class ImagePackTests
         }
     }
 
+    // Two games of one title, one with no program file: both images go in the pack and both come back to their games.
+    [Fact]
+    public void GamesOfOneTitleAreExportedAndMatchedBackEach()
+    {
+        var work = Path.Combine(Path.GetTempPath(), "imagepack-twins-" + Guid.NewGuid().ToString("N"));
+        var platform = "Image Pack Twins " + Guid.NewGuid().ToString("N");
+        Directory.CreateDirectory(work);
+        try
+        {
+            var withFile = new Game { Title = "Tetris", Platform = platform, ApplicationPath = "roms/tetris-a.zip" };
+            var withoutFile = new Game { Title = "Tetris", Platform = platform };
+            Root.DataManager.Games.TryAdd(withFile.Id, withFile);
+            Root.DataManager.Games.TryAdd(withoutFile.Id, withoutFile);
+            var png = Path.Combine(work, "box.png");
+            File.WriteAllBytes(png, new byte[] { 137, 80, 78, 71 });
+
+            Assert.True(ImagePackHelp.CreateFile(work, "pack.zip",
+                new[] { new ImagePackItem(withFile.Title, png, null), new ImagePackItem(withoutFile.Title, png, null) }, out var error), error);
+            var unpacked = Path.Combine(work, "unpacked");
+            Assert.True(SevenZip.Extract(Path.Combine(work, "pack.zip"), unpacked));
+
+            var records = ImagePackRecord.CreateIndex(unpacked, Path.Combine(work, "target"), platform, "Box - Front");
+            Assert.Equal(2, records.Count);
+            Assert.Contains(records, r => r.Game == withFile && r.FilePath != null);
+            Assert.Contains(records, r => r.Game == withoutFile && r.FilePath != null);
+        }
+        finally
+        {
+            Directory.Delete(work, true);
+        }
+    }
+
     // The wizard's copy modes as the import applies them, into an image type folder that does not exist yet.
     [Fact]
     public void AnImagePackImageSkipsReplacesOrIsAddedAsTheCopyModeAsks()

@@ -104,11 +104,13 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
                             if(Directory.Exists(tempFolder) == false)
                                 Directory.CreateDirectory(tempFolder);
 
+                            var targetName = image.NewInvalidMethod();
+                            var targetPath = Path.Combine(tempFolder, targetName);
+                            for (var n = 1; File.Exists(targetPath); n++)
+                                targetPath = Path.Combine(tempFolder, Path.GetFileNameWithoutExtension(targetName) + "-" + n.ToString("00") + Path.GetExtension(targetName));
                             File.Copy(
                                 image.FilePath,
-                                Path.Combine(
-                                    tempFolder,
-                                    image.NewInvalidMethod()));
+                                targetPath);
                         }
                         catch (Exception e)
                         {
@@ -196,7 +198,6 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
                         {
                             if(game == null || game.ValtaLorDbId == null)
                             {
-                                games.Add(game);
                                 continue;
                             }
                         }
@@ -259,6 +260,8 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
 
                         foreach (var f in context.remainingFiles)
                         {
+                            if(files.Contains(f)) continue;
+
                             var imageName = Path.GetFileNameWithoutExtension(f);
                             imageName = Regex.Replace(
                                 imageName,
@@ -302,7 +305,6 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
 
                         if(string.IsNullOrWhiteSpace(game?.ApplicationPath))
                         {
-                            games.Add(game);
                             continue;
                         }
 
