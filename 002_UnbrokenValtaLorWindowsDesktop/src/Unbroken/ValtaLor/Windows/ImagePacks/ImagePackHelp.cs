@@ -104,7 +104,7 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
                             if(Directory.Exists(tempFolder) == false)
                                 Directory.CreateDirectory(tempFolder);
 
-                            var targetName = image.NewInvalidMethod();
+                            var targetName = image.GetPackFileName();
                             var targetPath = Path.Combine(tempFolder, targetName);
                             for (var n = 1; File.Exists(targetPath); n++)
                                 targetPath = Path.Combine(tempFolder, Path.GetFileNameWithoutExtension(targetName) + "-" + n.ToString("00") + Path.GetExtension(targetName));
@@ -614,7 +614,7 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
             private readonly string gameTitle;
 
             private readonly string tag;
-            public string NewInvalidMethod()
+            public string GetPackFileName()
             {
                 if(string.IsNullOrWhiteSpace(FilePath)) return string.Empty;
 
