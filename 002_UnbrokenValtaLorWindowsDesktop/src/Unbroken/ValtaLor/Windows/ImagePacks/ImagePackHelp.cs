@@ -619,8 +619,8 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
                 if(string.IsNullOrWhiteSpace(FilePath)) return string.Empty;
 
                 return (NamingHelper.CoerceValidFileName(this.GameTitle) +
-                    (string.IsNullOrWhiteSpace(this.AwakeInvalidMethod()) ?
-                        string.Empty : ("[" + this.AwakeInvalidMethod() + "]")) +
+                    (string.IsNullOrWhiteSpace(this.GetTag()) ?
+                        string.Empty : ("[" + this.GetTag() + "]")) +
                         Path.GetExtension(this.FilePath));
             }
             public string FilePath
@@ -637,7 +637,7 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
                     return gameTitle;
                 }
             }
-            public string AwakeInvalidMethod()
+            public string GetTag()
             {
                 return tag;
             }
