@@ -34,7 +34,7 @@ public class ImagePackTests
             var records = ImagePackRecord.CreateIndex(unpacked, Path.Combine(work, "target"), platform, "Box - Front");
             Assert.Equal(2, records.Count);
             Assert.EndsWith("[4242].png", records.Single(r => r.Game == byId).FilePath);
-            Assert.Equal(Path.Combine(work, "target", "Other Game.png"), records.Single(r => r.Game == byTitle).ComputeInvalidMethod());
+            Assert.Equal(Path.Combine(work, "target", "Other Game.png"), records.Single(r => r.Game == byTitle).GetTargetPath());
         }
         finally
         {

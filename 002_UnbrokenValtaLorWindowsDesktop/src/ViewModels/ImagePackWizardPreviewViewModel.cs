@@ -76,7 +76,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             var records = WizardViewModel?.GetPage<ImagePackWizardParsePathViewModel>()?.Images ?? new List<ImagePackRecord>();
             foreach (var record in records.Where(r => r.Game != null && !string.IsNullOrWhiteSpace(r.FilePath)).OrderBy(r => r.Game.Title))
             {
-                var preview = record.ComputeInvalidMethod();
+                var preview = record.GetTargetPath();
                 Items.Add(new Item(record.Game, record.FilePath, !string.IsNullOrWhiteSpace(preview) && System.IO.File.Exists(preview) ? preview : record.FilePath));
             }
 

@@ -682,7 +682,7 @@ namespace Unbroken.Records
                     return region;
                 }
             }
-            public string ComputeInvalidMethod()
+            public string GetTargetPath()
             {
                 return targetPath;
             }
