@@ -149,7 +149,7 @@ namespace Unbroken.ValtaLor.Windows.ImagePacks
             }
         }
 
-        internal static IList<ImagePackRecord> ListInvalidTask(
+        internal static IList<ImagePackRecord> MatchImagesToGames(
             string sourceFolder,
             string targetFolder,
             string platform,
@@ -697,7 +697,7 @@ namespace Unbroken.Records
 
             public static IList<ImagePackRecord> CreateIndex(string sourceFolder, string targetFolder, string platform, string imageType)
             {
-                return Unbroken.ValtaLor.Windows.ImagePacks.ImagePackHelp.ListInvalidTask(sourceFolder, targetFolder, platform, imageType);
+                return Unbroken.ValtaLor.Windows.ImagePacks.ImagePackHelp.MatchImagesToGames(sourceFolder, targetFolder, platform, imageType);
             }
         }
 }
