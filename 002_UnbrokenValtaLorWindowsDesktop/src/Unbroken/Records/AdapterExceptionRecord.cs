@@ -41,7 +41,7 @@ namespace Unbroken.Records
                         {
                             if (!Directory.Exists(path2))
                                 Directory.CreateDirectory(path2);
-                            string targetName = itemAnnotationMessage.InstantiateTransformerClient();
+                            string targetName = itemAnnotationMessage.GetPackFileName();
                             string targetPath = Path.Combine(path2, targetName);
                             for (int n = 1; File.Exists(targetPath); ++n)
                                 targetPath = Path.Combine(path2, Path.GetFileNameWithoutExtension(targetName) + "-" + n.ToString("00") + Path.GetExtension(targetName));
@@ -327,12 +327,12 @@ namespace Unbroken.Records
             private readonly string _gameTitle;
             private readonly string _region;
 
-            public string InstantiateTransformerClient()
+            public string GetPackFileName()
             {
                 if (string.IsNullOrWhiteSpace(this.FilePath))
                     return string.Empty;
                 string title = NamingHelper.CoerceValidFileName(this.GameTitle);
-                string region = this.CompareTransformerClient();
+                string region = this.GetRegion();
                 string str = !string.IsNullOrWhiteSpace(region) ? "[" + region + "]" : string.Empty;
                 string extension = Path.GetExtension(this.FilePath);
                 return title + str + extension;
@@ -342,7 +342,7 @@ namespace Unbroken.Records
 
             public string GameTitle => this._gameTitle;
 
-            public string CompareTransformerClient() => this._region;
+            public string GetRegion() => this._region;
 
             public ItemAnnotationMessage(string gameTitle, string filePath, string region)
             {
@@ -365,7 +365,7 @@ namespace Unbroken.Records
 
             public string Region => this._region;
 
-            public string RestartTransformerClient() => this._newFilePath;
+            public string GetNewFilePath() => this._newFilePath;
 
             public ServerProxyResolver(
               Unbroken.ValtaLor.Data.GameBase game,
