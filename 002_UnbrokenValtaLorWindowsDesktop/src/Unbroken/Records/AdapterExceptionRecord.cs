@@ -12,7 +12,7 @@ namespace Unbroken.Records
         internal static bool CompareTransformerConfiguration(
       object saveFolder,
       object fileName,
-      IList<AdapterExceptionRecord.ItemAnnotationMessage> images,
+      IList<AdapterExceptionRecord.ImagePackItem> images,
       out string error,
       Action<string, int, int> progress = null)
         {
@@ -30,22 +30,22 @@ namespace Unbroken.Records
                 string path2 = Path.Combine(tempFolderPath, Guid.NewGuid().ToString());
                 int count = images.Count;
                 int num1 = 0;
-                foreach (AdapterExceptionRecord.ItemAnnotationMessage itemAnnotationMessage in (IEnumerable<AdapterExceptionRecord.ItemAnnotationMessage>)images)
+                foreach (AdapterExceptionRecord.ImagePackItem image in (IEnumerable<AdapterExceptionRecord.ImagePackItem>)images)
                 {
                     ++num1;
                     if (progress != null)
-                        progress(Path.GetFileName(itemAnnotationMessage.FilePath), num1, count);
-                    if (!string.IsNullOrWhiteSpace(itemAnnotationMessage.FilePath) && File.Exists(itemAnnotationMessage.FilePath))
+                        progress(Path.GetFileName(image.FilePath), num1, count);
+                    if (!string.IsNullOrWhiteSpace(image.FilePath) && File.Exists(image.FilePath))
                     {
                         try
                         {
                             if (!Directory.Exists(path2))
                                 Directory.CreateDirectory(path2);
-                            string targetName = itemAnnotationMessage.GetPackFileName();
+                            string targetName = image.GetPackFileName();
                             string targetPath = Path.Combine(path2, targetName);
                             for (int n = 1; File.Exists(targetPath); ++n)
                                 targetPath = Path.Combine(path2, Path.GetFileNameWithoutExtension(targetName) + "-" + n.ToString("00") + Path.GetExtension(targetName));
-                            File.Copy(itemAnnotationMessage.FilePath, targetPath);
+                            File.Copy(image.FilePath, targetPath);
                         }
                         catch (Exception ex)
                         {
@@ -77,7 +77,7 @@ namespace Unbroken.Records
             }
         }
 
-        internal static IList<AdapterExceptionRecord.ServerProxyResolver> TestTransformerConfiguration(object folder, object newFolder, object platform, object imageType)
+        internal static IList<AdapterExceptionRecord.ImagePackRecord> TestTransformerConfiguration(object folder, object newFolder, object platform, object imageType)
         {
             var r = new PlatformFilter();
             r.Platform = (string)platform;
@@ -87,7 +87,7 @@ namespace Unbroken.Records
                 {
                     r.Games = new HashSet<Unbroken.ValtaLor.Data.GameBase>(((IEnumerable<Unbroken.ValtaLor.Data.GameBase>)((Unbroken.ValtaLor.Data.DataManagerBase)Unbroken.ValtaLor.Windows.Root.DataManager).Games.Values).Where<Unbroken.ValtaLor.Data.GameBase>(new Func<Unbroken.ValtaLor.Data.GameBase, bool>(r.IsOnPlatform)));
                     if (!r.Games.Any<Unbroken.ValtaLor.Data.GameBase>())
-                        return (IList<AdapterExceptionRecord.ServerProxyResolver>)new List<AdapterExceptionRecord.ServerProxyResolver>();
+                        return (IList<AdapterExceptionRecord.ImagePackRecord>)new List<AdapterExceptionRecord.ImagePackRecord>();
                     r.Files = new HashSet<string>();
                     foreach (string enumerateFile in Directory.EnumerateFiles((string)folder, "*.*", SearchOption.AllDirectories))
                     {
@@ -96,13 +96,13 @@ namespace Unbroken.Records
                     }
                     List<Unbroken.ValtaLor.Data.GameBase> gameBaseList = new List<Unbroken.ValtaLor.Data.GameBase>();
                     List<string> stringList = new List<string>();
-                    List<AdapterExceptionRecord.ServerProxyResolver> resultList = new List<AdapterExceptionRecord.ServerProxyResolver>();
+                    List<AdapterExceptionRecord.ImagePackRecord> resultList = new List<AdapterExceptionRecord.ImagePackRecord>();
 
                     void AddMatch(Unbroken.ValtaLor.Data.GameBase game, string file)
                     {
                         gameBaseList.Add(game);
                         stringList.Add(file);
-                        resultList.Add(new AdapterExceptionRecord.ServerProxyResolver(game, file, (string)null, file.Replace((string)folder, (string)newFolder)));
+                        resultList.Add(new AdapterExceptionRecord.ImagePackRecord(game, file, (string)null, file.Replace((string)folder, (string)newFolder)));
                     }
 
                     void RemoveMatched()
@@ -305,13 +305,13 @@ namespace Unbroken.Records
                     RemoveMatched();
 
                     foreach (Unbroken.ValtaLor.Data.GameBase game in r.Games)
-                        resultList.Add(new AdapterExceptionRecord.ServerProxyResolver(game, (string)null, (string)null, (string)null));
+                        resultList.Add(new AdapterExceptionRecord.ImagePackRecord(game, (string)null, (string)null, (string)null));
                     foreach (string str in r.Files)
-                        resultList.Add(new AdapterExceptionRecord.ServerProxyResolver((Unbroken.ValtaLor.Data.GameBase)null, str, (string)null, str.Replace((string)folder, (string)newFolder)));
-                    return (IList<AdapterExceptionRecord.ServerProxyResolver>)resultList;
+                        resultList.Add(new AdapterExceptionRecord.ImagePackRecord((Unbroken.ValtaLor.Data.GameBase)null, str, (string)null, str.Replace((string)folder, (string)newFolder)));
+                    return (IList<AdapterExceptionRecord.ImagePackRecord>)resultList;
                 }
             }
-            return (IList<AdapterExceptionRecord.ServerProxyResolver>)new List<AdapterExceptionRecord.ServerProxyResolver>();
+            return (IList<AdapterExceptionRecord.ImagePackRecord>)new List<AdapterExceptionRecord.ImagePackRecord>();
         }
 
         private static string StripTags(string name)
@@ -321,7 +321,7 @@ namespace Unbroken.Records
             return stripped.Replace("é", "e");
         }
 
-        public readonly struct ItemAnnotationMessage
+        public readonly struct ImagePackItem
         {
             private readonly string _filePath;
             private readonly string _gameTitle;
@@ -344,7 +344,7 @@ namespace Unbroken.Records
 
             public string GetRegion() => this._region;
 
-            public ItemAnnotationMessage(string gameTitle, string filePath, string region)
+            public ImagePackItem(string gameTitle, string filePath, string region)
             {
                 this._filePath = filePath;
                 this._gameTitle = gameTitle;
@@ -352,7 +352,7 @@ namespace Unbroken.Records
             }
         }
 
-        public readonly struct ServerProxyResolver
+        public readonly struct ImagePackRecord
         {
             private readonly string _filePath;
             private readonly Unbroken.ValtaLor.Data.GameBase _game;
@@ -367,7 +367,7 @@ namespace Unbroken.Records
 
             public string GetNewFilePath() => this._newFilePath;
 
-            public ServerProxyResolver(
+            public ImagePackRecord(
               Unbroken.ValtaLor.Data.GameBase game,
               string filePath,
               string region,
