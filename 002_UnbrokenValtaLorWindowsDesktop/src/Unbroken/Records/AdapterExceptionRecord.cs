@@ -9,7 +9,7 @@ namespace Unbroken.Records
 {
     internal static class AdapterExceptionRecord
     {
-        internal static bool CompareTransformerConfiguration(
+        internal static bool CreateFile(
       object saveFolder,
       object fileName,
       IList<AdapterExceptionRecord.ImagePackItem> images,
@@ -77,7 +77,7 @@ namespace Unbroken.Records
             }
         }
 
-        internal static IList<AdapterExceptionRecord.ImagePackRecord> TestTransformerConfiguration(object folder, object newFolder, object platform, object imageType)
+        internal static IList<AdapterExceptionRecord.ImagePackRecord> MatchImagesToGames(object folder, object newFolder, object platform, object imageType)
         {
             var r = new PlatformFilter();
             r.Platform = (string)platform;
