@@ -114,14 +114,14 @@ namespace Unbroken.Records
                     }
 
                     // Exact application file name or database id in brackets
-                    foreach (Unbroken.ValtaLor.Data.GameBase registry in r.Games)
+                    foreach (Unbroken.ValtaLor.Data.GameBase game in r.Games)
                     {
-                        if (!(registry is Unbroken.ValtaLor.Windows.Data.Game))
+                        if (!(game is Unbroken.ValtaLor.Windows.Data.Game))
                         {
-                            gameBaseList.Add(registry);
+                            gameBaseList.Add(game);
                             continue;
                         }
-                        if (string.IsNullOrWhiteSpace(registry.ApplicationPath) && !registry.ValtaLorDbId.HasValue)
+                        if (string.IsNullOrWhiteSpace(game.ApplicationPath) && !game.ValtaLorDbId.HasValue)
                         {
                             continue;
                         }
@@ -130,10 +130,10 @@ namespace Unbroken.Records
                             string name = Path.GetFileNameWithoutExtension(file);
                             if (string.IsNullOrWhiteSpace(name))
                                 continue;
-                            if ((!string.IsNullOrWhiteSpace(registry.ApplicationPath) && name.Equals(Path.GetFileNameWithoutExtension(registry.ApplicationPath)))
-                                || (registry.ValtaLorDbId.HasValue && name.EndsWith($"[{registry.ValtaLorDbId.Value}]")))
+                            if ((!string.IsNullOrWhiteSpace(game.ApplicationPath) && name.Equals(Path.GetFileNameWithoutExtension(game.ApplicationPath)))
+                                || (game.ValtaLorDbId.HasValue && name.EndsWith($"[{game.ValtaLorDbId.Value}]")))
                             {
-                                AddMatch(registry, file);
+                                AddMatch(game, file);
                                 break;
                             }
                         }
@@ -141,11 +141,11 @@ namespace Unbroken.Records
                     RemoveMatched();
 
                     // Numbered file names such as "Title-01"
-                    foreach (Unbroken.ValtaLor.Data.GameBase registry in r.Games)
+                    foreach (Unbroken.ValtaLor.Data.GameBase game in r.Games)
                     {
-                        if (!(registry is Unbroken.ValtaLor.Windows.Data.Game) || string.IsNullOrWhiteSpace(registry.Title))
+                        if (!(game is Unbroken.ValtaLor.Windows.Data.Game) || string.IsNullOrWhiteSpace(game.Title))
                         {
-                            gameBaseList.Add(registry);
+                            gameBaseList.Add(game);
                             continue;
                         }
                         foreach (string file in r.Files)
@@ -156,9 +156,9 @@ namespace Unbroken.Records
                             if (!string.IsNullOrWhiteSpace(input) && RegExp.IsMatch(input, "-\\d{2}"))
                             {
                                 input = input.Remove(input.Length - 3);
-                                if (input.Equals(NamingHelper.CoerceValidFileName(registry.Title)))
+                                if (input.Equals(NamingHelper.CoerceValidFileName(game.Title)))
                                 {
-                                    AddMatch(registry, file);
+                                    AddMatch(game, file);
                                     break;
                                 }
                             }
@@ -167,24 +167,24 @@ namespace Unbroken.Records
                     RemoveMatched();
 
                     // Application file name without tags
-                    foreach (Unbroken.ValtaLor.Data.GameBase registry in r.Games)
+                    foreach (Unbroken.ValtaLor.Data.GameBase game in r.Games)
                     {
-                        if (!(registry is Unbroken.ValtaLor.Windows.Data.Game))
+                        if (!(game is Unbroken.ValtaLor.Windows.Data.Game))
                         {
-                            gameBaseList.Add(registry);
+                            gameBaseList.Add(game);
                             continue;
                         }
-                        if (string.IsNullOrWhiteSpace(registry.ApplicationPath))
+                        if (string.IsNullOrWhiteSpace(game.ApplicationPath))
                             continue;
                         foreach (string file in r.Files)
                         {
                             string fileName = StripTags(Path.GetFileNameWithoutExtension(file));
                             if (string.IsNullOrWhiteSpace(fileName))
                                 continue;
-                            string appName = StripTags(Path.GetFileNameWithoutExtension(registry.ApplicationPath));
+                            string appName = StripTags(Path.GetFileNameWithoutExtension(game.ApplicationPath));
                             if (!string.IsNullOrWhiteSpace(appName) && fileName.Equals(appName))
                             {
-                                AddMatch(registry, file);
+                                AddMatch(game, file);
                                 break;
                             }
                         }
@@ -192,24 +192,24 @@ namespace Unbroken.Records
                     RemoveMatched();
 
                     // Comparable title of the application file name
-                    foreach (Unbroken.ValtaLor.Data.GameBase registry in r.Games)
+                    foreach (Unbroken.ValtaLor.Data.GameBase game in r.Games)
                     {
-                        if (!(registry is Unbroken.ValtaLor.Windows.Data.Game))
+                        if (!(game is Unbroken.ValtaLor.Windows.Data.Game))
                         {
-                            gameBaseList.Add(registry);
+                            gameBaseList.Add(game);
                             continue;
                         }
-                        if (string.IsNullOrWhiteSpace(registry.ApplicationPath))
+                        if (string.IsNullOrWhiteSpace(game.ApplicationPath))
                             continue;
                         foreach (string file in r.Files)
                         {
                             string titleForComparing1 = NamingHelper.GetTitleForComparing(StripTags(Path.GetFileNameWithoutExtension(file)));
                             if (string.IsNullOrWhiteSpace(titleForComparing1))
                                 continue;
-                            string titleForComparing2 = NamingHelper.GetTitleForComparing(StripTags(Path.GetFileNameWithoutExtension(registry.ApplicationPath)));
+                            string titleForComparing2 = NamingHelper.GetTitleForComparing(StripTags(Path.GetFileNameWithoutExtension(game.ApplicationPath)));
                             if (!string.IsNullOrWhiteSpace(titleForComparing2) && titleForComparing1.Equals(titleForComparing2))
                             {
-                                AddMatch(registry, file);
+                                AddMatch(game, file);
                                 break;
                             }
                         }
@@ -217,14 +217,14 @@ namespace Unbroken.Records
                     RemoveMatched();
 
                     // Comparable title of an additional application's file name
-                    foreach (Unbroken.ValtaLor.Data.GameBase registry in r.Games)
+                    foreach (Unbroken.ValtaLor.Data.GameBase game in r.Games)
                     {
-                        if (!(registry is Unbroken.ValtaLor.Windows.Data.Game))
+                        if (!(game is Unbroken.ValtaLor.Windows.Data.Game))
                         {
-                            gameBaseList.Add(registry);
+                            gameBaseList.Add(game);
                             continue;
                         }
-                        if (registry.AdditionalApplications == null)
+                        if (game.AdditionalApplications == null)
                             continue;
                         foreach (string file in r.Files)
                         {
@@ -232,14 +232,14 @@ namespace Unbroken.Records
                             if (string.IsNullOrWhiteSpace(titleForComparing1))
                                 continue;
                             bool found = false;
-                            foreach (Unbroken.ValtaLor.Data.AdditionalApplicationBase application in (IEnumerable<Unbroken.ValtaLor.Data.AdditionalApplicationBase>)registry.AdditionalApplications)
+                            foreach (Unbroken.ValtaLor.Data.AdditionalApplicationBase application in (IEnumerable<Unbroken.ValtaLor.Data.AdditionalApplicationBase>)game.AdditionalApplications)
                             {
                                 if (string.IsNullOrWhiteSpace(application?.ApplicationPath))
                                     continue;
                                 string titleForComparing2 = NamingHelper.GetTitleForComparing(StripTags(Path.GetFileNameWithoutExtension(application.ApplicationPath)));
                                 if (!string.IsNullOrWhiteSpace(titleForComparing2) && titleForComparing1.Equals(titleForComparing2))
                                 {
-                                    AddMatch(registry, file);
+                                    AddMatch(game, file);
                                     found = true;
                                     break;
                                 }
@@ -251,24 +251,24 @@ namespace Unbroken.Records
                     RemoveMatched();
 
                     // Comparable game title
-                    foreach (Unbroken.ValtaLor.Data.GameBase registry in r.Games)
+                    foreach (Unbroken.ValtaLor.Data.GameBase game in r.Games)
                     {
-                        if (!(registry is Unbroken.ValtaLor.Windows.Data.Game))
+                        if (!(game is Unbroken.ValtaLor.Windows.Data.Game))
                         {
-                            gameBaseList.Add(registry);
+                            gameBaseList.Add(game);
                             continue;
                         }
-                        if (string.IsNullOrWhiteSpace(registry.Title))
+                        if (string.IsNullOrWhiteSpace(game.Title))
                             continue;
                         foreach (string file in r.Files)
                         {
                             string titleForComparing1 = NamingHelper.GetTitleForComparing(StripTags(Path.GetFileNameWithoutExtension(file)));
                             if (string.IsNullOrWhiteSpace(titleForComparing1))
                                 continue;
-                            string titleForComparing2 = NamingHelper.GetTitleForComparing(registry.Title);
+                            string titleForComparing2 = NamingHelper.GetTitleForComparing(game.Title);
                             if (!string.IsNullOrWhiteSpace(titleForComparing2) && titleForComparing1.Equals(titleForComparing2))
                             {
-                                AddMatch(registry, file);
+                                AddMatch(game, file);
                                 break;
                             }
                         }
@@ -276,14 +276,14 @@ namespace Unbroken.Records
                     RemoveMatched();
 
                     // Partial game title, longest file path wins
-                    foreach (Unbroken.ValtaLor.Data.GameBase registry in r.Games)
+                    foreach (Unbroken.ValtaLor.Data.GameBase game in r.Games)
                     {
-                        if (!(registry is Unbroken.ValtaLor.Windows.Data.Game))
+                        if (!(game is Unbroken.ValtaLor.Windows.Data.Game))
                         {
-                            gameBaseList.Add(registry);
+                            gameBaseList.Add(game);
                             continue;
                         }
-                        if (string.IsNullOrWhiteSpace(registry.Title))
+                        if (string.IsNullOrWhiteSpace(game.Title))
                             continue;
                         string input1 = (string)null;
                         foreach (string str in r.Files)
@@ -293,14 +293,14 @@ namespace Unbroken.Records
                                 string titleForComparing1 = NamingHelper.GetTitleForComparing(StripTags(Path.GetFileNameWithoutExtension(str)));
                                 if (!string.IsNullOrWhiteSpace(titleForComparing1))
                                 {
-                                    string titleForComparing2 = NamingHelper.GetTitleForComparing(registry.Title);
+                                    string titleForComparing2 = NamingHelper.GetTitleForComparing(game.Title);
                                     if (!string.IsNullOrWhiteSpace(titleForComparing2) && titleForComparing2.Length >= 4 && titleForComparing1.Length >= 4 && (titleForComparing1.Contains(titleForComparing2) || titleForComparing2.Contains(titleForComparing1)) && (input1 == null || input1.Length <= str.Length))
                                         input1 = str;
                                 }
                             }
                         }
                         if (input1 != null)
-                            AddMatch(registry, input1);
+                            AddMatch(game, input1);
                     }
                     RemoveMatched();
 
