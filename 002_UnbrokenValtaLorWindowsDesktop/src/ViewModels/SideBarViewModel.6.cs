@@ -391,13 +391,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 var state = new vc();
                 state._ExceptionFactory = this;
-                var messageMessage =
+                var previousNode =
                     mappingQueue
                         ? producerQueue
                             .propertyMessage
                         : null;
-                IEnumerable<NodeList.Node> provenance;
-                provenance = mappingQueue
+                IEnumerable<NodeList.Node> previousNodes;
+                previousNodes = mappingQueue
                     ? producerQueue.Nodes
                     : null;
                 state.m_PropertyFactory = mappingQueue
@@ -456,11 +456,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                         .HideGamesMissingBackgroundImage));
                 }
 
-                if (provenance != null)
+                if (previousNodes != null)
                 {
                     var enumerable =
                         NodeList.GetExpandedNodes(
-                            provenance);
+                            previousNodes);
                     foreach (var expandedNode in
                              from node in
                              enumerable
@@ -479,11 +479,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 if (producerQueue
                     ._ServiceMessage)
                 {
-                    if (messageMessage != null)
+                    if (previousNode != null)
                     {
                         state.annotationFactory = NodeList.GetById(
                             sortedNodes,
-                            messageMessage.UniqueId);
+                            previousNode.UniqueId);
                         if (state.annotationFactory != null)
                         {
                             state.annotationFactory.Selected = true;
@@ -514,11 +514,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
                 else
                 {
-                    var providerChain =
+                    var savedNode =
                         NodeList.GetById(
                             sortedNodes,
                             Root.DataManager.Settings.SideBarValueId);
-                    if (providerChain == null)
+                    if (savedNode == null)
                     {
                         if (sortedNodes.Count > 0)
                         {
@@ -529,7 +529,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                     else
                     {
-                        state.annotationFactory = providerChain;
+                        state.annotationFactory = savedNode;
                         state.annotationFactory.Selected = true;
                         NodeList.ExpandParents(state.annotationFactory);
                     }
@@ -741,8 +741,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 if (m_ProcQueue ==
                     FilterTypes.MissingMedia)
                 {
-                    if (provenance == null ||
-                        messageMessage
+                    if (previousNodes == null ||
+                        previousNode
                             ?.FilterType !=
                         FilterTypes.MissingMedia)
                     {
