@@ -12,7 +12,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     {
         private void CreatePlaylistFromFilter()
         {
-            if (_RecordMessage != null)
+            if (filterPlaylist != null)
             {
                 var filterName = GetFilterName();
                 Playlist playlistToUse = null;
@@ -37,7 +37,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                 }
 
-                if ((!string.IsNullOrWhiteSpace(filterName) || !createFilter) && !_RecordMessage.Filters.Any(x => x.IsSearchTermFilter))  // Do not allow auto-populate playlists with a searchterm filter
+                if ((!string.IsNullOrWhiteSpace(filterName) || !createFilter) && !filterPlaylist.Filters.Any(x => x.IsSearchTermFilter))  // Do not allow auto-populate playlists with a searchterm filter
                 {
                     if (playlistToUse == null)
                     {
@@ -355,7 +355,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         }
                     }
 
-                    var playlistFilters = _RecordMessage.GetAllPlaylistFilters();
+                    var playlistFilters = filterPlaylist.GetAllPlaylistFilters();
                     foreach (var filter in playlistFilters)
                     {
                         var newFilter = playlistToUse.AddNewPlaylistFilter();
@@ -377,7 +377,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                     playlistToUse = new Playlist {AutoPopulate = false};
 
-                    var games = GetFilteredGames(SelectedFilterType, SelectedFilterValue, null, _RecordMessage, propertyMessage.UniqueId);
+                    var games = GetFilteredGames(SelectedFilterType, SelectedFilterValue, null, filterPlaylist, propertyMessage.UniqueId);
                     foreach (var game in games)
                     {
                         playlistToUse.AddGame(game);

@@ -175,7 +175,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             this._FilterQueue.publisherMessage = !String.IsNullOrWhiteSpace(this._FilterQueue.m_ProxyMessage);
                             filterContext._MapperQueue = new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
 
-                            Playlist currentPlaylist = this._FilterQueue._RecordMessage;
+                            Playlist currentPlaylist = this._FilterQueue.filterPlaylist;
                             if (currentPlaylist != null)
                             {
                                 foreach (PlaylistFilter filter in currentPlaylist.Filters)

@@ -19,8 +19,8 @@ m_GlobalQueue = new ContextMenu();
 if (_MapperQueue.TryGetValue(Fields.AnyAchievement.Key, out var achievementValues) && achievementValues.Count > 1)
 {
 var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelAchievements);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.FlushTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.DisableTransformerConnection) == true, true);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.StartTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.FlushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.DisableTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.StartTransformerConnection) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) return;
@@ -28,8 +28,8 @@ if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) 
 if (_MapperQueue.TryGetValue(Fields.Complete.Key, out var completeValues) && completeValues.Count > 1)
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldComplete);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_ClientQueue.ConcatTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.PopTransformerConnection) == true, true);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.RateTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.FillTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_ClientQueue.ConcatTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.PopTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.RateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.FillTransformerConnection) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) return;
@@ -62,16 +62,16 @@ var groupScope = new uh { _ProductQueue = this, _IteratorQueue = group };
 var menuScope = new ui { m_SpecificationQueue = groupScope };
 if (group.Value.Count == 0)
 {
-ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupScope.AddTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(groupScope.ConnectTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupScope.AddTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(groupScope.ConnectTransformerConnection) == true, true);
 continue;
 }
-menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(groupScope.SetTransformerConnection) == true, true);
+menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(groupScope.SetTransformerConnection) == true, true);
 menuScope.composerQueue.PreviewMouseLeftButtonUp += menuScope.RemoveTransformerConnection;
 foreach (var itemValue in group.Value.OrderBy(tt.regDescriptor.SelectTransformerConnection))
 {
 var itemScope = new uj { _ManagerQueue = menuScope, _IssuerQueue = itemValue };
 if (itemValue == group.Key) continue;
-ContentViewModelBase.AddMenuItem(menuScope.composerQueue, itemValue, null, null, true, itemScope.RevertTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(itemScope.SetupTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.composerQueue, itemValue, null, null, true, itemScope.RevertTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(itemScope.SetupTransformerMapper) == true, true);
 }
 }
 }
@@ -81,8 +81,8 @@ if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) 
 if (_MapperQueue.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && favoriteValues.Count > 1)
 {
 var favoriteMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldFavorite);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_ClientQueue.SearchTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.PostTransformerConnection) == true, true);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.UpdateTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.DefineTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_ClientQueue.SearchTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.PostTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.UpdateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.DefineTransformerConnection) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) return;
@@ -96,7 +96,7 @@ foreach (var gameSave in gameSavesValues.OrderBy(tt.regDescriptor.ManageTransfor
 {
 var saveScope = new uk { _TemplateQueue = this, m_ImporterQueue = gameSave.Value as FieldComparisonType };
 if (saveScope.m_ImporterQueue?.Key != null)
-ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_ImporterQueue?.Label, null, null, true, saveScope.MoveTransformerMapper, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(saveScope.SortTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_ImporterQueue?.Label, null, null, true, saveScope.MoveTransformerMapper, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(saveScope.SortTransformerMapper) == true, true);
 }
 }
 }
@@ -133,21 +133,21 @@ var groupScope = new ul { _ItemQueue = this, _CodeQueue = group };
 var menuScope = new um { _SystemQueue = groupScope };
 if (group.Value.Count == 0)
 {
-ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupScope.ChangeTransformerMapper, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(groupScope.DisableTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupScope.ChangeTransformerMapper, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(groupScope.DisableTransformerMapper) == true, true);
 continue;
 }
-menuScope.readerQueue = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(groupScope.StartTransformerMapper) == true, true);
+menuScope.readerQueue = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(groupScope.StartTransformerMapper) == true, true);
 menuScope.readerQueue.PreviewMouseLeftButtonUp += menuScope.ResolveTransformerMapper;
 if (group.Value.Contains(group.Key))
 {
-ContentViewModelBase.AddMenuItem(menuScope.readerQueue, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(groupScope.FillTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.readerQueue, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(groupScope.FillTransformerMapper) == true, true);
 menuScope.readerQueue.Items.Add(new Separator());
 }
 foreach (var itemValue in group.Value.OrderBy(tt.regDescriptor.ComputeTransformerConnection))
 {
 var itemScope = new un { _RegistryQueue = menuScope, m_WrapperQueue = itemValue };
 if (itemValue == group.Key) continue;
-ContentViewModelBase.AddMenuItem(menuScope.readerQueue, itemValue, null, null, true, itemScope.SelectTransformerMapper, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(itemScope.PostTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.readerQueue, itemValue, null, null, true, itemScope.SelectTransformerMapper, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(itemScope.PostTransformerMapper) == true, true);
 }
 }
 }
@@ -158,8 +158,8 @@ if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) 
 if (_MapperQueue.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
 {
 var installedMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldInstalled);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.InterruptTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.WriteTransformerConnection) == true, true);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.GetTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.CheckTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.InterruptTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.WriteTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.GetTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.CheckTransformerConnection) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) return;
@@ -167,8 +167,8 @@ if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) 
 if (_MapperQueue.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
 var highScoreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMameHighScoreSupported);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.CustomizeTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.AssetTransformerConnection) == true, true);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.DeleteTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(tt.regDescriptor.CalcTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.CustomizeTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.AssetTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.DeleteTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.CalcTransformerConnection) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) return;
@@ -183,7 +183,7 @@ foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.regDescriptor.PatchTransfor
 var valueScope = new uo { _TokenizerQueue = this, consumerQueue = maxPlayer };
 if (string.IsNullOrWhiteSpace(maxPlayer)) continue;
 if (m_ClientQueue._FilterQueue.SelectedFilterType == FilterTypes.MaxPlayers && m_ClientQueue._FilterQueue.SelectedFilterValue == maxPlayer) continue;
-ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, valueScope.DefineTransformerMapper, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(valueScope.InsertTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, valueScope.DefineTransformerMapper, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(valueScope.InsertTransformerMapper) == true, true);
 }
 }
 }
@@ -200,7 +200,7 @@ foreach (var platform in platformValues.Keys.OrderBy(tt.regDescriptor.ReflectTra
 var valueScope = new ty { resolverQueue = this, _AdvisorQueue = platform };
 if (string.IsNullOrWhiteSpace(platform)) continue;
 if (m_ClientQueue._FilterQueue.SelectedFilterType == FilterTypes.Platform && m_ClientQueue._FilterQueue.SelectedFilterValue == platform) continue;
-ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, valueScope.StopTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(valueScope.RunTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, valueScope.StopTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(valueScope.RunTransformerConnection) == true, true);
 }
 }
 }
@@ -217,7 +217,7 @@ foreach (var playMode in playModeValues.Keys.OrderBy(tt.regDescriptor.CloneTrans
 var valueScope = new tz { singletonQueue = this, m_AttributeQueue = playMode };
 if (string.IsNullOrWhiteSpace(playMode)) continue;
 if (m_ClientQueue._FilterQueue.SelectedFilterType == FilterTypes.PlayMode && m_ClientQueue._FilterQueue.SelectedFilterValue == playMode) continue;
-ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, valueScope.QueryTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(valueScope.MapTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, valueScope.QueryTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(valueScope.MapTransformerConnection) == true, true);
 }
 }
 }
@@ -234,7 +234,7 @@ foreach (var rating in ratingValues.Keys.OrderBy(tt.regDescriptor.LoginTransform
 var valueScope = new ua { tagQueue = this, _RoleQueue = rating };
 if (string.IsNullOrWhiteSpace(rating)) continue;
 if (m_ClientQueue._FilterQueue.SelectedFilterType == FilterTypes.Rating && m_ClientQueue._FilterQueue.SelectedFilterValue == rating) continue;
-ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScope.PublishTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(valueScope.InstantiateTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScope.PublishTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(valueScope.InstantiateTransformerConnection) == true, true);
 }
 }
 }
@@ -251,7 +251,7 @@ foreach (var region in regionValues.Keys.OrderBy(tt.regDescriptor.IncludeTransfo
 var valueScope = new ub { descriptorQueue = this, _RequestQueue = region };
 if (string.IsNullOrWhiteSpace(region)) continue;
 if (m_ClientQueue._FilterQueue.SelectedFilterType == FilterTypes.Region && m_ClientQueue._FilterQueue.SelectedFilterValue == region) continue;
-ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScope.LogoutTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(valueScope.InvokeTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScope.LogoutTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(valueScope.InvokeTransformerConnection) == true, true);
 }
 }
 }
@@ -268,7 +268,7 @@ foreach (var series in seriesValues.Keys.OrderBy(tt.regDescriptor.ExcludeTransfo
 var valueScope = new uc { paramsQueue = this, queueQueue = series };
 if (string.IsNullOrWhiteSpace(series)) continue;
 if (m_ClientQueue._FilterQueue.SelectedFilterType == FilterTypes.Series && m_ClientQueue._FilterQueue.SelectedFilterValue == series) continue;
-ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScope.VisitTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(valueScope.CompareTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScope.VisitTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(valueScope.CompareTransformerConnection) == true, true);
 }
 }
 }
@@ -285,7 +285,7 @@ foreach (var status in statusValues.Keys.OrderBy(tt.regDescriptor.AwakeTransform
 var valueScope = new ud { regQueue = this, _FactoryQueue = status };
 if (string.IsNullOrWhiteSpace(status)) continue;
 if (m_ClientQueue._FilterQueue.SelectedFilterType == FilterTypes.Status && m_ClientQueue._FilterQueue.SelectedFilterValue == status) continue;
-ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScope.TestTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(valueScope.CancelTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScope.TestTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(valueScope.CancelTransformerConnection) == true, true);
 }
 }
 }
@@ -298,7 +298,7 @@ var storefrontMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.Fie
 foreach (var storefront in storefrontValues.OrderBy(tt.regDescriptor.PrepareTransformerConnection))
 {
 var storefrontScope = new ue { _SerializerQueue = this, _WorkerQueue = storefront.Value as FieldComparisonType };
-ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.Label, null, null, true, storefrontScope.OrderTransformerConnection, m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(storefrontScope.CountTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.Label, null, null, true, storefrontScope.OrderTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(storefrontScope.CountTransformerConnection) == true, true);
 }
 }
 
@@ -334,18 +334,18 @@ ContentViewModelBase.AddMenuItem(parentControl,
 menuItemValue.Trim(),
 null, null, true,
 valueScope.RestartTransformerConnection,
-m_ClientQueue._FilterQueue._RecordMessage?.Filters.Any(valueScope.FindTransformerConnection) == true,
+m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(valueScope.FindTransformerConnection) == true,
 true);
 }
 }
 
 if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) return;
 
-if (m_ClientQueue._FilterQueue._RecordMessage is not null)
+if (m_ClientQueue._FilterQueue.filterPlaylist is not null)
 {
 m_GlobalQueue.Items.Add(new Separator());
-ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelClearFiltersOptionalPlural, (Image)null, null, m_ClientQueue._FilterQueue._RecordMessage is not null, m_ClientQueue.ResetTransformerConnection);
-ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_ClientQueue._FilterQueue._RecordMessage is not null, m_ClientQueue.CalculateTransformerConnection);
+ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelClearFiltersOptionalPlural, (Image)null, null, m_ClientQueue._FilterQueue.filterPlaylist is not null, m_ClientQueue.ResetTransformerConnection);
+ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_ClientQueue._FilterQueue.filterPlaylist is not null, m_ClientQueue.CalculateTransformerConnection);
 }
 
 if (m_ClientQueue._FilterQueue.m_BridgeMessage != m_ClientQueue.decoratorQueue) return;

@@ -51,7 +51,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     Root.DataManager.Save(false)
                         ;
                     var selectedPlaylist = _PoolQueue.
-                        _AuthenticationQueue._RecordMessage;
+                        _AuthenticationQueue.filterPlaylist;
                     App.MainViewModel.SideBarViewModel
                         .Repopulate(true, true, null,
                                     false)
@@ -95,7 +95,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 (_ReponseQueue.propertyMessage?.UniqueId);
                 if (!sameNode)
                 {
-                    _ReponseQueue._RecordMessage = null;
+                    _ReponseQueue.filterPlaylist = null;
                     _ReponseQueue.FiltersApplied = false;
                     _ReponseQueue.messageMessage = null;
                 }

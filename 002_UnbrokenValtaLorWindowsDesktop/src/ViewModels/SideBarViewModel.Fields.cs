@@ -17,7 +17,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
-        private Playlist _RecordMessage { get => filterPlaylist; set => filterPlaylist = value; }
         private ConcurrentDictionary<string, ConcurrentDictionary<string, object>> messageMessage { get => filterCache; set => filterCache = value; }
         private NodeList.Node propertyMessage { get => selectedNode; set => selectedNode = value; }
         private Guid m_BridgeMessage { get => listInstance; set => listInstance = value; }
@@ -224,16 +223,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // shows the games with the filters of this playlist applied (or none)
         private void SetFilterPlaylist(Playlist playlist)
         {
-            _RecordMessage = playlist?.Filters.Count > 0 ? playlist : null;
-            FiltersApplied = _RecordMessage != null;
-            Threading.PriorityQueue(() => SearchTransformerCustomer(true, false, null, _RecordMessage));
+            filterPlaylist = playlist?.Filters.Count > 0 ? playlist : null;
+            FiltersApplied = filterPlaylist != null;
+            Threading.PriorityQueue(() => SearchTransformerCustomer(true, false, null, filterPlaylist));
         }
 
         /// <summary>Adds the filter to the filter playlist, or takes it out when it is there; the opposite choice of a Yes/No field is dropped.</summary>
         private void ToggleFilter(string fieldKey, string comparisonKey, string value, params string[] exclusiveComparisons)
         {
             var playlist = new Playlist { AutoPopulate = true };
-            var current = _RecordMessage?.Filters ?? new List<PlaylistFilter>();
+            var current = filterPlaylist?.Filters ?? new List<PlaylistFilter>();
             var existing = current.FirstOrDefault(f => f.FieldKey == fieldKey && f.ComparisonTypeKey == comparisonKey && f.Value == value);
             foreach (var filter in current.Where(f => f != existing && !(f.FieldKey == fieldKey && exclusiveComparisons.Contains(f.ComparisonTypeKey))))
             {
@@ -267,7 +266,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // clears the filters
         private void InstantiateTransformerCustomer()
         {
-            _RecordMessage = null;
+            filterPlaylist = null;
             FiltersApplied = false;
             Threading.PriorityQueue(() => SearchTransformerCustomer(true, false, null));
         }
