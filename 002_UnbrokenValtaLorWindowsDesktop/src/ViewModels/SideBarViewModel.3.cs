@@ -65,7 +65,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public void ClearFilterCache()
 		{
-			messageMessage = null;
+			filterCache = null;
 		}
 
 		public void RefreshIconVisibility()

@@ -165,9 +165,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                     if (this._FilterQueue.m_BridgeMessage == this.decoratorQueue)
                     {
-                        if (this._FilterQueue.messageMessage != null)
+                        if (this._FilterQueue.filterCache != null)
                         {
-                            filterContext._MapperQueue = this._FilterQueue.messageMessage ?? new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
+                            filterContext._MapperQueue = this._FilterQueue.filterCache ?? new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
                         }
                         else
                         {
@@ -185,7 +185,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             }
 
                             Threading.ForEach(gamesInCurrentDisplayMode, filterContext.EnableTransformerConnection);
-                            this._FilterQueue.messageMessage = filterContext._MapperQueue;
+                            this._FilterQueue.filterCache = filterContext._MapperQueue;
                         }
 
                         if (!this.mockQueue && this._FilterQueue.m_BridgeMessage == this.decoratorQueue)

@@ -97,7 +97,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     _ReponseQueue.filterPlaylist = null;
                     _ReponseQueue.FiltersApplied = false;
-                    _ReponseQueue.messageMessage = null;
+                    _ReponseQueue.filterCache = null;
                 }
 
                 var games = _ReponseQueue

@@ -17,7 +17,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
-        private ConcurrentDictionary<string, ConcurrentDictionary<string, object>> messageMessage { get => filterCache; set => filterCache = value; }
         private NodeList.Node propertyMessage { get => selectedNode; set => selectedNode = value; }
         private Guid m_BridgeMessage { get => listInstance; set => listInstance = value; }
         private Guid _SchemaMessage { get => selectionInstance; set => selectionInstance = value; }
