@@ -377,7 +377,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                     playlistToUse = new Playlist {AutoPopulate = false};
 
-                    var games = GetFilteredGames(SelectedFilterType, SelectedFilterValue, null, filterPlaylist, propertyMessage.UniqueId);
+                    var games = GetFilteredGames(SelectedFilterType, SelectedFilterValue, null, filterPlaylist, selectedNode.UniqueId);
                     foreach (var game in games)
                     {
                         playlistToUse.AddGame(game);

@@ -115,7 +115,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		private bool TestTransformerCustomer(Playlist item)
 		{
-			return item.Name == propertyMessage.BackendValue;
+			return item.Name == selectedNode.BackendValue;
 		}
 
 		private void CancelTransformerCustomer(object item, KeyEventArgs pred)

@@ -92,7 +92,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 var sameNode = _InitializerQueue
                     .UniqueId ==
-                                (_ReponseQueue.propertyMessage?.UniqueId);
+                                (_ReponseQueue.selectedNode?.UniqueId);
                 if (!sameNode)
                 {
                     _ReponseQueue.filterPlaylist = null;
@@ -394,7 +394,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 var previousNode =
                     mappingQueue
                         ? producerQueue
-                            .propertyMessage
+                            .selectedNode
                         : null;
                 IEnumerable<NodeList.Node> previousNodes;
                 previousNodes = mappingQueue

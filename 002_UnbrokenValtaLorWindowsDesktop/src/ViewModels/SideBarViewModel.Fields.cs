@@ -17,7 +17,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
-        private NodeList.Node propertyMessage { get => selectedNode; set => selectedNode = value; }
         private Guid m_BridgeMessage { get => listInstance; set => listInstance = value; }
         private Guid _SchemaMessage { get => selectionInstance; set => selectionInstance = value; }
         private bool _ObserverMessage { get => restoreGameScrollPosition; set => restoreGameScrollPosition = value; }
@@ -324,7 +323,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private void OpenMenu(UIElement placementTarget, PlacementMode placement, Rect placementRectangle, bool cacheOnly)
         {
             m_BridgeMessage = Guid.NewGuid();
-            if (propertyMessage == null)
+            if (selectedNode == null)
             {
                 return;
             }
