@@ -163,7 +163,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     tx filterContext = new tx();
                     filterContext.m_ClientQueue = this;
 
-                    if (this._FilterQueue.m_BridgeMessage == this.decoratorQueue)
+                    if (this._FilterQueue.listInstance == this.decoratorQueue)
                     {
                         if (this._FilterQueue.filterCache != null)
                         {
@@ -188,7 +188,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             this._FilterQueue.filterCache = filterContext._MapperQueue;
                         }
 
-                        if (!this.mockQueue && this._FilterQueue.m_BridgeMessage == this.decoratorQueue)
+                        if (!this.mockQueue && this._FilterQueue.listInstance == this.decoratorQueue)
                         {
                             filterContext.m_GlobalQueue = null;
                             Threading.Invoke(new Action(filterContext.VerifyTransformerConnection), DispatcherPriority.Input);

@@ -17,7 +17,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
-        private Guid m_BridgeMessage { get => listInstance; set => listInstance = value; }
         private Guid _SchemaMessage { get => selectionInstance; set => selectionInstance = value; }
         private bool _ObserverMessage { get => restoreGameScrollPosition; set => restoreGameScrollPosition = value; }
         private bool _ServiceMessage { get => contentLoaded; set => contentLoaded = value; }
@@ -322,7 +321,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private void OpenMenu(UIElement placementTarget, PlacementMode placement, Rect placementRectangle, bool cacheOnly)
         {
-            m_BridgeMessage = Guid.NewGuid();
+            listInstance = Guid.NewGuid();
             if (selectedNode == null)
             {
                 return;
@@ -330,7 +329,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             new tw
             {
-                _FilterQueue = this, decoratorQueue = m_BridgeMessage, mockQueue = cacheOnly, _MerchantQueue = placement,
+                _FilterQueue = this, decoratorQueue = listInstance, mockQueue = cacheOnly, _MerchantQueue = placement,
                 m_RulesQueue = placementRectangle, m_ParamQueue = placementTarget,
             }.NewTransformerConnection();
         }
