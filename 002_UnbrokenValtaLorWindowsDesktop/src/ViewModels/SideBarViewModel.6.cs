@@ -83,7 +83,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void NewTransformerMapper()
             {
                 if (m_BaseQueue !=
-                    _ReponseQueue._SchemaMessage ||
+                    _ReponseQueue.selectionInstance ||
                     !ReferenceEquals(_DatabaseQueue,
                                      App.MainViewModel.GameDetailsViewModel))
                 {
@@ -159,7 +159,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     platform, null,
                                     games);
                             if (m_BaseQueue !=
-                                _ReponseQueue._SchemaMessage ||
+                                _ReponseQueue.selectionInstance ||
                                 !ReferenceEquals(
                                     _DatabaseQueue,
                                     App.MainViewModel
@@ -194,7 +194,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     platform, null,
                                     games);
                             if (m_BaseQueue !=
-                                _ReponseQueue._SchemaMessage ||
+                                _ReponseQueue.selectionInstance ||
                                 !ReferenceEquals(
                                     _DatabaseQueue,
                                     App.MainViewModel
@@ -237,7 +237,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     games);
                             if (m_BaseQueue !=
                                 _ReponseQueue
-                                    ._SchemaMessage ||
+                                    .selectionInstance ||
                                 !ReferenceEquals(_DatabaseQueue, App.MainViewModel.GameDetailsViewModel))
                             {
                                 viewModel.Dispose();
@@ -264,7 +264,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 _InitializerQueue.BackendValue,
                                 games);
                         if (m_BaseQueue !=
-                            _ReponseQueue._SchemaMessage)
+                            _ReponseQueue.selectionInstance)
                         {
                             viewModel.Dispose();
                             return;

@@ -17,7 +17,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
-        private Guid _SchemaMessage { get => selectionInstance; set => selectionInstance = value; }
         private bool _ObserverMessage { get => restoreGameScrollPosition; set => restoreGameScrollPosition = value; }
         private bool _ServiceMessage { get => contentLoaded; set => contentLoaded = value; }
         private TreeView _ThreadMessage { get => treeView; set => treeView = value; }
@@ -626,7 +625,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         /// <summary>Drops the details of the selected list entry still being made: another details view is shown now.</summary>
         public void StopLoadingDetails()
         {
-            _SchemaMessage = Guid.NewGuid();
+            selectionInstance = Guid.NewGuid();
         }
 
         /// <summary>
