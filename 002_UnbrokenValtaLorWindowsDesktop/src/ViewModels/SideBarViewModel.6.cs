@@ -104,7 +104,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     .SearchTransformerCustomer(
                         sameNode,
                         sameNode && _ReponseQueue
-                            ._ObserverMessage,
+                            .restoreGameScrollPosition,
                         _InitializerQueue)
                     ;
 
@@ -877,7 +877,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     _ExceptionFactory.mappingQueue,
                     _ExceptionFactory.mappingQueue &&
                     _ExceptionFactory.producerQueue
-                        ._ObserverMessage,
+                        .restoreGameScrollPosition,
                     annotationFactory,
                     null,
                     _ExceptionFactory.m_CandidateFactory);
