@@ -477,7 +477,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 state.annotationFactory = null;
                 if (producerQueue
-                    ._ServiceMessage)
+                    .contentLoaded)
                 {
                     if (previousNode != null)
                     {
@@ -562,7 +562,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
 
                 if (producerQueue
-                    ._ServiceMessage)
+                    .contentLoaded)
                 {
                     if (App.MainViewModel
                             .SideBarVisibility !=
@@ -735,7 +735,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
 
                     producerQueue
-                            ._ServiceMessage = true;
+                            .contentLoaded = true;
                 }
 
                 if (m_ProcQueue ==
