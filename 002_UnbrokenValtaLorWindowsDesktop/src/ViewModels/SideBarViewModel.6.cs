@@ -892,11 +892,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void StopTransformerMapper()
             {
                 if (_ExceptionFactory.producerQueue.
-                        _ThreadMessage == null ||
+                        treeView == null ||
                     !ReferenceEquals(
                         _ExceptionFactory.producerQueue
                                          .
-                            _ThreadMessage
+                            treeView
                             .SelectedItem,
                         annotationFactory))
                 {
