@@ -544,7 +544,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                               ? 19
                               : 5;
 
-                producerQueue.m_FilterMessage =
+                producerQueue.nodeSelected =
                     false;
                 producerQueue.Nodes =
                     sortedNodes;
