@@ -17,7 +17,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
-        private bool publisherMessage { get => resetFilterCacheOnSearch; set => resetFilterCacheOnSearch = value; }
 
         // the missing-media prompt is showing
         private bool _ConfigMessage;
