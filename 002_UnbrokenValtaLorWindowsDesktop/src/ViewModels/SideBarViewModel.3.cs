@@ -75,7 +75,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		private void VisitTransformerCustomer()
 		{
-			SearchTransformerCustomer(false, false, null, null, false);
+			PopulateGames(false, false, null, null, false);
 		}
 
 		private void CompareTransformerCustomer()

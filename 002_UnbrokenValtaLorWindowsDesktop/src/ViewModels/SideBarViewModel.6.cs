@@ -57,7 +57,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     false)
                         ;
                     _PoolQueue
-                        ._AuthenticationQueue.SearchTransformerCustomer(
+                        ._AuthenticationQueue.PopulateGames(
                             true, true, null,
                             selectedPlaylist);
                 }
@@ -101,7 +101,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
 
                 var games = _ReponseQueue
-                    .SearchTransformerCustomer(
+                    .PopulateGames(
                         sameNode,
                         sameNode && _ReponseQueue
                             .restoreGameScrollPosition,
@@ -580,7 +580,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     {
                         gameList =
                             producerQueue
-                                .SearchTransformerCustomer(
+                                .PopulateGames(
                                     false, false, state.annotationFactory,
                                     null,
                                     m_CandidateFactory);
@@ -873,7 +873,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void
                 VerifyTransformerMapper()
             {
-                _ExceptionFactory.producerQueue.SearchTransformerCustomer(
+                _ExceptionFactory.producerQueue.PopulateGames(
                     _ExceptionFactory.mappingQueue,
                     _ExceptionFactory.mappingQueue &&
                     _ExceptionFactory.producerQueue

@@ -17,7 +17,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
-
         // the missing-media prompt is showing
         private bool _ConfigMessage;
 
@@ -28,12 +27,6 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             FilterTypes.PlayMode, FilterTypes.Portable, FilterTypes.Publisher, FilterTypes.Rating, FilterTypes.Region, FilterTypes.ReleaseDate,
             FilterTypes.ReleaseType, FilterTypes.Series, FilterTypes.Source, FilterTypes.StarRating, FilterTypes.Status, FilterTypes.Version,
         };
-
-        private List<Game> SearchTransformerCustomer(bool keepSelections, bool keepScrollPosition, NodeList.Node node, Playlist playlist = null, bool forceNewModel = false) =>
-            PopulateGames(keepSelections, keepScrollPosition, node, playlist, forceNewModel);
-
-        private IEnumerable<Game> CustomizeTransformerCustomer(string filterType, string filterValue, string search, Playlist playlist, string uniqueId) =>
-            GetFilteredGames(filterType, filterValue, search, playlist, uniqueId);
 
         /// <summary>
         /// The games of a sidebar value: visible with the View menu's choices, under the value, found by the search text,
@@ -215,7 +208,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             filterPlaylist = playlist?.Filters.Count > 0 ? playlist : null;
             FiltersApplied = filterPlaylist != null;
-            Threading.PriorityQueue(() => SearchTransformerCustomer(true, false, null, filterPlaylist));
+            Threading.PriorityQueue(() => PopulateGames(true, false, null, filterPlaylist));
         }
 
         /// <summary>Adds the filter to the filter playlist, or takes it out when it is there; the opposite choice of a Yes/No field is dropped.</summary>
@@ -258,7 +251,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             filterPlaylist = null;
             FiltersApplied = false;
-            Threading.PriorityQueue(() => SearchTransformerCustomer(true, false, null));
+            Threading.PriorityQueue(() => PopulateGames(true, false, null));
         }
 
         // saves the filters as a playlist
