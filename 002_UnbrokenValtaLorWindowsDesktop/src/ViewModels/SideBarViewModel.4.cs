@@ -171,7 +171,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         }
                         else
                         {
-                            List<Game> gamesInCurrentDisplayMode = this._FilterQueue.CustomizeTransformerCustomer(this._FilterQueue.selectedNode.FilterType, this._FilterQueue.selectedNode.BackendValue, this._FilterQueue.SearchText, null, this._FilterQueue.selectedNode.UniqueId).ToList();
+                            List<Game> gamesInCurrentDisplayMode = this._FilterQueue.GetFilteredGames(this._FilterQueue.selectedNode.FilterType, this._FilterQueue.selectedNode.BackendValue, this._FilterQueue.SearchText, null, this._FilterQueue.selectedNode.UniqueId).ToList();
                             this._FilterQueue.resetFilterCacheOnSearch = !String.IsNullOrWhiteSpace(this._FilterQueue.searchText);
                             filterContext._MapperQueue = new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
 

@@ -575,7 +575,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                         this.filterPlaylist = playlist;
                                         this.FiltersApplied = true;
                                     }
-                                    List<Game> list2 = this.CustomizeTransformerCustomer(this.selectedNode.FilterType, this.selectedNode.BackendValue, this.SearchText, this.filterPlaylist, this.selectedNode.UniqueId).ToList<Game>();
+                                    List<Game> list2 = this.GetFilteredGames(this.selectedNode.FilterType, this.selectedNode.BackendValue, this.SearchText, this.filterPlaylist, this.selectedNode.UniqueId).ToList<Game>();
                                     bool flag7 = node != null && string.IsNullOrWhiteSpace(this.searchText) && this.filterPlaylist == null;
                                     if (flag7)
                                     {
