@@ -199,12 +199,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             internal void FlushTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.MapTransformerCustomer(sender as MenuItem, Fields.AnyAchievement.Key, true);
+                this._FilterQueue.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, true);
             }
 
             internal void PushTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.MapTransformerCustomer(sender as MenuItem, Fields.AnyAchievement.Key, false);
+                this._FilterQueue.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, false);
             }
 
             internal void ConcatTransformerConnection(object sender, RoutedEventArgs args)

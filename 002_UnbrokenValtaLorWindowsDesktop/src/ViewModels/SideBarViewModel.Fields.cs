@@ -233,7 +233,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             SetFilterPlaylist(playlist);
         }
 
-        private void MapTransformerCustomer(MenuItem item, string fieldKey, bool supported) =>
+        private void ToggleAchievementsFilter(MenuItem item, string fieldKey, bool supported) =>
             ToggleFilter(fieldKey, supported ? FieldComparisonTypes.AchievementsSupported.Key : FieldComparisonTypes.AchievementsNotSupported.Key, Strings.LabelUnused,
                 FieldComparisonTypes.AchievementsSupported.Key, FieldComparisonTypes.AchievementsNotSupported.Key);
 
