@@ -209,42 +209,42 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             internal void ConcatTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Complete.Key, true);
+                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, true);
             }
 
             internal void RateTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Complete.Key, false);
+                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, false);
             }
 
             internal void SearchTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Favorite.Key, true);
+                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, true);
             }
 
             internal void UpdateTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Favorite.Key, false);
+                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, false);
             }
 
             internal void InterruptTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Installed.Key, true);
+                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, true);
             }
 
             internal void GetTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.Installed.Key, false);
+                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, false);
             }
 
             internal void CustomizeTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.HighScoreSupport.Key, true);
+                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, true);
             }
 
             internal void DeleteTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.PublishTransformerCustomer(sender as MenuItem, Fields.HighScoreSupport.Key, false);
+                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, false);
             }
 
             internal bool CreateTransformerConnection(KeyValuePair<string, object> val)

@@ -237,7 +237,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             ToggleFilter(fieldKey, supported ? FieldComparisonTypes.AchievementsSupported.Key : FieldComparisonTypes.AchievementsNotSupported.Key, Strings.LabelUnused,
                 FieldComparisonTypes.AchievementsSupported.Key, FieldComparisonTypes.AchievementsNotSupported.Key);
 
-        private void PublishTransformerCustomer(MenuItem item, string fieldKey, bool value) =>
+        private void ToggleYesNoFilter(MenuItem item, string fieldKey, bool value) =>
             ToggleFilter(fieldKey, value ? FieldComparisonTypes.IsTrue.Key : FieldComparisonTypes.IsFalse.Key, Strings.LabelUnused,
                 FieldComparisonTypes.IsTrue.Key, FieldComparisonTypes.IsFalse.Key);
 
