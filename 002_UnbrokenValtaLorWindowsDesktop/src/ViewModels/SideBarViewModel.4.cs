@@ -254,7 +254,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             internal void ResetTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.InstantiateTransformerCustomer();
+                this._FilterQueue.ClearFilters();
             }
 
             internal void CalculateTransformerConnection(object sender, RoutedEventArgs args)

@@ -199,7 +199,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             Root.DataManager.AddPlaylist(playlist);
             Root.DataManager.Save(false);
-            InstantiateTransformerCustomer();
+            ClearFilters();
             Repopulate(true, true);
         }
 
@@ -247,7 +247,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             filter.FieldKey == fieldKey && filter.ComparisonTypeKey == FieldComparisonTypes.EqualTo.Key && filter.Value == value;
 
         // clears the filters
-        private void InstantiateTransformerCustomer()
+        private void ClearFilters()
         {
             filterPlaylist = null;
             FiltersApplied = false;
