@@ -259,7 +259,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             internal void CalculateTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.LogoutTransformerCustomer();
+                this._FilterQueue.SaveFiltersToPlaylist();
             }
         }
 

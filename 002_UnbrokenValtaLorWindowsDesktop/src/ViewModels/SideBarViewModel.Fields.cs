@@ -255,7 +255,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         // saves the filters as a playlist
-        private void LogoutTransformerCustomer() => CreatePlaylistFromFilter();
+        private void SaveFiltersToPlaylist() => CreatePlaylistFromFilter();
 
         // the tree's scroll position, and restoring it
         private double CreateTransformerCustomer() => GetTreeScrollViewer()?.VerticalOffset ?? 0d;
