@@ -402,7 +402,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     : null;
                 state.m_PropertyFactory = mappingQueue
                     ? producerQueue
-                        .CreateTransformerCustomer()
+                        .GetTreeScrollOffset()
                     : 0d;
                 if (!mappingQueue)
                 {

@@ -258,7 +258,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private void SaveFiltersToPlaylist() => CreatePlaylistFromFilter();
 
         // the tree's scroll position, and restoring it
-        private double CreateTransformerCustomer() => GetTreeScrollViewer()?.VerticalOffset ?? 0d;
+        private double GetTreeScrollOffset() => GetTreeScrollViewer()?.VerticalOffset ?? 0d;
 
         private void ResetTransformerCustomer(double offset)
         {
