@@ -557,7 +557,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 if (mappingQueue)
                 {
                     producerQueue
-                        .ResetTransformerCustomer(
+                        .RestoreTreeScrollOffset(
                             state.m_PropertyFactory);
                 }
 
@@ -906,7 +906,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     if (_ExceptionFactory.mappingQueue)
                     {
                         _ExceptionFactory.producerQueue
-                            .ResetTransformerCustomer(
+                            .RestoreTreeScrollOffset(
                                 m_PropertyFactory);
                     }
                 }

@@ -260,7 +260,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // the tree's scroll position, and restoring it
         private double GetTreeScrollOffset() => GetTreeScrollViewer()?.VerticalOffset ?? 0d;
 
-        private void ResetTransformerCustomer(double offset)
+        private void RestoreTreeScrollOffset(double offset)
         {
             var viewer = GetTreeScrollViewer();
             if (viewer != null)
