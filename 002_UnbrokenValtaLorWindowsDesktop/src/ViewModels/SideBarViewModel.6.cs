@@ -901,7 +901,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         annotationFactory))
                 {
                     _ExceptionFactory.producerQueue
-                                     .InterruptTransformerCustomer(
+                                     .SelectTreeNode(
                                          annotationFactory);
                     if (_ExceptionFactory.mappingQueue)
                     {

@@ -283,7 +283,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         // selects the node in the tree view
-        private void InterruptTransformerCustomer(NodeList.Node node)
+        private void SelectTreeNode(NodeList.Node node)
         {
             if (node == null)
             {
