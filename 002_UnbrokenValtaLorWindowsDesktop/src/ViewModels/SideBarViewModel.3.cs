@@ -122,7 +122,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		{
 			if (pred.Key == Key.Apps)
 			{
-				CalculateTransformerCustomer(System.Windows.Controls.Primitives.PlacementMode.Center, pred.OriginalSource as UIElement ?? treeView);
+				OpenSideBarMenu(System.Windows.Controls.Primitives.PlacementMode.Center, pred.OriginalSource as UIElement ?? treeView);
 				pred.Handled = true;
 			}
 		}

@@ -299,7 +299,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         // opens the sidebar menu
-        private void CalculateTransformerCustomer(PlacementMode placement, UIElement target) =>
+        private void OpenSideBarMenu(PlacementMode placement, UIElement target) =>
             Threading.Invoke(new tv { m_SchemaQueue = placement, _PageQueue = target }.ViewTransformerConnection, DispatcherPriority.Input);
 
         private void ApplySelectedNode(NodeList.Node node, Guid guid, GameDetailsViewModel gameDetailsViewModel) =>
@@ -661,7 +661,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             m_PendingEntryMenu = null;
             if (ReferenceEquals(selectedNode, node))
             {
-                CalculateTransformerCustomer(PlacementMode.MousePoint, item);
+                OpenSideBarMenu(PlacementMode.MousePoint, item);
                 return;
             }
 
@@ -674,7 +674,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 PropertyChanged -= m_PendingEntryMenu;
                 m_PendingEntryMenu = null;
-                item.Dispatcher.BeginInvoke(new Action(() => CalculateTransformerCustomer(PlacementMode.MousePoint, item)), DispatcherPriority.Input);
+                item.Dispatcher.BeginInvoke(new Action(() => OpenSideBarMenu(PlacementMode.MousePoint, item)), DispatcherPriority.Input);
             };
             PropertyChanged += m_PendingEntryMenu;
             item.IsSelected = true;
