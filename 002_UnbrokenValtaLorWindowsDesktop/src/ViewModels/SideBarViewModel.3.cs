@@ -11,7 +11,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
 	public partial class SideBarViewModel : ViewModelBase
 	{
-		private string InvokeTransformerCustomer()
+		private string GetSelectedFilterFieldKey()
 		{
 			if (SelectedFilterType == FilterTypes.Complete)
 				return Fields.Complete.Key;
