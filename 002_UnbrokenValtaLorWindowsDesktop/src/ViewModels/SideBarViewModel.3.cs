@@ -73,7 +73,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			NotifyOfPropertyChange(() => IconVisibility);
 		}
 
-		private void VisitTransformerCustomer()
+		private void PopulateFromSearch()
 		{
 			PopulateGames(false, false, null, null, false);
 		}

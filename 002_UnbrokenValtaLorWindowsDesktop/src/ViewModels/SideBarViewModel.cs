@@ -401,7 +401,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     {
                         this.filterCache = null;
                     }
-                    Threading.PriorityQueue(new Action(this.VisitTransformerCustomer));
+                    Threading.PriorityQueue(new Action(this.PopulateFromSearch));
                 }
             }
         }
