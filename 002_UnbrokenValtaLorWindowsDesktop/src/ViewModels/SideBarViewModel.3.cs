@@ -78,7 +78,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			PopulateGames(false, false, null, null, false);
 		}
 
-		private void CompareTransformerCustomer()
+		private void BeginRepopulate()
 		{
 			App.MainViewModel?.AddTransformerService();
 			NotifyOfPropertyChange(() => ListTypeItems);

@@ -493,7 +493,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         public void Repopulate(bool keepSelections, bool keepGamesScrollPosition, string gameIdToSelect = null, bool forceNewModel = false)
         {
             this.Populating = true;
-            Threading.Invoke(new Action(this.CompareTransformerCustomer), DispatcherPriority.Input);
+            Threading.Invoke(new Action(this.BeginRepopulate), DispatcherPriority.Input);
             bool flag = !string.IsNullOrEmpty(gameIdToSelect);
             if (flag)
             {
