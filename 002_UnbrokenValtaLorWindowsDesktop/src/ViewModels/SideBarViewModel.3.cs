@@ -86,7 +86,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				contentView.IsHitTestVisible = false;
 		}
 
-		private void CheckTransformerTask()
+		private void OpenAdvancedSearchDocs()
 		{
 			Root.OpenWebLink("https://go.gamedocs.example/DocsAdvancedSearch");
 		}

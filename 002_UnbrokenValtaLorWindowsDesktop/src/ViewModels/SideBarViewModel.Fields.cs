@@ -337,7 +337,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             Threading.Invoke(() => SelectValue(listValue), DispatcherPriority.Input);
         }
 
-        private void OpenAdvancedSearchHelp() => CheckTransformerTask();
+        private void OpenAdvancedSearchHelp() => OpenAdvancedSearchDocs();
 
         private sealed partial class tt
         {
