@@ -91,7 +91,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			Root.OpenWebLink("https://go.gamedocs.example/DocsAdvancedSearch");
 		}
 
-		private void AssetTransformerTask()
+		private void DisableContentHitTest()
 		{
 			if (App.MainViewModel.ContentView is UIElement contentView)
 				contentView.IsHitTestVisible = false;

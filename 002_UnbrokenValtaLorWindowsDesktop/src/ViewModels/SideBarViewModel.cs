@@ -505,7 +505,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private List<Game> PopulateGames(bool keepSelections, bool keepScrollPosition, NodeList.Node node, Playlist playlist = null, bool forceNewModel = false)
         {
             this.Populating = true;
-            Threading.Invoke(new Action(this.AssetTransformerTask), DispatcherPriority.Input);
+            Threading.Invoke(new Action(this.DisableContentHitTest), DispatcherPriority.Input);
             List<string> selectedGameIds;
             double scrollPosition;
             if (!keepSelections)
