@@ -102,7 +102,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return i.Game?.Id;
 		}
 
-		private void PatchTransformerTask()
+		private void EnableContentHitTest()
 		{
 			if (App.MainViewModel?.ContentView is UIElement contentView)
 				contentView.IsHitTestVisible = true;

@@ -708,7 +708,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                         }
                                         else
                                         {
-                                            Threading.Invoke(new Action(this.PatchTransformerTask), DispatcherPriority.Input);
+                                            Threading.Invoke(new Action(this.EnableContentHitTest), DispatcherPriority.Input);
                                         }
                                         this.Populating = false;
                                         result = list2;
