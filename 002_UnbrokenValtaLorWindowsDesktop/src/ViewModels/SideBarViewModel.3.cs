@@ -97,7 +97,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				contentView.IsHitTestVisible = false;
 		}
 
-		private string CalcTransformerTask(ItemViewModelBase i)
+		private string GetGameId(ItemViewModelBase i)
 		{
 			return i.Game?.Id;
 		}
