@@ -108,7 +108,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				contentView.IsHitTestVisible = true;
 		}
 
-		private bool ReflectTransformerTask(NodeList.Node n)
+		private bool HasChildNodes(NodeList.Node n)
 		{
 			return n?.Nodes?.Count > 0;
 		}

@@ -540,7 +540,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     sortedNodes.Any(
                                   tt.printerDescriptor ??
                                   (tt.printerDescriptor =
-                                      tt.regDescriptor.ReflectTransformerTask))
+                                      tt.regDescriptor.HasChildNodes))
                               ? 19
                               : 5;
 

@@ -362,7 +362,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal string InitTransformerConnection(KeyValuePair<string, HashSet<string>> g) => g.Key;
             internal bool InsertTransformerConnection(KeyValuePair<string, object> p) => (p.Value as FieldComparisonType)?.Key != null;
             internal string ManageTransformerConnection(KeyValuePair<string, object> s) => s.Key;
-            internal bool ReflectTransformerTask(NodeList.Node n) => n?.Nodes?.Count > 0;
+            internal bool HasChildNodes(NodeList.Node n) => n?.Nodes?.Count > 0;
         }
 
         // one value of a single-value field in the filter menu (platform, play mode, rating, region, series, status, max players)
