@@ -113,7 +113,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return n?.Nodes?.Count > 0;
 		}
 
-		private bool TestTransformerCustomer(Playlist item)
+		private bool IsSelectedPlaylist(Playlist item)
 		{
 			return item.Name == selectedNode.BackendValue;
 		}
