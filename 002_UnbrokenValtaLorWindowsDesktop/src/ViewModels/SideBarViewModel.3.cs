@@ -118,7 +118,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return item.Name == selectedNode.BackendValue;
 		}
 
-		private void CancelTransformerCustomer(object item, KeyEventArgs pred)
+		private void OnTreeKeyDown(object item, KeyEventArgs pred)
 		{
 			if (pred.Key == Key.Apps)
 			{

@@ -632,7 +632,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (treeView != null)
             {
                 treeView.SelectedItemChanged += (s, e) => OnSelectedItemChanged(e);
-                treeView.KeyDown += CancelTransformerCustomer;
+                treeView.KeyDown += OnTreeKeyDown;
                 treeView.AddHandler(UIElement.MouseRightButtonUpEvent, new MouseButtonEventHandler(OnTreeMouseRightButtonUp), true);
             }
 
