@@ -127,7 +127,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			}
 		}
 
-		private bool CloneTransformerTask(Game g)
+		private bool IsNotNull(Game g)
 		{
 			return g != null;
 		}

@@ -35,7 +35,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private IEnumerable<Game> GetFilteredGames(string filterType, string filterValue, string search, Playlist playlist, string uniqueId)
         {
             var main = App.MainViewModel;
-            IEnumerable<Game> games = Root.DataManager.GetAllGames().Where(CloneTransformerTask);
+            IEnumerable<Game> games = Root.DataManager.GetAllGames().Where(IsNotNull);
             if (main?.ShowHiddenGames != true) games = games.Where(SetTransformerTask);
             if (main?.ShowBrokenGames != true) games = games.Where(RemoveTransformerTask);
             if (main?.HideGamesMissingVideos == true) games = games.Where(RevertTransformerTask);
