@@ -136,7 +136,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		{
 			return game.SortTitleOrTitle;
 		}
-		private bool IncludeTransformerTask(Game game)
+		private bool IsCompleted(Game game)
 		{
 			return game.Completed;
 		}
