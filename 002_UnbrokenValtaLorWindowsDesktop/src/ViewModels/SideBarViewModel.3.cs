@@ -141,7 +141,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.Completed;
 		}
 
-		private bool ExcludeTransformerTask(Game game)
+		private bool IsNotCompleted(Game game)
 		{
 			return !game.Completed;
 		}

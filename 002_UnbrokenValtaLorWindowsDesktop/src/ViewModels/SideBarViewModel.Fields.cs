@@ -69,7 +69,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             switch (filterType)
             {
-                case FilterTypes.Complete: return value == Strings.ValueYes ? IsCompleted(game) : ExcludeTransformerTask(game);
+                case FilterTypes.Complete: return value == Strings.ValueYes ? IsCompleted(game) : IsNotCompleted(game);
                 case FilterTypes.Favorite: return value == Strings.ValueYes ? NewTransformerTask(game) : FlushTransformerTask(game);
                 case FilterTypes.Portable: return value == Strings.ValueYes ? PushTransformerTask(game) : ConcatTransformerTask(game);
                 case FilterTypes.MameHighScoreSupport: return value == Strings.ValueYes ? AwakeTransformerTask(game) : PrepareTransformerTask(game);
