@@ -146,7 +146,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !game.Completed;
 		}
 
-		private bool AwakeTransformerTask(Game game)
+		private bool HasHighScoreSupport(Game game)
 		{
 			return game.HasMameHighScoreSupport;
 		}
