@@ -151,7 +151,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.HasMameHighScoreSupport;
 		}
 
-		private bool PrepareTransformerTask(Game game)
+		private bool LacksHighScoreSupport(Game game)
 		{
 			return !game.HasMameHighScoreSupport;
 		}
