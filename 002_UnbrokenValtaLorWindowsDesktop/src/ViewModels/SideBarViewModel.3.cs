@@ -156,7 +156,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !game.HasMameHighScoreSupport;
 		}
 
-		private bool ValidateTransformerTask(Game game)
+		private bool LacksMaxPlayers(Game game)
 		{
 			return !game.MaxPlayers.HasValue;
 		}

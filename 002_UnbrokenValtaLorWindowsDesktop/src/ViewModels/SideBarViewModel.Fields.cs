@@ -98,7 +98,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         ["Arcade - Marquee"] = AddTransformerTask, ["Music"] = ConnectTransformerTask,
                     };
                     return missing.TryGetValue(value, out var missingCheck) && missingCheck(game);
-                case FilterTypes.MaxPlayers when value == settings.SidebarNoneText: return ValidateTransformerTask(game);
+                case FilterTypes.MaxPlayers when value == settings.SidebarNoneText: return LacksMaxPlayers(game);
                 case FilterTypes.MaxPlayers when value == settings.SidebarExistsText: return CollectTransformerTask(game);
                 case FilterTypes.Playlists:
                     var playlist = Root.DataManager.Playlists.Values.FirstOrDefault(p => FilterTypes.Playlists + ":" + p.PlaylistId == uniqueId)
