@@ -161,7 +161,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !game.MaxPlayers.HasValue;
 		}
 
-		private bool CollectTransformerTask(Game game)
+		private bool HasMaxPlayers(Game game)
 		{
 			return game.MaxPlayers.HasValue;
 		}

@@ -99,7 +99,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     };
                     return missing.TryGetValue(value, out var missingCheck) && missingCheck(game);
                 case FilterTypes.MaxPlayers when value == settings.SidebarNoneText: return LacksMaxPlayers(game);
-                case FilterTypes.MaxPlayers when value == settings.SidebarExistsText: return CollectTransformerTask(game);
+                case FilterTypes.MaxPlayers when value == settings.SidebarExistsText: return HasMaxPlayers(game);
                 case FilterTypes.Playlists:
                     var playlist = Root.DataManager.Playlists.Values.FirstOrDefault(p => FilterTypes.Playlists + ":" + p.PlaylistId == uniqueId)
                                    ?? Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Name == value);
