@@ -166,7 +166,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MaxPlayers.HasValue;
 		}
 
-		private bool DestroyTransformerTask(Game game)
+		private bool IsInstalled(Game game)
 		{
 			return game.Installed == true;
 		}
