@@ -171,7 +171,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.Installed == true;
 		}
 
-		private bool ReadTransformerTask(Game game)
+		private bool IsNotInstalled(Game game)
 		{
 			return game.Installed == false;
 		}
