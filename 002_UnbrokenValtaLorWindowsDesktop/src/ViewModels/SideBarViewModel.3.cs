@@ -176,7 +176,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.Installed == false;
 		}
 
-		private bool ViewTransformerTask(Game game)
+		private bool IsInstalledUnknown(Game game)
 		{
 			return game.Installed == null;
 		}

@@ -73,7 +73,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 case FilterTypes.Favorite: return value == Strings.ValueYes ? NewTransformerTask(game) : FlushTransformerTask(game);
                 case FilterTypes.Portable: return value == Strings.ValueYes ? PushTransformerTask(game) : ConcatTransformerTask(game);
                 case FilterTypes.MameHighScoreSupport: return value == Strings.ValueYes ? HasHighScoreSupport(game) : LacksHighScoreSupport(game);
-                case FilterTypes.Installed: return value == Strings.ValueYes ? IsInstalled(game) : value == Strings.ValueNo ? IsNotInstalled(game) : ViewTransformerTask(game);
+                case FilterTypes.Installed: return value == Strings.ValueYes ? IsInstalled(game) : value == Strings.ValueNo ? IsNotInstalled(game) : IsInstalledUnknown(game);
                 case FilterTypes.DateAdded:
                     return value == Strings.ValueToday ? RateTransformerTask(game) : value == Strings.ValuePastWeek ? SearchTransformerTask(game)
                         : value == Strings.ValuePastMonth ? UpdateTransformerTask(game) : InterruptTransformerTask(game);
