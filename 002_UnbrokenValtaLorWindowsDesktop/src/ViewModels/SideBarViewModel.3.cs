@@ -181,7 +181,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.Installed == null;
 		}
 
-		private bool NewTransformerTask(Game game)
+		private bool IsFavorite(Game game)
 		{
 			return game.Favorite;
 		}
