@@ -186,7 +186,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.Favorite;
 		}
 
-		private bool FlushTransformerTask(Game game)
+		private bool IsNotFavorite(Game game)
 		{
 			return !game.Favorite;
 		}
