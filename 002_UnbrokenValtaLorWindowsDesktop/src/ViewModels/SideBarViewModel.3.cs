@@ -191,7 +191,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !game.Favorite;
 		}
 
-		private bool PushTransformerTask(Game game)
+		private bool IsPortable(Game game)
 		{
 			return game.Portable;
 		}
