@@ -196,7 +196,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.Portable;
 		}
 
-		private bool ConcatTransformerTask(Game game)
+		private bool IsNotPortable(Game game)
 		{
 			return !game.Portable;
 		}

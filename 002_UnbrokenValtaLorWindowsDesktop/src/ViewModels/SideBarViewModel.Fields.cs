@@ -71,7 +71,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 case FilterTypes.Complete: return value == Strings.ValueYes ? IsCompleted(game) : IsNotCompleted(game);
                 case FilterTypes.Favorite: return value == Strings.ValueYes ? IsFavorite(game) : IsNotFavorite(game);
-                case FilterTypes.Portable: return value == Strings.ValueYes ? IsPortable(game) : ConcatTransformerTask(game);
+                case FilterTypes.Portable: return value == Strings.ValueYes ? IsPortable(game) : IsNotPortable(game);
                 case FilterTypes.MameHighScoreSupport: return value == Strings.ValueYes ? HasHighScoreSupport(game) : LacksHighScoreSupport(game);
                 case FilterTypes.Installed: return value == Strings.ValueYes ? IsInstalled(game) : value == Strings.ValueNo ? IsNotInstalled(game) : IsInstalledUnknown(game);
                 case FilterTypes.DateAdded:
