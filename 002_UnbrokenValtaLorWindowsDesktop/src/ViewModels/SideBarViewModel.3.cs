@@ -201,7 +201,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !game.Portable;
 		}
 
-		private bool RateTransformerTask(Game game)
+		private bool AddedToday(Game game)
 		{
 			return game.DateAdded.Date == DateTime.Today;
 		}
