@@ -206,7 +206,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.DateAdded.Date == DateTime.Today;
 		}
 
-		private bool SearchTransformerTask(Game game)
+		private bool AddedPastWeek(Game game)
 		{
 			return game.DateAdded >= DateTime.Now.AddDays(-7);
 		}
