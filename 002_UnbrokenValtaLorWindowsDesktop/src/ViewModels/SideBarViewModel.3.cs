@@ -211,7 +211,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.DateAdded >= DateTime.Now.AddDays(-7);
 		}
 
-		private bool UpdateTransformerTask(Game game)
+		private bool AddedPastMonth(Game game)
 		{
 			return game.DateAdded >= DateTime.Now.AddDays(-30);
 		}
