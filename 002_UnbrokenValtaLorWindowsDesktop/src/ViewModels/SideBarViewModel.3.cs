@@ -216,7 +216,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.DateAdded >= DateTime.Now.AddDays(-30);
 		}
 
-		private bool InterruptTransformerTask(Game game)
+		private bool AddedPastYear(Game game)
 		{
 			return game.DateAdded >= DateTime.Now.AddYears(-1);
 		}

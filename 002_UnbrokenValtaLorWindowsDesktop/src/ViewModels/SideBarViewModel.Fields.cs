@@ -76,7 +76,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 case FilterTypes.Installed: return value == Strings.ValueYes ? IsInstalled(game) : value == Strings.ValueNo ? IsNotInstalled(game) : IsInstalledUnknown(game);
                 case FilterTypes.DateAdded:
                     return value == Strings.ValueToday ? AddedToday(game) : value == Strings.ValuePastWeek ? AddedPastWeek(game)
-                        : value == Strings.ValuePastMonth ? AddedPastMonth(game) : InterruptTransformerTask(game);
+                        : value == Strings.ValuePastMonth ? AddedPastMonth(game) : AddedPastYear(game);
                 case FilterTypes.DateModified:
                     return value == Strings.ValueToday ? GetTransformerTask(game) : value == Strings.ValuePastWeek ? CustomizeTransformerTask(game)
                         : value == Strings.ValuePastMonth ? DeleteTransformerTask(game) : CreateTransformerTask(game);
