@@ -221,7 +221,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.DateAdded >= DateTime.Now.AddYears(-1);
 		}
 
-		private bool GetTransformerTask(Game game)
+		private bool ModifiedToday(Game game)
 		{
 			return game.DateModified.Date == DateTime.Today;
 		}
