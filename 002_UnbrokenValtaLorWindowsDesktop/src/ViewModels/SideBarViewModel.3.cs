@@ -226,7 +226,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.DateModified.Date == DateTime.Today;
 		}
 
-		private bool CustomizeTransformerTask(Game game)
+		private bool ModifiedPastWeek(Game game)
 		{
 			return game.DateModified >= DateTime.Now.AddDays(-7);
 		}

@@ -78,7 +78,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     return value == Strings.ValueToday ? AddedToday(game) : value == Strings.ValuePastWeek ? AddedPastWeek(game)
                         : value == Strings.ValuePastMonth ? AddedPastMonth(game) : AddedPastYear(game);
                 case FilterTypes.DateModified:
-                    return value == Strings.ValueToday ? ModifiedToday(game) : value == Strings.ValuePastWeek ? CustomizeTransformerTask(game)
+                    return value == Strings.ValueToday ? ModifiedToday(game) : value == Strings.ValuePastWeek ? ModifiedPastWeek(game)
                         : value == Strings.ValuePastMonth ? DeleteTransformerTask(game) : CreateTransformerTask(game);
                 case FilterTypes.StarRating:
                     var stars = new Dictionary<string, Func<Game, bool>>
