@@ -231,7 +231,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.DateModified >= DateTime.Now.AddDays(-7);
 		}
 
-		private bool DeleteTransformerTask(Game game)
+		private bool ModifiedPastMonth(Game game)
 		{
 			return game.DateModified >= DateTime.Now.AddDays(-30);
 		}
