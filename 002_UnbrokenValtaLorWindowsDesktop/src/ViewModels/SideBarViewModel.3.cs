@@ -236,7 +236,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.DateModified >= DateTime.Now.AddDays(-30);
 		}
 
-		private bool CreateTransformerTask(Game game)
+		private bool ModifiedPastYear(Game game)
 		{
 			return game.DateModified >= DateTime.Now.AddYears(-1);
 		}

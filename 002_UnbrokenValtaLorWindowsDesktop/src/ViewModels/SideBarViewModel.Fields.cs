@@ -79,7 +79,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         : value == Strings.ValuePastMonth ? AddedPastMonth(game) : AddedPastYear(game);
                 case FilterTypes.DateModified:
                     return value == Strings.ValueToday ? ModifiedToday(game) : value == Strings.ValuePastWeek ? ModifiedPastWeek(game)
-                        : value == Strings.ValuePastMonth ? ModifiedPastMonth(game) : CreateTransformerTask(game);
+                        : value == Strings.ValuePastMonth ? ModifiedPastMonth(game) : ModifiedPastYear(game);
                 case FilterTypes.StarRating:
                     var stars = new Dictionary<string, Func<Game, bool>>
                     {
