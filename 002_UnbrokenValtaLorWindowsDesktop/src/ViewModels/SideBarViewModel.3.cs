@@ -241,7 +241,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.DateModified >= DateTime.Now.AddYears(-1);
 		}
 
-		private bool ResetTransformerTask(Game game)
+		private bool IsNotRated(Game game)
 		{
 			return game.CommunityOrLocalStarRating <= 0.01f;
 		}
