@@ -246,7 +246,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating <= 0.01f;
 		}
 
-		private bool CalculateTransformerTask(Game game)
+		private bool IsRated1Star(Game game)
 		{
 			return game.CommunityOrLocalStarRating > 0.75f && game.CommunityOrLocalStarRating < 1.25f;
 		}
