@@ -251,7 +251,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating > 0.75f && game.CommunityOrLocalStarRating < 1.25f;
 		}
 
-		private bool EnableTransformerTask(Game game)
+		private bool IsRated2Stars(Game game)
 		{
 			return game.CommunityOrLocalStarRating > 1.75f && game.CommunityOrLocalStarRating < 2.25f;
 		}
