@@ -256,7 +256,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating > 1.75f && game.CommunityOrLocalStarRating < 2.25f;
 		}
 
-		private bool VerifyTransformerTask(Game game)
+		private bool IsRated3Stars(Game game)
 		{
 			return game.CommunityOrLocalStarRating > 2.75f && game.CommunityOrLocalStarRating < 3.25f;
 		}
