@@ -261,7 +261,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating > 2.75f && game.CommunityOrLocalStarRating < 3.25f;
 		}
 
-		private bool StopTransformerTask(Game game)
+		private bool IsRated4Stars(Game game)
 		{
 			return game.CommunityOrLocalStarRating > 3.75f && game.CommunityOrLocalStarRating < 4.25f;
 		}
