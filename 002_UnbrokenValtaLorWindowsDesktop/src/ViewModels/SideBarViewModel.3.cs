@@ -266,7 +266,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating > 3.75f && game.CommunityOrLocalStarRating < 4.25f;
 		}
 
-		private bool RunTransformerTask(Game game)
+		private bool IsRated5Stars(Game game)
 		{
 			return game.CommunityOrLocalStarRating > 4.75f && game.CommunityOrLocalStarRating < 5.25f;
 		}
