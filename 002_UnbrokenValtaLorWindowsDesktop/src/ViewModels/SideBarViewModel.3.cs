@@ -271,7 +271,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating > 4.75f && game.CommunityOrLocalStarRating < 5.25f;
 		}
 
-		private bool QueryTransformerTask(Game game)
+		private bool IsRated1StarPlus(Game game)
 		{
 			return game.CommunityOrLocalStarRating > 0.75f;
 		}
