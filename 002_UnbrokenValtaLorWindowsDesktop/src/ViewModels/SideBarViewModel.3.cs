@@ -276,7 +276,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating > 0.75f;
 		}
 
-		private bool MapTransformerTask(Game game)
+		private bool IsRated2StarsPlus(Game game)
 		{
 			return game.CommunityOrLocalStarRating > 1.75f;
 		}
