@@ -281,7 +281,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating > 1.75f;
 		}
 
-		private bool PublishTransformerTask(Game game)
+		private bool IsRated3StarsPlus(Game game)
 		{
 			return game.CommunityOrLocalStarRating > 2.75f;
 		}
