@@ -286,7 +286,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating > 2.75f;
 		}
 
-		private bool InstantiateTransformerTask(Game game)
+		private bool IsRated4StarsPlus(Game game)
 		{
 			return game.CommunityOrLocalStarRating > 3.75f;
 		}

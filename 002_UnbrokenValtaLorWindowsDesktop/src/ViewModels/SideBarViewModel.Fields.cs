@@ -86,7 +86,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         [Strings.ValueNotRated] = IsNotRated, [Strings.Value1Star] = IsRated1Star, [Strings.Value2Stars] = IsRated2Stars,
                         [Strings.Value3Stars] = IsRated3Stars, [Strings.Value4Stars] = IsRated4Stars, [Strings.Value5Stars] = IsRated5Stars,
                         [Strings.Value1StarPlus] = IsRated1StarPlus, [Strings.Value2StarsPlus] = IsRated2StarsPlus, [Strings.Value3StarsPlus] = IsRated3StarsPlus,
-                        [Strings.Value4StarsPlus] = InstantiateTransformerTask,
+                        [Strings.Value4StarsPlus] = IsRated4StarsPlus,
                     };
                     return stars.TryGetValue(value, out var starCheck) && starCheck(game);
                 case FilterTypes.MissingMedia:
