@@ -291,7 +291,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.CommunityOrLocalStarRating > 3.75f;
 		}
 
-		private string LogoutTransformerTask(Game game)
+		private string GetSortTitle(Game game)
 		{
 			return game.SortTitleOrTitle;
 		}

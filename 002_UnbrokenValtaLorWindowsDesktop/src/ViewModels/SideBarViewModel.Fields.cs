@@ -56,7 +56,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 games = games.Where(g => filters.All(f => f.Matches(g)));
             }
 
-            return games.OrderBy(LogoutTransformerTask, StringComparer.CurrentCultureIgnoreCase);
+            return games.OrderBy(GetSortTitle, StringComparer.CurrentCultureIgnoreCase);
         }
 
         private bool IsUnderValue(Game game, string filterType, string value, string uniqueId)
