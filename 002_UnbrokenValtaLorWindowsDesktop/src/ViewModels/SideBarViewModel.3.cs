@@ -296,7 +296,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.SortTitleOrTitle;
 		}
 
-		private bool InvokeTransformerTask(Game game)
+		private bool IsMissingBackgroundImage(Game game)
 		{
 			return game.MissingBackgroundImage;
 		}
