@@ -301,7 +301,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingBackgroundImage;
 		}
 
-		private bool VisitTransformerTask(Game game)
+		private bool IsMissingBoxFrontImage(Game game)
 		{
 			return game.MissingBoxFrontImage;
 		}
