@@ -306,7 +306,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingBoxFrontImage;
 		}
 
-		private bool CompareTransformerTask(Game game)
+		private bool IsMissingBox3dImage(Game game)
 		{
 			return game.MissingBox3dImage;
 		}

@@ -92,7 +92,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 case FilterTypes.MissingMedia:
                     var missing = new Dictionary<string, Func<Game, bool>>
                     {
-                        ["Fanart - Background"] = IsMissingBackgroundImage, ["Box - Front"] = IsMissingBoxFrontImage, ["Box - 3D"] = CompareTransformerTask,
+                        ["Fanart - Background"] = IsMissingBackgroundImage, ["Box - Front"] = IsMissingBoxFrontImage, ["Box - 3D"] = IsMissingBox3dImage,
                         ["Cart - Front"] = TestTransformerTask, ["Cart - 3D"] = CancelTransformerTask, ["Clear Logo"] = OrderTransformerTask,
                         ["Screenshot - Gameplay"] = CountTransformerTask, ["Manual"] = RestartTransformerTask, ["Video"] = FindTransformerTask,
                         ["Arcade - Marquee"] = AddTransformerTask, ["Music"] = ConnectTransformerTask,
