@@ -311,7 +311,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingBox3dImage;
 		}
 
-		private bool TestTransformerTask(Game game)
+		private bool IsMissingCartImage(Game game)
 		{
 			return game.MissingCartImage;
 		}
