@@ -316,7 +316,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingCartImage;
 		}
 
-		private bool CancelTransformerTask(Game game)
+		private bool IsMissingCart3dImage(Game game)
 		{
 			return game.MissingCart3dImage;
 		}
