@@ -321,7 +321,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingCart3dImage;
 		}
 
-		private bool OrderTransformerTask(Game game)
+		private bool IsMissingClearLogoImage(Game game)
 		{
 			return game.MissingClearLogoImage;
 		}

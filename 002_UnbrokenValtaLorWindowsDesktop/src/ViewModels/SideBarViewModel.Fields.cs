@@ -93,7 +93,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     var missing = new Dictionary<string, Func<Game, bool>>
                     {
                         ["Fanart - Background"] = IsMissingBackgroundImage, ["Box - Front"] = IsMissingBoxFrontImage, ["Box - 3D"] = IsMissingBox3dImage,
-                        ["Cart - Front"] = IsMissingCartImage, ["Cart - 3D"] = IsMissingCart3dImage, ["Clear Logo"] = OrderTransformerTask,
+                        ["Cart - Front"] = IsMissingCartImage, ["Cart - 3D"] = IsMissingCart3dImage, ["Clear Logo"] = IsMissingClearLogoImage,
                         ["Screenshot - Gameplay"] = CountTransformerTask, ["Manual"] = RestartTransformerTask, ["Video"] = FindTransformerTask,
                         ["Arcade - Marquee"] = AddTransformerTask, ["Music"] = ConnectTransformerTask,
                     };
