@@ -326,7 +326,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingClearLogoImage;
 		}
 
-		private bool CountTransformerTask(Game game)
+		private bool IsMissingScreenshotImage(Game game)
 		{
 			return game.MissingScreenshotImage;
 		}
