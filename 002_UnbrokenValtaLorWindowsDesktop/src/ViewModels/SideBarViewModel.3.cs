@@ -331,7 +331,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingScreenshotImage;
 		}
 
-		private bool RestartTransformerTask(Game game)
+		private bool IsMissingManual(Game game)
 		{
 			return game.MissingManual;
 		}
