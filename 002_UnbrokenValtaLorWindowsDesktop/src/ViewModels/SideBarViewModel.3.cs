@@ -336,7 +336,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingManual;
 		}
 
-		private bool FindTransformerTask(Game game)
+		private bool IsMissingVideo(Game game)
 		{
 			return game.MissingVideo;
 		}
