@@ -341,7 +341,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingVideo;
 		}
 
-		private bool AddTransformerTask(Game game)
+		private bool IsMissingMarqueeImage(Game game)
 		{
 			return game.MissingMarqueeImage;
 		}
