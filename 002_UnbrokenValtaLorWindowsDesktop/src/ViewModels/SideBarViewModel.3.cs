@@ -346,7 +346,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingMarqueeImage;
 		}
 
-		private bool ConnectTransformerTask(Game game)
+		private bool IsMissingMusic(Game game)
 		{
 			return game.MissingMusic;
 		}

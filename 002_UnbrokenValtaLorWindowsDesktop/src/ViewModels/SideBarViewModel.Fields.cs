@@ -95,7 +95,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         ["Fanart - Background"] = IsMissingBackgroundImage, ["Box - Front"] = IsMissingBoxFrontImage, ["Box - 3D"] = IsMissingBox3dImage,
                         ["Cart - Front"] = IsMissingCartImage, ["Cart - 3D"] = IsMissingCart3dImage, ["Clear Logo"] = IsMissingClearLogoImage,
                         ["Screenshot - Gameplay"] = IsMissingScreenshotImage, ["Manual"] = IsMissingManual, ["Video"] = IsMissingVideo,
-                        ["Arcade - Marquee"] = IsMissingMarqueeImage, ["Music"] = ConnectTransformerTask,
+                        ["Arcade - Marquee"] = IsMissingMarqueeImage, ["Music"] = IsMissingMusic,
                     };
                     return missing.TryGetValue(value, out var missingCheck) && missingCheck(game);
                 case FilterTypes.MaxPlayers when value == settings.SidebarNoneText: return LacksMaxPlayers(game);
