@@ -351,7 +351,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.MissingMusic;
 		}
 
-		private bool SetTransformerTask(Game g)
+		private bool IsNotHidden(Game g)
 		{
 			return !g.Hide;
 		}
