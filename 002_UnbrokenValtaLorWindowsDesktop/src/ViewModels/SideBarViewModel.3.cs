@@ -356,7 +356,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !g.Hide;
 		}
 
-		private bool RemoveTransformerTask(Game g)
+		private bool IsNotBroken(Game g)
 		{
 			return !g.Broken;
 		}
