@@ -361,7 +361,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !g.Broken;
 		}
 
-		private bool RevertTransformerTask(Game g)
+		private bool HasVideo(Game g)
 		{
 			return !g.MissingVideo;
 		}

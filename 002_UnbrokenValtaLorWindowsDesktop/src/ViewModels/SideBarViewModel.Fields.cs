@@ -38,7 +38,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             IEnumerable<Game> games = Root.DataManager.GetAllGames().Where(IsNotNull);
             if (main?.ShowHiddenGames != true) games = games.Where(IsNotHidden);
             if (main?.ShowBrokenGames != true) games = games.Where(IsNotBroken);
-            if (main?.HideGamesMissingVideos == true) games = games.Where(RevertTransformerTask);
+            if (main?.HideGamesMissingVideos == true) games = games.Where(HasVideo);
             if (main?.HideGamesMissingBoxFrontImage == true) games = games.Where(RegisterTransformerConnection);
             if (main?.HideGamesMissingClearLogoImage == true) games = games.Where(SetupTransformerConnection);
             if (main?.HideGamesMissingScreenshotImage == true) games = games.Where(MoveTransformerConnection);
