@@ -366,7 +366,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !g.MissingVideo;
 		}
 
-		private bool RegisterTransformerConnection(Game g)
+		private bool HasBoxFrontImage(Game g)
 		{
 			return !g.MissingBoxFrontImage;
 		}

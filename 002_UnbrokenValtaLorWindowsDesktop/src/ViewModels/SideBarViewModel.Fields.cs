@@ -39,7 +39,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (main?.ShowHiddenGames != true) games = games.Where(IsNotHidden);
             if (main?.ShowBrokenGames != true) games = games.Where(IsNotBroken);
             if (main?.HideGamesMissingVideos == true) games = games.Where(HasVideo);
-            if (main?.HideGamesMissingBoxFrontImage == true) games = games.Where(RegisterTransformerConnection);
+            if (main?.HideGamesMissingBoxFrontImage == true) games = games.Where(HasBoxFrontImage);
             if (main?.HideGamesMissingClearLogoImage == true) games = games.Where(SetupTransformerConnection);
             if (main?.HideGamesMissingScreenshotImage == true) games = games.Where(MoveTransformerConnection);
             if (main?.HideGamesMissingBackgroundImage == true) games = games.Where(SortTransformerConnection);
