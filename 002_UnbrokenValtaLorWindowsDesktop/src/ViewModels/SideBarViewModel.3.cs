@@ -371,7 +371,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !g.MissingBoxFrontImage;
 		}
 
-		private bool SetupTransformerConnection(Game g)
+		private bool HasClearLogoImage(Game g)
 		{
 			return !g.MissingClearLogoImage;
 		}

@@ -40,7 +40,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (main?.ShowBrokenGames != true) games = games.Where(IsNotBroken);
             if (main?.HideGamesMissingVideos == true) games = games.Where(HasVideo);
             if (main?.HideGamesMissingBoxFrontImage == true) games = games.Where(HasBoxFrontImage);
-            if (main?.HideGamesMissingClearLogoImage == true) games = games.Where(SetupTransformerConnection);
+            if (main?.HideGamesMissingClearLogoImage == true) games = games.Where(HasClearLogoImage);
             if (main?.HideGamesMissingScreenshotImage == true) games = games.Where(MoveTransformerConnection);
             if (main?.HideGamesMissingBackgroundImage == true) games = games.Where(SortTransformerConnection);
 
