@@ -376,7 +376,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !g.MissingClearLogoImage;
 		}
 
-		private bool MoveTransformerConnection(Game g)
+		private bool HasScreenshotImage(Game g)
 		{
 			return !g.MissingScreenshotImage;
 		}

@@ -41,7 +41,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (main?.HideGamesMissingVideos == true) games = games.Where(HasVideo);
             if (main?.HideGamesMissingBoxFrontImage == true) games = games.Where(HasBoxFrontImage);
             if (main?.HideGamesMissingClearLogoImage == true) games = games.Where(HasClearLogoImage);
-            if (main?.HideGamesMissingScreenshotImage == true) games = games.Where(MoveTransformerConnection);
+            if (main?.HideGamesMissingScreenshotImage == true) games = games.Where(HasScreenshotImage);
             if (main?.HideGamesMissingBackgroundImage == true) games = games.Where(SortTransformerConnection);
 
             games = games.Where(g => IsUnderValue(g, filterType, filterValue, uniqueId));
