@@ -381,7 +381,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !g.MissingScreenshotImage;
 		}
 
-		private bool SortTransformerConnection(Game g)
+		private bool HasBackgroundImage(Game g)
 		{
 			return !g.MissingBackgroundImage;
 		}

@@ -42,7 +42,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (main?.HideGamesMissingBoxFrontImage == true) games = games.Where(HasBoxFrontImage);
             if (main?.HideGamesMissingClearLogoImage == true) games = games.Where(HasClearLogoImage);
             if (main?.HideGamesMissingScreenshotImage == true) games = games.Where(HasScreenshotImage);
-            if (main?.HideGamesMissingBackgroundImage == true) games = games.Where(SortTransformerConnection);
+            if (main?.HideGamesMissingBackgroundImage == true) games = games.Where(HasBackgroundImage);
 
             games = games.Where(g => IsUnderValue(g, filterType, filterValue, uniqueId));
             if (!string.IsNullOrWhiteSpace(search))
