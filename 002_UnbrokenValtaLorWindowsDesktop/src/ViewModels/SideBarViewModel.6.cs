@@ -765,7 +765,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void UpdateTransformerMapper()
             {
                 if (producerQueue
-                    ._ConfigMessage)
+                    .missingMediaPromptShowing)
                 {
                     return;
                 }
@@ -788,7 +788,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
 
                 producerQueue
-                        ._ConfigMessage = true;
+                        .missingMediaPromptShowing = true;
                 RefreshAllMissingMediaMenuAction
                     .Go(_ClassFactory ??
                         (_ClassFactory =
@@ -814,7 +814,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void CustomizeTransformerMapper()
             {
                 Thread.Sleep(500);
-                producerQueue._ConfigMessage = false;
+                producerQueue.missingMediaPromptShowing = false;
             }
         }
 

@@ -18,7 +18,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     public partial class SideBarViewModel
     {
         // the missing-media prompt is showing
-        private bool _ConfigMessage;
+        private bool missingMediaPromptShowing;
 
         private static readonly string[] PlaylistFilterTypes =
         {
