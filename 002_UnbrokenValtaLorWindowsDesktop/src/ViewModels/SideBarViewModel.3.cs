@@ -391,7 +391,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return game.SortTitleOrTitle;
 		}
 
-		private bool DisableTransformerConnection(PlaylistFilter filter)
+		private bool IsAchievementsYesFilter(PlaylistFilter filter)
 		{
 			return filter.FieldKey == Fields.AnyAchievement.Key && filter.ComparisonTypeKey == FieldComparisonTypes.AchievementsSupported.Key;
 		}

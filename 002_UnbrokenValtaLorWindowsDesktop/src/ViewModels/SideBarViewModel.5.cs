@@ -19,7 +19,7 @@ m_GlobalQueue = new ContextMenu();
 if (_MapperQueue.TryGetValue(Fields.AnyAchievement.Key, out var achievementValues) && achievementValues.Count > 1)
 {
 var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelAchievements);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.FlushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.DisableTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.FlushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsAchievementsYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.StartTransformerConnection) == true, true);
 }
 
