@@ -396,7 +396,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return filter.FieldKey == Fields.AnyAchievement.Key && filter.ComparisonTypeKey == FieldComparisonTypes.AchievementsSupported.Key;
 		}
 		
-		private bool StartTransformerConnection(PlaylistFilter filter)
+		private bool IsAchievementsNoFilter(PlaylistFilter filter)
 		{
 			return filter.FieldKey == Fields.AnyAchievement.Key && filter.ComparisonTypeKey == FieldComparisonTypes.AchievementsNotSupported.Key;
 		}

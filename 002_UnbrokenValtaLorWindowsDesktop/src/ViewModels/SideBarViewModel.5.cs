@@ -20,7 +20,7 @@ if (_MapperQueue.TryGetValue(Fields.AnyAchievement.Key, out var achievementValue
 {
 var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelAchievements);
 ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.FlushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsAchievementsYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.StartTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsAchievementsNoFilter) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
