@@ -401,7 +401,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return filter.FieldKey == Fields.AnyAchievement.Key && filter.ComparisonTypeKey == FieldComparisonTypes.AchievementsNotSupported.Key;
 		}
 		
-		private bool PopTransformerConnection(PlaylistFilter filter)
+		private bool IsCompleteYesFilter(PlaylistFilter filter)
 		{
 			return filter.FieldKey == Fields.Complete.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
 		}

@@ -347,7 +347,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             // the lambda bodies of the same singleton that SideBarViewModel.3 also holds as methods
             internal bool IsAchievementsYesFilter(PlaylistFilter f) => f.FieldKey == Fields.AnyAchievement.Key && f.ComparisonTypeKey == FieldComparisonTypes.AchievementsSupported.Key;
             internal bool IsAchievementsNoFilter(PlaylistFilter f) => f.FieldKey == Fields.AnyAchievement.Key && f.ComparisonTypeKey == FieldComparisonTypes.AchievementsNotSupported.Key;
-            internal bool PopTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Complete.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
+            internal bool IsCompleteYesFilter(PlaylistFilter f) => f.FieldKey == Fields.Complete.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
             internal bool FillTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Complete.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
             internal bool PostTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Favorite.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
             internal bool DefineTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Favorite.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
