@@ -406,7 +406,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return filter.FieldKey == Fields.Complete.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
 		}
 		
-		private bool FillTransformerConnection(PlaylistFilter filter)
+		private bool IsCompleteNoFilter(PlaylistFilter filter)
 		{
 			return filter.FieldKey == Fields.Complete.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
 		}

@@ -29,7 +29,7 @@ if (_MapperQueue.TryGetValue(Fields.Complete.Key, out var completeValues) && com
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldComplete);
 ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_ClientQueue.ConcatTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsCompleteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.RateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.FillTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.RateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsCompleteNoFilter) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
