@@ -431,7 +431,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return s;
 		}
 		
-		private bool PostTransformerConnection(PlaylistFilter filter)
+		private bool IsFavoriteYesFilter(PlaylistFilter filter)
 		{
 			return filter.FieldKey == Fields.Favorite.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
 		}
