@@ -436,7 +436,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return filter.FieldKey == Fields.Favorite.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
 		}
 
-		private bool DefineTransformerConnection(PlaylistFilter filter)
+		private bool IsFavoriteNoFilter(PlaylistFilter filter)
 		{
 			return filter.FieldKey == Fields.Favorite.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
 		}

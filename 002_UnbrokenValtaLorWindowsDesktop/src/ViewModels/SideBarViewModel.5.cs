@@ -82,7 +82,7 @@ if (_MapperQueue.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && fav
 {
 var favoriteMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldFavorite);
 ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_ClientQueue.SearchTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsFavoriteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.UpdateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.DefineTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.UpdateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsFavoriteNoFilter) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
