@@ -471,7 +471,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return s;
 		}
 
-		private bool WriteTransformerConnection(PlaylistFilter filter)
+		private bool IsInstalledYesFilter(PlaylistFilter filter)
 		{
 			return filter.FieldKey == Fields.Installed.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
 		}

@@ -158,7 +158,7 @@ if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) ret
 if (_MapperQueue.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
 {
 var installedMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldInstalled);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.InterruptTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.WriteTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.InterruptTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsInstalledYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.GetTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.CheckTransformerConnection) == true, true);
 }
 

@@ -351,7 +351,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsCompleteNoFilter(PlaylistFilter f) => f.FieldKey == Fields.Complete.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
             internal bool IsFavoriteYesFilter(PlaylistFilter f) => f.FieldKey == Fields.Favorite.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
             internal bool IsFavoriteNoFilter(PlaylistFilter f) => f.FieldKey == Fields.Favorite.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
-            internal bool WriteTransformerConnection(PlaylistFilter f) => f.FieldKey == Fields.Installed.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
+            internal bool IsInstalledYesFilter(PlaylistFilter f) => f.FieldKey == Fields.Installed.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
             internal int ForgotTransformerConnection(string s) => s.IndexOf(" / ");
             internal int PrintTransformerConnection(string s) => s.IndexOf('/');
             internal string ResolveTransformerConnection(string s) => s;
