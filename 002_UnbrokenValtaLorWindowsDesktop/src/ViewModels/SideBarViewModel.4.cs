@@ -18,7 +18,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     {
         private sealed partial class tt
         {
-            internal bool CheckTransformerConnection(PlaylistFilter filter)
+            internal bool IsInstalledNoFilter(PlaylistFilter filter)
             {
                 return filter.FieldKey == Fields.Installed.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
             }
