@@ -23,7 +23,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return filter.FieldKey == Fields.Installed.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
             }
 
-            internal bool AssetTransformerConnection(PlaylistFilter filter)
+            internal bool IsHighScoreYesFilter(PlaylistFilter filter)
             {
                 if (filter.FieldKey != Fields.HighScoreSupport.Key)
                 {

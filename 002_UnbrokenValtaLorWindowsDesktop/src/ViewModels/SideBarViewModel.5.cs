@@ -167,7 +167,7 @@ if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) ret
 if (_MapperQueue.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
 var highScoreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMameHighScoreSupported);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.CustomizeTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.AssetTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.CustomizeTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsHighScoreYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.DeleteTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.CalcTransformerConnection) == true, true);
 }
 
