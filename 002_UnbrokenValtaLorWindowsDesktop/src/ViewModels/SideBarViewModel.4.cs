@@ -33,7 +33,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return filter.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
             }
 
-            internal bool CalcTransformerConnection(PlaylistFilter filter)
+            internal bool IsHighScoreNoFilter(PlaylistFilter filter)
             {
                 if (filter.FieldKey != Fields.HighScoreSupport.Key)
                 {
