@@ -411,7 +411,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return filter.FieldKey == Fields.Complete.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
 		}
 
-		private int ForgotTransformerConnection(string s)
+		private int ControllerSeparatorIndex(string s)
 		{
 			return s.IndexOf(" / ");
 		}

@@ -352,7 +352,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsFavoriteYesFilter(PlaylistFilter f) => f.FieldKey == Fields.Favorite.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
             internal bool IsFavoriteNoFilter(PlaylistFilter f) => f.FieldKey == Fields.Favorite.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
             internal bool IsInstalledYesFilter(PlaylistFilter f) => f.FieldKey == Fields.Installed.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
-            internal int ForgotTransformerConnection(string s) => s.IndexOf(" / ");
+            internal int ControllerSeparatorIndex(string s) => s.IndexOf(" / ");
             internal int PrintTransformerConnection(string s) => s.IndexOf('/');
             internal string ResolveTransformerConnection(string s) => s;
             internal string SelectTransformerConnection(string s) => s;
