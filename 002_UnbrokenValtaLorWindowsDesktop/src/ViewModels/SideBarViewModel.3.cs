@@ -451,7 +451,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return s.Key;
 		}
 		
-		private int PrintTransformerConnection(string s)
+		private int GenreSeparatorIndex(string s)
 		{
 			return s.IndexOf('/');
 		}
