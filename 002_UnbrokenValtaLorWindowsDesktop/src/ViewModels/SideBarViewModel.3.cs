@@ -416,7 +416,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return s.IndexOf(" / ");
 		}
 
-		private string ResolveTransformerConnection(string s)
+		private string ControllerSortKey(string s)
 		{
 			return s;
 		}

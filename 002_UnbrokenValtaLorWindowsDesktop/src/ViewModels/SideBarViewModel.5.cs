@@ -38,7 +38,7 @@ if (_MapperQueue.TryGetValue(Fields.ControllerSupport.Key, out var controllerSup
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelControllerSupport);
 var groups = new Dictionary<string, HashSet<string>>();
-foreach (var key in controllerSupportValues.Keys.OrderBy(tt.regDescriptor.ControllerSeparatorIndex).ThenBy(tt.regDescriptor.ResolveTransformerConnection))
+foreach (var key in controllerSupportValues.Keys.OrderBy(tt.regDescriptor.ControllerSeparatorIndex).ThenBy(tt.regDescriptor.ControllerSortKey))
 {
 if (!string.IsNullOrWhiteSpace(key))
 {

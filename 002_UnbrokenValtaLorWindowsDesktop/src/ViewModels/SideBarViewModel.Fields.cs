@@ -354,7 +354,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsInstalledYesFilter(PlaylistFilter f) => f.FieldKey == Fields.Installed.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
             internal int ControllerSeparatorIndex(string s) => s.IndexOf(" / ");
             internal int GenreSeparatorIndex(string s) => s.IndexOf('/');
-            internal string ResolveTransformerConnection(string s) => s;
+            internal string ControllerSortKey(string s) => s;
             internal string SelectTransformerConnection(string s) => s;
             internal string ListTransformerConnection(string s) => s;
             internal string ComputeTransformerConnection(string s) => s;
