@@ -426,7 +426,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return g.Key;
 		}
 		
-		private string SelectTransformerConnection(string s)
+		private string ControllerItemSortKey(string s)
 		{
 			return s;
 		}

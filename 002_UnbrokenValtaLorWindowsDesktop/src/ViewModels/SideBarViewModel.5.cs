@@ -67,7 +67,7 @@ continue;
 }
 menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(groupScope.SetTransformerConnection) == true, true);
 menuScope.composerQueue.PreviewMouseLeftButtonUp += menuScope.RemoveTransformerConnection;
-foreach (var itemValue in group.Value.OrderBy(tt.regDescriptor.SelectTransformerConnection))
+foreach (var itemValue in group.Value.OrderBy(tt.regDescriptor.ControllerItemSortKey))
 {
 var itemScope = new uj { _ManagerQueue = menuScope, _IssuerQueue = itemValue };
 if (itemValue == group.Key) continue;

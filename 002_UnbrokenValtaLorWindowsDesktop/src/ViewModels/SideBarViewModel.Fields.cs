@@ -355,7 +355,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal int ControllerSeparatorIndex(string s) => s.IndexOf(" / ");
             internal int GenreSeparatorIndex(string s) => s.IndexOf('/');
             internal string ControllerSortKey(string s) => s;
-            internal string SelectTransformerConnection(string s) => s;
+            internal string ControllerItemSortKey(string s) => s;
             internal string ListTransformerConnection(string s) => s;
             internal string ComputeTransformerConnection(string s) => s;
             internal string CallTransformerConnection(KeyValuePair<string, HashSet<string>> g) => g.Key;
