@@ -456,7 +456,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return s.IndexOf('/');
 		}
 		
-		private string ListTransformerConnection(string s)
+		private string GenreSortKey(string s)
 		{
 			return s;
 		}

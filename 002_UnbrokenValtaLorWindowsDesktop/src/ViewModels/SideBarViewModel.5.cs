@@ -109,7 +109,7 @@ if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Genre || genreV
 {
 var genreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldGenre);
 var groups = new Dictionary<string, HashSet<string>>();
-foreach (var key in genreValues.Keys.OrderBy(tt.regDescriptor.GenreSeparatorIndex).ThenBy(tt.regDescriptor.ListTransformerConnection))
+foreach (var key in genreValues.Keys.OrderBy(tt.regDescriptor.GenreSeparatorIndex).ThenBy(tt.regDescriptor.GenreSortKey))
 {
 if (!string.IsNullOrWhiteSpace(key) && (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Genre || m_ClientQueue._FilterQueue.SelectedFilterValue != key))
 {

@@ -356,7 +356,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal int GenreSeparatorIndex(string s) => s.IndexOf('/');
             internal string ControllerSortKey(string s) => s;
             internal string ControllerItemSortKey(string s) => s;
-            internal string ListTransformerConnection(string s) => s;
+            internal string GenreSortKey(string s) => s;
             internal string ComputeTransformerConnection(string s) => s;
             internal string CallTransformerConnection(KeyValuePair<string, HashSet<string>> g) => g.Key;
             internal string InitTransformerConnection(KeyValuePair<string, HashSet<string>> g) => g.Key;
