@@ -466,7 +466,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return g.Key;
 		}
 
-		private string ComputeTransformerConnection(string s)
+		private string SubGenreSortKey(string s)
 		{
 			return s;
 		}

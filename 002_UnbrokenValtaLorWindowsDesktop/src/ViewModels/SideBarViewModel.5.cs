@@ -143,7 +143,7 @@ if (group.Value.Contains(group.Key))
 ContentViewModelBase.AddMenuItem(menuScope.readerQueue, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(groupScope.FillTransformerMapper) == true, true);
 menuScope.readerQueue.Items.Add(new Separator());
 }
-foreach (var itemValue in group.Value.OrderBy(tt.regDescriptor.ComputeTransformerConnection))
+foreach (var itemValue in group.Value.OrderBy(tt.regDescriptor.SubGenreSortKey))
 {
 var itemScope = new un { _RegistryQueue = menuScope, m_WrapperQueue = itemValue };
 if (itemValue == group.Key) continue;
