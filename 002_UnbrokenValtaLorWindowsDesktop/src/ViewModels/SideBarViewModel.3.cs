@@ -421,7 +421,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return s;
 		}
 		
-		private string CallTransformerConnection(KeyValuePair<string, HashSet<string>> g)
+		private string ControllerGroupSortKey(KeyValuePair<string, HashSet<string>> g)
 		{
 			return g.Key;
 		}

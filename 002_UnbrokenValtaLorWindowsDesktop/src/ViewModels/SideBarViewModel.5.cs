@@ -56,7 +56,7 @@ groups[groupKey].Add(groupKey);
 groups[groupKey].Add(value);
 }
 }
-foreach (var group in groups.OrderBy(tt.regDescriptor.CallTransformerConnection))
+foreach (var group in groups.OrderBy(tt.regDescriptor.ControllerGroupSortKey))
 {
 var groupScope = new uh { _ProductQueue = this, _IteratorQueue = group };
 var menuScope = new ui { m_SpecificationQueue = groupScope };
