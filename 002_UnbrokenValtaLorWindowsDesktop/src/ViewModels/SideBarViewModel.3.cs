@@ -461,7 +461,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return s;
 		}
 		
-		private string InitTransformerConnection(KeyValuePair<string, HashSet<string>> g)
+		private string GenreGroupSortKey(KeyValuePair<string, HashSet<string>> g)
 		{
 			return g.Key;
 		}

@@ -127,7 +127,7 @@ groups[groupKey].Add(groupKey);
 groups[groupKey].Add(value);
 }
 }
-foreach (var group in groups.OrderBy(tt.regDescriptor.InitTransformerConnection))
+foreach (var group in groups.OrderBy(tt.regDescriptor.GenreGroupSortKey))
 {
 var groupScope = new ul { _ItemQueue = this, _CodeQueue = group };
 var menuScope = new um { _SystemQueue = groupScope };
