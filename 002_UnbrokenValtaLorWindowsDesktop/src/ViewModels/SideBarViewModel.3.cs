@@ -441,7 +441,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return filter.FieldKey == Fields.Favorite.Key && filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
 		}
 		
-		private bool InsertTransformerConnection(KeyValuePair<string, object> p)
+		private bool HasComparisonType(KeyValuePair<string, object> p)
 		{
 			return (p.Value as FieldComparisonType)?.Key != null;
 		}

@@ -89,7 +89,7 @@ if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) ret
 
 if (_MapperQueue.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
 {
-if (gameSavesValues.Any(tt.regDescriptor.InsertTransformerConnection))
+if (gameSavesValues.Any(tt.regDescriptor.HasComparisonType))
 {
 var gameSavesMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldGameSaves);
 foreach (var gameSave in gameSavesValues.OrderBy(tt.regDescriptor.ManageTransformerConnection))

@@ -360,7 +360,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal string SubGenreSortKey(string s) => s;
             internal string ControllerGroupSortKey(KeyValuePair<string, HashSet<string>> g) => g.Key;
             internal string GenreGroupSortKey(KeyValuePair<string, HashSet<string>> g) => g.Key;
-            internal bool InsertTransformerConnection(KeyValuePair<string, object> p) => (p.Value as FieldComparisonType)?.Key != null;
+            internal bool HasComparisonType(KeyValuePair<string, object> p) => (p.Value as FieldComparisonType)?.Key != null;
             internal string ManageTransformerConnection(KeyValuePair<string, object> s) => s.Key;
             internal bool HasChildNodes(NodeList.Node n) => n?.Nodes?.Count > 0;
         }
