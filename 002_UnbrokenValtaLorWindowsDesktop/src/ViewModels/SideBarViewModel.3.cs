@@ -446,7 +446,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return (p.Value as FieldComparisonType)?.Key != null;
 		}
 
-		private string ManageTransformerConnection(KeyValuePair<string, object> s)
+		private string GameSaveSortKey(KeyValuePair<string, object> s)
 		{
 			return s.Key;
 		}

@@ -92,7 +92,7 @@ if (_MapperQueue.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
 if (gameSavesValues.Any(tt.regDescriptor.HasComparisonType))
 {
 var gameSavesMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldGameSaves);
-foreach (var gameSave in gameSavesValues.OrderBy(tt.regDescriptor.ManageTransformerConnection))
+foreach (var gameSave in gameSavesValues.OrderBy(tt.regDescriptor.GameSaveSortKey))
 {
 var saveScope = new uk { _TemplateQueue = this, m_ImporterQueue = gameSave.Value as FieldComparisonType };
 if (saveScope.m_ImporterQueue?.Key != null)

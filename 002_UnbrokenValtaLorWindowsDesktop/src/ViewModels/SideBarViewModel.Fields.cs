@@ -361,7 +361,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal string ControllerGroupSortKey(KeyValuePair<string, HashSet<string>> g) => g.Key;
             internal string GenreGroupSortKey(KeyValuePair<string, HashSet<string>> g) => g.Key;
             internal bool HasComparisonType(KeyValuePair<string, object> p) => (p.Value as FieldComparisonType)?.Key != null;
-            internal string ManageTransformerConnection(KeyValuePair<string, object> s) => s.Key;
+            internal string GameSaveSortKey(KeyValuePair<string, object> s) => s.Key;
             internal bool HasChildNodes(NodeList.Node n) => n?.Nodes?.Count > 0;
         }
 
