@@ -54,7 +54,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return int.MaxValue;
             }
 
-            internal string ReflectTransformerConnection(string s)
+            internal string PlatformSortKey(string s)
             {
                 return s;
             }

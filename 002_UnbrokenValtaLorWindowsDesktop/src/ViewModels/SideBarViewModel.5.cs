@@ -195,7 +195,7 @@ if (_MapperQueue.TryGetValue(Fields.Platform.Key, out var platformValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Platform || platformValues.Count != 1 || platformValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var platformMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldPlatform);
-foreach (var platform in platformValues.Keys.OrderBy(tt.regDescriptor.ReflectTransformerConnection))
+foreach (var platform in platformValues.Keys.OrderBy(tt.regDescriptor.PlatformSortKey))
 {
 var valueScope = new ty { resolverQueue = this, _AdvisorQueue = platform };
 if (string.IsNullOrWhiteSpace(platform)) continue;
