@@ -59,7 +59,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return s;
             }
 
-            internal string CloneTransformerConnection(string s)
+            internal string PlayModeSortKey(string s)
             {
                 return s;
             }

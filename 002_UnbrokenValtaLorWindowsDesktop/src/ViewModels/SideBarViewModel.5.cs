@@ -212,7 +212,7 @@ if (_MapperQueue.TryGetValue(Fields.PlayMode.Key, out var playModeValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.PlayMode || playModeValues.Count != 1 || playModeValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var playModeMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldPlayMode);
-foreach (var playMode in playModeValues.Keys.OrderBy(tt.regDescriptor.CloneTransformerConnection))
+foreach (var playMode in playModeValues.Keys.OrderBy(tt.regDescriptor.PlayModeSortKey))
 {
 var valueScope = new tz { singletonQueue = this, m_AttributeQueue = playMode };
 if (string.IsNullOrWhiteSpace(playMode)) continue;
