@@ -64,7 +64,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return s;
             }
 
-            internal string LoginTransformerConnection(string s)
+            internal string RatingSortKey(string s)
             {
                 return s;
             }

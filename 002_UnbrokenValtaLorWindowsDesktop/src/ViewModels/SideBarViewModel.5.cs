@@ -229,7 +229,7 @@ if (_MapperQueue.TryGetValue(Fields.Rating.Key, out var ratingValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Rating || ratingValues.Count != 1 || ratingValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var ratingMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldRating);
-foreach (var rating in ratingValues.Keys.OrderBy(tt.regDescriptor.LoginTransformerConnection))
+foreach (var rating in ratingValues.Keys.OrderBy(tt.regDescriptor.RatingSortKey))
 {
 var valueScope = new ua { tagQueue = this, _RoleQueue = rating };
 if (string.IsNullOrWhiteSpace(rating)) continue;
