@@ -69,7 +69,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return s;
             }
 
-            internal string IncludeTransformerConnection(string s)
+            internal string RegionSortKey(string s)
             {
                 return s;
             }

@@ -246,7 +246,7 @@ if (_MapperQueue.TryGetValue(Fields.Region.Key, out var regionValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Region || regionValues.Count != 1 || regionValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var regionMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldRegion);
-foreach (var region in regionValues.Keys.OrderBy(tt.regDescriptor.IncludeTransformerConnection))
+foreach (var region in regionValues.Keys.OrderBy(tt.regDescriptor.RegionSortKey))
 {
 var valueScope = new ub { descriptorQueue = this, _RequestQueue = region };
 if (string.IsNullOrWhiteSpace(region)) continue;
