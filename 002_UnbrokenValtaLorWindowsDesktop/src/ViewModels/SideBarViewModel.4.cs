@@ -74,7 +74,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return s;
             }
 
-            internal string ExcludeTransformerConnection(string s)
+            internal string SeriesSortKey(string s)
             {
                 return s;
             }

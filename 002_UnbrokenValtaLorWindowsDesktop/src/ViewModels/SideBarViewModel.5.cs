@@ -263,7 +263,7 @@ if (_MapperQueue.TryGetValue(Fields.Series.Key, out var seriesValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Series || seriesValues.Count != 1 || seriesValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var seriesMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldSeries);
-foreach (var series in seriesValues.Keys.OrderBy(tt.regDescriptor.ExcludeTransformerConnection))
+foreach (var series in seriesValues.Keys.OrderBy(tt.regDescriptor.SeriesSortKey))
 {
 var valueScope = new uc { paramsQueue = this, queueQueue = series };
 if (string.IsNullOrWhiteSpace(series)) continue;
