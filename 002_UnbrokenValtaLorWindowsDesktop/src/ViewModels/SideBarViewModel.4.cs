@@ -79,7 +79,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return s;
             }
 
-            internal string AwakeTransformerConnection(string s)
+            internal string StatusSortKey(string s)
             {
                 return s;
             }

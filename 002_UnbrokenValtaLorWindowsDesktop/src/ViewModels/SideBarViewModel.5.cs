@@ -280,7 +280,7 @@ if (_MapperQueue.TryGetValue(Fields.Status.Key, out var statusValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Status || statusValues.Count != 1 || statusValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var statusMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldStatus);
-foreach (var status in statusValues.Keys.OrderBy(tt.regDescriptor.AwakeTransformerConnection))
+foreach (var status in statusValues.Keys.OrderBy(tt.regDescriptor.StatusSortKey))
 {
 var valueScope = new ud { regQueue = this, _FactoryQueue = status };
 if (string.IsNullOrWhiteSpace(status)) continue;
