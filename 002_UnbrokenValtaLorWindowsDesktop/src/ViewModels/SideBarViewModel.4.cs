@@ -84,7 +84,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return s;
             }
 
-            internal string PrepareTransformerConnection(KeyValuePair<string, object> s)
+            internal string StorefrontSortKey(KeyValuePair<string, object> s)
             {
                 return s.Key;
             }

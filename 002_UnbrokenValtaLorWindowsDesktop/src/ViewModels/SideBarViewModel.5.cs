@@ -295,7 +295,7 @@ if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) ret
 if (_MapperQueue.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 {
 var storefrontMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldStorefront);
-foreach (var storefront in storefrontValues.OrderBy(tt.regDescriptor.PrepareTransformerConnection))
+foreach (var storefront in storefrontValues.OrderBy(tt.regDescriptor.StorefrontSortKey))
 {
 var storefrontScope = new ue { _SerializerQueue = this, _WorkerQueue = storefront.Value as FieldComparisonType };
 ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.Label, null, null, true, storefrontScope.OrderTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(storefrontScope.CountTransformerConnection) == true, true);
