@@ -43,7 +43,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return filter.ComparisonTypeKey == FieldComparisonTypes.IsFalse.Key;
             }
 
-            internal int PatchTransformerConnection(string key)
+            internal int MaxPlayersSortKey(string key)
             {
                 int number;
                 if (int.TryParse(key, out number))

@@ -178,7 +178,7 @@ if (_MapperQueue.TryGetValue(Fields.MaxPlayers.Key, out var maxPlayers))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.MaxPlayers || maxPlayers.Count != 1 || maxPlayers.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var maxPlayersMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMaxPlayers);
-foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.regDescriptor.PatchTransformerConnection))
+foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.regDescriptor.MaxPlayersSortKey))
 {
 var valueScope = new uo { _TokenizerQueue = this, consumerQueue = maxPlayer };
 if (string.IsNullOrWhiteSpace(maxPlayer)) continue;
