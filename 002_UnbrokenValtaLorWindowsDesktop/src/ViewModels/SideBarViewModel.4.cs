@@ -89,7 +89,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return s.Key;
             }
 
-            internal bool ValidateTransformerConnection(KeyValuePair<string, ConcurrentDictionary<string, object>> pair)
+            internal bool IsCustomField(KeyValuePair<string, ConcurrentDictionary<string, object>> pair)
             {
                 return pair.Key.StartsWith("CUSTOM_");
             }
