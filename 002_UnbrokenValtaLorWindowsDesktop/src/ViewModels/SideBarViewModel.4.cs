@@ -94,7 +94,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return pair.Key.StartsWith("CUSTOM_");
             }
 
-            internal string CollectTransformerConnection(KeyValuePair<string, ConcurrentDictionary<string, object>> pair)
+            internal string CustomFieldSortKey(KeyValuePair<string, ConcurrentDictionary<string, object>> pair)
             {
                 return pair.Key;
             }

@@ -305,7 +305,7 @@ ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.L
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
 
 var anyCustomAdded = false;
-foreach (var e in _MapperQueue.Where(tt.regDescriptor.IsCustomField).OrderBy(tt.regDescriptor.CollectTransformerConnection))
+foreach (var e in _MapperQueue.Where(tt.regDescriptor.IsCustomField).OrderBy(tt.regDescriptor.CustomFieldSortKey))
 {
 var fieldScope = new uf { _ProcessorQueue = this };
 var (fieldKey, dataDictionary) = e;
