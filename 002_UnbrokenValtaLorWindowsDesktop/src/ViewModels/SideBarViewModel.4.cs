@@ -99,7 +99,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return pair.Key;
             }
 
-            internal string DestroyTransformerConnection(string s)
+            internal string CustomValueSortKey(string s)
             {
                 return s;
             }

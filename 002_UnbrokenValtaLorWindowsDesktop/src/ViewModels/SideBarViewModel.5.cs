@@ -317,7 +317,7 @@ if (isCorrectFilter && dataDictionary.Count(m_ClientQueue.CreateTransformerConne
 if (!isCorrectFilter && dataDictionary.Count == 0) continue;
 MenuItem? parentControl = null;
 
-foreach (var menuItemValue in dataDictionary.Keys.OrderBy(tt.regDescriptor.DestroyTransformerConnection))
+foreach (var menuItemValue in dataDictionary.Keys.OrderBy(tt.regDescriptor.CustomValueSortKey))
 {
 var valueScope = new ug { collectionQueue = fieldScope, m_PrinterQueue = menuItemValue };
 if (string.IsNullOrWhiteSpace(menuItemValue)) continue;
