@@ -538,8 +538,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 producerQueue
                         .TreeViewToggleButtonWidth =
                     sortedNodes.Any(
-                                  tt.printerDescriptor ??
-                                  (tt.printerDescriptor =
+                                  tt.HasChildNodesPredicate ??
+                                  (tt.HasChildNodesPredicate =
                                       tt.regDescriptor.HasChildNodes))
                               ? 19
                               : 5;

@@ -342,7 +342,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed partial class tt
         {
             public static readonly tt regDescriptor = new tt();
-            public static Func<NodeList.Node, bool> printerDescriptor;
+            public static Func<NodeList.Node, bool> HasChildNodesPredicate;
 
             // the lambda bodies of the same singleton that SideBarViewModel.3 also holds as methods
             internal bool IsAchievementsYesFilter(PlaylistFilter f) => f.FieldKey == Fields.AnyAchievement.Key && f.ComparisonTypeKey == FieldComparisonTypes.AchievementsSupported.Key;
