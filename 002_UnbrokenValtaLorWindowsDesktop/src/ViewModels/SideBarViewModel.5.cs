@@ -19,8 +19,8 @@ m_GlobalQueue = new ContextMenu();
 if (_MapperQueue.TryGetValue(Fields.AnyAchievement.Key, out var achievementValues) && achievementValues.Count > 1)
 {
 var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelAchievements);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.FlushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsAchievementsYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsAchievementsNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.FlushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsNoFilter) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
@@ -28,8 +28,8 @@ if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) ret
 if (_MapperQueue.TryGetValue(Fields.Complete.Key, out var completeValues) && completeValues.Count > 1)
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldComplete);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_ClientQueue.ConcatTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsCompleteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.RateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsCompleteNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_ClientQueue.ConcatTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.RateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteNoFilter) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
@@ -38,7 +38,7 @@ if (_MapperQueue.TryGetValue(Fields.ControllerSupport.Key, out var controllerSup
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelControllerSupport);
 var groups = new Dictionary<string, HashSet<string>>();
-foreach (var key in controllerSupportValues.Keys.OrderBy(tt.regDescriptor.ControllerSeparatorIndex).ThenBy(tt.regDescriptor.ControllerSortKey))
+foreach (var key in controllerSupportValues.Keys.OrderBy(tt.Instance.ControllerSeparatorIndex).ThenBy(tt.Instance.ControllerSortKey))
 {
 if (!string.IsNullOrWhiteSpace(key))
 {
@@ -56,7 +56,7 @@ groups[groupKey].Add(groupKey);
 groups[groupKey].Add(value);
 }
 }
-foreach (var group in groups.OrderBy(tt.regDescriptor.ControllerGroupSortKey))
+foreach (var group in groups.OrderBy(tt.Instance.ControllerGroupSortKey))
 {
 var groupScope = new uh { _ProductQueue = this, _IteratorQueue = group };
 var menuScope = new ui { m_SpecificationQueue = groupScope };
@@ -67,7 +67,7 @@ continue;
 }
 menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(groupScope.SetTransformerConnection) == true, true);
 menuScope.composerQueue.PreviewMouseLeftButtonUp += menuScope.RemoveTransformerConnection;
-foreach (var itemValue in group.Value.OrderBy(tt.regDescriptor.ControllerItemSortKey))
+foreach (var itemValue in group.Value.OrderBy(tt.Instance.ControllerItemSortKey))
 {
 var itemScope = new uj { _ManagerQueue = menuScope, _IssuerQueue = itemValue };
 if (itemValue == group.Key) continue;
@@ -81,18 +81,18 @@ if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) ret
 if (_MapperQueue.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && favoriteValues.Count > 1)
 {
 var favoriteMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldFavorite);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_ClientQueue.SearchTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsFavoriteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.UpdateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsFavoriteNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_ClientQueue.SearchTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.UpdateTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteNoFilter) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
 
 if (_MapperQueue.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
 {
-if (gameSavesValues.Any(tt.regDescriptor.HasComparisonType))
+if (gameSavesValues.Any(tt.Instance.HasComparisonType))
 {
 var gameSavesMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldGameSaves);
-foreach (var gameSave in gameSavesValues.OrderBy(tt.regDescriptor.GameSaveSortKey))
+foreach (var gameSave in gameSavesValues.OrderBy(tt.Instance.GameSaveSortKey))
 {
 var saveScope = new uk { _TemplateQueue = this, m_ImporterQueue = gameSave.Value as FieldComparisonType };
 if (saveScope.m_ImporterQueue?.Key != null)
@@ -109,7 +109,7 @@ if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Genre || genreV
 {
 var genreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldGenre);
 var groups = new Dictionary<string, HashSet<string>>();
-foreach (var key in genreValues.Keys.OrderBy(tt.regDescriptor.GenreSeparatorIndex).ThenBy(tt.regDescriptor.GenreSortKey))
+foreach (var key in genreValues.Keys.OrderBy(tt.Instance.GenreSeparatorIndex).ThenBy(tt.Instance.GenreSortKey))
 {
 if (!string.IsNullOrWhiteSpace(key) && (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Genre || m_ClientQueue._FilterQueue.SelectedFilterValue != key))
 {
@@ -127,7 +127,7 @@ groups[groupKey].Add(groupKey);
 groups[groupKey].Add(value);
 }
 }
-foreach (var group in groups.OrderBy(tt.regDescriptor.GenreGroupSortKey))
+foreach (var group in groups.OrderBy(tt.Instance.GenreGroupSortKey))
 {
 var groupScope = new ul { _ItemQueue = this, _CodeQueue = group };
 var menuScope = new um { _SystemQueue = groupScope };
@@ -143,7 +143,7 @@ if (group.Value.Contains(group.Key))
 ContentViewModelBase.AddMenuItem(menuScope.readerQueue, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(groupScope.FillTransformerMapper) == true, true);
 menuScope.readerQueue.Items.Add(new Separator());
 }
-foreach (var itemValue in group.Value.OrderBy(tt.regDescriptor.SubGenreSortKey))
+foreach (var itemValue in group.Value.OrderBy(tt.Instance.SubGenreSortKey))
 {
 var itemScope = new un { _RegistryQueue = menuScope, m_WrapperQueue = itemValue };
 if (itemValue == group.Key) continue;
@@ -158,8 +158,8 @@ if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) ret
 if (_MapperQueue.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
 {
 var installedMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldInstalled);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.InterruptTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsInstalledYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.GetTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsInstalledNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.InterruptTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.GetTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledNoFilter) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
@@ -167,8 +167,8 @@ if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) ret
 if (_MapperQueue.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
 var highScoreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMameHighScoreSupported);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.CustomizeTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsHighScoreYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.DeleteTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.regDescriptor.IsHighScoreNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.CustomizeTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.DeleteTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreNoFilter) == true, true);
 }
 
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
@@ -178,7 +178,7 @@ if (_MapperQueue.TryGetValue(Fields.MaxPlayers.Key, out var maxPlayers))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.MaxPlayers || maxPlayers.Count != 1 || maxPlayers.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var maxPlayersMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMaxPlayers);
-foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.regDescriptor.MaxPlayersSortKey))
+foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.Instance.MaxPlayersSortKey))
 {
 var valueScope = new uo { _TokenizerQueue = this, consumerQueue = maxPlayer };
 if (string.IsNullOrWhiteSpace(maxPlayer)) continue;
@@ -195,7 +195,7 @@ if (_MapperQueue.TryGetValue(Fields.Platform.Key, out var platformValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Platform || platformValues.Count != 1 || platformValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var platformMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldPlatform);
-foreach (var platform in platformValues.Keys.OrderBy(tt.regDescriptor.PlatformSortKey))
+foreach (var platform in platformValues.Keys.OrderBy(tt.Instance.PlatformSortKey))
 {
 var valueScope = new ty { resolverQueue = this, _AdvisorQueue = platform };
 if (string.IsNullOrWhiteSpace(platform)) continue;
@@ -212,7 +212,7 @@ if (_MapperQueue.TryGetValue(Fields.PlayMode.Key, out var playModeValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.PlayMode || playModeValues.Count != 1 || playModeValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var playModeMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldPlayMode);
-foreach (var playMode in playModeValues.Keys.OrderBy(tt.regDescriptor.PlayModeSortKey))
+foreach (var playMode in playModeValues.Keys.OrderBy(tt.Instance.PlayModeSortKey))
 {
 var valueScope = new tz { singletonQueue = this, m_AttributeQueue = playMode };
 if (string.IsNullOrWhiteSpace(playMode)) continue;
@@ -229,7 +229,7 @@ if (_MapperQueue.TryGetValue(Fields.Rating.Key, out var ratingValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Rating || ratingValues.Count != 1 || ratingValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var ratingMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldRating);
-foreach (var rating in ratingValues.Keys.OrderBy(tt.regDescriptor.RatingSortKey))
+foreach (var rating in ratingValues.Keys.OrderBy(tt.Instance.RatingSortKey))
 {
 var valueScope = new ua { tagQueue = this, _RoleQueue = rating };
 if (string.IsNullOrWhiteSpace(rating)) continue;
@@ -246,7 +246,7 @@ if (_MapperQueue.TryGetValue(Fields.Region.Key, out var regionValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Region || regionValues.Count != 1 || regionValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var regionMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldRegion);
-foreach (var region in regionValues.Keys.OrderBy(tt.regDescriptor.RegionSortKey))
+foreach (var region in regionValues.Keys.OrderBy(tt.Instance.RegionSortKey))
 {
 var valueScope = new ub { descriptorQueue = this, _RequestQueue = region };
 if (string.IsNullOrWhiteSpace(region)) continue;
@@ -263,7 +263,7 @@ if (_MapperQueue.TryGetValue(Fields.Series.Key, out var seriesValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Series || seriesValues.Count != 1 || seriesValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var seriesMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldSeries);
-foreach (var series in seriesValues.Keys.OrderBy(tt.regDescriptor.SeriesSortKey))
+foreach (var series in seriesValues.Keys.OrderBy(tt.Instance.SeriesSortKey))
 {
 var valueScope = new uc { paramsQueue = this, queueQueue = series };
 if (string.IsNullOrWhiteSpace(series)) continue;
@@ -280,7 +280,7 @@ if (_MapperQueue.TryGetValue(Fields.Status.Key, out var statusValues))
 if (m_ClientQueue._FilterQueue.SelectedFilterType != FilterTypes.Status || statusValues.Count != 1 || statusValues.Keys.First() != m_ClientQueue._FilterQueue.SelectedFilterValue)
 {
 var statusMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldStatus);
-foreach (var status in statusValues.Keys.OrderBy(tt.regDescriptor.StatusSortKey))
+foreach (var status in statusValues.Keys.OrderBy(tt.Instance.StatusSortKey))
 {
 var valueScope = new ud { regQueue = this, _FactoryQueue = status };
 if (string.IsNullOrWhiteSpace(status)) continue;
@@ -295,7 +295,7 @@ if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) ret
 if (_MapperQueue.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 {
 var storefrontMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldStorefront);
-foreach (var storefront in storefrontValues.OrderBy(tt.regDescriptor.StorefrontSortKey))
+foreach (var storefront in storefrontValues.OrderBy(tt.Instance.StorefrontSortKey))
 {
 var storefrontScope = new ue { _SerializerQueue = this, _WorkerQueue = storefront.Value as FieldComparisonType };
 ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.Label, null, null, true, storefrontScope.OrderTransformerConnection, m_ClientQueue._FilterQueue.filterPlaylist?.Filters.Any(storefrontScope.CountTransformerConnection) == true, true);
@@ -305,7 +305,7 @@ ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.L
 if (m_ClientQueue._FilterQueue.listInstance != m_ClientQueue.decoratorQueue) return;
 
 var anyCustomAdded = false;
-foreach (var e in _MapperQueue.Where(tt.regDescriptor.IsCustomField).OrderBy(tt.regDescriptor.CustomFieldSortKey))
+foreach (var e in _MapperQueue.Where(tt.Instance.IsCustomField).OrderBy(tt.Instance.CustomFieldSortKey))
 {
 var fieldScope = new uf { _ProcessorQueue = this };
 var (fieldKey, dataDictionary) = e;
@@ -317,7 +317,7 @@ if (isCorrectFilter && dataDictionary.Count(m_ClientQueue.CreateTransformerConne
 if (!isCorrectFilter && dataDictionary.Count == 0) continue;
 MenuItem? parentControl = null;
 
-foreach (var menuItemValue in dataDictionary.Keys.OrderBy(tt.regDescriptor.CustomValueSortKey))
+foreach (var menuItemValue in dataDictionary.Keys.OrderBy(tt.Instance.CustomValueSortKey))
 {
 var valueScope = new ug { collectionQueue = fieldScope, m_PrinterQueue = menuItemValue };
 if (string.IsNullOrWhiteSpace(menuItemValue)) continue;

@@ -540,7 +540,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     sortedNodes.Any(
                                   tt.HasChildNodesPredicate ??
                                   (tt.HasChildNodesPredicate =
-                                      tt.regDescriptor.HasChildNodes))
+                                      tt.Instance.HasChildNodes))
                               ? 19
                               : 5;
 

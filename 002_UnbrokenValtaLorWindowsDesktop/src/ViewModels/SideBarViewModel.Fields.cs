@@ -341,7 +341,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed partial class tt
         {
-            public static readonly tt regDescriptor = new tt();
+            public static readonly tt Instance = new tt();
             public static Func<NodeList.Node, bool> HasChildNodesPredicate;
 
             // the lambda bodies of the same singleton that SideBarViewModel.3 also holds as methods
