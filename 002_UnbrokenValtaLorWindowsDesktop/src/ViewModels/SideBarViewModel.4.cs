@@ -136,7 +136,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class tw
         {
-            public SideBarViewModel _FilterQueue;
+            public SideBarViewModel _SideBar;
             public Guid decoratorQueue;
             public bool mockQueue;
             public PlacementMode _MerchantQueue;
@@ -163,19 +163,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     tx filterContext = new tx();
                     filterContext.m_ClientQueue = this;
 
-                    if (this._FilterQueue.listInstance == this.decoratorQueue)
+                    if (this._SideBar.listInstance == this.decoratorQueue)
                     {
-                        if (this._FilterQueue.filterCache != null)
+                        if (this._SideBar.filterCache != null)
                         {
-                            filterContext._MapperQueue = this._FilterQueue.filterCache ?? new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
+                            filterContext._MapperQueue = this._SideBar.filterCache ?? new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
                         }
                         else
                         {
-                            List<Game> gamesInCurrentDisplayMode = this._FilterQueue.GetFilteredGames(this._FilterQueue.selectedNode.FilterType, this._FilterQueue.selectedNode.BackendValue, this._FilterQueue.SearchText, null, this._FilterQueue.selectedNode.UniqueId).ToList();
-                            this._FilterQueue.resetFilterCacheOnSearch = !String.IsNullOrWhiteSpace(this._FilterQueue.searchText);
+                            List<Game> gamesInCurrentDisplayMode = this._SideBar.GetFilteredGames(this._SideBar.selectedNode.FilterType, this._SideBar.selectedNode.BackendValue, this._SideBar.SearchText, null, this._SideBar.selectedNode.UniqueId).ToList();
+                            this._SideBar.resetFilterCacheOnSearch = !String.IsNullOrWhiteSpace(this._SideBar.searchText);
                             filterContext._MapperQueue = new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
 
-                            Playlist currentPlaylist = this._FilterQueue.filterPlaylist;
+                            Playlist currentPlaylist = this._SideBar.filterPlaylist;
                             if (currentPlaylist != null)
                             {
                                 foreach (PlaylistFilter filter in currentPlaylist.Filters)
@@ -185,10 +185,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             }
 
                             Threading.ForEach(gamesInCurrentDisplayMode, filterContext.EnableTransformerConnection);
-                            this._FilterQueue.filterCache = filterContext._MapperQueue;
+                            this._SideBar.filterCache = filterContext._MapperQueue;
                         }
 
-                        if (!this.mockQueue && this._FilterQueue.listInstance == this.decoratorQueue)
+                        if (!this.mockQueue && this._SideBar.listInstance == this.decoratorQueue)
                         {
                             filterContext.m_GlobalQueue = null;
                             Threading.Invoke(new Action(filterContext.VerifyTransformerConnection), DispatcherPriority.Input);
@@ -199,67 +199,67 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             internal void FlushTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, true);
+                this._SideBar.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, true);
             }
 
             internal void PushTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, false);
+                this._SideBar.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, false);
             }
 
             internal void ConcatTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, true);
+                this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, true);
             }
 
             internal void RateTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, false);
+                this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, false);
             }
 
             internal void SearchTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, true);
+                this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, true);
             }
 
             internal void UpdateTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, false);
+                this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, false);
             }
 
             internal void InterruptTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, true);
+                this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, true);
             }
 
             internal void GetTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, false);
+                this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, false);
             }
 
             internal void CustomizeTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, true);
+                this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, true);
             }
 
             internal void DeleteTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, false);
+                this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, false);
             }
 
             internal bool CreateTransformerConnection(KeyValuePair<string, object> val)
             {
-                return this._FilterQueue.SelectedFilterValue != val.Key;
+                return this._SideBar.SelectedFilterValue != val.Key;
             }
 
             internal void ResetTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.ClearFilters();
+                this._SideBar.ClearFilters();
             }
 
             internal void CalculateTransformerConnection(object sender, RoutedEventArgs args)
             {
-                this._FilterQueue.SaveFiltersToPlaylist();
+                this._SideBar.SaveFiltersToPlaylist();
             }
         }
 
