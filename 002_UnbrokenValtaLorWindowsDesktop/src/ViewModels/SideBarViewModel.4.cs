@@ -137,7 +137,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class tw
         {
             public SideBarViewModel _SideBar;
-            public Guid decoratorQueue;
+            public Guid menuInstance;
             public bool mockQueue;
             public PlacementMode _MerchantQueue;
             public Rect m_RulesQueue;
@@ -163,7 +163,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     tx filterContext = new tx();
                     filterContext.m_ClientQueue = this;
 
-                    if (this._SideBar.listInstance == this.decoratorQueue)
+                    if (this._SideBar.listInstance == this.menuInstance)
                     {
                         if (this._SideBar.filterCache != null)
                         {
@@ -188,7 +188,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             this._SideBar.filterCache = filterContext._MapperQueue;
                         }
 
-                        if (!this.mockQueue && this._SideBar.listInstance == this.decoratorQueue)
+                        if (!this.mockQueue && this._SideBar.listInstance == this.menuInstance)
                         {
                             filterContext.m_GlobalQueue = null;
                             Threading.Invoke(new Action(filterContext.VerifyTransformerConnection), DispatcherPriority.Input);

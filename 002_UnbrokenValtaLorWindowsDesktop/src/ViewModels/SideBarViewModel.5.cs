@@ -23,7 +23,7 @@ ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, n
 ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Complete.Key, out var completeValues) && completeValues.Count > 1)
 {
@@ -32,7 +32,7 @@ ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m
 ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.RateTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.ControllerSupport.Key, out var controllerSupportValues) && controllerSupportValues.Count > 1)
 {
@@ -76,7 +76,7 @@ ContentViewModelBase.AddMenuItem(menuScope.composerQueue, itemValue, null, null,
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && favoriteValues.Count > 1)
 {
@@ -85,7 +85,7 @@ ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, tru
 ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.UpdateTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
 {
@@ -101,7 +101,7 @@ ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_ImporterQueue?.Label
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Genre.Key, out var genreValues))
 {
@@ -153,7 +153,7 @@ ContentViewModelBase.AddMenuItem(menuScope.readerQueue, itemValue, null, null, t
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
 {
@@ -162,7 +162,7 @@ ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, tr
 ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.GetTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
@@ -171,7 +171,7 @@ ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, tr
 ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.DeleteTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.MaxPlayers.Key, out var maxPlayers))
 {
@@ -188,7 +188,7 @@ ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, va
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Platform.Key, out var platformValues))
 {
@@ -205,7 +205,7 @@ ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, value
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.PlayMode.Key, out var playModeValues))
 {
@@ -222,7 +222,7 @@ ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, value
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Rating.Key, out var ratingValues))
 {
@@ -239,7 +239,7 @@ ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScop
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Region.Key, out var regionValues))
 {
@@ -256,7 +256,7 @@ ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScop
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Series.Key, out var seriesValues))
 {
@@ -273,7 +273,7 @@ ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScop
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Status.Key, out var statusValues))
 {
@@ -290,7 +290,7 @@ ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScop
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 {
@@ -302,7 +302,7 @@ ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.L
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 var anyCustomAdded = false;
 foreach (var e in _MapperQueue.Where(tt.Instance.IsCustomField).OrderBy(tt.Instance.CustomFieldSortKey))
@@ -310,7 +310,7 @@ foreach (var e in _MapperQueue.Where(tt.Instance.IsCustomField).OrderBy(tt.Insta
 var fieldScope = new uf { _ProcessorQueue = this };
 var (fieldKey, dataDictionary) = e;
 fieldScope.m_StructQueue = fieldKey;
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 var groupMenuItemKey = fieldKey.Substring(7, fieldKey.Length - 7);
 var isCorrectFilter = m_ClientQueue._SideBar.SelectedFilterType == groupMenuItemKey;
 if (isCorrectFilter && dataDictionary.Count(m_ClientQueue.CreateTransformerConnection) == 0) continue;
@@ -339,7 +339,7 @@ true);
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (m_ClientQueue._SideBar.filterPlaylist is not null)
 {
@@ -348,7 +348,7 @@ ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelClearFiltersOptiona
 ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.CalculateTransformerConnection);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.decoratorQueue) return;
+if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_MapperQueue.Count == 0)
 ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelNoFiltersAvailable, (Image)null, null, false, null);
