@@ -138,7 +138,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public SideBarViewModel _SideBar;
             public Guid menuInstance;
-            public bool mockQueue;
+            public bool cacheOnly;
             public PlacementMode _MerchantQueue;
             public Rect m_RulesQueue;
             public UIElement m_ParamQueue;
@@ -188,7 +188,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             this._SideBar.filterCache = filterContext._MapperQueue;
                         }
 
-                        if (!this.mockQueue && this._SideBar.listInstance == this.menuInstance)
+                        if (!this.cacheOnly && this._SideBar.listInstance == this.menuInstance)
                         {
                             filterContext.m_GlobalQueue = null;
                             Threading.Invoke(new Action(filterContext.VerifyTransformerConnection), DispatcherPriority.Input);
