@@ -139,7 +139,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public SideBarViewModel _SideBar;
             public Guid menuInstance;
             public bool cacheOnly;
-            public PlacementMode _MerchantQueue;
+            public PlacementMode _Placement;
             public Rect m_RulesQueue;
             public UIElement m_ParamQueue;
             public RoutedEventHandler m_VisitorQueue;

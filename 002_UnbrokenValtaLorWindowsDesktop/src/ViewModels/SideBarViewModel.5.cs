@@ -353,7 +353,7 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 if (_MapperQueue.Count == 0)
 ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelNoFiltersAvailable, (Image)null, null, false, null);
 
-m_GlobalQueue.Placement = m_ClientQueue._MerchantQueue;
+m_GlobalQueue.Placement = m_ClientQueue._Placement;
 m_GlobalQueue.PlacementRectangle = m_ClientQueue.m_RulesQueue;
 m_GlobalQueue.PlacementTarget = m_ClientQueue.m_ParamQueue;
 m_GlobalQueue.IsOpen = true;
