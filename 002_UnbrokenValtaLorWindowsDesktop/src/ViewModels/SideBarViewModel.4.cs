@@ -140,7 +140,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public Guid menuInstance;
             public bool cacheOnly;
             public PlacementMode _Placement;
-            public Rect m_RulesQueue;
+            public Rect m_PlacementRectangle;
             public UIElement m_ParamQueue;
             public RoutedEventHandler m_VisitorQueue;
             public RoutedEventHandler m_DispatcherQueue;

@@ -354,7 +354,7 @@ if (_MapperQueue.Count == 0)
 ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelNoFiltersAvailable, (Image)null, null, false, null);
 
 m_GlobalQueue.Placement = m_ClientQueue._Placement;
-m_GlobalQueue.PlacementRectangle = m_ClientQueue.m_RulesQueue;
+m_GlobalQueue.PlacementRectangle = m_ClientQueue.m_PlacementRectangle;
 m_GlobalQueue.PlacementTarget = m_ClientQueue.m_ParamQueue;
 m_GlobalQueue.IsOpen = true;
 }
