@@ -141,7 +141,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public bool cacheOnly;
             public PlacementMode _Placement;
             public Rect m_PlacementRectangle;
-            public UIElement m_ParamQueue;
+            public UIElement m_PlacementTarget;
             public RoutedEventHandler m_VisitorQueue;
             public RoutedEventHandler m_DispatcherQueue;
             public RoutedEventHandler _ExpressionQueue;

@@ -355,7 +355,7 @@ ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelNoFiltersAvailable,
 
 m_GlobalQueue.Placement = m_ClientQueue._Placement;
 m_GlobalQueue.PlacementRectangle = m_ClientQueue.m_PlacementRectangle;
-m_GlobalQueue.PlacementTarget = m_ClientQueue.m_ParamQueue;
+m_GlobalQueue.PlacementTarget = m_ClientQueue.m_PlacementTarget;
 m_GlobalQueue.IsOpen = true;
 }
         }

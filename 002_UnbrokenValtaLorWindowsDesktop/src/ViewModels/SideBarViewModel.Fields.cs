@@ -316,7 +316,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             new tw
             {
                 _SideBar = this, menuInstance = listInstance, cacheOnly = cacheOnly, _Placement = placement,
-                m_PlacementRectangle = placementRectangle, m_ParamQueue = placementTarget,
+                m_PlacementRectangle = placementRectangle, m_PlacementTarget = placementTarget,
             }.NewTransformerConnection();
         }
 
