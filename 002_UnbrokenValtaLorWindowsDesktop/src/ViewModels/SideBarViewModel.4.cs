@@ -156,7 +156,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public RoutedEventHandler m_TaskQueue;
             public RoutedEventHandler connectionQueue;
 
-            internal void NewTransformerConnection()
+            internal void OpenFilterMenu()
             {
                 using (new WaitCursor())
                 {

@@ -317,7 +317,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 _SideBar = this, menuInstance = listInstance, cacheOnly = cacheOnly, _Placement = placement,
                 m_PlacementRectangle = placementRectangle, m_PlacementTarget = placementTarget,
-            }.NewTransformerConnection();
+            }.OpenFilterMenu();
         }
 
         private void SetList(bool requireSelectionRestore, string listType, bool forceNewModel)
