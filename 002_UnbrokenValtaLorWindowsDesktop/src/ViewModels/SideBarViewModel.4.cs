@@ -197,7 +197,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
             }
 
-            internal void FlushTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnAchievementsYes(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, true);
             }

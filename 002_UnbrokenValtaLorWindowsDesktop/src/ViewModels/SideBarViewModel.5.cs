@@ -19,7 +19,7 @@ m_GlobalQueue = new ContextMenu();
 if (_MapperQueue.TryGetValue(Fields.AnyAchievement.Key, out var achievementValues) && achievementValues.Count > 1)
 {
 var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelAchievements);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.FlushTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.OnAchievementsYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsNoFilter) == true, true);
 }
 
