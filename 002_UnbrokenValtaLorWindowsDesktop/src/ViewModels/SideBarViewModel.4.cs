@@ -202,7 +202,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, true);
             }
 
-            internal void PushTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnAchievementsNo(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, false);
             }

@@ -20,7 +20,7 @@ if (_MapperQueue.TryGetValue(Fields.AnyAchievement.Key, out var achievementValue
 {
 var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelAchievements);
 ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.OnAchievementsYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.PushTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.OnAchievementsNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsNoFilter) == true, true);
 }
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
