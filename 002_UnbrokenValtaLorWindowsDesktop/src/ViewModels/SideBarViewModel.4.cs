@@ -207,7 +207,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleAchievementsFilter(sender as MenuItem, Fields.AnyAchievement.Key, false);
             }
 
-            internal void ConcatTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnCompleteYes(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, true);
             }
