@@ -212,7 +212,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, true);
             }
 
-            internal void RateTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnCompleteNo(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, false);
             }

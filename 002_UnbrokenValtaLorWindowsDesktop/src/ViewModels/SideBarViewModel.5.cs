@@ -29,7 +29,7 @@ if (_MapperQueue.TryGetValue(Fields.Complete.Key, out var completeValues) && com
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldComplete);
 ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_ClientQueue.OnCompleteYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.RateTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.OnCompleteNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteNoFilter) == true, true);
 }
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
