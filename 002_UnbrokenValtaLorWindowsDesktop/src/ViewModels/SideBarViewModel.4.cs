@@ -217,7 +217,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Complete.Key, false);
             }
 
-            internal void SearchTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnFavoriteYes(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, true);
             }
