@@ -222,7 +222,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, true);
             }
 
-            internal void UpdateTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnFavoriteNo(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, false);
             }

@@ -82,7 +82,7 @@ if (_MapperQueue.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && fav
 {
 var favoriteMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldFavorite);
 ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnFavoriteYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.UpdateTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.OnFavoriteNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteNoFilter) == true, true);
 }
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
