@@ -227,7 +227,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Favorite.Key, false);
             }
 
-            internal void InterruptTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnInstalledYes(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, true);
             }
