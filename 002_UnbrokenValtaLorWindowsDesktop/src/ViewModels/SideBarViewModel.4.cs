@@ -232,7 +232,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, true);
             }
 
-            internal void GetTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnInstalledNo(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, false);
             }

@@ -159,7 +159,7 @@ if (_MapperQueue.TryGetValue(Fields.Installed.Key, out var installedValues) && i
 {
 var installedMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldInstalled);
 ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnInstalledYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.GetTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.OnInstalledNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledNoFilter) == true, true);
 }
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
