@@ -237,7 +237,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.Installed.Key, false);
             }
 
-            internal void CustomizeTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnHighScoreYes(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, true);
             }

@@ -167,7 +167,7 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 if (_MapperQueue.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
 var highScoreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMameHighScoreSupported);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.CustomizeTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnHighScoreYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.DeleteTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreNoFilter) == true, true);
 }
 
