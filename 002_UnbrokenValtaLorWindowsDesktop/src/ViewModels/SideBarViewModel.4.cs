@@ -242,7 +242,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, true);
             }
 
-            internal void DeleteTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnHighScoreNo(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, false);
             }

@@ -168,7 +168,7 @@ if (_MapperQueue.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValue
 {
 var highScoreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMameHighScoreSupported);
 ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnHighScoreYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.DeleteTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.OnHighScoreNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreNoFilter) == true, true);
 }
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
