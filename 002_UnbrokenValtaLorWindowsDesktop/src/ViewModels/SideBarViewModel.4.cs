@@ -247,7 +247,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ToggleYesNoFilter(sender as MenuItem, Fields.HighScoreSupport.Key, false);
             }
 
-            internal bool CreateTransformerConnection(KeyValuePair<string, object> val)
+            internal bool IsNotSelectedValue(KeyValuePair<string, object> val)
             {
                 return this._SideBar.SelectedFilterValue != val.Key;
             }

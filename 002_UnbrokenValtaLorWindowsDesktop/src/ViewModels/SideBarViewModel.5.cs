@@ -313,7 +313,7 @@ fieldScope.m_StructQueue = fieldKey;
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 var groupMenuItemKey = fieldKey.Substring(7, fieldKey.Length - 7);
 var isCorrectFilter = m_ClientQueue._SideBar.SelectedFilterType == groupMenuItemKey;
-if (isCorrectFilter && dataDictionary.Count(m_ClientQueue.CreateTransformerConnection) == 0) continue;
+if (isCorrectFilter && dataDictionary.Count(m_ClientQueue.IsNotSelectedValue) == 0) continue;
 if (!isCorrectFilter && dataDictionary.Count == 0) continue;
 MenuItem? parentControl = null;
 
