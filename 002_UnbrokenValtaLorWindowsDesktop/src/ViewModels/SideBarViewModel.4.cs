@@ -252,7 +252,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return this._SideBar.SelectedFilterValue != val.Key;
             }
 
-            internal void ResetTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnClearFilters(object sender, RoutedEventArgs args)
             {
                 this._SideBar.ClearFilters();
             }

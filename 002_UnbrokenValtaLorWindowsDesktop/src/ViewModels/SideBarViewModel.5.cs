@@ -344,7 +344,7 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 if (m_ClientQueue._SideBar.filterPlaylist is not null)
 {
 m_GlobalQueue.Items.Add(new Separator());
-ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelClearFiltersOptionalPlural, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.ResetTransformerConnection);
+ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelClearFiltersOptionalPlural, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.OnClearFilters);
 ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.CalculateTransformerConnection);
 }
 
