@@ -257,7 +257,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 this._SideBar.ClearFilters();
             }
 
-            internal void CalculateTransformerConnection(object sender, RoutedEventArgs args)
+            internal void OnSaveFiltersToPlaylist(object sender, RoutedEventArgs args)
             {
                 this._SideBar.SaveFiltersToPlaylist();
             }

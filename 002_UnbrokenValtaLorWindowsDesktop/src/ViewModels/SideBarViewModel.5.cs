@@ -345,7 +345,7 @@ if (m_ClientQueue._SideBar.filterPlaylist is not null)
 {
 m_GlobalQueue.Items.Add(new Separator());
 ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelClearFiltersOptionalPlural, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.OnClearFilters);
-ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.CalculateTransformerConnection);
+ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.OnSaveFiltersToPlaylist);
 }
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
