@@ -167,25 +167,25 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     {
                         if (this._SideBar.filterCache != null)
                         {
-                            filterContext._MapperQueue = this._SideBar.filterCache ?? new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
+                            filterContext._FilterValues = this._SideBar.filterCache ?? new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
                         }
                         else
                         {
                             List<Game> gamesInCurrentDisplayMode = this._SideBar.GetFilteredGames(this._SideBar.selectedNode.FilterType, this._SideBar.selectedNode.BackendValue, this._SideBar.SearchText, null, this._SideBar.selectedNode.UniqueId).ToList();
                             this._SideBar.resetFilterCacheOnSearch = !String.IsNullOrWhiteSpace(this._SideBar.searchText);
-                            filterContext._MapperQueue = new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
+                            filterContext._FilterValues = new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
 
                             Playlist currentPlaylist = this._SideBar.filterPlaylist;
                             if (currentPlaylist != null)
                             {
                                 foreach (PlaylistFilter filter in currentPlaylist.Filters)
                                 {
-                                    filterContext._MapperQueue.GetOrAdd(filter.FieldKey, new ConcurrentDictionary<string, object>()).TryAdd(filter.Value ?? String.Empty, new object());
+                                    filterContext._FilterValues.GetOrAdd(filter.FieldKey, new ConcurrentDictionary<string, object>()).TryAdd(filter.Value ?? String.Empty, new object());
                                 }
                             }
 
                             Threading.ForEach(gamesInCurrentDisplayMode, filterContext.EnableTransformerConnection);
-                            this._SideBar.filterCache = filterContext._MapperQueue;
+                            this._SideBar.filterCache = filterContext._FilterValues;
                         }
 
                         if (!this.cacheOnly && this._SideBar.listInstance == this.menuInstance)
@@ -265,7 +265,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed partial class tx
         {
-            public ConcurrentDictionary<string, ConcurrentDictionary<string, object>> _MapperQueue;
+            public ConcurrentDictionary<string, ConcurrentDictionary<string, object>> _FilterValues;
             public ContextMenu m_GlobalQueue;
             public SideBarViewModel.tw m_ClientQueue;
 
@@ -274,7 +274,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 string storeId = null;
                 GameBase gameBase = game;
 
-                ConcurrentDictionary<string, object> achievementValues = this._MapperQueue.GetOrAdd(Fields.AnyAchievement.Key, new ConcurrentDictionary<string, object>());
+                ConcurrentDictionary<string, object> achievementValues = this._FilterValues.GetOrAdd(Fields.AnyAchievement.Key, new ConcurrentDictionary<string, object>());
                 bool hasNoAchievement = Fields.AnyAchievement.GetValueFunction(gameBase) == null;
                 achievementValues.TryAdd(hasNoAchievement.ToString(), null);
 
@@ -290,7 +290,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             {
                                 if (controllerValues == null)
                                 {
-                                    controllerValues = this._MapperQueue.GetOrAdd(Fields.ControllerSupport.Key, new ConcurrentDictionary<string, object>());
+                                    controllerValues = this._FilterValues.GetOrAdd(Fields.ControllerSupport.Key, new ConcurrentDictionary<string, object>());
                                 }
 
                                 if (String.IsNullOrWhiteSpace(controller.Category))
@@ -315,7 +315,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         {
                             if (genreValues == null)
                             {
-                                genreValues = this._MapperQueue.GetOrAdd(Fields.Genre.Key, new ConcurrentDictionary<string, object>());
+                                genreValues = this._FilterValues.GetOrAdd(Fields.Genre.Key, new ConcurrentDictionary<string, object>());
                             }
 
                             genreValues.TryAdd(genre, new object());
@@ -325,13 +325,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 if (gameBase != null && gameBase.MaxPlayers.HasValue)
                 {
-                    ConcurrentDictionary<string, object> maxPlayersValues = this._MapperQueue.GetOrAdd(Fields.MaxPlayers.Key, new ConcurrentDictionary<string, object>());
+                    ConcurrentDictionary<string, object> maxPlayersValues = this._FilterValues.GetOrAdd(Fields.MaxPlayers.Key, new ConcurrentDictionary<string, object>());
                     maxPlayersValues.TryAdd(gameBase.MaxPlayers.Value.ToString(), new object());
                 }
 
                 if (!String.IsNullOrWhiteSpace(gameBase?.Platform))
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Platform.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Platform, new object());
+                    this._FilterValues.GetOrAdd(Fields.Platform.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Platform, new object());
                 }
 
                 if (gameBase?.PlayModes?.Length > 0)
@@ -343,7 +343,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         {
                             if (playModeValues == null)
                             {
-                                playModeValues = this._MapperQueue.GetOrAdd(Fields.PlayMode.Key, new ConcurrentDictionary<string, object>());
+                                playModeValues = this._FilterValues.GetOrAdd(Fields.PlayMode.Key, new ConcurrentDictionary<string, object>());
                             }
 
                             playModeValues.TryAdd(playMode, new object());
@@ -353,7 +353,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 if (!String.IsNullOrWhiteSpace(gameBase?.Rating))
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Rating.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Rating, new object());
+                    this._FilterValues.GetOrAdd(Fields.Rating.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Rating, new object());
                 }
 
                 if (!String.IsNullOrWhiteSpace(gameBase?.Region))
@@ -367,7 +367,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             {
                                 if (regionValues == null)
                                 {
-                                    regionValues = this._MapperQueue.GetOrAdd(Fields.Region.Key, new ConcurrentDictionary<string, object>());
+                                    regionValues = this._FilterValues.GetOrAdd(Fields.Region.Key, new ConcurrentDictionary<string, object>());
                                 }
 
                                 regionValues.TryAdd(region.Trim(), new object());
@@ -376,7 +376,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                     else if (!gameBase.Region.Contains(';'))
                     {
-                        this._MapperQueue.GetOrAdd(Fields.Region.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Region, new object());
+                        this._FilterValues.GetOrAdd(Fields.Region.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Region, new object());
                     }
                     else
                     {
@@ -387,7 +387,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             {
                                 if (regionValues == null)
                                 {
-                                    regionValues = this._MapperQueue.GetOrAdd(Fields.Region.Key, new ConcurrentDictionary<string, object>());
+                                    regionValues = this._FilterValues.GetOrAdd(Fields.Region.Key, new ConcurrentDictionary<string, object>());
                                 }
 
                                 regionValues.TryAdd(region.Trim(), new object());
@@ -405,7 +405,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         {
                             if (seriesValues == null)
                             {
-                                seriesValues = this._MapperQueue.GetOrAdd(Fields.Series.Key, new ConcurrentDictionary<string, object>());
+                                seriesValues = this._FilterValues.GetOrAdd(Fields.Series.Key, new ConcurrentDictionary<string, object>());
                             }
 
                             seriesValues.TryAdd(series, new object());
@@ -415,30 +415,30 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 if (game != null)
                 {
-                    ConcurrentDictionary<string, object> installedValues = this._MapperQueue.GetOrAdd(Fields.Installed.Key, new ConcurrentDictionary<string, object>());
+                    ConcurrentDictionary<string, object> installedValues = this._FilterValues.GetOrAdd(Fields.Installed.Key, new ConcurrentDictionary<string, object>());
                     installedValues.TryAdd(game.Installed.ToString(), null);
                 }
 
                 if (gameBase != null)
                 {
-                    ConcurrentDictionary<string, object> favoriteValues = this._MapperQueue.GetOrAdd(Fields.Favorite.Key, new ConcurrentDictionary<string, object>());
+                    ConcurrentDictionary<string, object> favoriteValues = this._FilterValues.GetOrAdd(Fields.Favorite.Key, new ConcurrentDictionary<string, object>());
                     favoriteValues.TryAdd(gameBase.Favorite.ToString(), null);
                 }
 
                 if (gameBase != null)
                 {
-                    ConcurrentDictionary<string, object> completedValues = this._MapperQueue.GetOrAdd(Fields.Complete.Key, new ConcurrentDictionary<string, object>());
+                    ConcurrentDictionary<string, object> completedValues = this._FilterValues.GetOrAdd(Fields.Complete.Key, new ConcurrentDictionary<string, object>());
                     completedValues.TryAdd(gameBase.Completed.ToString(), null);
                 }
 
                 if (!String.IsNullOrWhiteSpace(gameBase?.Status))
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Status.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Status.Trim(), null);
+                    this._FilterValues.GetOrAdd(Fields.Status.Key, new ConcurrentDictionary<string, object>()).TryAdd(gameBase.Status.Trim(), null);
                 }
 
                 if (game?.GetIsMameGame() == true)
                 {
-                    ConcurrentDictionary<string, object> highScoreValues = this._MapperQueue.GetOrAdd(Fields.HighScoreSupport.Key, new ConcurrentDictionary<string, object>());
+                    ConcurrentDictionary<string, object> highScoreValues = this._FilterValues.GetOrAdd(Fields.HighScoreSupport.Key, new ConcurrentDictionary<string, object>());
                     highScoreValues.TryAdd(game.HasMameHighScoreSupport.ToString(), null);
                 }
 
@@ -452,7 +452,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             {
                                 if (!String.IsNullOrWhiteSpace(value))
                                 {
-                                    this._MapperQueue.GetOrAdd("CUSTOM_" + customField.Name, new ConcurrentDictionary<string, object>()).TryAdd(value.Trim(), null);
+                                    this._FilterValues.GetOrAdd("CUSTOM_" + customField.Name, new ConcurrentDictionary<string, object>()).TryAdd(value.Trim(), null);
                                 }
                             }
                         }
@@ -461,37 +461,37 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 if (game?.HasSteamAppId(out storeId, true) == true)
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsSteam.Key, FieldComparisonTypes.IsSteam);
+                    this._FilterValues.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsSteam.Key, FieldComparisonTypes.IsSteam);
                 }
 
                 if (game?.HasEpicGamesId(out storeId, true) == true)
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsEpicGames.Key, FieldComparisonTypes.IsEpicGames);
+                    this._FilterValues.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsEpicGames.Key, FieldComparisonTypes.IsEpicGames);
                 }
 
                 if (game?.HasUplayGameId(out storeId, true) == true)
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsUplay.Key, FieldComparisonTypes.IsUplay);
+                    this._FilterValues.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsUplay.Key, FieldComparisonTypes.IsUplay);
                 }
 
                 if (game?.HasOriginAppId(true) == true)
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsOrigin.Key, FieldComparisonTypes.IsOrigin);
+                    this._FilterValues.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsOrigin.Key, FieldComparisonTypes.IsOrigin);
                 }
 
                 if (game?.HasAmazonGamesId(ref storeId, true) == true)
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsAmazon.Key, FieldComparisonTypes.IsAmazon);
+                    this._FilterValues.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsAmazon.Key, FieldComparisonTypes.IsAmazon);
                 }
 
                 if (game?.HasStoreId(GameBase.XboxPrefix, out storeId, true) == true)
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsXbox.Key, FieldComparisonTypes.IsXbox);
+                    this._FilterValues.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsXbox.Key, FieldComparisonTypes.IsXbox);
                 }
 
                 if (game?.HasGogAppId(out storeId, true) == true)
                 {
-                    this._MapperQueue.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsGog.Key, FieldComparisonTypes.IsGog);
+                    this._FilterValues.GetOrAdd(Fields.Storefront.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.IsGog.Key, FieldComparisonTypes.IsGog);
                 }
 
                 if (Root.StateManager.IsPremium)
@@ -500,12 +500,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                     if (saveFlags.HasFlag(Fields.GameSaveFlag.SavedGame) || saveFlags.HasFlag(Fields.GameSaveFlag.CloudSavedGame))
                     {
-                        this._MapperQueue.GetOrAdd(Fields.GameSaves.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.HasAnySavedGame.Key, FieldComparisonTypes.HasAnySavedGame);
+                        this._FilterValues.GetOrAdd(Fields.GameSaves.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.HasAnySavedGame.Key, FieldComparisonTypes.HasAnySavedGame);
                     }
 
                     if (saveFlags.HasFlag(Fields.GameSaveFlag.SaveState) || saveFlags.HasFlag(Fields.GameSaveFlag.CloudSaveState))
                     {
-                        this._MapperQueue.GetOrAdd(Fields.GameSaves.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.HasAnySaveState.Key, FieldComparisonTypes.HasAnySaveState);
+                        this._FilterValues.GetOrAdd(Fields.GameSaves.Key, new ConcurrentDictionary<string, object>()).TryAdd(FieldComparisonTypes.HasAnySaveState.Key, FieldComparisonTypes.HasAnySaveState);
                     }
                 }
             }

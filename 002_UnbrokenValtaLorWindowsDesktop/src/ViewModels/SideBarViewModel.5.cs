@@ -16,7 +16,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
 m_GlobalQueue = new ContextMenu();
 
-if (_MapperQueue.TryGetValue(Fields.AnyAchievement.Key, out var achievementValues) && achievementValues.Count > 1)
+if (_FilterValues.TryGetValue(Fields.AnyAchievement.Key, out var achievementValues) && achievementValues.Count > 1)
 {
 var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelAchievements);
 ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.OnAchievementsYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsYesFilter) == true, true);
@@ -25,7 +25,7 @@ ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, nu
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Complete.Key, out var completeValues) && completeValues.Count > 1)
+if (_FilterValues.TryGetValue(Fields.Complete.Key, out var completeValues) && completeValues.Count > 1)
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldComplete);
 ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_ClientQueue.OnCompleteYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteYesFilter) == true, true);
@@ -34,7 +34,7 @@ ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.ControllerSupport.Key, out var controllerSupportValues) && controllerSupportValues.Count > 1)
+if (_FilterValues.TryGetValue(Fields.ControllerSupport.Key, out var controllerSupportValues) && controllerSupportValues.Count > 1)
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelControllerSupport);
 var groups = new Dictionary<string, HashSet<string>>();
@@ -78,7 +78,7 @@ ContentViewModelBase.AddMenuItem(menuScope.composerQueue, itemValue, null, null,
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && favoriteValues.Count > 1)
+if (_FilterValues.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && favoriteValues.Count > 1)
 {
 var favoriteMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldFavorite);
 ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnFavoriteYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteYesFilter) == true, true);
@@ -87,7 +87,7 @@ ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
+if (_FilterValues.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
 {
 if (gameSavesValues.Any(tt.Instance.HasComparisonType))
 {
@@ -103,7 +103,7 @@ ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_ImporterQueue?.Label
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Genre.Key, out var genreValues))
+if (_FilterValues.TryGetValue(Fields.Genre.Key, out var genreValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Genre || genreValues.Count != 1 || genreValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
@@ -155,7 +155,7 @@ ContentViewModelBase.AddMenuItem(menuScope.readerQueue, itemValue, null, null, t
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
+if (_FilterValues.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
 {
 var installedMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldInstalled);
 ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnInstalledYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledYesFilter) == true, true);
@@ -164,7 +164,7 @@ ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, tru
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
+if (_FilterValues.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
 var highScoreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMameHighScoreSupported);
 ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnHighScoreYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreYesFilter) == true, true);
@@ -173,7 +173,7 @@ ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, tru
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.MaxPlayers.Key, out var maxPlayers))
+if (_FilterValues.TryGetValue(Fields.MaxPlayers.Key, out var maxPlayers))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.MaxPlayers || maxPlayers.Count != 1 || maxPlayers.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
@@ -190,7 +190,7 @@ ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, va
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Platform.Key, out var platformValues))
+if (_FilterValues.TryGetValue(Fields.Platform.Key, out var platformValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Platform || platformValues.Count != 1 || platformValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
@@ -207,7 +207,7 @@ ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, value
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.PlayMode.Key, out var playModeValues))
+if (_FilterValues.TryGetValue(Fields.PlayMode.Key, out var playModeValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.PlayMode || playModeValues.Count != 1 || playModeValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
@@ -224,7 +224,7 @@ ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, value
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Rating.Key, out var ratingValues))
+if (_FilterValues.TryGetValue(Fields.Rating.Key, out var ratingValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Rating || ratingValues.Count != 1 || ratingValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
@@ -241,7 +241,7 @@ ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScop
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Region.Key, out var regionValues))
+if (_FilterValues.TryGetValue(Fields.Region.Key, out var regionValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Region || regionValues.Count != 1 || regionValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
@@ -258,7 +258,7 @@ ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScop
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Series.Key, out var seriesValues))
+if (_FilterValues.TryGetValue(Fields.Series.Key, out var seriesValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Series || seriesValues.Count != 1 || seriesValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
@@ -275,7 +275,7 @@ ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScop
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Status.Key, out var statusValues))
+if (_FilterValues.TryGetValue(Fields.Status.Key, out var statusValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Status || statusValues.Count != 1 || statusValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
@@ -292,7 +292,7 @@ ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScop
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
+if (_FilterValues.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 {
 var storefrontMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldStorefront);
 foreach (var storefront in storefrontValues.OrderBy(tt.Instance.StorefrontSortKey))
@@ -305,7 +305,7 @@ ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.L
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 var anyCustomAdded = false;
-foreach (var e in _MapperQueue.Where(tt.Instance.IsCustomField).OrderBy(tt.Instance.CustomFieldSortKey))
+foreach (var e in _FilterValues.Where(tt.Instance.IsCustomField).OrderBy(tt.Instance.CustomFieldSortKey))
 {
 var fieldScope = new uf { _ProcessorQueue = this };
 var (fieldKey, dataDictionary) = e;
@@ -350,7 +350,7 @@ ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelSaveFiltersToPlayli
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
-if (_MapperQueue.Count == 0)
+if (_FilterValues.Count == 0)
 ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelNoFiltersAvailable, (Image)null, null, false, null);
 
 m_GlobalQueue.Placement = m_ClientQueue._Placement;

@@ -538,7 +538,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             // the genre key of the menu's values that the group and sub-genre were cut from
             internal string GetGenre(string subGenre) =>
-                _ItemQueue._MapperQueue.TryGetValue(Fields.Genre.Key, out var genres)
+                _ItemQueue._FilterValues.TryGetValue(Fields.Genre.Key, out var genres)
                     ? genres.Keys.FirstOrDefault(k => GetGroup(k) == _CodeQueue.Key && k.Substring(k.IndexOf('/') + 1).Trim() == subGenre) ?? _CodeQueue.Key + " / " + subGenre
                     : _CodeQueue.Key + " / " + subGenre;
 
