@@ -190,7 +190,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                         if (!this.cacheOnly && this._SideBar.listInstance == this.menuInstance)
                         {
-                            filterContext.m_GlobalQueue = null;
+                            filterContext.m_Menu = null;
                             Threading.Invoke(new Action(filterContext.VerifyTransformerConnection), DispatcherPriority.Input);
                         }
                     }
@@ -266,7 +266,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed partial class tx
         {
             public ConcurrentDictionary<string, ConcurrentDictionary<string, object>> _FilterValues;
-            public ContextMenu m_GlobalQueue;
+            public ContextMenu m_Menu;
             public SideBarViewModel.tw m_ClientQueue;
 
             internal void EnableTransformerConnection(Game game)

@@ -14,11 +14,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
         internal void VerifyTransformerConnection()
 {
-m_GlobalQueue = new ContextMenu();
+m_Menu = new ContextMenu();
 
 if (_FilterValues.TryGetValue(Fields.AnyAchievement.Key, out var achievementValues) && achievementValues.Count > 1)
 {
-var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelAchievements);
+var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelAchievements);
 ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.OnAchievementsYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.OnAchievementsNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsNoFilter) == true, true);
 }
@@ -27,7 +27,7 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Complete.Key, out var completeValues) && completeValues.Count > 1)
 {
-var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldComplete);
+var menuItem = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldComplete);
 ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_ClientQueue.OnCompleteYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.OnCompleteNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteNoFilter) == true, true);
 }
@@ -36,7 +36,7 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.ControllerSupport.Key, out var controllerSupportValues) && controllerSupportValues.Count > 1)
 {
-var menuItem = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelControllerSupport);
+var menuItem = ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelControllerSupport);
 var groups = new Dictionary<string, HashSet<string>>();
 foreach (var key in controllerSupportValues.Keys.OrderBy(tt.Instance.ControllerSeparatorIndex).ThenBy(tt.Instance.ControllerSortKey))
 {
@@ -80,7 +80,7 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && favoriteValues.Count > 1)
 {
-var favoriteMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldFavorite);
+var favoriteMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldFavorite);
 ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnFavoriteYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.OnFavoriteNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteNoFilter) == true, true);
 }
@@ -91,7 +91,7 @@ if (_FilterValues.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
 {
 if (gameSavesValues.Any(tt.Instance.HasComparisonType))
 {
-var gameSavesMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldGameSaves);
+var gameSavesMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldGameSaves);
 foreach (var gameSave in gameSavesValues.OrderBy(tt.Instance.GameSaveSortKey))
 {
 var saveScope = new uk { _TemplateQueue = this, m_ImporterQueue = gameSave.Value as FieldComparisonType };
@@ -107,7 +107,7 @@ if (_FilterValues.TryGetValue(Fields.Genre.Key, out var genreValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Genre || genreValues.Count != 1 || genreValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
-var genreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldGenre);
+var genreMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldGenre);
 var groups = new Dictionary<string, HashSet<string>>();
 foreach (var key in genreValues.Keys.OrderBy(tt.Instance.GenreSeparatorIndex).ThenBy(tt.Instance.GenreSortKey))
 {
@@ -157,7 +157,7 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
 {
-var installedMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldInstalled);
+var installedMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldInstalled);
 ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnInstalledYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.OnInstalledNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledNoFilter) == true, true);
 }
@@ -166,7 +166,7 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
-var highScoreMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMameHighScoreSupported);
+var highScoreMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldMameHighScoreSupported);
 ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnHighScoreYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreYesFilter) == true, true);
 ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.OnHighScoreNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreNoFilter) == true, true);
 }
@@ -177,7 +177,7 @@ if (_FilterValues.TryGetValue(Fields.MaxPlayers.Key, out var maxPlayers))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.MaxPlayers || maxPlayers.Count != 1 || maxPlayers.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
-var maxPlayersMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldMaxPlayers);
+var maxPlayersMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldMaxPlayers);
 foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.Instance.MaxPlayersSortKey))
 {
 var valueScope = new uo { _TokenizerQueue = this, consumerQueue = maxPlayer };
@@ -194,7 +194,7 @@ if (_FilterValues.TryGetValue(Fields.Platform.Key, out var platformValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Platform || platformValues.Count != 1 || platformValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
-var platformMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldPlatform);
+var platformMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldPlatform);
 foreach (var platform in platformValues.Keys.OrderBy(tt.Instance.PlatformSortKey))
 {
 var valueScope = new ty { resolverQueue = this, _AdvisorQueue = platform };
@@ -211,7 +211,7 @@ if (_FilterValues.TryGetValue(Fields.PlayMode.Key, out var playModeValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.PlayMode || playModeValues.Count != 1 || playModeValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
-var playModeMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldPlayMode);
+var playModeMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldPlayMode);
 foreach (var playMode in playModeValues.Keys.OrderBy(tt.Instance.PlayModeSortKey))
 {
 var valueScope = new tz { singletonQueue = this, m_AttributeQueue = playMode };
@@ -228,7 +228,7 @@ if (_FilterValues.TryGetValue(Fields.Rating.Key, out var ratingValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Rating || ratingValues.Count != 1 || ratingValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
-var ratingMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldRating);
+var ratingMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldRating);
 foreach (var rating in ratingValues.Keys.OrderBy(tt.Instance.RatingSortKey))
 {
 var valueScope = new ua { tagQueue = this, _RoleQueue = rating };
@@ -245,7 +245,7 @@ if (_FilterValues.TryGetValue(Fields.Region.Key, out var regionValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Region || regionValues.Count != 1 || regionValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
-var regionMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldRegion);
+var regionMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldRegion);
 foreach (var region in regionValues.Keys.OrderBy(tt.Instance.RegionSortKey))
 {
 var valueScope = new ub { descriptorQueue = this, _RequestQueue = region };
@@ -262,7 +262,7 @@ if (_FilterValues.TryGetValue(Fields.Series.Key, out var seriesValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Series || seriesValues.Count != 1 || seriesValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
-var seriesMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldSeries);
+var seriesMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldSeries);
 foreach (var series in seriesValues.Keys.OrderBy(tt.Instance.SeriesSortKey))
 {
 var valueScope = new uc { paramsQueue = this, queueQueue = series };
@@ -279,7 +279,7 @@ if (_FilterValues.TryGetValue(Fields.Status.Key, out var statusValues))
 {
 if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Status || statusValues.Count != 1 || statusValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
 {
-var statusMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldStatus);
+var statusMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStatus);
 foreach (var status in statusValues.Keys.OrderBy(tt.Instance.StatusSortKey))
 {
 var valueScope = new ud { regQueue = this, _FactoryQueue = status };
@@ -294,7 +294,7 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 {
-var storefrontMenu = ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.FieldStorefront);
+var storefrontMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStorefront);
 foreach (var storefront in storefrontValues.OrderBy(tt.Instance.StorefrontSortKey))
 {
 var storefrontScope = new ue { _SerializerQueue = this, _WorkerQueue = storefront.Value as FieldComparisonType };
@@ -324,11 +324,11 @@ if (string.IsNullOrWhiteSpace(menuItemValue)) continue;
 if (isCorrectFilter && m_ClientQueue._SideBar.SelectedFilterValue == menuItemValue) continue;
 if (!anyCustomAdded)
 {
-m_GlobalQueue.Items.Add(new Separator());
+m_Menu.Items.Add(new Separator());
 anyCustomAdded = true;
 }
 if (parentControl is null)
-parentControl = ContentViewModelBase.AddMenuItem(m_GlobalQueue,
+parentControl = ContentViewModelBase.AddMenuItem(m_Menu,
 groupMenuItemKey.Trim());
 ContentViewModelBase.AddMenuItem(parentControl,
 menuItemValue.Trim(),
@@ -343,20 +343,20 @@ if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (m_ClientQueue._SideBar.filterPlaylist is not null)
 {
-m_GlobalQueue.Items.Add(new Separator());
-ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelClearFiltersOptionalPlural, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.OnClearFilters);
-ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.OnSaveFiltersToPlaylist);
+m_Menu.Items.Add(new Separator());
+ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelClearFiltersOptionalPlural, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.OnClearFilters);
+ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.OnSaveFiltersToPlaylist);
 }
 
 if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
 
 if (_FilterValues.Count == 0)
-ContentViewModelBase.AddMenuItem(m_GlobalQueue, Strings.LabelNoFiltersAvailable, (Image)null, null, false, null);
+ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelNoFiltersAvailable, (Image)null, null, false, null);
 
-m_GlobalQueue.Placement = m_ClientQueue._Placement;
-m_GlobalQueue.PlacementRectangle = m_ClientQueue.m_PlacementRectangle;
-m_GlobalQueue.PlacementTarget = m_ClientQueue.m_PlacementTarget;
-m_GlobalQueue.IsOpen = true;
+m_Menu.Placement = m_ClientQueue._Placement;
+m_Menu.PlacementRectangle = m_ClientQueue.m_PlacementRectangle;
+m_Menu.PlacementTarget = m_ClientQueue.m_PlacementTarget;
+m_Menu.IsOpen = true;
 }
         }
     }
