@@ -161,7 +161,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 using (new WaitCursor())
                 {
                     tx filterContext = new tx();
-                    filterContext.m_ClientQueue = this;
+                    filterContext.m_Request = this;
 
                     if (this._SideBar.listInstance == this.menuInstance)
                     {
@@ -267,7 +267,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public ConcurrentDictionary<string, ConcurrentDictionary<string, object>> _FilterValues;
             public ContextMenu m_Menu;
-            public SideBarViewModel.tw m_ClientQueue;
+            public SideBarViewModel.tw m_Request;
 
             internal void EnableTransformerConnection(Game game)
             {

@@ -19,20 +19,20 @@ m_Menu = new ContextMenu();
 if (_FilterValues.TryGetValue(Fields.AnyAchievement.Key, out var achievementValues) && achievementValues.Count > 1)
 {
 var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelAchievements);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_ClientQueue.OnAchievementsYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_ClientQueue.OnAchievementsNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_Request.OnAchievementsYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_Request.OnAchievementsNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Complete.Key, out var completeValues) && completeValues.Count > 1)
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldComplete);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_ClientQueue.OnCompleteYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_ClientQueue.OnCompleteNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_Request.OnCompleteYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_Request.OnCompleteNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.ControllerSupport.Key, out var controllerSupportValues) && controllerSupportValues.Count > 1)
 {
@@ -62,30 +62,30 @@ var groupScope = new uh { _ProductQueue = this, _IteratorQueue = group };
 var menuScope = new ui { m_SpecificationQueue = groupScope };
 if (group.Value.Count == 0)
 {
-ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupScope.AddTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(groupScope.ConnectTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupScope.AddTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.ConnectTransformerConnection) == true, true);
 continue;
 }
-menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(groupScope.SetTransformerConnection) == true, true);
+menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.SetTransformerConnection) == true, true);
 menuScope.composerQueue.PreviewMouseLeftButtonUp += menuScope.RemoveTransformerConnection;
 foreach (var itemValue in group.Value.OrderBy(tt.Instance.ControllerItemSortKey))
 {
 var itemScope = new uj { _ManagerQueue = menuScope, _IssuerQueue = itemValue };
 if (itemValue == group.Key) continue;
-ContentViewModelBase.AddMenuItem(menuScope.composerQueue, itemValue, null, null, true, itemScope.RevertTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(itemScope.SetupTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.composerQueue, itemValue, null, null, true, itemScope.RevertTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.SetupTransformerMapper) == true, true);
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && favoriteValues.Count > 1)
 {
 var favoriteMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldFavorite);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnFavoriteYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_ClientQueue.OnFavoriteNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_Request.OnFavoriteYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_Request.OnFavoriteNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
 {
@@ -96,22 +96,22 @@ foreach (var gameSave in gameSavesValues.OrderBy(tt.Instance.GameSaveSortKey))
 {
 var saveScope = new uk { _TemplateQueue = this, m_ImporterQueue = gameSave.Value as FieldComparisonType };
 if (saveScope.m_ImporterQueue?.Key != null)
-ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_ImporterQueue?.Label, null, null, true, saveScope.MoveTransformerMapper, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(saveScope.SortTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_ImporterQueue?.Label, null, null, true, saveScope.MoveTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(saveScope.SortTransformerMapper) == true, true);
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Genre.Key, out var genreValues))
 {
-if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Genre || genreValues.Count != 1 || genreValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
+if (m_Request._SideBar.SelectedFilterType != FilterTypes.Genre || genreValues.Count != 1 || genreValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var genreMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldGenre);
 var groups = new Dictionary<string, HashSet<string>>();
 foreach (var key in genreValues.Keys.OrderBy(tt.Instance.GenreSeparatorIndex).ThenBy(tt.Instance.GenreSortKey))
 {
-if (!string.IsNullOrWhiteSpace(key) && (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Genre || m_ClientQueue._SideBar.SelectedFilterValue != key))
+if (!string.IsNullOrWhiteSpace(key) && (m_Request._SideBar.SelectedFilterType != FilterTypes.Genre || m_Request._SideBar.SelectedFilterValue != key))
 {
 int index;
 if ((index = key.IndexOf('/')) == -1)
@@ -133,164 +133,164 @@ var groupScope = new ul { _ItemQueue = this, _CodeQueue = group };
 var menuScope = new um { _SystemQueue = groupScope };
 if (group.Value.Count == 0)
 {
-ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupScope.ChangeTransformerMapper, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(groupScope.DisableTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupScope.ChangeTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.DisableTransformerMapper) == true, true);
 continue;
 }
-menuScope.readerQueue = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(groupScope.StartTransformerMapper) == true, true);
+menuScope.readerQueue = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.StartTransformerMapper) == true, true);
 menuScope.readerQueue.PreviewMouseLeftButtonUp += menuScope.ResolveTransformerMapper;
 if (group.Value.Contains(group.Key))
 {
-ContentViewModelBase.AddMenuItem(menuScope.readerQueue, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(groupScope.FillTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.readerQueue, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.FillTransformerMapper) == true, true);
 menuScope.readerQueue.Items.Add(new Separator());
 }
 foreach (var itemValue in group.Value.OrderBy(tt.Instance.SubGenreSortKey))
 {
 var itemScope = new un { _RegistryQueue = menuScope, m_WrapperQueue = itemValue };
 if (itemValue == group.Key) continue;
-ContentViewModelBase.AddMenuItem(menuScope.readerQueue, itemValue, null, null, true, itemScope.SelectTransformerMapper, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(itemScope.PostTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.readerQueue, itemValue, null, null, true, itemScope.SelectTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.PostTransformerMapper) == true, true);
 }
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
 {
 var installedMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldInstalled);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnInstalledYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_ClientQueue.OnInstalledNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_Request.OnInstalledYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_Request.OnInstalledNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
 var highScoreMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldMameHighScoreSupported);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_ClientQueue.OnHighScoreYes, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_ClientQueue.OnHighScoreNo, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_Request.OnHighScoreYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_Request.OnHighScoreNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreNoFilter) == true, true);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.MaxPlayers.Key, out var maxPlayers))
 {
-if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.MaxPlayers || maxPlayers.Count != 1 || maxPlayers.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
+if (m_Request._SideBar.SelectedFilterType != FilterTypes.MaxPlayers || maxPlayers.Count != 1 || maxPlayers.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var maxPlayersMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldMaxPlayers);
 foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.Instance.MaxPlayersSortKey))
 {
 var valueScope = new uo { _TokenizerQueue = this, consumerQueue = maxPlayer };
 if (string.IsNullOrWhiteSpace(maxPlayer)) continue;
-if (m_ClientQueue._SideBar.SelectedFilterType == FilterTypes.MaxPlayers && m_ClientQueue._SideBar.SelectedFilterValue == maxPlayer) continue;
-ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, valueScope.DefineTransformerMapper, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(valueScope.InsertTransformerMapper) == true, true);
+if (m_Request._SideBar.SelectedFilterType == FilterTypes.MaxPlayers && m_Request._SideBar.SelectedFilterValue == maxPlayer) continue;
+ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, valueScope.DefineTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.InsertTransformerMapper) == true, true);
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Platform.Key, out var platformValues))
 {
-if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Platform || platformValues.Count != 1 || platformValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
+if (m_Request._SideBar.SelectedFilterType != FilterTypes.Platform || platformValues.Count != 1 || platformValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var platformMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldPlatform);
 foreach (var platform in platformValues.Keys.OrderBy(tt.Instance.PlatformSortKey))
 {
 var valueScope = new ty { resolverQueue = this, _AdvisorQueue = platform };
 if (string.IsNullOrWhiteSpace(platform)) continue;
-if (m_ClientQueue._SideBar.SelectedFilterType == FilterTypes.Platform && m_ClientQueue._SideBar.SelectedFilterValue == platform) continue;
-ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, valueScope.StopTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(valueScope.RunTransformerConnection) == true, true);
+if (m_Request._SideBar.SelectedFilterType == FilterTypes.Platform && m_Request._SideBar.SelectedFilterValue == platform) continue;
+ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, valueScope.StopTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.RunTransformerConnection) == true, true);
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.PlayMode.Key, out var playModeValues))
 {
-if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.PlayMode || playModeValues.Count != 1 || playModeValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
+if (m_Request._SideBar.SelectedFilterType != FilterTypes.PlayMode || playModeValues.Count != 1 || playModeValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var playModeMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldPlayMode);
 foreach (var playMode in playModeValues.Keys.OrderBy(tt.Instance.PlayModeSortKey))
 {
 var valueScope = new tz { singletonQueue = this, m_AttributeQueue = playMode };
 if (string.IsNullOrWhiteSpace(playMode)) continue;
-if (m_ClientQueue._SideBar.SelectedFilterType == FilterTypes.PlayMode && m_ClientQueue._SideBar.SelectedFilterValue == playMode) continue;
-ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, valueScope.QueryTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(valueScope.MapTransformerConnection) == true, true);
+if (m_Request._SideBar.SelectedFilterType == FilterTypes.PlayMode && m_Request._SideBar.SelectedFilterValue == playMode) continue;
+ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, valueScope.QueryTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.MapTransformerConnection) == true, true);
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Rating.Key, out var ratingValues))
 {
-if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Rating || ratingValues.Count != 1 || ratingValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
+if (m_Request._SideBar.SelectedFilterType != FilterTypes.Rating || ratingValues.Count != 1 || ratingValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var ratingMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldRating);
 foreach (var rating in ratingValues.Keys.OrderBy(tt.Instance.RatingSortKey))
 {
 var valueScope = new ua { tagQueue = this, _RoleQueue = rating };
 if (string.IsNullOrWhiteSpace(rating)) continue;
-if (m_ClientQueue._SideBar.SelectedFilterType == FilterTypes.Rating && m_ClientQueue._SideBar.SelectedFilterValue == rating) continue;
-ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScope.PublishTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(valueScope.InstantiateTransformerConnection) == true, true);
+if (m_Request._SideBar.SelectedFilterType == FilterTypes.Rating && m_Request._SideBar.SelectedFilterValue == rating) continue;
+ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScope.PublishTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.InstantiateTransformerConnection) == true, true);
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Region.Key, out var regionValues))
 {
-if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Region || regionValues.Count != 1 || regionValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
+if (m_Request._SideBar.SelectedFilterType != FilterTypes.Region || regionValues.Count != 1 || regionValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var regionMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldRegion);
 foreach (var region in regionValues.Keys.OrderBy(tt.Instance.RegionSortKey))
 {
 var valueScope = new ub { descriptorQueue = this, _RequestQueue = region };
 if (string.IsNullOrWhiteSpace(region)) continue;
-if (m_ClientQueue._SideBar.SelectedFilterType == FilterTypes.Region && m_ClientQueue._SideBar.SelectedFilterValue == region) continue;
-ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScope.LogoutTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(valueScope.InvokeTransformerConnection) == true, true);
+if (m_Request._SideBar.SelectedFilterType == FilterTypes.Region && m_Request._SideBar.SelectedFilterValue == region) continue;
+ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScope.LogoutTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.InvokeTransformerConnection) == true, true);
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Series.Key, out var seriesValues))
 {
-if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Series || seriesValues.Count != 1 || seriesValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
+if (m_Request._SideBar.SelectedFilterType != FilterTypes.Series || seriesValues.Count != 1 || seriesValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var seriesMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldSeries);
 foreach (var series in seriesValues.Keys.OrderBy(tt.Instance.SeriesSortKey))
 {
 var valueScope = new uc { paramsQueue = this, queueQueue = series };
 if (string.IsNullOrWhiteSpace(series)) continue;
-if (m_ClientQueue._SideBar.SelectedFilterType == FilterTypes.Series && m_ClientQueue._SideBar.SelectedFilterValue == series) continue;
-ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScope.VisitTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(valueScope.CompareTransformerConnection) == true, true);
+if (m_Request._SideBar.SelectedFilterType == FilterTypes.Series && m_Request._SideBar.SelectedFilterValue == series) continue;
+ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScope.VisitTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.CompareTransformerConnection) == true, true);
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Status.Key, out var statusValues))
 {
-if (m_ClientQueue._SideBar.SelectedFilterType != FilterTypes.Status || statusValues.Count != 1 || statusValues.Keys.First() != m_ClientQueue._SideBar.SelectedFilterValue)
+if (m_Request._SideBar.SelectedFilterType != FilterTypes.Status || statusValues.Count != 1 || statusValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var statusMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStatus);
 foreach (var status in statusValues.Keys.OrderBy(tt.Instance.StatusSortKey))
 {
 var valueScope = new ud { regQueue = this, _FactoryQueue = status };
 if (string.IsNullOrWhiteSpace(status)) continue;
-if (m_ClientQueue._SideBar.SelectedFilterType == FilterTypes.Status && m_ClientQueue._SideBar.SelectedFilterValue == status) continue;
-ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScope.TestTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(valueScope.CancelTransformerConnection) == true, true);
+if (m_Request._SideBar.SelectedFilterType == FilterTypes.Status && m_Request._SideBar.SelectedFilterValue == status) continue;
+ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScope.TestTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.CancelTransformerConnection) == true, true);
 }
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 {
@@ -298,11 +298,11 @@ var storefrontMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStore
 foreach (var storefront in storefrontValues.OrderBy(tt.Instance.StorefrontSortKey))
 {
 var storefrontScope = new ue { _SerializerQueue = this, _WorkerQueue = storefront.Value as FieldComparisonType };
-ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.Label, null, null, true, storefrontScope.OrderTransformerConnection, m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(storefrontScope.CountTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.Label, null, null, true, storefrontScope.OrderTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(storefrontScope.CountTransformerConnection) == true, true);
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 var anyCustomAdded = false;
 foreach (var e in _FilterValues.Where(tt.Instance.IsCustomField).OrderBy(tt.Instance.CustomFieldSortKey))
@@ -310,10 +310,10 @@ foreach (var e in _FilterValues.Where(tt.Instance.IsCustomField).OrderBy(tt.Inst
 var fieldScope = new uf { _ProcessorQueue = this };
 var (fieldKey, dataDictionary) = e;
 fieldScope.m_StructQueue = fieldKey;
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 var groupMenuItemKey = fieldKey.Substring(7, fieldKey.Length - 7);
-var isCorrectFilter = m_ClientQueue._SideBar.SelectedFilterType == groupMenuItemKey;
-if (isCorrectFilter && dataDictionary.Count(m_ClientQueue.IsNotSelectedValue) == 0) continue;
+var isCorrectFilter = m_Request._SideBar.SelectedFilterType == groupMenuItemKey;
+if (isCorrectFilter && dataDictionary.Count(m_Request.IsNotSelectedValue) == 0) continue;
 if (!isCorrectFilter && dataDictionary.Count == 0) continue;
 MenuItem? parentControl = null;
 
@@ -321,7 +321,7 @@ foreach (var menuItemValue in dataDictionary.Keys.OrderBy(tt.Instance.CustomValu
 {
 var valueScope = new ug { collectionQueue = fieldScope, m_PrinterQueue = menuItemValue };
 if (string.IsNullOrWhiteSpace(menuItemValue)) continue;
-if (isCorrectFilter && m_ClientQueue._SideBar.SelectedFilterValue == menuItemValue) continue;
+if (isCorrectFilter && m_Request._SideBar.SelectedFilterValue == menuItemValue) continue;
 if (!anyCustomAdded)
 {
 m_Menu.Items.Add(new Separator());
@@ -334,28 +334,28 @@ ContentViewModelBase.AddMenuItem(parentControl,
 menuItemValue.Trim(),
 null, null, true,
 valueScope.RestartTransformerConnection,
-m_ClientQueue._SideBar.filterPlaylist?.Filters.Any(valueScope.FindTransformerConnection) == true,
+m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.FindTransformerConnection) == true,
 true);
 }
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
-if (m_ClientQueue._SideBar.filterPlaylist is not null)
+if (m_Request._SideBar.filterPlaylist is not null)
 {
 m_Menu.Items.Add(new Separator());
-ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelClearFiltersOptionalPlural, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.OnClearFilters);
-ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_ClientQueue._SideBar.filterPlaylist is not null, m_ClientQueue.OnSaveFiltersToPlaylist);
+ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelClearFiltersOptionalPlural, (Image)null, null, m_Request._SideBar.filterPlaylist is not null, m_Request.OnClearFilters);
+ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_Request._SideBar.filterPlaylist is not null, m_Request.OnSaveFiltersToPlaylist);
 }
 
-if (m_ClientQueue._SideBar.listInstance != m_ClientQueue.menuInstance) return;
+if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.Count == 0)
 ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelNoFiltersAvailable, (Image)null, null, false, null);
 
-m_Menu.Placement = m_ClientQueue._Placement;
-m_Menu.PlacementRectangle = m_ClientQueue.m_PlacementRectangle;
-m_Menu.PlacementTarget = m_ClientQueue.m_PlacementTarget;
+m_Menu.Placement = m_Request._Placement;
+m_Menu.PlacementRectangle = m_Request.m_PlacementRectangle;
+m_Menu.PlacementTarget = m_Request.m_PlacementTarget;
 m_Menu.IsOpen = true;
 }
         }

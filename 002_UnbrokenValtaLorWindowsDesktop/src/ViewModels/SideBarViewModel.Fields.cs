@@ -371,7 +371,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected abstract tx Menu { get; }
             protected abstract string FieldKey { get; }
             protected abstract string Value { get; }
-            protected void Toggle() => Menu.m_ClientQueue._SideBar.ToggleValueFilter(FieldKey, Value);
+            protected void Toggle() => Menu.m_Request._SideBar.ToggleValueFilter(FieldKey, Value);
             protected bool IsSet(PlaylistFilter filter) => IsValueFilter(filter, FieldKey, Value);
         }
 
@@ -458,7 +458,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public tx _SerializerQueue;
             public FieldComparisonType _WorkerQueue;
             internal void OrderTransformerConnection(object sender, RoutedEventArgs e) =>
-                _SerializerQueue.m_ClientQueue._SideBar.ToggleFilter(Fields.Storefront.Key, _WorkerQueue.Key, Strings.LabelUnused);
+                _SerializerQueue.m_Request._SideBar.ToggleFilter(Fields.Storefront.Key, _WorkerQueue.Key, Strings.LabelUnused);
             internal bool CountTransformerConnection(PlaylistFilter filter) => filter.FieldKey == Fields.Storefront.Key && filter.ComparisonTypeKey == _WorkerQueue?.Key;
         }
 
@@ -468,7 +468,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public tx _TemplateQueue;
             public FieldComparisonType m_ImporterQueue;
             internal void MoveTransformerMapper(object sender, RoutedEventArgs e) =>
-                _TemplateQueue.m_ClientQueue._SideBar.ToggleFilter(Fields.GameSaves.Key, m_ImporterQueue.Key, Strings.LabelUnused);
+                _TemplateQueue.m_Request._SideBar.ToggleFilter(Fields.GameSaves.Key, m_ImporterQueue.Key, Strings.LabelUnused);
             internal bool SortTransformerMapper(PlaylistFilter filter) => filter.FieldKey == Fields.GameSaves.Key && filter.ComparisonTypeKey == m_ImporterQueue?.Key;
         }
 
@@ -484,7 +484,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public uf collectionQueue;
             public string m_PrinterQueue;
             internal void RestartTransformerConnection(object sender, RoutedEventArgs e) =>
-                collectionQueue._ProcessorQueue.m_ClientQueue._SideBar.ToggleValueFilter(collectionQueue.m_StructQueue, m_PrinterQueue);
+                collectionQueue._ProcessorQueue.m_Request._SideBar.ToggleValueFilter(collectionQueue.m_StructQueue, m_PrinterQueue);
             internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, collectionQueue.m_StructQueue, m_PrinterQueue);
         }
 
@@ -494,7 +494,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public tx _ProductQueue;
             public KeyValuePair<string, HashSet<string>> _IteratorQueue;
             internal void AddTransformerConnection(object sender, RoutedEventArgs e) =>
-                _ProductQueue.m_ClientQueue._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, _IteratorQueue.Key);
+                _ProductQueue.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, _IteratorQueue.Key);
             internal bool ConnectTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, _IteratorQueue.Key);
             internal bool SetTransformerConnection(PlaylistFilter filter) =>
                 filter.FieldKey == Fields.ControllerSupport.Key && filter.Value != null
@@ -520,7 +520,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public string _IssuerQueue;
             private string Value => _ManagerQueue.m_SpecificationQueue._IteratorQueue.Key + " / " + _IssuerQueue;
             internal void RevertTransformerConnection(object sender, RoutedEventArgs e) =>
-                _ManagerQueue.m_SpecificationQueue._ProductQueue.m_ClientQueue._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
+                _ManagerQueue.m_SpecificationQueue._ProductQueue.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
             internal bool SetupTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, Value);
         }
 
@@ -530,7 +530,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public tx _ItemQueue;
             public KeyValuePair<string, HashSet<string>> _CodeQueue;
             internal void ChangeTransformerMapper(object sender, RoutedEventArgs e) =>
-                _ItemQueue.m_ClientQueue._SideBar.ToggleValueFilter(Fields.Genre.Key, _CodeQueue.Key);
+                _ItemQueue.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _CodeQueue.Key);
             internal bool DisableTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _CodeQueue.Key);
             internal bool FillTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _CodeQueue.Key);
             internal bool StartTransformerMapper(PlaylistFilter filter) =>
@@ -565,7 +565,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public um _RegistryQueue;
             public string m_WrapperQueue;
             internal void SelectTransformerMapper(object sender, RoutedEventArgs e) =>
-                _RegistryQueue._SystemQueue._ItemQueue.m_ClientQueue._SideBar.ToggleValueFilter(Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
+                _RegistryQueue._SystemQueue._ItemQueue.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
             internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
         }
 
