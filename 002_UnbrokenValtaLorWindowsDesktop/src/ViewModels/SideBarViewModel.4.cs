@@ -184,7 +184,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 }
                             }
 
-                            Threading.ForEach(gamesInCurrentDisplayMode, filterContext.EnableTransformerConnection);
+                            Threading.ForEach(gamesInCurrentDisplayMode, filterContext.AddGameValues);
                             this._SideBar.filterCache = filterContext._FilterValues;
                         }
 
@@ -269,7 +269,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public ContextMenu m_Menu;
             public SideBarViewModel.tw m_Request;
 
-            internal void EnableTransformerConnection(Game game)
+            internal void AddGameValues(Game game)
             {
                 string storeId = null;
                 GameBase gameBase = game;
