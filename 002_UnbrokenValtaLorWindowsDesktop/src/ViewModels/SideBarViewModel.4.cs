@@ -191,7 +191,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         if (!this.cacheOnly && this._SideBar.listInstance == this.menuInstance)
                         {
                             filterContext.m_Menu = null;
-                            Threading.Invoke(new Action(filterContext.VerifyTransformerConnection), DispatcherPriority.Input);
+                            Threading.Invoke(new Action(filterContext.ShowFilterMenu), DispatcherPriority.Input);
                         }
                     }
                 }

@@ -12,7 +12,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     {
         private sealed partial class tx
         {
-        internal void VerifyTransformerConnection()
+        internal void ShowFilterMenu()
 {
 m_Menu = new ContextMenu();
 
