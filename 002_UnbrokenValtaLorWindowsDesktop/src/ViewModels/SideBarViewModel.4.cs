@@ -107,12 +107,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class tu
         {
-            public ScrollViewer messageQueue;
+            public ScrollViewer viewer;
             public double _BridgeQueue;
 
             internal void ReadTransformerConnection()
             {
-                this.messageQueue.ScrollToVerticalOffset(this._BridgeQueue);
+                this.viewer.ScrollToVerticalOffset(this._BridgeQueue);
             }
         }
 
