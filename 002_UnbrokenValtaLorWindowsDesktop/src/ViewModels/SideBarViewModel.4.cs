@@ -108,11 +108,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class tu
         {
             public ScrollViewer viewer;
-            public double _BridgeQueue;
+            public double _Offset;
 
             internal void ReadTransformerConnection()
             {
-                this.viewer.ScrollToVerticalOffset(this._BridgeQueue);
+                this.viewer.ScrollToVerticalOffset(this._Offset);
             }
         }
 
