@@ -110,7 +110,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public ScrollViewer viewer;
             public double _Offset;
 
-            internal void ReadTransformerConnection()
+            internal void ScrollToOffset()
             {
                 this.viewer.ScrollToVerticalOffset(this._Offset);
             }
