@@ -118,7 +118,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class tv
         {
-            public PlacementMode m_SchemaQueue;
+            public PlacementMode m_Placement;
             public UIElement _PageQueue;
 
             internal void ViewTransformerConnection()
@@ -127,7 +127,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     ContextMenu contextMenu = SideBarMenu.Instance;
 
-                    contextMenu.Placement = this.m_SchemaQueue;
+                    contextMenu.Placement = this.m_Placement;
                     contextMenu.PlacementTarget = this._PageQueue;
                     contextMenu.IsOpen = contextMenu.HasItems;
                 }
