@@ -119,7 +119,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class tv
         {
             public PlacementMode m_Placement;
-            public UIElement _PageQueue;
+            public UIElement _Target;
 
             internal void ViewTransformerConnection()
             {
@@ -128,7 +128,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     ContextMenu contextMenu = SideBarMenu.Instance;
 
                     contextMenu.Placement = this.m_Placement;
-                    contextMenu.PlacementTarget = this._PageQueue;
+                    contextMenu.PlacementTarget = this._Target;
                     contextMenu.IsOpen = contextMenu.HasItems;
                 }
             }
