@@ -121,7 +121,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public PlacementMode m_Placement;
             public UIElement _Target;
 
-            internal void ViewTransformerConnection()
+            internal void Open()
             {
                 using (new WaitCursor())
                 {

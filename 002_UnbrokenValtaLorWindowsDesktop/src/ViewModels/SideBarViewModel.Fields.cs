@@ -300,7 +300,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         // opens the sidebar menu
         private void OpenSideBarMenu(PlacementMode placement, UIElement target) =>
-            Threading.Invoke(new tv { m_Placement = placement, _Target = target }.ViewTransformerConnection, DispatcherPriority.Input);
+            Threading.Invoke(new tv { m_Placement = placement, _Target = target }.Open, DispatcherPriority.Input);
 
         private void ApplySelectedNode(NodeList.Node node, Guid guid, GameDetailsViewModel gameDetailsViewModel) =>
             new uz { m_BaseQueue = guid, _ReponseQueue = this, _DatabaseQueue = gameDetailsViewModel, _InitializerQueue = node }.NewTransformerMapper();
