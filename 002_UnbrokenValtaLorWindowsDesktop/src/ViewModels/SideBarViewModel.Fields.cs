@@ -377,9 +377,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ty : ValueScope
         {
-            public tx resolverQueue;
+            public tx menu;
             public string _AdvisorQueue;
-            protected override tx Menu => resolverQueue;
+            protected override tx Menu => menu;
             protected override string FieldKey => Fields.Platform.Key;
             protected override string Value => _AdvisorQueue;
             internal void StopTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
