@@ -378,10 +378,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class ty : ValueScope
         {
             public tx menu;
-            public string _AdvisorQueue;
+            public string _Platform;
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Platform.Key;
-            protected override string Value => _AdvisorQueue;
+            protected override string Value => _Platform;
             internal void StopTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
             internal bool RunTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
