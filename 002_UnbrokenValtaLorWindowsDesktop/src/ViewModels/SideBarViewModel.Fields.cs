@@ -382,7 +382,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Platform.Key;
             protected override string Value => _Platform;
-            internal void StopTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
             internal bool RunTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
 
