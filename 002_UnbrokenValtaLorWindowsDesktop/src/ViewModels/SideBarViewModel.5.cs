@@ -200,7 +200,7 @@ foreach (var platform in platformValues.Keys.OrderBy(tt.Instance.PlatformSortKey
 var valueScope = new ty { menu = this, _Platform = platform };
 if (string.IsNullOrWhiteSpace(platform)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Platform && m_Request._SideBar.SelectedFilterValue == platform) continue;
-ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.RunTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);
 }
 }
 }

@@ -383,7 +383,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override string FieldKey => Fields.Platform.Key;
             protected override string Value => _Platform;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
-            internal bool RunTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+            internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
         private sealed class tz : ValueScope
