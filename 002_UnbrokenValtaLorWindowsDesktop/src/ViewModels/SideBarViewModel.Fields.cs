@@ -388,9 +388,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class tz : ValueScope
         {
-            public tx singletonQueue;
+            public tx menu;
             public string m_AttributeQueue;
-            protected override tx Menu => singletonQueue;
+            protected override tx Menu => menu;
             protected override string FieldKey => Fields.PlayMode.Key;
             protected override string Value => m_AttributeQueue;
             internal void QueryTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
