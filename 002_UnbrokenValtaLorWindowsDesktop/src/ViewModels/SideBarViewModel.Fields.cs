@@ -389,10 +389,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class tz : ValueScope
         {
             public tx menu;
-            public string m_AttributeQueue;
+            public string m_PlayMode;
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.PlayMode.Key;
-            protected override string Value => m_AttributeQueue;
+            protected override string Value => m_PlayMode;
             internal void QueryTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
             internal bool MapTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
