@@ -393,7 +393,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.PlayMode.Key;
             protected override string Value => m_PlayMode;
-            internal void QueryTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
             internal bool MapTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
 
