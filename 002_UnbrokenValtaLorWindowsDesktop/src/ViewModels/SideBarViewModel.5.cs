@@ -217,7 +217,7 @@ foreach (var playMode in playModeValues.Keys.OrderBy(tt.Instance.PlayModeSortKey
 var valueScope = new tz { menu = this, m_PlayMode = playMode };
 if (string.IsNullOrWhiteSpace(playMode)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.PlayMode && m_Request._SideBar.SelectedFilterValue == playMode) continue;
-ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.MapTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);
 }
 }
 }

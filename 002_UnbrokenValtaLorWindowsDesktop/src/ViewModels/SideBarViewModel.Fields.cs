@@ -394,7 +394,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override string FieldKey => Fields.PlayMode.Key;
             protected override string Value => m_PlayMode;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
-            internal bool MapTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+            internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
         private sealed class ua : ValueScope
