@@ -399,9 +399,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ua : ValueScope
         {
-            public tx tagQueue;
+            public tx menu;
             public string _RoleQueue;
-            protected override tx Menu => tagQueue;
+            protected override tx Menu => menu;
             protected override string FieldKey => Fields.Rating.Key;
             protected override string Value => _RoleQueue;
             internal void PublishTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
