@@ -400,10 +400,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class ua : ValueScope
         {
             public tx menu;
-            public string _RoleQueue;
+            public string _Rating;
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Rating.Key;
-            protected override string Value => _RoleQueue;
+            protected override string Value => _Rating;
             internal void PublishTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
             internal bool InstantiateTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
