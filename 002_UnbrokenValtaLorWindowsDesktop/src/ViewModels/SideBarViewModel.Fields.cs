@@ -404,7 +404,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Rating.Key;
             protected override string Value => _Rating;
-            internal void PublishTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
             internal bool InstantiateTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
 
