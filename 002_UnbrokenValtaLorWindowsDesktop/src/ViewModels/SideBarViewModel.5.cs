@@ -234,7 +234,7 @@ foreach (var rating in ratingValues.Keys.OrderBy(tt.Instance.RatingSortKey))
 var valueScope = new ua { menu = this, _Rating = rating };
 if (string.IsNullOrWhiteSpace(rating)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Rating && m_Request._SideBar.SelectedFilterValue == rating) continue;
-ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.InstantiateTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);
 }
 }
 }

@@ -405,7 +405,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override string FieldKey => Fields.Rating.Key;
             protected override string Value => _Rating;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
-            internal bool InstantiateTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+            internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
         private sealed class ub : ValueScope
