@@ -410,9 +410,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ub : ValueScope
         {
-            public tx descriptorQueue;
+            public tx menu;
             public string _RequestQueue;
-            protected override tx Menu => descriptorQueue;
+            protected override tx Menu => menu;
             protected override string FieldKey => Fields.Region.Key;
             protected override string Value => _RequestQueue;
             internal void LogoutTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
