@@ -411,10 +411,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class ub : ValueScope
         {
             public tx menu;
-            public string _RequestQueue;
+            public string _Region;
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Region.Key;
-            protected override string Value => _RequestQueue;
+            protected override string Value => _Region;
             internal void LogoutTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
             internal bool InvokeTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
