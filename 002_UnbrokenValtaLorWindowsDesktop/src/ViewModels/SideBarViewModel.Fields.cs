@@ -415,7 +415,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Region.Key;
             protected override string Value => _Region;
-            internal void LogoutTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
             internal bool InvokeTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
 
