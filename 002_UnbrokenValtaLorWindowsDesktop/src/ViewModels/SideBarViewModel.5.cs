@@ -251,7 +251,7 @@ foreach (var region in regionValues.Keys.OrderBy(tt.Instance.RegionSortKey))
 var valueScope = new ub { menu = this, _Region = region };
 if (string.IsNullOrWhiteSpace(region)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Region && m_Request._SideBar.SelectedFilterValue == region) continue;
-ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.InvokeTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);
 }
 }
 }

@@ -416,7 +416,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override string FieldKey => Fields.Region.Key;
             protected override string Value => _Region;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
-            internal bool InvokeTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+            internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
         private sealed class uc : ValueScope
