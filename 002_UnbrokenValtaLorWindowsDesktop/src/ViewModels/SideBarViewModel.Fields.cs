@@ -421,9 +421,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class uc : ValueScope
         {
-            public tx paramsQueue;
+            public tx menu;
             public string queueQueue;
-            protected override tx Menu => paramsQueue;
+            protected override tx Menu => menu;
             protected override string FieldKey => Fields.Series.Key;
             protected override string Value => queueQueue;
             internal void VisitTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
