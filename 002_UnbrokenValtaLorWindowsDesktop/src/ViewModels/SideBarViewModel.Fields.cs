@@ -422,10 +422,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class uc : ValueScope
         {
             public tx menu;
-            public string queueQueue;
+            public string series;
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Series.Key;
-            protected override string Value => queueQueue;
+            protected override string Value => series;
             internal void VisitTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
             internal bool CompareTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
