@@ -426,7 +426,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Series.Key;
             protected override string Value => series;
-            internal void VisitTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
             internal bool CompareTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
 
