@@ -268,7 +268,7 @@ foreach (var series in seriesValues.Keys.OrderBy(tt.Instance.SeriesSortKey))
 var valueScope = new uc { menu = this, series = series };
 if (string.IsNullOrWhiteSpace(series)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Series && m_Request._SideBar.SelectedFilterValue == series) continue;
-ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.CompareTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);
 }
 }
 }

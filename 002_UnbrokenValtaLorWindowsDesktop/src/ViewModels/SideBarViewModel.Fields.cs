@@ -427,7 +427,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override string FieldKey => Fields.Series.Key;
             protected override string Value => series;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
-            internal bool CompareTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+            internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
         private sealed class ud : ValueScope
