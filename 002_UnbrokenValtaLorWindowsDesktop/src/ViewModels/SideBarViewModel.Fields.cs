@@ -432,9 +432,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ud : ValueScope
         {
-            public tx regQueue;
+            public tx menu;
             public string _FactoryQueue;
-            protected override tx Menu => regQueue;
+            protected override tx Menu => menu;
             protected override string FieldKey => Fields.Status.Key;
             protected override string Value => _FactoryQueue;
             internal void TestTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
