@@ -433,10 +433,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class ud : ValueScope
         {
             public tx menu;
-            public string _FactoryQueue;
+            public string _Status;
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Status.Key;
-            protected override string Value => _FactoryQueue;
+            protected override string Value => _Status;
             internal void TestTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
             internal bool CancelTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
