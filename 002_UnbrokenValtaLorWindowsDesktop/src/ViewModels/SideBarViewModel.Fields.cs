@@ -437,7 +437,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override tx Menu => menu;
             protected override string FieldKey => Fields.Status.Key;
             protected override string Value => _Status;
-            internal void TestTransformerConnection(object sender, RoutedEventArgs e) => Toggle();
+            internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
             internal bool CancelTransformerConnection(PlaylistFilter filter) => IsSet(filter);
         }
 
