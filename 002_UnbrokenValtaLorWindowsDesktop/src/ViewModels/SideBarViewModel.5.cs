@@ -285,7 +285,7 @@ foreach (var status in statusValues.Keys.OrderBy(tt.Instance.StatusSortKey))
 var valueScope = new ud { menu = this, _Status = status };
 if (string.IsNullOrWhiteSpace(status)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Status && m_Request._SideBar.SelectedFilterValue == status) continue;
-ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.CancelTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);
 }
 }
 }

@@ -438,7 +438,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override string FieldKey => Fields.Status.Key;
             protected override string Value => _Status;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
-            internal bool CancelTransformerConnection(PlaylistFilter filter) => IsSet(filter);
+            internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
         private sealed class uo : ValueScope
