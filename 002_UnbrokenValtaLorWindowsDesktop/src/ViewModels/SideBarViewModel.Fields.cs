@@ -443,9 +443,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class uo : ValueScope
         {
-            public tx _TokenizerQueue;
+            public tx _Menu;
             public string consumerQueue;
-            protected override tx Menu => _TokenizerQueue;
+            protected override tx Menu => _Menu;
             protected override string FieldKey => Fields.MaxPlayers.Key;
             protected override string Value => consumerQueue;
             internal void DefineTransformerMapper(object sender, RoutedEventArgs e) => Toggle();
