@@ -180,7 +180,7 @@ if (m_Request._SideBar.SelectedFilterType != FilterTypes.MaxPlayers || maxPlayer
 var maxPlayersMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldMaxPlayers);
 foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.Instance.MaxPlayersSortKey))
 {
-var valueScope = new uo { _Menu = this, consumerQueue = maxPlayer };
+var valueScope = new uo { _Menu = this, maxPlayers = maxPlayer };
 if (string.IsNullOrWhiteSpace(maxPlayer)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.MaxPlayers && m_Request._SideBar.SelectedFilterValue == maxPlayer) continue;
 ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, valueScope.DefineTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.InsertTransformerMapper) == true, true);

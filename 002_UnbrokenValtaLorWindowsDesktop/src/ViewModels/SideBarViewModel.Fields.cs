@@ -444,10 +444,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class uo : ValueScope
         {
             public tx _Menu;
-            public string consumerQueue;
+            public string maxPlayers;
             protected override tx Menu => _Menu;
             protected override string FieldKey => Fields.MaxPlayers.Key;
-            protected override string Value => consumerQueue;
+            protected override string Value => maxPlayers;
             internal void DefineTransformerMapper(object sender, RoutedEventArgs e) => Toggle();
             internal bool InsertTransformerMapper(PlaylistFilter filter) => IsSet(filter);
         }
