@@ -448,7 +448,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override tx Menu => _Menu;
             protected override string FieldKey => Fields.MaxPlayers.Key;
             protected override string Value => maxPlayers;
-            internal void DefineTransformerMapper(object sender, RoutedEventArgs e) => Toggle();
+            internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
             internal bool InsertTransformerMapper(PlaylistFilter filter) => IsSet(filter);
         }
 
