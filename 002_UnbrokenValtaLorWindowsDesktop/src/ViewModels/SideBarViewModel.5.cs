@@ -183,7 +183,7 @@ foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.Instance.MaxPlayersSortKey)
 var valueScope = new uo { _Menu = this, maxPlayers = maxPlayer };
 if (string.IsNullOrWhiteSpace(maxPlayer)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.MaxPlayers && m_Request._SideBar.SelectedFilterValue == maxPlayer) continue;
-ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.InsertTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);
 }
 }
 }

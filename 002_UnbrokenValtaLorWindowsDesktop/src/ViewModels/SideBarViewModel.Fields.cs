@@ -449,7 +449,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected override string FieldKey => Fields.MaxPlayers.Key;
             protected override string Value => maxPlayers;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
-            internal bool InsertTransformerMapper(PlaylistFilter filter) => IsSet(filter);
+            internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
         // a store of the Storefront menu: the comparison itself names the store
