@@ -455,10 +455,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a store of the Storefront menu: the comparison itself names the store
         private sealed class ue
         {
-            public tx _SerializerQueue;
+            public tx _Menu;
             public FieldComparisonType _WorkerQueue;
             internal void OrderTransformerConnection(object sender, RoutedEventArgs e) =>
-                _SerializerQueue.m_Request._SideBar.ToggleFilter(Fields.Storefront.Key, _WorkerQueue.Key, Strings.LabelUnused);
+                _Menu.m_Request._SideBar.ToggleFilter(Fields.Storefront.Key, _WorkerQueue.Key, Strings.LabelUnused);
             internal bool CountTransformerConnection(PlaylistFilter filter) => filter.FieldKey == Fields.Storefront.Key && filter.ComparisonTypeKey == _WorkerQueue?.Key;
         }
 
