@@ -297,8 +297,8 @@ if (_FilterValues.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 var storefrontMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStorefront);
 foreach (var storefront in storefrontValues.OrderBy(tt.Instance.StorefrontSortKey))
 {
-var storefrontScope = new ue { _Menu = this, _WorkerQueue = storefront.Value as FieldComparisonType };
-ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._WorkerQueue?.Label, null, null, true, storefrontScope.OrderTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(storefrontScope.CountTransformerConnection) == true, true);
+var storefrontScope = new ue { _Menu = this, _Store = storefront.Value as FieldComparisonType };
+ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._Store?.Label, null, null, true, storefrontScope.OrderTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(storefrontScope.CountTransformerConnection) == true, true);
 }
 }
 

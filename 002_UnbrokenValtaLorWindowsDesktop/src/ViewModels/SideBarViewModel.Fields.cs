@@ -456,10 +456,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class ue
         {
             public tx _Menu;
-            public FieldComparisonType _WorkerQueue;
+            public FieldComparisonType _Store;
             internal void OrderTransformerConnection(object sender, RoutedEventArgs e) =>
-                _Menu.m_Request._SideBar.ToggleFilter(Fields.Storefront.Key, _WorkerQueue.Key, Strings.LabelUnused);
-            internal bool CountTransformerConnection(PlaylistFilter filter) => filter.FieldKey == Fields.Storefront.Key && filter.ComparisonTypeKey == _WorkerQueue?.Key;
+                _Menu.m_Request._SideBar.ToggleFilter(Fields.Storefront.Key, _Store.Key, Strings.LabelUnused);
+            internal bool CountTransformerConnection(PlaylistFilter filter) => filter.FieldKey == Fields.Storefront.Key && filter.ComparisonTypeKey == _Store?.Key;
         }
 
         // a kind of game save of the Game Saves menu
