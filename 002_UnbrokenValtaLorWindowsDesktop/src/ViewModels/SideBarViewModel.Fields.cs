@@ -457,7 +457,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public tx _Menu;
             public FieldComparisonType _Store;
-            internal void OrderTransformerConnection(object sender, RoutedEventArgs e) =>
+            internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleFilter(Fields.Storefront.Key, _Store.Key, Strings.LabelUnused);
             internal bool CountTransformerConnection(PlaylistFilter filter) => filter.FieldKey == Fields.Storefront.Key && filter.ComparisonTypeKey == _Store?.Key;
         }
