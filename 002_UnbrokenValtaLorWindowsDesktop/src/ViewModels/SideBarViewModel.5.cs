@@ -298,7 +298,7 @@ var storefrontMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStore
 foreach (var storefront in storefrontValues.OrderBy(tt.Instance.StorefrontSortKey))
 {
 var storefrontScope = new ue { _Menu = this, _Store = storefront.Value as FieldComparisonType };
-ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._Store?.Label, null, null, true, storefrontScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(storefrontScope.CountTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._Store?.Label, null, null, true, storefrontScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(storefrontScope.IsChecked) == true, true);
 }
 }
 

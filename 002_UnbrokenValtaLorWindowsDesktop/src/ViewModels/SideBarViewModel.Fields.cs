@@ -459,7 +459,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public FieldComparisonType _Store;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleFilter(Fields.Storefront.Key, _Store.Key, Strings.LabelUnused);
-            internal bool CountTransformerConnection(PlaylistFilter filter) => filter.FieldKey == Fields.Storefront.Key && filter.ComparisonTypeKey == _Store?.Key;
+            internal bool IsChecked(PlaylistFilter filter) => filter.FieldKey == Fields.Storefront.Key && filter.ComparisonTypeKey == _Store?.Key;
         }
 
         // a kind of game save of the Game Saves menu
