@@ -465,10 +465,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a kind of game save of the Game Saves menu
         private sealed class uk
         {
-            public tx _TemplateQueue;
+            public tx _Menu;
             public FieldComparisonType m_ImporterQueue;
             internal void MoveTransformerMapper(object sender, RoutedEventArgs e) =>
-                _TemplateQueue.m_Request._SideBar.ToggleFilter(Fields.GameSaves.Key, m_ImporterQueue.Key, Strings.LabelUnused);
+                _Menu.m_Request._SideBar.ToggleFilter(Fields.GameSaves.Key, m_ImporterQueue.Key, Strings.LabelUnused);
             internal bool SortTransformerMapper(PlaylistFilter filter) => filter.FieldKey == Fields.GameSaves.Key && filter.ComparisonTypeKey == m_ImporterQueue?.Key;
         }
 
