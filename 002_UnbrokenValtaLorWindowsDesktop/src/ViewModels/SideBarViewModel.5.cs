@@ -94,9 +94,9 @@ if (gameSavesValues.Any(tt.Instance.HasComparisonType))
 var gameSavesMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldGameSaves);
 foreach (var gameSave in gameSavesValues.OrderBy(tt.Instance.GameSaveSortKey))
 {
-var saveScope = new uk { _Menu = this, m_ImporterQueue = gameSave.Value as FieldComparisonType };
-if (saveScope.m_ImporterQueue?.Key != null)
-ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_ImporterQueue?.Label, null, null, true, saveScope.MoveTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(saveScope.SortTransformerMapper) == true, true);
+var saveScope = new uk { _Menu = this, m_SaveKind = gameSave.Value as FieldComparisonType };
+if (saveScope.m_SaveKind?.Key != null)
+ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_SaveKind?.Label, null, null, true, saveScope.MoveTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(saveScope.SortTransformerMapper) == true, true);
 }
 }
 }

@@ -466,10 +466,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class uk
         {
             public tx _Menu;
-            public FieldComparisonType m_ImporterQueue;
+            public FieldComparisonType m_SaveKind;
             internal void MoveTransformerMapper(object sender, RoutedEventArgs e) =>
-                _Menu.m_Request._SideBar.ToggleFilter(Fields.GameSaves.Key, m_ImporterQueue.Key, Strings.LabelUnused);
-            internal bool SortTransformerMapper(PlaylistFilter filter) => filter.FieldKey == Fields.GameSaves.Key && filter.ComparisonTypeKey == m_ImporterQueue?.Key;
+                _Menu.m_Request._SideBar.ToggleFilter(Fields.GameSaves.Key, m_SaveKind.Key, Strings.LabelUnused);
+            internal bool SortTransformerMapper(PlaylistFilter filter) => filter.FieldKey == Fields.GameSaves.Key && filter.ComparisonTypeKey == m_SaveKind?.Key;
         }
 
         // a custom field (m_StructQueue is "CUSTOM_" + its name) and one of its values
