@@ -467,7 +467,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public tx _Menu;
             public FieldComparisonType m_SaveKind;
-            internal void MoveTransformerMapper(object sender, RoutedEventArgs e) =>
+            internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleFilter(Fields.GameSaves.Key, m_SaveKind.Key, Strings.LabelUnused);
             internal bool SortTransformerMapper(PlaylistFilter filter) => filter.FieldKey == Fields.GameSaves.Key && filter.ComparisonTypeKey == m_SaveKind?.Key;
         }
