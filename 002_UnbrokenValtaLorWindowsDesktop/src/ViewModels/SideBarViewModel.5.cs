@@ -96,7 +96,7 @@ foreach (var gameSave in gameSavesValues.OrderBy(tt.Instance.GameSaveSortKey))
 {
 var saveScope = new uk { _Menu = this, m_SaveKind = gameSave.Value as FieldComparisonType };
 if (saveScope.m_SaveKind?.Key != null)
-ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_SaveKind?.Label, null, null, true, saveScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(saveScope.SortTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_SaveKind?.Label, null, null, true, saveScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(saveScope.IsChecked) == true, true);
 }
 }
 }

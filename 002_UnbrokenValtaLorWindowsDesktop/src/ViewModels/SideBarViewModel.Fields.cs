@@ -469,7 +469,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public FieldComparisonType m_SaveKind;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleFilter(Fields.GameSaves.Key, m_SaveKind.Key, Strings.LabelUnused);
-            internal bool SortTransformerMapper(PlaylistFilter filter) => filter.FieldKey == Fields.GameSaves.Key && filter.ComparisonTypeKey == m_SaveKind?.Key;
+            internal bool IsChecked(PlaylistFilter filter) => filter.FieldKey == Fields.GameSaves.Key && filter.ComparisonTypeKey == m_SaveKind?.Key;
         }
 
         // a custom field (m_StructQueue is "CUSTOM_" + its name) and one of its values
