@@ -307,7 +307,7 @@ if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 var anyCustomAdded = false;
 foreach (var e in _FilterValues.Where(tt.Instance.IsCustomField).OrderBy(tt.Instance.CustomFieldSortKey))
 {
-var fieldScope = new uf { _ProcessorQueue = this };
+var fieldScope = new uf { _Menu = this };
 var (fieldKey, dataDictionary) = e;
 fieldScope.m_StructQueue = fieldKey;
 if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;

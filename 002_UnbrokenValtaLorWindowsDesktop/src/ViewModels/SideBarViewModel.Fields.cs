@@ -475,7 +475,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a custom field (m_StructQueue is "CUSTOM_" + its name) and one of its values
         private sealed class uf
         {
-            public tx _ProcessorQueue;
+            public tx _Menu;
             public string m_StructQueue;
         }
 
@@ -484,7 +484,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public uf collectionQueue;
             public string m_PrinterQueue;
             internal void RestartTransformerConnection(object sender, RoutedEventArgs e) =>
-                collectionQueue._ProcessorQueue.m_Request._SideBar.ToggleValueFilter(collectionQueue.m_StructQueue, m_PrinterQueue);
+                collectionQueue._Menu.m_Request._SideBar.ToggleValueFilter(collectionQueue.m_StructQueue, m_PrinterQueue);
             internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, collectionQueue.m_StructQueue, m_PrinterQueue);
         }
 
