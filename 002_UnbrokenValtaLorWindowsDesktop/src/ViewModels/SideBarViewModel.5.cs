@@ -309,7 +309,7 @@ foreach (var e in _FilterValues.Where(tt.Instance.IsCustomField).OrderBy(tt.Inst
 {
 var fieldScope = new uf { _Menu = this };
 var (fieldKey, dataDictionary) = e;
-fieldScope.m_StructQueue = fieldKey;
+fieldScope.m_FieldKey = fieldKey;
 if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 var groupMenuItemKey = fieldKey.Substring(7, fieldKey.Length - 7);
 var isCorrectFilter = m_Request._SideBar.SelectedFilterType == groupMenuItemKey;

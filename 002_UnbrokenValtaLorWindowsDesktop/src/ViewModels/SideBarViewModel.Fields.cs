@@ -472,11 +472,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsChecked(PlaylistFilter filter) => filter.FieldKey == Fields.GameSaves.Key && filter.ComparisonTypeKey == m_SaveKind?.Key;
         }
 
-        // a custom field (m_StructQueue is "CUSTOM_" + its name) and one of its values
+        // a custom field (m_FieldKey is "CUSTOM_" + its name) and one of its values
         private sealed class uf
         {
             public tx _Menu;
-            public string m_StructQueue;
+            public string m_FieldKey;
         }
 
         private sealed class ug
@@ -484,8 +484,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public uf collectionQueue;
             public string m_PrinterQueue;
             internal void RestartTransformerConnection(object sender, RoutedEventArgs e) =>
-                collectionQueue._Menu.m_Request._SideBar.ToggleValueFilter(collectionQueue.m_StructQueue, m_PrinterQueue);
-            internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, collectionQueue.m_StructQueue, m_PrinterQueue);
+                collectionQueue._Menu.m_Request._SideBar.ToggleValueFilter(collectionQueue.m_FieldKey, m_PrinterQueue);
+            internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, collectionQueue.m_FieldKey, m_PrinterQueue);
         }
 
         // a controller category (group) of the Controller Support menu, its menu item, and one controller of it ("category / name")
