@@ -481,11 +481,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ug
         {
-            public uf collectionQueue;
+            public uf customField;
             public string m_PrinterQueue;
             internal void RestartTransformerConnection(object sender, RoutedEventArgs e) =>
-                collectionQueue._Menu.m_Request._SideBar.ToggleValueFilter(collectionQueue.m_FieldKey, m_PrinterQueue);
-            internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, collectionQueue.m_FieldKey, m_PrinterQueue);
+                customField._Menu.m_Request._SideBar.ToggleValueFilter(customField.m_FieldKey, m_PrinterQueue);
+            internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, customField.m_FieldKey, m_PrinterQueue);
         }
 
         // a controller category (group) of the Controller Support menu, its menu item, and one controller of it ("category / name")
