@@ -482,10 +482,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class ug
         {
             public uf customField;
-            public string m_PrinterQueue;
+            public string m_Value;
             internal void RestartTransformerConnection(object sender, RoutedEventArgs e) =>
-                customField._Menu.m_Request._SideBar.ToggleValueFilter(customField.m_FieldKey, m_PrinterQueue);
-            internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, customField.m_FieldKey, m_PrinterQueue);
+                customField._Menu.m_Request._SideBar.ToggleValueFilter(customField.m_FieldKey, m_Value);
+            internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, customField.m_FieldKey, m_Value);
         }
 
         // a controller category (group) of the Controller Support menu, its menu item, and one controller of it ("category / name")
