@@ -333,7 +333,7 @@ groupMenuItemKey.Trim());
 ContentViewModelBase.AddMenuItem(parentControl,
 menuItemValue.Trim(),
 null, null, true,
-valueScope.RestartTransformerConnection,
+valueScope.OnClick,
 m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.FindTransformerConnection) == true,
 true);
 }

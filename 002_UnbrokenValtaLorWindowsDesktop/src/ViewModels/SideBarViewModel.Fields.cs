@@ -483,7 +483,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public uf customField;
             public string m_Value;
-            internal void RestartTransformerConnection(object sender, RoutedEventArgs e) =>
+            internal void OnClick(object sender, RoutedEventArgs e) =>
                 customField._Menu.m_Request._SideBar.ToggleValueFilter(customField.m_FieldKey, m_Value);
             internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, customField.m_FieldKey, m_Value);
         }
