@@ -334,7 +334,7 @@ ContentViewModelBase.AddMenuItem(parentControl,
 menuItemValue.Trim(),
 null, null, true,
 valueScope.OnClick,
-m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.FindTransformerConnection) == true,
+m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true,
 true);
 }
 }

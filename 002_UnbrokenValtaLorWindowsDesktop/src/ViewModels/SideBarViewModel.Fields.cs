@@ -485,7 +485,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public string m_Value;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 customField._Menu.m_Request._SideBar.ToggleValueFilter(customField.m_FieldKey, m_Value);
-            internal bool FindTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, customField.m_FieldKey, m_Value);
+            internal bool IsChecked(PlaylistFilter filter) => IsValueFilter(filter, customField.m_FieldKey, m_Value);
         }
 
         // a controller category (group) of the Controller Support menu, its menu item, and one controller of it ("category / name")
