@@ -491,10 +491,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a controller category (group) of the Controller Support menu, its menu item, and one controller of it ("category / name")
         private sealed class uh
         {
-            public tx _ProductQueue;
+            public tx _Menu;
             public KeyValuePair<string, HashSet<string>> _IteratorQueue;
             internal void AddTransformerConnection(object sender, RoutedEventArgs e) =>
-                _ProductQueue.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, _IteratorQueue.Key);
+                _Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, _IteratorQueue.Key);
             internal bool ConnectTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, _IteratorQueue.Key);
             internal bool SetTransformerConnection(PlaylistFilter filter) =>
                 filter.FieldKey == Fields.ControllerSupport.Key && filter.Value != null
@@ -520,7 +520,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public string _IssuerQueue;
             private string Value => _ManagerQueue.m_SpecificationQueue._IteratorQueue.Key + " / " + _IssuerQueue;
             internal void RevertTransformerConnection(object sender, RoutedEventArgs e) =>
-                _ManagerQueue.m_SpecificationQueue._ProductQueue.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
+                _ManagerQueue.m_SpecificationQueue._Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
             internal bool SetupTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, Value);
         }
 
