@@ -58,7 +58,7 @@ groups[groupKey].Add(value);
 }
 foreach (var group in groups.OrderBy(tt.Instance.ControllerGroupSortKey))
 {
-var groupScope = new uh { _Menu = this, _IteratorQueue = group };
+var groupScope = new uh { _Menu = this, _Group = group };
 var menuScope = new ui { m_SpecificationQueue = groupScope };
 if (group.Value.Count == 0)
 {

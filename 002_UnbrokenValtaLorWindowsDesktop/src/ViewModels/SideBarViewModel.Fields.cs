@@ -492,13 +492,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class uh
         {
             public tx _Menu;
-            public KeyValuePair<string, HashSet<string>> _IteratorQueue;
+            public KeyValuePair<string, HashSet<string>> _Group;
             internal void AddTransformerConnection(object sender, RoutedEventArgs e) =>
-                _Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, _IteratorQueue.Key);
-            internal bool ConnectTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, _IteratorQueue.Key);
+                _Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, _Group.Key);
+            internal bool ConnectTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, _Group.Key);
             internal bool SetTransformerConnection(PlaylistFilter filter) =>
                 filter.FieldKey == Fields.ControllerSupport.Key && filter.Value != null
-                && (filter.Value == _IteratorQueue.Key || filter.Value.StartsWith(_IteratorQueue.Key + " / ", StringComparison.Ordinal));
+                && (filter.Value == _Group.Key || filter.Value.StartsWith(_Group.Key + " / ", StringComparison.Ordinal));
         }
 
         private sealed class ui
@@ -518,7 +518,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public ui _ManagerQueue;
             public string _IssuerQueue;
-            private string Value => _ManagerQueue.m_SpecificationQueue._IteratorQueue.Key + " / " + _IssuerQueue;
+            private string Value => _ManagerQueue.m_SpecificationQueue._Group.Key + " / " + _IssuerQueue;
             internal void RevertTransformerConnection(object sender, RoutedEventArgs e) =>
                 _ManagerQueue.m_SpecificationQueue._Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
             internal bool SetupTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, Value);
