@@ -493,7 +493,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public tx _Menu;
             public KeyValuePair<string, HashSet<string>> _Group;
-            internal void AddTransformerConnection(object sender, RoutedEventArgs e) =>
+            internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, _Group.Key);
             internal bool ConnectTransformerConnection(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, _Group.Key);
             internal bool SetTransformerConnection(PlaylistFilter filter) =>
@@ -509,7 +509,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 if (ReferenceEquals(e.OriginalSource, composerQueue) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, composerQueue))
                 {
-                    m_SpecificationQueue.AddTransformerConnection(sender, e);
+                    m_SpecificationQueue.OnClick(sender, e);
                 }
             }
         }
