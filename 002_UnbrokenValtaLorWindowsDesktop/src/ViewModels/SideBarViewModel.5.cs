@@ -62,7 +62,7 @@ var groupScope = new uh { _Menu = this, _Group = group };
 var menuScope = new ui { m_SpecificationQueue = groupScope };
 if (group.Value.Count == 0)
 {
-ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.ConnectTransformerConnection) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsChecked) == true, true);
 continue;
 }
 menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.SetTransformerConnection) == true, true);
