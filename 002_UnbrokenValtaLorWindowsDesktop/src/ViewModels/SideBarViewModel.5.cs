@@ -65,7 +65,7 @@ if (group.Value.Count == 0)
 ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsChecked) == true, true);
 continue;
 }
-menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.SetTransformerConnection) == true, true);
+menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsGroupOrItemChecked) == true, true);
 menuScope.composerQueue.PreviewMouseLeftButtonUp += menuScope.RemoveTransformerConnection;
 foreach (var itemValue in group.Value.OrderBy(tt.Instance.ControllerItemSortKey))
 {

@@ -496,7 +496,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, _Group.Key);
             internal bool IsChecked(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, _Group.Key);
-            internal bool SetTransformerConnection(PlaylistFilter filter) =>
+            internal bool IsGroupOrItemChecked(PlaylistFilter filter) =>
                 filter.FieldKey == Fields.ControllerSupport.Key && filter.Value != null
                 && (filter.Value == _Group.Key || filter.Value.StartsWith(_Group.Key + " / ", StringComparison.Ordinal));
         }
