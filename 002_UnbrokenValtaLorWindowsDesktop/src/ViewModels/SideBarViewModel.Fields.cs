@@ -503,13 +503,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ui
         {
-            public uh m_SpecificationQueue;
+            public uh m_Group;
             public MenuItem composerQueue;
             internal void RemoveTransformerConnection(object sender, MouseButtonEventArgs e)
             {
                 if (ReferenceEquals(e.OriginalSource, composerQueue) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, composerQueue))
                 {
-                    m_SpecificationQueue.OnClick(sender, e);
+                    m_Group.OnClick(sender, e);
                 }
             }
         }
@@ -518,9 +518,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public ui _ManagerQueue;
             public string _IssuerQueue;
-            private string Value => _ManagerQueue.m_SpecificationQueue._Group.Key + " / " + _IssuerQueue;
+            private string Value => _ManagerQueue.m_Group._Group.Key + " / " + _IssuerQueue;
             internal void RevertTransformerConnection(object sender, RoutedEventArgs e) =>
-                _ManagerQueue.m_SpecificationQueue._Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
+                _ManagerQueue.m_Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
             internal bool SetupTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, Value);
         }
 
