@@ -65,13 +65,13 @@ if (group.Value.Count == 0)
 ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsChecked) == true, true);
 continue;
 }
-menuScope.composerQueue = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsGroupOrItemChecked) == true, true);
-menuScope.composerQueue.PreviewMouseLeftButtonUp += menuScope.RemoveTransformerConnection;
+menuScope.menuItem = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsGroupOrItemChecked) == true, true);
+menuScope.menuItem.PreviewMouseLeftButtonUp += menuScope.RemoveTransformerConnection;
 foreach (var itemValue in group.Value.OrderBy(tt.Instance.ControllerItemSortKey))
 {
 var itemScope = new uj { _ManagerQueue = menuScope, _IssuerQueue = itemValue };
 if (itemValue == group.Key) continue;
-ContentViewModelBase.AddMenuItem(menuScope.composerQueue, itemValue, null, null, true, itemScope.RevertTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.SetupTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true, itemScope.RevertTransformerConnection, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.SetupTransformerMapper) == true, true);
 }
 }
 }

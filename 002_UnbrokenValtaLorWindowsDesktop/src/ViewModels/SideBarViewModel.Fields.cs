@@ -504,10 +504,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class ui
         {
             public uh m_Group;
-            public MenuItem composerQueue;
+            public MenuItem menuItem;
             internal void RemoveTransformerConnection(object sender, MouseButtonEventArgs e)
             {
-                if (ReferenceEquals(e.OriginalSource, composerQueue) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, composerQueue))
+                if (ReferenceEquals(e.OriginalSource, menuItem) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, menuItem))
                 {
                     m_Group.OnClick(sender, e);
                 }
