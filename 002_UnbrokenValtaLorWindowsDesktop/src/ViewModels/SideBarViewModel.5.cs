@@ -66,7 +66,7 @@ ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupSco
 continue;
 }
 menuScope.menuItem = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsGroupOrItemChecked) == true, true);
-menuScope.menuItem.PreviewMouseLeftButtonUp += menuScope.RemoveTransformerConnection;
+menuScope.menuItem.PreviewMouseLeftButtonUp += menuScope.OnMouseLeftButtonUp;
 foreach (var itemValue in group.Value.OrderBy(tt.Instance.ControllerItemSortKey))
 {
 var itemScope = new uj { _ManagerQueue = menuScope, _IssuerQueue = itemValue };

@@ -505,7 +505,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public uh m_Group;
             public MenuItem menuItem;
-            internal void RemoveTransformerConnection(object sender, MouseButtonEventArgs e)
+            internal void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
             {
                 if (ReferenceEquals(e.OriginalSource, menuItem) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, menuItem))
                 {
