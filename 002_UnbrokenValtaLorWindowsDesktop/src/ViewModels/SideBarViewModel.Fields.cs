@@ -516,11 +516,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class uj
         {
-            public ui _ManagerQueue;
+            public ui _GroupMenu;
             public string _IssuerQueue;
-            private string Value => _ManagerQueue.m_Group._Group.Key + " / " + _IssuerQueue;
+            private string Value => _GroupMenu.m_Group._Group.Key + " / " + _IssuerQueue;
             internal void RevertTransformerConnection(object sender, RoutedEventArgs e) =>
-                _ManagerQueue.m_Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
+                _GroupMenu.m_Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
             internal bool SetupTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, Value);
         }
 
