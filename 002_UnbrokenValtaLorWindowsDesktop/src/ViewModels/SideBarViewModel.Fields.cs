@@ -519,7 +519,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public ui _GroupMenu;
             public string _Controller;
             private string Value => _GroupMenu.m_Group._Group.Key + " / " + _Controller;
-            internal void RevertTransformerConnection(object sender, RoutedEventArgs e) =>
+            internal void OnClick(object sender, RoutedEventArgs e) =>
                 _GroupMenu.m_Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
             internal bool SetupTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, Value);
         }
