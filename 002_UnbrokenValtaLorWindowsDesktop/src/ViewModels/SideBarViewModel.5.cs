@@ -71,7 +71,7 @@ foreach (var itemValue in group.Value.OrderBy(tt.Instance.ControllerItemSortKey)
 {
 var itemScope = new uj { _GroupMenu = menuScope, _Controller = itemValue };
 if (itemValue == group.Key) continue;
-ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true, itemScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.SetupTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true, itemScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.IsChecked) == true, true);
 }
 }
 }

@@ -521,7 +521,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             private string Value => _GroupMenu.m_Group._Group.Key + " / " + _Controller;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _GroupMenu.m_Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, Value);
-            internal bool SetupTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, Value);
+            internal bool IsChecked(PlaylistFilter filter) => IsValueFilter(filter, Fields.ControllerSupport.Key, Value);
         }
 
         // a genre group ("group/sub-genre") of the Genre menu, its menu item, and one sub-genre
