@@ -527,10 +527,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a genre group ("group/sub-genre") of the Genre menu, its menu item, and one sub-genre
         private sealed class ul
         {
-            public tx _ItemQueue;
+            public tx _Menu;
             public KeyValuePair<string, HashSet<string>> _CodeQueue;
             internal void ChangeTransformerMapper(object sender, RoutedEventArgs e) =>
-                _ItemQueue.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _CodeQueue.Key);
+                _Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _CodeQueue.Key);
             internal bool DisableTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _CodeQueue.Key);
             internal bool FillTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _CodeQueue.Key);
             internal bool StartTransformerMapper(PlaylistFilter filter) =>
@@ -538,7 +538,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             // the genre key of the menu's values that the group and sub-genre were cut from
             internal string GetGenre(string subGenre) =>
-                _ItemQueue._FilterValues.TryGetValue(Fields.Genre.Key, out var genres)
+                _Menu._FilterValues.TryGetValue(Fields.Genre.Key, out var genres)
                     ? genres.Keys.FirstOrDefault(k => GetGroup(k) == _CodeQueue.Key && k.Substring(k.IndexOf('/') + 1).Trim() == subGenre) ?? _CodeQueue.Key + " / " + subGenre
                     : _CodeQueue.Key + " / " + subGenre;
 
@@ -565,7 +565,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public um _RegistryQueue;
             public string m_WrapperQueue;
             internal void SelectTransformerMapper(object sender, RoutedEventArgs e) =>
-                _RegistryQueue._SystemQueue._ItemQueue.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
+                _RegistryQueue._SystemQueue._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
             internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
         }
 
