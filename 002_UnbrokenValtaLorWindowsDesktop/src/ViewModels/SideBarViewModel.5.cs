@@ -129,7 +129,7 @@ groups[groupKey].Add(value);
 }
 foreach (var group in groups.OrderBy(tt.Instance.GenreGroupSortKey))
 {
-var groupScope = new ul { _Menu = this, _CodeQueue = group };
+var groupScope = new ul { _Menu = this, _Group = group };
 var menuScope = new um { _SystemQueue = groupScope };
 if (group.Value.Count == 0)
 {

@@ -528,19 +528,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class ul
         {
             public tx _Menu;
-            public KeyValuePair<string, HashSet<string>> _CodeQueue;
+            public KeyValuePair<string, HashSet<string>> _Group;
             internal void ChangeTransformerMapper(object sender, RoutedEventArgs e) =>
-                _Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _CodeQueue.Key);
-            internal bool DisableTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _CodeQueue.Key);
-            internal bool FillTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _CodeQueue.Key);
+                _Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _Group.Key);
+            internal bool DisableTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
+            internal bool FillTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
             internal bool StartTransformerMapper(PlaylistFilter filter) =>
-                filter.FieldKey == Fields.Genre.Key && filter.Value != null && (filter.Value == _CodeQueue.Key || GetGroup(filter.Value) == _CodeQueue.Key);
+                filter.FieldKey == Fields.Genre.Key && filter.Value != null && (filter.Value == _Group.Key || GetGroup(filter.Value) == _Group.Key);
 
             // the genre key of the menu's values that the group and sub-genre were cut from
             internal string GetGenre(string subGenre) =>
                 _Menu._FilterValues.TryGetValue(Fields.Genre.Key, out var genres)
-                    ? genres.Keys.FirstOrDefault(k => GetGroup(k) == _CodeQueue.Key && k.Substring(k.IndexOf('/') + 1).Trim() == subGenre) ?? _CodeQueue.Key + " / " + subGenre
-                    : _CodeQueue.Key + " / " + subGenre;
+                    ? genres.Keys.FirstOrDefault(k => GetGroup(k) == _Group.Key && k.Substring(k.IndexOf('/') + 1).Trim() == subGenre) ?? _Group.Key + " / " + subGenre
+                    : _Group.Key + " / " + subGenre;
 
             private static string GetGroup(string genre) => genre.IndexOf('/') is var i && i >= 0 ? genre.Substring(0, i).Trim() : null;
         }
