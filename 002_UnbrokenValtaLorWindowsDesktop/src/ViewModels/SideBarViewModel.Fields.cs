@@ -529,7 +529,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public tx _Menu;
             public KeyValuePair<string, HashSet<string>> _Group;
-            internal void ChangeTransformerMapper(object sender, RoutedEventArgs e) =>
+            internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _Group.Key);
             internal bool DisableTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
             internal bool FillTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
@@ -553,11 +553,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 if (ReferenceEquals(e.OriginalSource, readerQueue) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, readerQueue))
                 {
-                    _SystemQueue.ChangeTransformerMapper(sender, e);
+                    _SystemQueue.OnClick(sender, e);
                 }
             }
 
-            internal void CallTransformerMapper(object sender, RoutedEventArgs e) => _SystemQueue.ChangeTransformerMapper(sender, e);
+            internal void CallTransformerMapper(object sender, RoutedEventArgs e) => _SystemQueue.OnClick(sender, e);
         }
 
         private sealed class un
