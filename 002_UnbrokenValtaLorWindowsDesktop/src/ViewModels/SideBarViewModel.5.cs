@@ -133,7 +133,7 @@ var groupScope = new ul { _Menu = this, _Group = group };
 var menuScope = new um { _SystemQueue = groupScope };
 if (group.Value.Count == 0)
 {
-ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.DisableTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsChecked) == true, true);
 continue;
 }
 menuScope.readerQueue = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.StartTransformerMapper) == true, true);

@@ -531,7 +531,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public KeyValuePair<string, HashSet<string>> _Group;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _Group.Key);
-            internal bool DisableTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
+            internal bool IsChecked(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
             internal bool FillTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
             internal bool StartTransformerMapper(PlaylistFilter filter) =>
                 filter.FieldKey == Fields.Genre.Key && filter.Value != null && (filter.Value == _Group.Key || GetGroup(filter.Value) == _Group.Key);
