@@ -140,7 +140,7 @@ menuScope.readerQueue = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, n
 menuScope.readerQueue.PreviewMouseLeftButtonUp += menuScope.ResolveTransformerMapper;
 if (group.Value.Contains(group.Key))
 {
-ContentViewModelBase.AddMenuItem(menuScope.readerQueue, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.FillTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.readerQueue, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsNoSubGenreChecked) == true, true);
 menuScope.readerQueue.Items.Add(new Separator());
 }
 foreach (var itemValue in group.Value.OrderBy(tt.Instance.SubGenreSortKey))

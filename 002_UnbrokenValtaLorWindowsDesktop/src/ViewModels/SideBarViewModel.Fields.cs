@@ -532,7 +532,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _Group.Key);
             internal bool IsChecked(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
-            internal bool FillTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
+            internal bool IsNoSubGenreChecked(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
             internal bool StartTransformerMapper(PlaylistFilter filter) =>
                 filter.FieldKey == Fields.Genre.Key && filter.Value != null && (filter.Value == _Group.Key || GetGroup(filter.Value) == _Group.Key);
 
