@@ -136,7 +136,7 @@ if (group.Value.Count == 0)
 ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsChecked) == true, true);
 continue;
 }
-menuScope.readerQueue = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.StartTransformerMapper) == true, true);
+menuScope.readerQueue = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsGroupOrItemChecked) == true, true);
 menuScope.readerQueue.PreviewMouseLeftButtonUp += menuScope.ResolveTransformerMapper;
 if (group.Value.Contains(group.Key))
 {

@@ -533,7 +533,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 _Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _Group.Key);
             internal bool IsChecked(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
             internal bool IsNoSubGenreChecked(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _Group.Key);
-            internal bool StartTransformerMapper(PlaylistFilter filter) =>
+            internal bool IsGroupOrItemChecked(PlaylistFilter filter) =>
                 filter.FieldKey == Fields.Genre.Key && filter.Value != null && (filter.Value == _Group.Key || GetGroup(filter.Value) == _Group.Key);
 
             // the genre key of the menu's values that the group and sub-genre were cut from
