@@ -547,17 +547,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class um
         {
-            public ul _SystemQueue;
+            public ul _Group;
             public MenuItem readerQueue;
             internal void ResolveTransformerMapper(object sender, MouseButtonEventArgs e)
             {
                 if (ReferenceEquals(e.OriginalSource, readerQueue) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, readerQueue))
                 {
-                    _SystemQueue.OnClick(sender, e);
+                    _Group.OnClick(sender, e);
                 }
             }
 
-            internal void CallTransformerMapper(object sender, RoutedEventArgs e) => _SystemQueue.OnClick(sender, e);
+            internal void CallTransformerMapper(object sender, RoutedEventArgs e) => _Group.OnClick(sender, e);
         }
 
         private sealed class un
@@ -565,8 +565,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public um _RegistryQueue;
             public string m_WrapperQueue;
             internal void SelectTransformerMapper(object sender, RoutedEventArgs e) =>
-                _RegistryQueue._SystemQueue._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
-            internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _RegistryQueue._SystemQueue.GetGenre(m_WrapperQueue));
+                _RegistryQueue._Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _RegistryQueue._Group.GetGenre(m_WrapperQueue));
+            internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _RegistryQueue._Group.GetGenre(m_WrapperQueue));
         }
 
         /// <summary>Puts the keyboard in the search box (Ctrl+F), its text selected.</summary>
