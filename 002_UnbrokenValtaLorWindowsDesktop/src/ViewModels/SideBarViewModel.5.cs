@@ -136,18 +136,18 @@ if (group.Value.Count == 0)
 ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsChecked) == true, true);
 continue;
 }
-menuScope.readerQueue = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsGroupOrItemChecked) == true, true);
-menuScope.readerQueue.PreviewMouseLeftButtonUp += menuScope.ResolveTransformerMapper;
+menuScope.menuItem = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsGroupOrItemChecked) == true, true);
+menuScope.menuItem.PreviewMouseLeftButtonUp += menuScope.ResolveTransformerMapper;
 if (group.Value.Contains(group.Key))
 {
-ContentViewModelBase.AddMenuItem(menuScope.readerQueue, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsNoSubGenreChecked) == true, true);
-menuScope.readerQueue.Items.Add(new Separator());
+ContentViewModelBase.AddMenuItem(menuScope.menuItem, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsNoSubGenreChecked) == true, true);
+menuScope.menuItem.Items.Add(new Separator());
 }
 foreach (var itemValue in group.Value.OrderBy(tt.Instance.SubGenreSortKey))
 {
 var itemScope = new un { _RegistryQueue = menuScope, m_WrapperQueue = itemValue };
 if (itemValue == group.Key) continue;
-ContentViewModelBase.AddMenuItem(menuScope.readerQueue, itemValue, null, null, true, itemScope.SelectTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.PostTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true, itemScope.SelectTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.PostTransformerMapper) == true, true);
 }
 }
 }

@@ -548,10 +548,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class um
         {
             public ul _Group;
-            public MenuItem readerQueue;
+            public MenuItem menuItem;
             internal void ResolveTransformerMapper(object sender, MouseButtonEventArgs e)
             {
-                if (ReferenceEquals(e.OriginalSource, readerQueue) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, readerQueue))
+                if (ReferenceEquals(e.OriginalSource, menuItem) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, menuItem))
                 {
                     _Group.OnClick(sender, e);
                 }
