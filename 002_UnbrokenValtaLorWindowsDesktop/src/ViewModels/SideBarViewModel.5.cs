@@ -137,7 +137,7 @@ ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupSc
 continue;
 }
 menuScope.menuItem = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsGroupOrItemChecked) == true, true);
-menuScope.menuItem.PreviewMouseLeftButtonUp += menuScope.ResolveTransformerMapper;
+menuScope.menuItem.PreviewMouseLeftButtonUp += menuScope.OnMouseLeftButtonUp;
 if (group.Value.Contains(group.Key))
 {
 ContentViewModelBase.AddMenuItem(menuScope.menuItem, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsNoSubGenreChecked) == true, true);

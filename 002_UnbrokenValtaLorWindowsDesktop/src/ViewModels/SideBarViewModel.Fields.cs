@@ -549,7 +549,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public ul _Group;
             public MenuItem menuItem;
-            internal void ResolveTransformerMapper(object sender, MouseButtonEventArgs e)
+            internal void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
             {
                 if (ReferenceEquals(e.OriginalSource, menuItem) || ReferenceEquals((e.OriginalSource as FrameworkElement)?.TemplatedParent, menuItem))
                 {
