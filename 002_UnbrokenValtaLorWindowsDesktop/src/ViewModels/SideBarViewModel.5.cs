@@ -140,7 +140,7 @@ menuScope.menuItem = ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null
 menuScope.menuItem.PreviewMouseLeftButtonUp += menuScope.OnMouseLeftButtonUp;
 if (group.Value.Contains(group.Key))
 {
-ContentViewModelBase.AddMenuItem(menuScope.menuItem, Strings.ValueParensNoSubGenre, null, null, true, menuScope.CallTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsNoSubGenreChecked) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.menuItem, Strings.ValueParensNoSubGenre, null, null, true, menuScope.OnNoSubGenreClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsNoSubGenreChecked) == true, true);
 menuScope.menuItem.Items.Add(new Separator());
 }
 foreach (var itemValue in group.Value.OrderBy(tt.Instance.SubGenreSortKey))

@@ -557,7 +557,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
             }
 
-            internal void CallTransformerMapper(object sender, RoutedEventArgs e) => _Group.OnClick(sender, e);
+            internal void OnNoSubGenreClick(object sender, RoutedEventArgs e) => _Group.OnClick(sender, e);
         }
 
         private sealed class un
