@@ -562,11 +562,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class un
         {
-            public um _RegistryQueue;
+            public um _GroupMenu;
             public string m_WrapperQueue;
             internal void SelectTransformerMapper(object sender, RoutedEventArgs e) =>
-                _RegistryQueue._Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _RegistryQueue._Group.GetGenre(m_WrapperQueue));
-            internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _RegistryQueue._Group.GetGenre(m_WrapperQueue));
+                _GroupMenu._Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_WrapperQueue));
+            internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_WrapperQueue));
         }
 
         /// <summary>Puts the keyboard in the search box (Ctrl+F), its text selected.</summary>
