@@ -145,7 +145,7 @@ menuScope.menuItem.Items.Add(new Separator());
 }
 foreach (var itemValue in group.Value.OrderBy(tt.Instance.SubGenreSortKey))
 {
-var itemScope = new un { _GroupMenu = menuScope, m_WrapperQueue = itemValue };
+var itemScope = new un { _GroupMenu = menuScope, m_SubGenre = itemValue };
 if (itemValue == group.Key) continue;
 ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true, itemScope.SelectTransformerMapper, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.PostTransformerMapper) == true, true);
 }

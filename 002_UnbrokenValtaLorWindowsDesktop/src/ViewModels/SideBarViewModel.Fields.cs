@@ -563,10 +563,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class un
         {
             public um _GroupMenu;
-            public string m_WrapperQueue;
+            public string m_SubGenre;
             internal void SelectTransformerMapper(object sender, RoutedEventArgs e) =>
-                _GroupMenu._Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_WrapperQueue));
-            internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_WrapperQueue));
+                _GroupMenu._Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_SubGenre));
+            internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_SubGenre));
         }
 
         /// <summary>Puts the keyboard in the search box (Ctrl+F), its text selected.</summary>
