@@ -564,7 +564,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public um _GroupMenu;
             public string m_SubGenre;
-            internal void SelectTransformerMapper(object sender, RoutedEventArgs e) =>
+            internal void OnClick(object sender, RoutedEventArgs e) =>
                 _GroupMenu._Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_SubGenre));
             internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_SubGenre));
         }
