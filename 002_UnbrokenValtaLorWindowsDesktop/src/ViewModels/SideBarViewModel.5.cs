@@ -147,7 +147,7 @@ foreach (var itemValue in group.Value.OrderBy(tt.Instance.SubGenreSortKey))
 {
 var itemScope = new un { _GroupMenu = menuScope, m_SubGenre = itemValue };
 if (itemValue == group.Key) continue;
-ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true, itemScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.PostTransformerMapper) == true, true);
+ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true, itemScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.IsChecked) == true, true);
 }
 }
 }

@@ -566,7 +566,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public string m_SubGenre;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _GroupMenu._Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_SubGenre));
-            internal bool PostTransformerMapper(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_SubGenre));
+            internal bool IsChecked(PlaylistFilter filter) => IsValueFilter(filter, Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_SubGenre));
         }
 
         /// <summary>Puts the keyboard in the search box (Ctrl+F), its text selected.</summary>
