@@ -40,11 +40,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             internal void ReadTransformerMapper()
             {
-                var dialogResult = new WindowManager().ShowDialog(_TestsQueue);
+                var dialogResult = new WindowManager().ShowDialog(_Editor);
                 if (dialogResult.GetValueOrDefault())
                 {
                     Root.DataManager.Playlists.GetOrAdd(
-                        _TestsQueue.Playlist.PlaylistId,
+                        _Editor.Playlist.PlaylistId,
                         _UtilsQueue ?? (_UtilsQueue = new
                             System.Func<string, Playlist>(
                                 ViewTransformerMapper)));
@@ -67,7 +67,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 ViewTransformerMapper(string
                                           s)
             {
-                return _TestsQueue.Playlist;
+                return _Editor.Playlist;
             }
         }
 

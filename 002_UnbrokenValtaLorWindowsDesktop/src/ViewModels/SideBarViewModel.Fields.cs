@@ -694,7 +694,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed partial class uy
         {
-            public IPlaylistEditor _TestsQueue;
+            public IPlaylistEditor _Editor;
             public Func<string, Playlist> _UtilsQueue;
             public uyOwner _PoolQueue;
         }
