@@ -45,7 +45,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     Root.DataManager.Playlists.GetOrAdd(
                         _Editor.Playlist.PlaylistId,
-                        _UtilsQueue ?? (_UtilsQueue = new
+                        _GetPlaylistFunc ?? (_GetPlaylistFunc = new
                             System.Func<string, Playlist>(
                                 ViewTransformerMapper)));
                     Root.DataManager.Save(false)

@@ -695,7 +695,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed partial class uy
         {
             public IPlaylistEditor _Editor;
-            public Func<string, Playlist> _UtilsQueue;
+            public Func<string, Playlist> _GetPlaylistFunc;
             public uyOwner _PoolQueue;
         }
     }
