@@ -50,13 +50,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 ViewTransformerMapper)));
                     Root.DataManager.Save(false)
                         ;
-                    var selectedPlaylist = _PoolQueue.
+                    var selectedPlaylist = _Owner.
                         _AuthenticationQueue.filterPlaylist;
                     App.MainViewModel.SideBarViewModel
                         .Repopulate(true, true, null,
                                     false)
                         ;
-                    _PoolQueue
+                    _Owner
                         ._AuthenticationQueue.PopulateGames(
                             true, true, null,
                             selectedPlaylist);

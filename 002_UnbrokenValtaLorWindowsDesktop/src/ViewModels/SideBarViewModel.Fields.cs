@@ -696,7 +696,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public IPlaylistEditor _Editor;
             public Func<string, Playlist> _GetPlaylistFunc;
-            public uyOwner _PoolQueue;
+            public uyOwner _Owner;
         }
     }
 }
