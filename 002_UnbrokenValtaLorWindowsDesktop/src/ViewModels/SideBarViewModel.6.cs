@@ -51,13 +51,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     Root.DataManager.Save(false)
                         ;
                     var selectedPlaylist = _Owner.
-                        _AuthenticationQueue.filterPlaylist;
+                        _SideBar.filterPlaylist;
                     App.MainViewModel.SideBarViewModel
                         .Repopulate(true, true, null,
                                     false)
                         ;
                     _Owner
-                        ._AuthenticationQueue.PopulateGames(
+                        ._SideBar.PopulateGames(
                             true, true, null,
                             selectedPlaylist);
                 }

@@ -689,7 +689,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class uyOwner
         {
-            public SideBarViewModel _AuthenticationQueue;
+            public SideBarViewModel _SideBar;
         }
 
         private sealed partial class uy
