@@ -38,7 +38,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed partial class uy
         {
-            internal void ReadTransformerMapper()
+            internal void ShowPlaylistDialog()
             {
                 var dialogResult = new WindowManager().ShowDialog(_Editor);
                 if (dialogResult.GetValueOrDefault())
