@@ -47,7 +47,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         _Editor.Playlist.PlaylistId,
                         _GetPlaylistFunc ?? (_GetPlaylistFunc = new
                             System.Func<string, Playlist>(
-                                ViewTransformerMapper)));
+                                GetPlaylist)));
                     Root.DataManager.Save(false)
                         ;
                     var selectedPlaylist = _Owner.
@@ -64,7 +64,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             internal Playlist
-                ViewTransformerMapper(string
+                GetPlaylist(string
                                           s)
             {
                 return _Editor.Playlist;
