@@ -73,7 +73,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class uz
         {
-            public System.Guid m_BaseQueue;
+            public System.Guid m_SelectionInstance;
             public SideBarViewModel _ReponseQueue;
             public GameDetailsViewModel _DatabaseQueue;
             public NodeList.Node _InitializerQueue;
@@ -82,7 +82,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public System.Func<Playlist, bool> _PolicyQueue;
             internal void NewTransformerMapper()
             {
-                if (m_BaseQueue !=
+                if (m_SelectionInstance !=
                     _ReponseQueue.selectionInstance ||
                     !ReferenceEquals(_DatabaseQueue,
                                      App.MainViewModel.GameDetailsViewModel))
@@ -158,7 +158,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 new PlatformFiltersDetailsViewModel(
                                     platform, null,
                                     games);
-                            if (m_BaseQueue !=
+                            if (m_SelectionInstance !=
                                 _ReponseQueue.selectionInstance ||
                                 !ReferenceEquals(
                                     _DatabaseQueue,
@@ -193,7 +193,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 new PlatformFiltersDetailsViewModel(
                                     platform, null,
                                     games);
-                            if (m_BaseQueue !=
+                            if (m_SelectionInstance !=
                                 _ReponseQueue.selectionInstance ||
                                 !ReferenceEquals(
                                     _DatabaseQueue,
@@ -235,7 +235,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 new PlatformFiltersDetailsViewModel(
                                     playlist, null,
                                     games);
-                            if (m_BaseQueue !=
+                            if (m_SelectionInstance !=
                                 _ReponseQueue
                                     .selectionInstance ||
                                 !ReferenceEquals(_DatabaseQueue, App.MainViewModel.GameDetailsViewModel))
@@ -263,7 +263,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 _InitializerQueue.FilterType,
                                 _InitializerQueue.BackendValue,
                                 games);
-                        if (m_BaseQueue !=
+                        if (m_SelectionInstance !=
                             _ReponseQueue.selectionInstance)
                         {
                             viewModel.Dispose();
