@@ -74,7 +74,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class uz
         {
             public System.Guid m_SelectionInstance;
-            public SideBarViewModel _ReponseQueue;
+            public SideBarViewModel _SideBar;
             public GameDetailsViewModel _DatabaseQueue;
             public NodeList.Node _InitializerQueue;
             public System.Func<PlatformBase, bool> _SetterQueue;
@@ -83,7 +83,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void NewTransformerMapper()
             {
                 if (m_SelectionInstance !=
-                    _ReponseQueue.selectionInstance ||
+                    _SideBar.selectionInstance ||
                     !ReferenceEquals(_DatabaseQueue,
                                      App.MainViewModel.GameDetailsViewModel))
                 {
@@ -92,18 +92,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 var sameNode = _InitializerQueue
                     .UniqueId ==
-                                (_ReponseQueue.selectedNode?.UniqueId);
+                                (_SideBar.selectedNode?.UniqueId);
                 if (!sameNode)
                 {
-                    _ReponseQueue.filterPlaylist = null;
-                    _ReponseQueue.FiltersApplied = false;
-                    _ReponseQueue.filterCache = null;
+                    _SideBar.filterPlaylist = null;
+                    _SideBar.FiltersApplied = false;
+                    _SideBar.filterCache = null;
                 }
 
-                var games = _ReponseQueue
+                var games = _SideBar
                     .PopulateGames(
                         sameNode,
-                        sameNode && _ReponseQueue
+                        sameNode && _SideBar
                             .restoreGameScrollPosition,
                         _InitializerQueue)
                     ;
@@ -159,7 +159,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     platform, null,
                                     games);
                             if (m_SelectionInstance !=
-                                _ReponseQueue.selectionInstance ||
+                                _SideBar.selectionInstance ||
                                 !ReferenceEquals(
                                     _DatabaseQueue,
                                     App.MainViewModel
@@ -194,7 +194,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     platform, null,
                                     games);
                             if (m_SelectionInstance !=
-                                _ReponseQueue.selectionInstance ||
+                                _SideBar.selectionInstance ||
                                 !ReferenceEquals(
                                     _DatabaseQueue,
                                     App.MainViewModel
@@ -236,7 +236,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     playlist, null,
                                     games);
                             if (m_SelectionInstance !=
-                                _ReponseQueue
+                                _SideBar
                                     .selectionInstance ||
                                 !ReferenceEquals(_DatabaseQueue, App.MainViewModel.GameDetailsViewModel))
                             {
@@ -264,7 +264,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 _InitializerQueue.BackendValue,
                                 games);
                         if (m_SelectionInstance !=
-                            _ReponseQueue.selectionInstance)
+                            _SideBar.selectionInstance)
                         {
                             viewModel.Dispose();
                             return;
@@ -276,18 +276,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                 }
 
-                _ReponseQueue
+                _SideBar
                         .NotifyOfPropertyChange<
                             string>(
                             ()
-                                => _ReponseQueue
+                                => _SideBar
                                     .SelectedFilterValue)
                     ;
-                _ReponseQueue
+                _SideBar
                         .NotifyOfPropertyChange<
                             NodeList.Node>(
                             ()
-                                => _ReponseQueue
+                                => _SideBar
                                     .SelectedNode)
                     ;
                 var detailsViewModel = App.MainViewModel
