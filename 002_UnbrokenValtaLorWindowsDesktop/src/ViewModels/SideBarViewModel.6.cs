@@ -75,7 +75,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public System.Guid m_SelectionInstance;
             public SideBarViewModel _SideBar;
-            public GameDetailsViewModel _DatabaseQueue;
+            public GameDetailsViewModel _GameDetails;
             public NodeList.Node _InitializerQueue;
             public System.Func<PlatformBase, bool> _SetterQueue;
             public System.Func<PlatformCategory, bool> m_ValQueue;
@@ -84,7 +84,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 if (m_SelectionInstance !=
                     _SideBar.selectionInstance ||
-                    !ReferenceEquals(_DatabaseQueue,
+                    !ReferenceEquals(_GameDetails,
                                      App.MainViewModel.GameDetailsViewModel))
                 {
                     return;
@@ -161,7 +161,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             if (m_SelectionInstance !=
                                 _SideBar.selectionInstance ||
                                 !ReferenceEquals(
-                                    _DatabaseQueue,
+                                    _GameDetails,
                                     App.MainViewModel
                                         .GameDetailsViewModel))
                             {
@@ -196,7 +196,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             if (m_SelectionInstance !=
                                 _SideBar.selectionInstance ||
                                 !ReferenceEquals(
-                                    _DatabaseQueue,
+                                    _GameDetails,
                                     App.MainViewModel
                                         .GameDetailsViewModel))
                             {
@@ -238,7 +238,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             if (m_SelectionInstance !=
                                 _SideBar
                                     .selectionInstance ||
-                                !ReferenceEquals(_DatabaseQueue, App.MainViewModel.GameDetailsViewModel))
+                                !ReferenceEquals(_GameDetails, App.MainViewModel.GameDetailsViewModel))
                             {
                                 viewModel.Dispose();
                                 return;
