@@ -76,7 +76,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public System.Guid m_SelectionInstance;
             public SideBarViewModel _SideBar;
             public GameDetailsViewModel _GameDetails;
-            public NodeList.Node _InitializerQueue;
+            public NodeList.Node _Node;
             public System.Func<PlatformBase, bool> _SetterQueue;
             public System.Func<PlatformCategory, bool> m_ValQueue;
             public System.Func<Playlist, bool> _PolicyQueue;
@@ -90,7 +90,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     return;
                 }
 
-                var sameNode = _InitializerQueue
+                var sameNode = _Node
                     .UniqueId ==
                                 (_SideBar.selectedNode?.UniqueId);
                 if (!sameNode)
@@ -105,7 +105,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         sameNode,
                         sameNode && _SideBar
                             .restoreGameScrollPosition,
-                        _InitializerQueue)
+                        _Node)
                     ;
 
                 if (!sameNode)
@@ -134,7 +134,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 if (!sameNode)
                 {
                     
-                    if (_InitializerQueue.FilterType ==
+                    if (_Node.FilterType ==
                         FilterTypes.Platform)
                     {
                         var platform =
@@ -174,7 +174,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 viewModel;
                         }
                     }
-                    else if (_InitializerQueue
+                    else if (_Node
                                  .FilterType ==
                              FilterTypes
                                  .PlatformCategory)
@@ -216,7 +216,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     null);
                         }
                     }
-                    else if (_InitializerQueue
+                    else if (_Node
                                  .FilterType ==
                              FilterTypes
                                  .Playlists)
@@ -260,8 +260,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     {
                         var viewModel =
                             new PlatformFiltersDetailsViewModel(
-                                _InitializerQueue.FilterType,
-                                _InitializerQueue.BackendValue,
+                                _Node.FilterType,
+                                _Node.BackendValue,
                                 games);
                         if (m_SelectionInstance !=
                             _SideBar.selectionInstance)
@@ -330,14 +330,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 return p != null &&
                        (p.Name?.Equals(
-                           _InitializerQueue
+                           _Node
                                .BackendValue)).GetValueOrDefault();
             }
 
             internal bool PushTransformerMapper(
                 PlatformCategory p)
             {
-                return p != null && (p.Name?.Equals(_InitializerQueue
+                return p != null && (p.Name?.Equals(_Node
                                             .BackendValue))
                                         .GetValueOrDefault();
             }
@@ -348,7 +348,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 return p != null &&
                        (p.Name?.Equals(
-                           _InitializerQueue
+                           _Node
                                .BackendValue)).GetValueOrDefault();
             }
         }
