@@ -77,7 +77,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public SideBarViewModel _SideBar;
             public GameDetailsViewModel _GameDetails;
             public NodeList.Node _Node;
-            public System.Func<PlatformBase, bool> _SetterQueue;
+            public System.Func<PlatformBase, bool> _PlatformPredicate;
             public System.Func<PlatformCategory, bool> m_ValQueue;
             public System.Func<Playlist, bool> _PolicyQueue;
             internal void NewTransformerMapper()
@@ -141,8 +141,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             ((DataManagerBase)Root.DataManager).Platforms
                                 .Values
                                 .FirstOrDefault(
-                                    _SetterQueue ??
-                                    (_SetterQueue =
+                                    _PlatformPredicate ??
+                                    (_PlatformPredicate =
                                         FlushTransformerMapper)) as
                                 Platform;
                         if (platform == null)
