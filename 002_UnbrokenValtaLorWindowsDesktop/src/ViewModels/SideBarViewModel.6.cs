@@ -78,7 +78,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public GameDetailsViewModel _GameDetails;
             public NodeList.Node _Node;
             public System.Func<PlatformBase, bool> _PlatformPredicate;
-            public System.Func<PlatformCategory, bool> m_ValQueue;
+            public System.Func<PlatformCategory, bool> m_CategoryPredicate;
             public System.Func<Playlist, bool> _PolicyQueue;
             internal void NewTransformerMapper()
             {
@@ -183,8 +183,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             Root.DataManager
                                 .PlatformCategories
                                 .Values.FirstOrDefault(
-                                    m_ValQueue ??
-                                    (m_ValQueue =
+                                    m_CategoryPredicate ??
+                                    (m_CategoryPredicate =
                                         PushTransformerMapper));
 
                         if (platform != null)
