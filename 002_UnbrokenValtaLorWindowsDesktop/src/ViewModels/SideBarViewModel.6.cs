@@ -79,7 +79,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public NodeList.Node _Node;
             public System.Func<PlatformBase, bool> _PlatformPredicate;
             public System.Func<PlatformCategory, bool> m_CategoryPredicate;
-            public System.Func<Playlist, bool> _PolicyQueue;
+            public System.Func<Playlist, bool> _PlaylistPredicate;
             internal void NewTransformerMapper()
             {
                 if (m_SelectionInstance !=
@@ -224,8 +224,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         var playlist =
                             Root.DataManager.Playlists
                                 .Values.FirstOrDefault(
-                                    _PolicyQueue ??
-                                    (_PolicyQueue =
+                                    _PlaylistPredicate ??
+                                    (_PlaylistPredicate =
                                         ConcatTransformerMapper));
 
                         if (playlist != null)
