@@ -80,7 +80,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public System.Func<PlatformBase, bool> _PlatformPredicate;
             public System.Func<PlatformCategory, bool> m_CategoryPredicate;
             public System.Func<Playlist, bool> _PlaylistPredicate;
-            internal void NewTransformerMapper()
+            internal void Apply()
             {
                 if (m_SelectionInstance !=
                     _SideBar.selectionInstance ||
