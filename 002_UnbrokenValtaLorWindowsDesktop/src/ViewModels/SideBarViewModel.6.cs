@@ -143,7 +143,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 .FirstOrDefault(
                                     _PlatformPredicate ??
                                     (_PlatformPredicate =
-                                        FlushTransformerMapper)) as
+                                        IsNodePlatform)) as
                                 Platform;
                         if (platform == null)
                         {
@@ -325,7 +325,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             internal bool
-                FlushTransformerMapper(
+                IsNodePlatform(
                     PlatformBase p)
             {
                 return p != null &&
