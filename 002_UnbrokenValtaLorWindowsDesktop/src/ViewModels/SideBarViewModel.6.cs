@@ -185,7 +185,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 .Values.FirstOrDefault(
                                     m_CategoryPredicate ??
                                     (m_CategoryPredicate =
-                                        PushTransformerMapper));
+                                        IsNodeCategory));
 
                         if (platform != null)
                         {
@@ -334,7 +334,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                .BackendValue)).GetValueOrDefault();
             }
 
-            internal bool PushTransformerMapper(
+            internal bool IsNodeCategory(
                 PlatformCategory p)
             {
                 return p != null && (p.Name?.Equals(_Node
