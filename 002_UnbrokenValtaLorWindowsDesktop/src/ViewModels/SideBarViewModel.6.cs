@@ -226,7 +226,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 .Values.FirstOrDefault(
                                     _PlaylistPredicate ??
                                     (_PlaylistPredicate =
-                                        ConcatTransformerMapper));
+                                        IsNodePlaylist));
 
                         if (playlist != null)
                         {
@@ -343,7 +343,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             internal bool
-                ConcatTransformerMapper(
+                IsNodePlaylist(
                     Playlist p)
             {
                 return p != null &&
