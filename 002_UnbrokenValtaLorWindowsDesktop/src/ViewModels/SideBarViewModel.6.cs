@@ -355,7 +355,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class va
         {
-            public bool watcherQueue;
+            public bool cacheOnly;
             public PlacementMode m_DicQueue;
             public Rect parserQueue;
             public UIElement strategyQueue;
@@ -363,7 +363,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 var contextMenu =
                     HamburgerMenu.Instance;
-                if (!watcherQueue)
+                if (!cacheOnly)
                 {
                     contextMenu.Placement =
                         m_DicQueue;
