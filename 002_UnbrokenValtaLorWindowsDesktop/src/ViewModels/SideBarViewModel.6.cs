@@ -356,7 +356,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class va
         {
             public bool cacheOnly;
-            public PlacementMode m_DicQueue;
+            public PlacementMode m_Placement;
             public Rect parserQueue;
             public UIElement strategyQueue;
             internal void RateTransformerMapper()
@@ -366,7 +366,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 if (!cacheOnly)
                 {
                     contextMenu.Placement =
-                        m_DicQueue;
+                        m_Placement;
                     contextMenu.PlacementRectangle =
                         parserQueue;
                     contextMenu.PlacementTarget =
