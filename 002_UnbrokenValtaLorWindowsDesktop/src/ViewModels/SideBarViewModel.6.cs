@@ -357,7 +357,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public bool cacheOnly;
             public PlacementMode m_Placement;
-            public Rect parserQueue;
+            public Rect placementRectangle;
             public UIElement strategyQueue;
             internal void RateTransformerMapper()
             {
@@ -368,7 +368,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     contextMenu.Placement =
                         m_Placement;
                     contextMenu.PlacementRectangle =
-                        parserQueue;
+                        placementRectangle;
                     contextMenu.PlacementTarget =
                         strategyQueue;
                     contextMenu.IsOpen = true;
