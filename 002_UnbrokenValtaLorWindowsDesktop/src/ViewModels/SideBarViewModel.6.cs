@@ -358,7 +358,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public bool cacheOnly;
             public PlacementMode m_Placement;
             public Rect placementRectangle;
-            public UIElement strategyQueue;
+            public UIElement placementTarget;
             internal void RateTransformerMapper()
             {
                 var contextMenu =
@@ -370,7 +370,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     contextMenu.PlacementRectangle =
                         placementRectangle;
                     contextMenu.PlacementTarget =
-                        strategyQueue;
+                        placementTarget;
                     contextMenu.IsOpen = true;
                     return;
                 }
