@@ -359,7 +359,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public PlacementMode m_Placement;
             public Rect placementRectangle;
             public UIElement placementTarget;
-            internal void RateTransformerMapper()
+            internal void Open()
             {
                 var contextMenu =
                     HamburgerMenu.Instance;
