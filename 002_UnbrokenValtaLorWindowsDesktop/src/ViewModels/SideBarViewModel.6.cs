@@ -379,7 +379,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class vb
         {
-            public bool mappingQueue;
+            public bool restoreSelection;
             public SideBarViewModel producerQueue;
             public string m_ProcQueue;
             public bool m_CandidateFactory;
@@ -392,19 +392,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 var state = new vc();
                 state._ExceptionFactory = this;
                 var previousNode =
-                    mappingQueue
+                    restoreSelection
                         ? producerQueue
                             .selectedNode
                         : null;
                 IEnumerable<NodeList.Node> previousNodes;
-                previousNodes = mappingQueue
+                previousNodes = restoreSelection
                     ? producerQueue.Nodes
                     : null;
-                state.m_PropertyFactory = mappingQueue
+                state.m_PropertyFactory = restoreSelection
                     ? producerQueue
                         .GetTreeScrollOffset()
                     : 0d;
-                if (!mappingQueue)
+                if (!restoreSelection)
                 {
                     producerQueue.Nodes = null;
                 }
@@ -554,7 +554,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             ()
                                 => producerQueue.Nodes)
                     ;
-                if (mappingQueue)
+                if (restoreSelection)
                 {
                     producerQueue
                         .RestoreTreeScrollOffset(
@@ -586,7 +586,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     m_CandidateFactory);
                     }
 
-                    if (!mappingQueue)
+                    if (!restoreSelection)
                     {
                         if (state.annotationFactory?.FilterType ==
                             FilterTypes.Platform)
@@ -874,14 +874,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 VerifyTransformerMapper()
             {
                 _ExceptionFactory.producerQueue.PopulateGames(
-                    _ExceptionFactory.mappingQueue,
-                    _ExceptionFactory.mappingQueue &&
+                    _ExceptionFactory.restoreSelection,
+                    _ExceptionFactory.restoreSelection &&
                     _ExceptionFactory.producerQueue
                         .restoreGameScrollPosition,
                     annotationFactory,
                     null,
                     _ExceptionFactory.m_CandidateFactory);
-                if (!_ExceptionFactory.mappingQueue)
+                if (!_ExceptionFactory.restoreSelection)
                 {
                     App.MainViewModel
                             .GameDetailsViewModel =
@@ -903,7 +903,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     _ExceptionFactory.producerQueue
                                      .SelectTreeNode(
                                          annotationFactory);
-                    if (_ExceptionFactory.mappingQueue)
+                    if (_ExceptionFactory.restoreSelection)
                     {
                         _ExceptionFactory.producerQueue
                             .RestoreTreeScrollOffset(
