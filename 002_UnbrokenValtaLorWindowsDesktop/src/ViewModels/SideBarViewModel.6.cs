@@ -380,7 +380,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class vb
         {
             public bool restoreSelection;
-            public SideBarViewModel producerQueue;
+            public SideBarViewModel sideBar;
             public string m_ProcQueue;
             public bool m_CandidateFactory;
             public System.Action proxyFactory;
@@ -393,20 +393,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 state._ExceptionFactory = this;
                 var previousNode =
                     restoreSelection
-                        ? producerQueue
+                        ? sideBar
                             .selectedNode
                         : null;
                 IEnumerable<NodeList.Node> previousNodes;
                 previousNodes = restoreSelection
-                    ? producerQueue.Nodes
+                    ? sideBar.Nodes
                     : null;
                 state.m_PropertyFactory = restoreSelection
-                    ? producerQueue
+                    ? sideBar
                         .GetTreeScrollOffset()
                     : 0d;
                 if (!restoreSelection)
                 {
-                    producerQueue.Nodes = null;
+                    sideBar.Nodes = null;
                 }
 
                 List<NodeList.Node> sortedNodes;
@@ -476,7 +476,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
 
                 state.annotationFactory = null;
-                if (producerQueue
+                if (sideBar
                     .contentLoaded)
                 {
                     if (previousNode != null)
@@ -535,7 +535,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                 }
 
-                producerQueue
+                sideBar
                         .TreeViewToggleButtonWidth =
                     sortedNodes.Any(
                                   tt.HasChildNodesPredicate ??
@@ -544,24 +544,24 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                               ? 19
                               : 5;
 
-                producerQueue.nodeSelected =
+                sideBar.nodeSelected =
                     false;
-                producerQueue.Nodes =
+                sideBar.Nodes =
                     sortedNodes;
-                producerQueue
+                sideBar
                         .NotifyOfPropertyChange<
                             IEnumerable<NodeList.Node>>(
                             ()
-                                => producerQueue.Nodes)
+                                => sideBar.Nodes)
                     ;
                 if (restoreSelection)
                 {
-                    producerQueue
+                    sideBar
                         .RestoreTreeScrollOffset(
                             state.m_PropertyFactory);
                 }
 
-                if (producerQueue
+                if (sideBar
                     .contentLoaded)
                 {
                     if (App.MainViewModel
@@ -579,7 +579,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     if (state.annotationFactory != null)
                     {
                         gameList =
-                            producerQueue
+                            sideBar
                                 .PopulateGames(
                                     false, false, state.annotationFactory,
                                     null,
@@ -734,7 +734,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         }
                     }
 
-                    producerQueue
+                    sideBar
                             .contentLoaded = true;
                 }
 
@@ -764,7 +764,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             internal void UpdateTransformerMapper()
             {
-                if (producerQueue
+                if (sideBar
                     .missingMediaPromptShowing)
                 {
                     return;
@@ -787,7 +787,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     return;
                 }
 
-                producerQueue
+                sideBar
                         .missingMediaPromptShowing = true;
                 RefreshAllMissingMediaMenuAction
                     .Go(_ClassFactory ??
@@ -814,7 +814,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void CustomizeTransformerMapper()
             {
                 Thread.Sleep(500);
-                producerQueue.missingMediaPromptShowing = false;
+                sideBar.missingMediaPromptShowing = false;
             }
         }
 
@@ -873,10 +873,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void
                 VerifyTransformerMapper()
             {
-                _ExceptionFactory.producerQueue.PopulateGames(
+                _ExceptionFactory.sideBar.PopulateGames(
                     _ExceptionFactory.restoreSelection,
                     _ExceptionFactory.restoreSelection &&
-                    _ExceptionFactory.producerQueue
+                    _ExceptionFactory.sideBar
                         .restoreGameScrollPosition,
                     annotationFactory,
                     null,
@@ -891,21 +891,21 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             internal void StopTransformerMapper()
             {
-                if (_ExceptionFactory.producerQueue.
+                if (_ExceptionFactory.sideBar.
                         treeView == null ||
                     !ReferenceEquals(
-                        _ExceptionFactory.producerQueue
+                        _ExceptionFactory.sideBar
                                          .
                             treeView
                             .SelectedItem,
                         annotationFactory))
                 {
-                    _ExceptionFactory.producerQueue
+                    _ExceptionFactory.sideBar
                                      .SelectTreeNode(
                                          annotationFactory);
                     if (_ExceptionFactory.restoreSelection)
                     {
-                        _ExceptionFactory.producerQueue
+                        _ExceptionFactory.sideBar
                             .RestoreTreeScrollOffset(
                                 m_PropertyFactory);
                     }
