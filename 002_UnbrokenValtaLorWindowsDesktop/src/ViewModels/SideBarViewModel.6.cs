@@ -381,7 +381,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public bool restoreSelection;
             public SideBarViewModel sideBar;
-            public string m_ProcQueue;
+            public string m_ListType;
             public bool m_CandidateFactory;
             public System.Action proxyFactory;
             public System.Action m_TokenFactory;
@@ -417,7 +417,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         NodeList.GetSortedNodes(
                             NodesManager
                                 .GetFilterValues(
-                                    m_ProcQueue,
+                                    m_ListType,
                                     App.MainViewModel
                                         .ShowHiddenGames,
                                     App.MainViewModel
@@ -439,7 +439,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         NodeList.GetSortedNodes(
                             NodesManager
                                 .GetFilterValuesWithCounts(
-                                    m_ProcQueue,
+                                    m_ListType,
                                     App.MainViewModel
                                         .ShowHiddenGames,
                                     App.MainViewModel
@@ -738,7 +738,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             .contentLoaded = true;
                 }
 
-                if (m_ProcQueue ==
+                if (m_ListType ==
                     FilterTypes.MissingMedia)
                 {
                     if (previousNodes == null ||
