@@ -382,7 +382,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public bool restoreSelection;
             public SideBarViewModel sideBar;
             public string m_ListType;
-            public bool m_CandidateFactory;
+            public bool m_ForceNewModel;
             public System.Action proxyFactory;
             public System.Action m_TokenFactory;
             public System.Action _ClassFactory;
@@ -567,7 +567,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     if (App.MainViewModel
                             .SideBarVisibility !=
                         Visibility.Visible ||
-                        m_CandidateFactory)
+                        m_ForceNewModel)
                     {
                         Threading.PriorityQueue(
                             state.VerifyTransformerMapper);
@@ -583,7 +583,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 .PopulateGames(
                                     false, false, state.annotationFactory,
                                     null,
-                                    m_CandidateFactory);
+                                    m_ForceNewModel);
                     }
 
                     if (!restoreSelection)
@@ -880,7 +880,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         .restoreGameScrollPosition,
                     annotationFactory,
                     null,
-                    _ExceptionFactory.m_CandidateFactory);
+                    _ExceptionFactory.m_ForceNewModel);
                 if (!_ExceptionFactory.restoreSelection)
                 {
                     App.MainViewModel
