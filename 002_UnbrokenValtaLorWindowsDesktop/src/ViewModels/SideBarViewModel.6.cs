@@ -386,7 +386,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public System.Action proxyFactory;
             public System.Action m_TokenFactory;
             public System.Action _ClassFactory;
-            public System.Action ruleFactory;
+            public System.Action promptMissingMediaCheckAction;
             internal void SearchTransformerMapper()
             {
                 var state = new vc();
@@ -747,8 +747,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         FilterTypes.MissingMedia)
                     {
                         Threading.Invoke(
-                            ruleFactory ??
-                            (ruleFactory =
+                            promptMissingMediaCheckAction ??
+                            (promptMissingMediaCheckAction =
                                 UpdateTransformerMapper),
                             DispatcherPriority.Input);
                     }
