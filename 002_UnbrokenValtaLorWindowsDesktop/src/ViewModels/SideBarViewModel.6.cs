@@ -385,7 +385,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public bool m_ForceNewModel;
             public System.Action proxyFactory;
             public System.Action m_TokenFactory;
-            public System.Action _ClassFactory;
+            public System.Action _RefreshAllImagesAction;
             public System.Action promptMissingMediaCheckAction;
             internal void SearchTransformerMapper()
             {
@@ -790,8 +790,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 sideBar
                         .missingMediaPromptShowing = true;
                 RefreshAllMissingMediaMenuAction
-                    .Go(_ClassFactory ??
-                        (_ClassFactory =
+                    .Go(_RefreshAllImagesAction ??
+                        (_RefreshAllImagesAction =
                             InterruptTransformerMapper));
             }
 
