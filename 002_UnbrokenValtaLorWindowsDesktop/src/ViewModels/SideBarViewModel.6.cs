@@ -384,7 +384,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public string m_ListType;
             public bool m_ForceNewModel;
             public System.Action proxyFactory;
-            public System.Action m_TokenFactory;
+            public System.Action m_QueueEndMissingMediaPromptAction;
             public System.Action _RefreshAllImagesAction;
             public System.Action promptMissingMediaCheckAction;
             internal void SearchTransformerMapper()
@@ -799,8 +799,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 InterruptTransformerMapper()
             {
                 RefreshAllImagesMenuAction.Go(
-                    m_TokenFactory ??
-                    (m_TokenFactory =
+                    m_QueueEndMissingMediaPromptAction ??
+                    (m_QueueEndMissingMediaPromptAction =
                         GetTransformerMapper));
             }
 
