@@ -383,7 +383,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public SideBarViewModel sideBar;
             public string m_ListType;
             public bool m_ForceNewModel;
-            public System.Action proxyFactory;
+            public System.Action endMissingMediaPromptAction;
             public System.Action m_QueueEndMissingMediaPromptAction;
             public System.Action _RefreshAllImagesAction;
             public System.Action promptMissingMediaCheckAction;
@@ -806,8 +806,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             internal void GetTransformerMapper()
             {
-                Threading.Queue(proxyFactory ??
-                                (proxyFactory =
+                Threading.Queue(endMissingMediaPromptAction ??
+                                (endMissingMediaPromptAction =
                                     CustomizeTransformerMapper));
             }
 
