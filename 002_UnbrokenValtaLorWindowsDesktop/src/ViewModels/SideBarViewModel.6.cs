@@ -387,7 +387,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public System.Action m_QueueEndMissingMediaPromptAction;
             public System.Action _RefreshAllImagesAction;
             public System.Action promptMissingMediaCheckAction;
-            internal void SearchTransformerMapper()
+            internal void LoadNodes()
             {
                 var state = new vc();
                 state._ExceptionFactory = this;

@@ -328,7 +328,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             var state = new vb { restoreSelection = requireSelectionRestore, sideBar = this, m_ListType = listType, m_ForceNewModel = forceNewModel };
-            Threading.Invoke(state.SearchTransformerMapper);
+            Threading.Invoke(state.LoadNodes);
         }
 
         private void RunPopulateValues(string listType, string listValue)
