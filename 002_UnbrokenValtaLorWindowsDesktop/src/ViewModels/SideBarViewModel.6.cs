@@ -749,7 +749,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         Threading.Invoke(
                             promptMissingMediaCheckAction ??
                             (promptMissingMediaCheckAction =
-                                UpdateTransformerMapper),
+                                PromptMissingMediaCheck),
                             DispatcherPriority.Input);
                     }
                 }
@@ -762,7 +762,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
             }
 
-            internal void UpdateTransformerMapper()
+            internal void PromptMissingMediaCheck()
             {
                 if (sideBar
                     .missingMediaPromptShowing)
