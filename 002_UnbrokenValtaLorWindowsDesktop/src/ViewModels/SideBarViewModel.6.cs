@@ -792,11 +792,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 RefreshAllMissingMediaMenuAction
                     .Go(_RefreshAllImagesAction ??
                         (_RefreshAllImagesAction =
-                            InterruptTransformerMapper));
+                            RefreshAllImages));
             }
 
             internal void
-                InterruptTransformerMapper()
+                RefreshAllImages()
             {
                 RefreshAllImagesMenuAction.Go(
                     m_QueueEndMissingMediaPromptAction ??
