@@ -801,10 +801,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 RefreshAllImagesMenuAction.Go(
                     m_QueueEndMissingMediaPromptAction ??
                     (m_QueueEndMissingMediaPromptAction =
-                        GetTransformerMapper));
+                        QueueEndMissingMediaPrompt));
             }
 
-            internal void GetTransformerMapper()
+            internal void QueueEndMissingMediaPrompt()
             {
                 Threading.Queue(endMissingMediaPromptAction ??
                                 (endMissingMediaPromptAction =
