@@ -808,10 +808,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 Threading.Queue(endMissingMediaPromptAction ??
                                 (endMissingMediaPromptAction =
-                                    CustomizeTransformerMapper));
+                                    EndMissingMediaPrompt));
             }
 
-            internal void CustomizeTransformerMapper()
+            internal void EndMissingMediaPrompt()
             {
                 Thread.Sleep(500);
                 sideBar.missingMediaPromptShowing = false;
