@@ -475,18 +475,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                 }
 
-                state.annotationFactory = null;
+                state.node = null;
                 if (sideBar
                     .contentLoaded)
                 {
                     if (previousNode != null)
                     {
-                        state.annotationFactory = NodeList.GetById(
+                        state.node = NodeList.GetById(
                             sortedNodes,
                             previousNode.UniqueId);
-                        if (state.annotationFactory != null)
+                        if (state.node != null)
                         {
-                            state.annotationFactory.Selected = true;
+                            state.node.Selected = true;
                         }
                         else if (sortedNodes.Count > 0)
                         {
@@ -496,9 +496,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                     else if (sortedNodes.Count > 0)
                     {
-                        state.annotationFactory =
+                        state.node =
                             sortedNodes.ElementAt(0);
-                        state.annotationFactory.Selected = true;
+                        state.node.Selected = true;
                     }
                 }
                 else if (string.IsNullOrEmpty(
@@ -507,9 +507,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     if (sortedNodes.Count > 0)
                     {
-                        state.annotationFactory =
+                        state.node =
                             sortedNodes.ElementAt(0);
-                        state.annotationFactory.Selected = true;
+                        state.node.Selected = true;
                     }
                 }
                 else
@@ -522,16 +522,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     {
                         if (sortedNodes.Count > 0)
                         {
-                            state.annotationFactory =
+                            state.node =
                                 sortedNodes.ElementAt(0);
-                            state.annotationFactory.Selected = true;
+                            state.node.Selected = true;
                         }
                     }
                     else
                     {
-                        state.annotationFactory = savedNode;
-                        state.annotationFactory.Selected = true;
-                        NodeList.ExpandParents(state.annotationFactory);
+                        state.node = savedNode;
+                        state.node.Selected = true;
+                        NodeList.ExpandParents(state.node);
                     }
                 }
 
@@ -576,19 +576,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 else
                 {
                     List<Game> gameList = null;
-                    if (state.annotationFactory != null)
+                    if (state.node != null)
                     {
                         gameList =
                             sideBar
                                 .PopulateGames(
-                                    false, false, state.annotationFactory,
+                                    false, false, state.node,
                                     null,
                                     m_ForceNewModel);
                     }
 
                     if (!restoreSelection)
                     {
-                        if (state.annotationFactory?.FilterType ==
+                        if (state.node?.FilterType ==
                             FilterTypes.Platform)
                         {
                             if (
@@ -617,7 +617,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                             null);
                             }
                         }
-                        else if (state.annotationFactory
+                        else if (state.node
                                      ?.FilterType ==
                                  FilterTypes
                                      .PlatformCategory)
@@ -682,7 +682,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                             null);
                             }
                         }
-                        else if (state.annotationFactory
+                        else if (state.node
                                      ?.FilterType ==
                                  FilterTypes
                                      .Playlists)
@@ -712,15 +712,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                             null);
                             }
                         }
-                        else if (state.annotationFactory != null)
+                        else if (state.node != null)
                         {
                             App.MainViewModel
                                     .GameDetailsViewModel =
                                 new
                                     PlatformFiltersDetailsViewModel(
-                                        state.annotationFactory
+                                        state.node
                                             .FilterType,
-                                        state.annotationFactory
+                                        state.node
                                             .BackendValue,
                                         gameList);
                         }
@@ -754,7 +754,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     }
                 }
 
-                if (state.annotationFactory != null)
+                if (state.node != null)
                 {
                     Threading.Invoke(
                         state.StopTransformerMapper,
@@ -820,7 +820,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class vc
         {
-            public NodeList.Node annotationFactory;
+            public NodeList.Node node;
             public double m_PropertyFactory;
             public SideBarViewModel.vb _ExceptionFactory;
             internal bool CreateTransformerMapper(
@@ -828,7 +828,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 return p != null &&
                        (p.Name?.Equals(
-                           annotationFactory
+                           node
                                .BackendValue)).GetValueOrDefault();
             }
 
@@ -837,7 +837,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 return p != null &&
                        (p.Name?.Equals(
-                           annotationFactory
+                           node
                                .BackendValue)).GetValueOrDefault();
             }
 
@@ -847,7 +847,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 return p != null &&
                        (p.Name?.Equals(
-                           annotationFactory
+                           node
                                .BackendValue)).GetValueOrDefault();
             }
 
@@ -856,7 +856,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 return p != null &&
                        (p.Name?.Equals(
-                           annotationFactory
+                           node
                                .BackendValue)).GetValueOrDefault();
             }
 
@@ -866,7 +866,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 return p != null &&
                        (p.Name?.Equals(
-                           annotationFactory
+                           node
                                .BackendValue)).GetValueOrDefault();
             }
 
@@ -878,7 +878,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     _ExceptionFactory.restoreSelection &&
                     _ExceptionFactory.sideBar
                         .restoreGameScrollPosition,
-                    annotationFactory,
+                    node,
                     null,
                     _ExceptionFactory.m_ForceNewModel);
                 if (!_ExceptionFactory.restoreSelection)
@@ -898,11 +898,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                          .
                             treeView
                             .SelectedItem,
-                        annotationFactory))
+                        node))
                 {
                     _ExceptionFactory.sideBar
                                      .SelectTreeNode(
-                                         annotationFactory);
+                                         node);
                     if (_ExceptionFactory.restoreSelection)
                     {
                         _ExceptionFactory.sideBar
