@@ -400,7 +400,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 previousNodes = restoreSelection
                     ? sideBar.Nodes
                     : null;
-                state.m_PropertyFactory = restoreSelection
+                state.m_ScrollOffset = restoreSelection
                     ? sideBar
                         .GetTreeScrollOffset()
                     : 0d;
@@ -558,7 +558,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     sideBar
                         .RestoreTreeScrollOffset(
-                            state.m_PropertyFactory);
+                            state.m_ScrollOffset);
                 }
 
                 if (sideBar
@@ -821,7 +821,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         private sealed class vc
         {
             public NodeList.Node node;
-            public double m_PropertyFactory;
+            public double m_ScrollOffset;
             public SideBarViewModel.vb _ExceptionFactory;
             internal bool CreateTransformerMapper(
                 PlatformBase p)
@@ -907,7 +907,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     {
                         _ExceptionFactory.sideBar
                             .RestoreTreeScrollOffset(
-                                m_PropertyFactory);
+                                m_ScrollOffset);
                     }
                 }
             }
