@@ -390,7 +390,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void LoadNodes()
             {
                 var state = new vc();
-                state._ExceptionFactory = this;
+                state._Load = this;
                 var previousNode =
                     restoreSelection
                         ? sideBar
@@ -822,7 +822,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public NodeList.Node node;
             public double m_ScrollOffset;
-            public SideBarViewModel.vb _ExceptionFactory;
+            public SideBarViewModel.vb _Load;
             internal bool CreateTransformerMapper(
                 PlatformBase p)
             {
@@ -873,15 +873,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void
                 VerifyTransformerMapper()
             {
-                _ExceptionFactory.sideBar.PopulateGames(
-                    _ExceptionFactory.restoreSelection,
-                    _ExceptionFactory.restoreSelection &&
-                    _ExceptionFactory.sideBar
+                _Load.sideBar.PopulateGames(
+                    _Load.restoreSelection,
+                    _Load.restoreSelection &&
+                    _Load.sideBar
                         .restoreGameScrollPosition,
                     node,
                     null,
-                    _ExceptionFactory.m_ForceNewModel);
-                if (!_ExceptionFactory.restoreSelection)
+                    _Load.m_ForceNewModel);
+                if (!_Load.restoreSelection)
                 {
                     App.MainViewModel
                             .GameDetailsViewModel =
@@ -891,21 +891,21 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             internal void StopTransformerMapper()
             {
-                if (_ExceptionFactory.sideBar.
+                if (_Load.sideBar.
                         treeView == null ||
                     !ReferenceEquals(
-                        _ExceptionFactory.sideBar
+                        _Load.sideBar
                                          .
                             treeView
                             .SelectedItem,
                         node))
                 {
-                    _ExceptionFactory.sideBar
+                    _Load.sideBar
                                      .SelectTreeNode(
                                          node);
-                    if (_ExceptionFactory.restoreSelection)
+                    if (_Load.restoreSelection)
                     {
-                        _ExceptionFactory.sideBar
+                        _Load.sideBar
                             .RestoreTreeScrollOffset(
                                 m_ScrollOffset);
                     }
