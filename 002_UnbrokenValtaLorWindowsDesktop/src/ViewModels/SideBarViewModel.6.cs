@@ -595,7 +595,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 ((DataManagerBase)Root.DataManager)
                                     .Platforms.Values
                                     .FirstOrDefault(
-                                        state.DeleteTransformerMapper)
+                                        state.IsNodePlatform)
                                 as
                                     Platform is
                                     { } platform)
@@ -851,7 +851,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                .BackendValue)).GetValueOrDefault();
             }
 
-            internal bool DeleteTransformerMapper(
+            internal bool IsNodePlatform(
                 PlatformBase p)
             {
                 return p != null &&
