@@ -627,7 +627,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 ((DataManagerBase)Root.DataManager)
                                     .Platforms.Values
                                     .FirstOrDefault(
-                                        state.CreateTransformerMapper)
+                                        state.IsNodeCategoryPlatform)
                                 as
                                     Platform is
                                 {
@@ -823,7 +823,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public NodeList.Node node;
             public double m_ScrollOffset;
             public SideBarViewModel.vb _Load;
-            internal bool CreateTransformerMapper(
+            internal bool IsNodeCategoryPlatform(
                 PlatformBase p)
             {
                 return p != null &&
