@@ -646,7 +646,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                             .DataManager
                                             .PlatformCategories
                                             .Values.FirstOrDefault(
-                                                state.ResetTransformerMapper)) !=
+                                                state.IsNodeCategory)) !=
                                 null)
                             {
                                 App.MainViewModel
@@ -832,7 +832,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                .BackendValue)).GetValueOrDefault();
             }
 
-            internal bool ResetTransformerMapper(
+            internal bool IsNodeCategory(
                 PlatformCategory p)
             {
                 return p != null &&
