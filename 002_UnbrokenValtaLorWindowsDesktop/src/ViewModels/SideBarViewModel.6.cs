@@ -662,7 +662,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                             .DataManager
                                             .Playlists
                                             .Values.FirstOrDefault(
-                                                state.CalculateTransformerMapper)) !=
+                                                state.IsNodeCategoryPlaylist)) !=
                                 null)
                             {
                                 App.MainViewModel
@@ -842,7 +842,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             internal bool
-                CalculateTransformerMapper(
+                IsNodeCategoryPlaylist(
                     Playlist p)
             {
                 return p != null &&
