@@ -691,7 +691,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                 Root.DataManager
                                     .Playlists.Values
                                     .FirstOrDefault(
-                                        state.EnableTransformerMapper) is
+                                        state.IsNodePlaylist) is
                                 {
                                 } playlist)
                             {
@@ -861,7 +861,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             internal bool
-                EnableTransformerMapper(
+                IsNodePlaylist(
                     Playlist p)
             {
                 return p != null &&
