@@ -570,7 +570,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         m_ForceNewModel)
                     {
                         Threading.PriorityQueue(
-                            state.VerifyTransformerMapper);
+                            state.PopulateNode);
                     }
                 }
                 else
@@ -871,7 +871,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
 
             internal void
-                VerifyTransformerMapper()
+                PopulateNode()
             {
                 _Load.sideBar.PopulateGames(
                     _Load.restoreSelection,
