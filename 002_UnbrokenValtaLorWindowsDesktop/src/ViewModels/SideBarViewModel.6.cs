@@ -757,7 +757,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 if (state.node != null)
                 {
                     Threading.Invoke(
-                        state.StopTransformerMapper,
+                        state.ShowNodeInTree,
                         DispatcherPriority.Input);
                 }
             }
@@ -889,7 +889,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
             }
 
-            internal void StopTransformerMapper()
+            internal void ShowNodeInTree()
             {
                 if (_Load.sideBar.
                         treeView == null ||
