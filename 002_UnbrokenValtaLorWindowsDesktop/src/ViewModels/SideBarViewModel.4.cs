@@ -16,7 +16,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     public partial class SideBarViewModel
           : ViewModelBase
     {
-        private sealed partial class tt
+        private sealed partial class Lambdas
         {
             internal bool IsInstalledNoFilter(PlaylistFilter filter)
             {

@@ -19,8 +19,8 @@ m_Menu = new ContextMenu();
 if (_FilterValues.TryGetValue(Fields.AnyAchievement.Key, out var achievementValues) && achievementValues.Count > 1)
 {
 var achievementsMenuItem = ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelAchievements);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_Request.OnAchievementsYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_Request.OnAchievementsNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsAchievementsNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, null, true, m_Request.OnAchievementsYes, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsAchievementsYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_Request.OnAchievementsNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsAchievementsNoFilter) == true, true);
 }
 
 if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
@@ -28,8 +28,8 @@ if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 if (_FilterValues.TryGetValue(Fields.Complete.Key, out var completeValues) && completeValues.Count > 1)
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldComplete);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_Request.OnCompleteYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_Request.OnCompleteNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsCompleteNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m_Request.OnCompleteYes, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsCompleteYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_Request.OnCompleteNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsCompleteNoFilter) == true, true);
 }
 
 if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
@@ -38,7 +38,7 @@ if (_FilterValues.TryGetValue(Fields.ControllerSupport.Key, out var controllerSu
 {
 var menuItem = ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelControllerSupport);
 var groups = new Dictionary<string, HashSet<string>>();
-foreach (var key in controllerSupportValues.Keys.OrderBy(tt.Instance.ControllerSeparatorIndex).ThenBy(tt.Instance.ControllerSortKey))
+foreach (var key in controllerSupportValues.Keys.OrderBy(Lambdas.Instance.ControllerSeparatorIndex).ThenBy(Lambdas.Instance.ControllerSortKey))
 {
 if (!string.IsNullOrWhiteSpace(key))
 {
@@ -56,7 +56,7 @@ groups[groupKey].Add(groupKey);
 groups[groupKey].Add(value);
 }
 }
-foreach (var group in groups.OrderBy(tt.Instance.ControllerGroupSortKey))
+foreach (var group in groups.OrderBy(Lambdas.Instance.ControllerGroupSortKey))
 {
 var groupScope = new uh { _Menu = this, _Group = group };
 var menuScope = new ui { m_Group = groupScope };
@@ -67,7 +67,7 @@ continue;
 }
 menuScope.menuItem = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, null, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsGroupOrItemChecked) == true, true);
 menuScope.menuItem.PreviewMouseLeftButtonUp += menuScope.OnMouseLeftButtonUp;
-foreach (var itemValue in group.Value.OrderBy(tt.Instance.ControllerItemSortKey))
+foreach (var itemValue in group.Value.OrderBy(Lambdas.Instance.ControllerItemSortKey))
 {
 var itemScope = new uj { _GroupMenu = menuScope, _Controller = itemValue };
 if (itemValue == group.Key) continue;
@@ -81,18 +81,18 @@ if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 if (_FilterValues.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && favoriteValues.Count > 1)
 {
 var favoriteMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldFavorite);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_Request.OnFavoriteYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_Request.OnFavoriteNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsFavoriteNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, true, m_Request.OnFavoriteYes, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsFavoriteYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_Request.OnFavoriteNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsFavoriteNoFilter) == true, true);
 }
 
 if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
 {
-if (gameSavesValues.Any(tt.Instance.HasComparisonType))
+if (gameSavesValues.Any(Lambdas.Instance.HasComparisonType))
 {
 var gameSavesMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldGameSaves);
-foreach (var gameSave in gameSavesValues.OrderBy(tt.Instance.GameSaveSortKey))
+foreach (var gameSave in gameSavesValues.OrderBy(Lambdas.Instance.GameSaveSortKey))
 {
 var saveScope = new uk { _Menu = this, m_SaveKind = gameSave.Value as FieldComparisonType };
 if (saveScope.m_SaveKind?.Key != null)
@@ -109,7 +109,7 @@ if (m_Request._SideBar.SelectedFilterType != FilterTypes.Genre || genreValues.Co
 {
 var genreMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldGenre);
 var groups = new Dictionary<string, HashSet<string>>();
-foreach (var key in genreValues.Keys.OrderBy(tt.Instance.GenreSeparatorIndex).ThenBy(tt.Instance.GenreSortKey))
+foreach (var key in genreValues.Keys.OrderBy(Lambdas.Instance.GenreSeparatorIndex).ThenBy(Lambdas.Instance.GenreSortKey))
 {
 if (!string.IsNullOrWhiteSpace(key) && (m_Request._SideBar.SelectedFilterType != FilterTypes.Genre || m_Request._SideBar.SelectedFilterValue != key))
 {
@@ -127,7 +127,7 @@ groups[groupKey].Add(groupKey);
 groups[groupKey].Add(value);
 }
 }
-foreach (var group in groups.OrderBy(tt.Instance.GenreGroupSortKey))
+foreach (var group in groups.OrderBy(Lambdas.Instance.GenreGroupSortKey))
 {
 var groupScope = new ul { _Menu = this, _Group = group };
 var menuScope = new um { _Group = groupScope };
@@ -143,7 +143,7 @@ if (group.Value.Contains(group.Key))
 ContentViewModelBase.AddMenuItem(menuScope.menuItem, Strings.ValueParensNoSubGenre, null, null, true, menuScope.OnNoSubGenreClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsNoSubGenreChecked) == true, true);
 menuScope.menuItem.Items.Add(new Separator());
 }
-foreach (var itemValue in group.Value.OrderBy(tt.Instance.SubGenreSortKey))
+foreach (var itemValue in group.Value.OrderBy(Lambdas.Instance.SubGenreSortKey))
 {
 var itemScope = new un { _GroupMenu = menuScope, m_SubGenre = itemValue };
 if (itemValue == group.Key) continue;
@@ -158,8 +158,8 @@ if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 if (_FilterValues.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
 {
 var installedMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldInstalled);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_Request.OnInstalledYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_Request.OnInstalledNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsInstalledNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, true, m_Request.OnInstalledYes, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsInstalledYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_Request.OnInstalledNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsInstalledNoFilter) == true, true);
 }
 
 if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
@@ -167,8 +167,8 @@ if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 if (_FilterValues.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
 var highScoreMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldMameHighScoreSupported);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_Request.OnHighScoreYes, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreYesFilter) == true, true);
-ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_Request.OnHighScoreNo, m_Request._SideBar.filterPlaylist?.Filters.Any(tt.Instance.IsHighScoreNoFilter) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, true, m_Request.OnHighScoreYes, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsHighScoreYesFilter) == true, true);
+ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_Request.OnHighScoreNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsHighScoreNoFilter) == true, true);
 }
 
 if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
@@ -178,7 +178,7 @@ if (_FilterValues.TryGetValue(Fields.MaxPlayers.Key, out var maxPlayers))
 if (m_Request._SideBar.SelectedFilterType != FilterTypes.MaxPlayers || maxPlayers.Count != 1 || maxPlayers.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var maxPlayersMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldMaxPlayers);
-foreach (var maxPlayer in maxPlayers.Keys.OrderBy(tt.Instance.MaxPlayersSortKey))
+foreach (var maxPlayer in maxPlayers.Keys.OrderBy(Lambdas.Instance.MaxPlayersSortKey))
 {
 var valueScope = new uo { _Menu = this, maxPlayers = maxPlayer };
 if (string.IsNullOrWhiteSpace(maxPlayer)) continue;
@@ -195,7 +195,7 @@ if (_FilterValues.TryGetValue(Fields.Platform.Key, out var platformValues))
 if (m_Request._SideBar.SelectedFilterType != FilterTypes.Platform || platformValues.Count != 1 || platformValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var platformMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldPlatform);
-foreach (var platform in platformValues.Keys.OrderBy(tt.Instance.PlatformSortKey))
+foreach (var platform in platformValues.Keys.OrderBy(Lambdas.Instance.PlatformSortKey))
 {
 var valueScope = new ty { menu = this, _Platform = platform };
 if (string.IsNullOrWhiteSpace(platform)) continue;
@@ -212,7 +212,7 @@ if (_FilterValues.TryGetValue(Fields.PlayMode.Key, out var playModeValues))
 if (m_Request._SideBar.SelectedFilterType != FilterTypes.PlayMode || playModeValues.Count != 1 || playModeValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var playModeMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldPlayMode);
-foreach (var playMode in playModeValues.Keys.OrderBy(tt.Instance.PlayModeSortKey))
+foreach (var playMode in playModeValues.Keys.OrderBy(Lambdas.Instance.PlayModeSortKey))
 {
 var valueScope = new tz { menu = this, m_PlayMode = playMode };
 if (string.IsNullOrWhiteSpace(playMode)) continue;
@@ -229,7 +229,7 @@ if (_FilterValues.TryGetValue(Fields.Rating.Key, out var ratingValues))
 if (m_Request._SideBar.SelectedFilterType != FilterTypes.Rating || ratingValues.Count != 1 || ratingValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var ratingMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldRating);
-foreach (var rating in ratingValues.Keys.OrderBy(tt.Instance.RatingSortKey))
+foreach (var rating in ratingValues.Keys.OrderBy(Lambdas.Instance.RatingSortKey))
 {
 var valueScope = new ua { menu = this, _Rating = rating };
 if (string.IsNullOrWhiteSpace(rating)) continue;
@@ -246,7 +246,7 @@ if (_FilterValues.TryGetValue(Fields.Region.Key, out var regionValues))
 if (m_Request._SideBar.SelectedFilterType != FilterTypes.Region || regionValues.Count != 1 || regionValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var regionMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldRegion);
-foreach (var region in regionValues.Keys.OrderBy(tt.Instance.RegionSortKey))
+foreach (var region in regionValues.Keys.OrderBy(Lambdas.Instance.RegionSortKey))
 {
 var valueScope = new ub { menu = this, _Region = region };
 if (string.IsNullOrWhiteSpace(region)) continue;
@@ -263,7 +263,7 @@ if (_FilterValues.TryGetValue(Fields.Series.Key, out var seriesValues))
 if (m_Request._SideBar.SelectedFilterType != FilterTypes.Series || seriesValues.Count != 1 || seriesValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var seriesMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldSeries);
-foreach (var series in seriesValues.Keys.OrderBy(tt.Instance.SeriesSortKey))
+foreach (var series in seriesValues.Keys.OrderBy(Lambdas.Instance.SeriesSortKey))
 {
 var valueScope = new uc { menu = this, series = series };
 if (string.IsNullOrWhiteSpace(series)) continue;
@@ -280,7 +280,7 @@ if (_FilterValues.TryGetValue(Fields.Status.Key, out var statusValues))
 if (m_Request._SideBar.SelectedFilterType != FilterTypes.Status || statusValues.Count != 1 || statusValues.Keys.First() != m_Request._SideBar.SelectedFilterValue)
 {
 var statusMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStatus);
-foreach (var status in statusValues.Keys.OrderBy(tt.Instance.StatusSortKey))
+foreach (var status in statusValues.Keys.OrderBy(Lambdas.Instance.StatusSortKey))
 {
 var valueScope = new ud { menu = this, _Status = status };
 if (string.IsNullOrWhiteSpace(status)) continue;
@@ -295,7 +295,7 @@ if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 if (_FilterValues.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 {
 var storefrontMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStorefront);
-foreach (var storefront in storefrontValues.OrderBy(tt.Instance.StorefrontSortKey))
+foreach (var storefront in storefrontValues.OrderBy(Lambdas.Instance.StorefrontSortKey))
 {
 var storefrontScope = new ue { _Menu = this, _Store = storefront.Value as FieldComparisonType };
 ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._Store?.Label, null, null, true, storefrontScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(storefrontScope.IsChecked) == true, true);
@@ -305,7 +305,7 @@ ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._Store?.Label, 
 if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 
 var anyCustomAdded = false;
-foreach (var e in _FilterValues.Where(tt.Instance.IsCustomField).OrderBy(tt.Instance.CustomFieldSortKey))
+foreach (var e in _FilterValues.Where(Lambdas.Instance.IsCustomField).OrderBy(Lambdas.Instance.CustomFieldSortKey))
 {
 var fieldScope = new uf { _Menu = this };
 var (fieldKey, dataDictionary) = e;
@@ -317,7 +317,7 @@ if (isCorrectFilter && dataDictionary.Count(m_Request.IsNotSelectedValue) == 0) 
 if (!isCorrectFilter && dataDictionary.Count == 0) continue;
 MenuItem? parentControl = null;
 
-foreach (var menuItemValue in dataDictionary.Keys.OrderBy(tt.Instance.CustomValueSortKey))
+foreach (var menuItemValue in dataDictionary.Keys.OrderBy(Lambdas.Instance.CustomValueSortKey))
 {
 var valueScope = new ug { customField = fieldScope, m_Value = menuItemValue };
 if (string.IsNullOrWhiteSpace(menuItemValue)) continue;

@@ -538,9 +538,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 sideBar
                         .TreeViewToggleButtonWidth =
                     sortedNodes.Any(
-                                  tt.HasChildNodesPredicate ??
-                                  (tt.HasChildNodesPredicate =
-                                      tt.Instance.HasChildNodes))
+                                  Lambdas.HasChildNodesPredicate ??
+                                  (Lambdas.HasChildNodesPredicate =
+                                      Lambdas.Instance.HasChildNodes))
                               ? 19
                               : 5;
 

@@ -339,9 +339,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private void OpenAdvancedSearchHelp() => OpenAdvancedSearchDocs();
 
-        private sealed partial class tt
+        private sealed partial class Lambdas
         {
-            public static readonly tt Instance = new tt();
+            public static readonly Lambdas Instance = new Lambdas();
             public static Func<NodeList.Node, bool> HasChildNodesPredicate;
 
             // the lambda bodies of the same singleton that SideBarViewModel.3 also holds as methods
