@@ -105,7 +105,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private sealed class tu
+        private sealed class ScrollRestore
         {
             public ScrollViewer viewer;
             public double _Offset;

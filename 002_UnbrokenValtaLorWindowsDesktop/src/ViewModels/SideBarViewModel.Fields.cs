@@ -265,7 +265,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             var viewer = GetTreeScrollViewer();
             if (viewer != null)
             {
-                Threading.Invoke(new tu { viewer = viewer, _Offset = offset }.ScrollToOffset, DispatcherPriority.Input);
+                Threading.Invoke(new ScrollRestore { viewer = viewer, _Offset = offset }.ScrollToOffset, DispatcherPriority.Input);
             }
         }
 
