@@ -116,7 +116,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private sealed class tv
+        private sealed class SideBarMenuOpener
         {
             public PlacementMode m_Placement;
             public UIElement _Target;

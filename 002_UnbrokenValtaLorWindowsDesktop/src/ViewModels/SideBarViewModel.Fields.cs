@@ -300,7 +300,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         // opens the sidebar menu
         private void OpenSideBarMenu(PlacementMode placement, UIElement target) =>
-            Threading.Invoke(new tv { m_Placement = placement, _Target = target }.Open, DispatcherPriority.Input);
+            Threading.Invoke(new SideBarMenuOpener { m_Placement = placement, _Target = target }.Open, DispatcherPriority.Input);
 
         private void ApplySelectedNode(NodeList.Node node, Guid guid, GameDetailsViewModel gameDetailsViewModel) =>
             new uz { m_SelectionInstance = guid, _SideBar = this, _GameDetails = gameDetailsViewModel, _Node = node }.Apply();
