@@ -134,7 +134,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private sealed class tw
+        private sealed class FilterMenuRequest
         {
             public SideBarViewModel _SideBar;
             public Guid menuInstance;
@@ -267,7 +267,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public ConcurrentDictionary<string, ConcurrentDictionary<string, object>> _FilterValues;
             public ContextMenu m_Menu;
-            public SideBarViewModel.tw m_Request;
+            public SideBarViewModel.FilterMenuRequest m_Request;
 
             internal void AddGameValues(Game game)
             {

@@ -313,7 +313,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 return;
             }
 
-            new tw
+            new FilterMenuRequest
             {
                 _SideBar = this, menuInstance = listInstance, cacheOnly = cacheOnly, _Placement = placement,
                 m_PlacementRectangle = placementRectangle, m_PlacementTarget = placementTarget,
