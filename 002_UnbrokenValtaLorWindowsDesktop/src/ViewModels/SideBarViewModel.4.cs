@@ -160,7 +160,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 using (new WaitCursor())
                 {
-                    tx filterContext = new tx();
+                    FilterMenu filterContext = new FilterMenu();
                     filterContext.m_Request = this;
 
                     if (this._SideBar.listInstance == this.menuInstance)
@@ -263,7 +263,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private sealed partial class tx
+        private sealed partial class FilterMenu
         {
             public ConcurrentDictionary<string, ConcurrentDictionary<string, object>> _FilterValues;
             public ContextMenu m_Menu;

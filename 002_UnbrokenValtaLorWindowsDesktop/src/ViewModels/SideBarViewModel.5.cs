@@ -10,7 +10,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     public partial class SideBarViewModel :
         ViewModelBase
     {
-        private sealed partial class tx
+        private sealed partial class FilterMenu
         {
         internal void ShowFilterMenu()
 {

@@ -368,7 +368,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // one value of a single-value field in the filter menu (platform, play mode, rating, region, series, status, max players)
         private abstract class ValueScope
         {
-            protected abstract tx Menu { get; }
+            protected abstract FilterMenu Menu { get; }
             protected abstract string FieldKey { get; }
             protected abstract string Value { get; }
             protected void Toggle() => Menu.m_Request._SideBar.ToggleValueFilter(FieldKey, Value);
@@ -377,9 +377,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ty : ValueScope
         {
-            public tx menu;
+            public FilterMenu menu;
             public string _Platform;
-            protected override tx Menu => menu;
+            protected override FilterMenu Menu => menu;
             protected override string FieldKey => Fields.Platform.Key;
             protected override string Value => _Platform;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
@@ -388,9 +388,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class tz : ValueScope
         {
-            public tx menu;
+            public FilterMenu menu;
             public string m_PlayMode;
-            protected override tx Menu => menu;
+            protected override FilterMenu Menu => menu;
             protected override string FieldKey => Fields.PlayMode.Key;
             protected override string Value => m_PlayMode;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
@@ -399,9 +399,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ua : ValueScope
         {
-            public tx menu;
+            public FilterMenu menu;
             public string _Rating;
-            protected override tx Menu => menu;
+            protected override FilterMenu Menu => menu;
             protected override string FieldKey => Fields.Rating.Key;
             protected override string Value => _Rating;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
@@ -410,9 +410,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ub : ValueScope
         {
-            public tx menu;
+            public FilterMenu menu;
             public string _Region;
-            protected override tx Menu => menu;
+            protected override FilterMenu Menu => menu;
             protected override string FieldKey => Fields.Region.Key;
             protected override string Value => _Region;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
@@ -421,9 +421,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class uc : ValueScope
         {
-            public tx menu;
+            public FilterMenu menu;
             public string series;
-            protected override tx Menu => menu;
+            protected override FilterMenu Menu => menu;
             protected override string FieldKey => Fields.Series.Key;
             protected override string Value => series;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
@@ -432,9 +432,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ud : ValueScope
         {
-            public tx menu;
+            public FilterMenu menu;
             public string _Status;
-            protected override tx Menu => menu;
+            protected override FilterMenu Menu => menu;
             protected override string FieldKey => Fields.Status.Key;
             protected override string Value => _Status;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
@@ -443,9 +443,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class uo : ValueScope
         {
-            public tx _Menu;
+            public FilterMenu _Menu;
             public string maxPlayers;
-            protected override tx Menu => _Menu;
+            protected override FilterMenu Menu => _Menu;
             protected override string FieldKey => Fields.MaxPlayers.Key;
             protected override string Value => maxPlayers;
             internal void OnClick(object sender, RoutedEventArgs e) => Toggle();
@@ -455,7 +455,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a store of the Storefront menu: the comparison itself names the store
         private sealed class ue
         {
-            public tx _Menu;
+            public FilterMenu _Menu;
             public FieldComparisonType _Store;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleFilter(Fields.Storefront.Key, _Store.Key, Strings.LabelUnused);
@@ -465,7 +465,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a kind of game save of the Game Saves menu
         private sealed class uk
         {
-            public tx _Menu;
+            public FilterMenu _Menu;
             public FieldComparisonType m_SaveKind;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleFilter(Fields.GameSaves.Key, m_SaveKind.Key, Strings.LabelUnused);
@@ -475,7 +475,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a custom field (m_FieldKey is "CUSTOM_" + its name) and one of its values
         private sealed class uf
         {
-            public tx _Menu;
+            public FilterMenu _Menu;
             public string m_FieldKey;
         }
 
@@ -491,7 +491,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a controller category (group) of the Controller Support menu, its menu item, and one controller of it ("category / name")
         private sealed class uh
         {
-            public tx _Menu;
+            public FilterMenu _Menu;
             public KeyValuePair<string, HashSet<string>> _Group;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleValueFilter(Fields.ControllerSupport.Key, _Group.Key);
@@ -527,7 +527,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         // a genre group ("group/sub-genre") of the Genre menu, its menu item, and one sub-genre
         private sealed class ul
         {
-            public tx _Menu;
+            public FilterMenu _Menu;
             public KeyValuePair<string, HashSet<string>> _Group;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _Group.Key);
