@@ -197,7 +197,7 @@ if (m_Request._SideBar.SelectedFilterType != FilterTypes.Platform || platformVal
 var platformMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldPlatform);
 foreach (var platform in platformValues.Keys.OrderBy(Lambdas.Instance.PlatformSortKey))
 {
-var valueScope = new ty { menu = this, _Platform = platform };
+var valueScope = new PlatformItem { menu = this, _Platform = platform };
 if (string.IsNullOrWhiteSpace(platform)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Platform && m_Request._SideBar.SelectedFilterValue == platform) continue;
 ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);

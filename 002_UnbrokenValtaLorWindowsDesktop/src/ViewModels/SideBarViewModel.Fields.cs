@@ -13,7 +13,7 @@ using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
-    // The renamed (.2-.6) half of SideBarViewModel: its field names, the closure classes ty..uo of the filter menu (.5),
+    // The renamed (.2-.6) half of SideBarViewModel: its field names, the closure classes PlatformItem..uo of the filter menu (.5),
     // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
@@ -375,7 +375,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             protected bool IsSet(PlaylistFilter filter) => IsValueFilter(filter, FieldKey, Value);
         }
 
-        private sealed class ty : ValueScope
+        private sealed class PlatformItem : ValueScope
         {
             public FilterMenu menu;
             public string _Platform;
