@@ -214,7 +214,7 @@ if (m_Request._SideBar.SelectedFilterType != FilterTypes.PlayMode || playModeVal
 var playModeMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldPlayMode);
 foreach (var playMode in playModeValues.Keys.OrderBy(Lambdas.Instance.PlayModeSortKey))
 {
-var valueScope = new tz { menu = this, m_PlayMode = playMode };
+var valueScope = new PlayModeItem { menu = this, m_PlayMode = playMode };
 if (string.IsNullOrWhiteSpace(playMode)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.PlayMode && m_Request._SideBar.SelectedFilterValue == playMode) continue;
 ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);

@@ -386,7 +386,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
-        private sealed class tz : ValueScope
+        private sealed class PlayModeItem : ValueScope
         {
             public FilterMenu menu;
             public string m_PlayMode;
