@@ -231,7 +231,7 @@ if (m_Request._SideBar.SelectedFilterType != FilterTypes.Rating || ratingValues.
 var ratingMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldRating);
 foreach (var rating in ratingValues.Keys.OrderBy(Lambdas.Instance.RatingSortKey))
 {
-var valueScope = new ua { menu = this, _Rating = rating };
+var valueScope = new RatingItem { menu = this, _Rating = rating };
 if (string.IsNullOrWhiteSpace(rating)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Rating && m_Request._SideBar.SelectedFilterValue == rating) continue;
 ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);

@@ -397,7 +397,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
-        private sealed class ua : ValueScope
+        private sealed class RatingItem : ValueScope
         {
             public FilterMenu menu;
             public string _Rating;
