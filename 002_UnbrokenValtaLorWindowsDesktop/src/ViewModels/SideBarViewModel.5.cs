@@ -248,7 +248,7 @@ if (m_Request._SideBar.SelectedFilterType != FilterTypes.Region || regionValues.
 var regionMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldRegion);
 foreach (var region in regionValues.Keys.OrderBy(Lambdas.Instance.RegionSortKey))
 {
-var valueScope = new ub { menu = this, _Region = region };
+var valueScope = new RegionItem { menu = this, _Region = region };
 if (string.IsNullOrWhiteSpace(region)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Region && m_Request._SideBar.SelectedFilterValue == region) continue;
 ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);

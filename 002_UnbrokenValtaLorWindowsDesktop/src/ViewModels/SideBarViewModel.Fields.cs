@@ -408,7 +408,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
-        private sealed class ub : ValueScope
+        private sealed class RegionItem : ValueScope
         {
             public FilterMenu menu;
             public string _Region;
