@@ -265,7 +265,7 @@ if (m_Request._SideBar.SelectedFilterType != FilterTypes.Series || seriesValues.
 var seriesMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldSeries);
 foreach (var series in seriesValues.Keys.OrderBy(Lambdas.Instance.SeriesSortKey))
 {
-var valueScope = new uc { menu = this, series = series };
+var valueScope = new SeriesItem { menu = this, series = series };
 if (string.IsNullOrWhiteSpace(series)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Series && m_Request._SideBar.SelectedFilterValue == series) continue;
 ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);

@@ -419,7 +419,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
-        private sealed class uc : ValueScope
+        private sealed class SeriesItem : ValueScope
         {
             public FilterMenu menu;
             public string series;
