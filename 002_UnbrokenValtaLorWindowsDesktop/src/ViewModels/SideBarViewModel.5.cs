@@ -282,7 +282,7 @@ if (m_Request._SideBar.SelectedFilterType != FilterTypes.Status || statusValues.
 var statusMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStatus);
 foreach (var status in statusValues.Keys.OrderBy(Lambdas.Instance.StatusSortKey))
 {
-var valueScope = new ud { menu = this, _Status = status };
+var valueScope = new StatusItem { menu = this, _Status = status };
 if (string.IsNullOrWhiteSpace(status)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.Status && m_Request._SideBar.SelectedFilterValue == status) continue;
 ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);

@@ -430,7 +430,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
-        private sealed class ud : ValueScope
+        private sealed class StatusItem : ValueScope
         {
             public FilterMenu menu;
             public string _Status;
