@@ -180,7 +180,7 @@ if (m_Request._SideBar.SelectedFilterType != FilterTypes.MaxPlayers || maxPlayer
 var maxPlayersMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldMaxPlayers);
 foreach (var maxPlayer in maxPlayers.Keys.OrderBy(Lambdas.Instance.MaxPlayersSortKey))
 {
-var valueScope = new uo { _Menu = this, maxPlayers = maxPlayer };
+var valueScope = new MaxPlayersItem { _Menu = this, maxPlayers = maxPlayer };
 if (string.IsNullOrWhiteSpace(maxPlayer)) continue;
 if (m_Request._SideBar.SelectedFilterType == FilterTypes.MaxPlayers && m_Request._SideBar.SelectedFilterValue == maxPlayer) continue;
 ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, valueScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(valueScope.IsChecked) == true, true);

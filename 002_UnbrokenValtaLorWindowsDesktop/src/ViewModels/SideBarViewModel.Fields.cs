@@ -13,7 +13,7 @@ using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
-    // The renamed (.2-.6) half of SideBarViewModel: its field names, the closure classes PlatformItem..uo of the filter menu (.5),
+    // The renamed (.2-.6) half of SideBarViewModel: its field names, the closure classes PlatformItem..MaxPlayersItem of the filter menu (.5),
     // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
@@ -441,7 +441,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal bool IsChecked(PlaylistFilter filter) => IsSet(filter);
         }
 
-        private sealed class uo : ValueScope
+        private sealed class MaxPlayersItem : ValueScope
         {
             public FilterMenu _Menu;
             public string maxPlayers;
