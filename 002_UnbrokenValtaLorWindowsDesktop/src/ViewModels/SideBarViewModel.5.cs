@@ -297,7 +297,7 @@ if (_FilterValues.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 var storefrontMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldStorefront);
 foreach (var storefront in storefrontValues.OrderBy(Lambdas.Instance.StorefrontSortKey))
 {
-var storefrontScope = new ue { _Menu = this, _Store = storefront.Value as FieldComparisonType };
+var storefrontScope = new StorefrontItem { _Menu = this, _Store = storefront.Value as FieldComparisonType };
 ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._Store?.Label, null, null, true, storefrontScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(storefrontScope.IsChecked) == true, true);
 }
 }

@@ -453,7 +453,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         // a store of the Storefront menu: the comparison itself names the store
-        private sealed class ue
+        private sealed class StorefrontItem
         {
             public FilterMenu _Menu;
             public FieldComparisonType _Store;
