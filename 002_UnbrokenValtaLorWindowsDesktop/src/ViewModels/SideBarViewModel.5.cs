@@ -94,7 +94,7 @@ if (gameSavesValues.Any(Lambdas.Instance.HasComparisonType))
 var gameSavesMenu = ContentViewModelBase.AddMenuItem(m_Menu, Strings.FieldGameSaves);
 foreach (var gameSave in gameSavesValues.OrderBy(Lambdas.Instance.GameSaveSortKey))
 {
-var saveScope = new uk { _Menu = this, m_SaveKind = gameSave.Value as FieldComparisonType };
+var saveScope = new GameSavesItem { _Menu = this, m_SaveKind = gameSave.Value as FieldComparisonType };
 if (saveScope.m_SaveKind?.Key != null)
 ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_SaveKind?.Label, null, null, true, saveScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(saveScope.IsChecked) == true, true);
 }

@@ -463,7 +463,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         // a kind of game save of the Game Saves menu
-        private sealed class uk
+        private sealed class GameSavesItem
         {
             public FilterMenu _Menu;
             public FieldComparisonType m_SaveKind;
