@@ -307,7 +307,7 @@ if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
 var anyCustomAdded = false;
 foreach (var e in _FilterValues.Where(Lambdas.Instance.IsCustomField).OrderBy(Lambdas.Instance.CustomFieldSortKey))
 {
-var fieldScope = new uf { _Menu = this };
+var fieldScope = new CustomFieldMenu { _Menu = this };
 var (fieldKey, dataDictionary) = e;
 fieldScope.m_FieldKey = fieldKey;
 if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;

@@ -473,7 +473,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         // a custom field (m_FieldKey is "CUSTOM_" + its name) and one of its values
-        private sealed class uf
+        private sealed class CustomFieldMenu
         {
             public FilterMenu _Menu;
             public string m_FieldKey;
@@ -481,7 +481,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ug
         {
-            public uf customField;
+            public CustomFieldMenu customField;
             public string m_Value;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 customField._Menu.m_Request._SideBar.ToggleValueFilter(customField.m_FieldKey, m_Value);
