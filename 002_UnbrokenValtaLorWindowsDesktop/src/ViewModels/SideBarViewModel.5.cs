@@ -319,7 +319,7 @@ MenuItem? parentControl = null;
 
 foreach (var menuItemValue in dataDictionary.Keys.OrderBy(Lambdas.Instance.CustomValueSortKey))
 {
-var valueScope = new ug { customField = fieldScope, m_Value = menuItemValue };
+var valueScope = new CustomValueItem { customField = fieldScope, m_Value = menuItemValue };
 if (string.IsNullOrWhiteSpace(menuItemValue)) continue;
 if (isCorrectFilter && m_Request._SideBar.SelectedFilterValue == menuItemValue) continue;
 if (!anyCustomAdded)

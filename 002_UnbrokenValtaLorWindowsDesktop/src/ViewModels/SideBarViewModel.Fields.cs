@@ -479,7 +479,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public string m_FieldKey;
         }
 
-        private sealed class ug
+        private sealed class CustomValueItem
         {
             public CustomFieldMenu customField;
             public string m_Value;
