@@ -58,7 +58,7 @@ groups[groupKey].Add(value);
 }
 foreach (var group in groups.OrderBy(Lambdas.Instance.ControllerGroupSortKey))
 {
-var groupScope = new uh { _Menu = this, _Group = group };
+var groupScope = new ControllerGroup { _Menu = this, _Group = group };
 var menuScope = new ui { m_Group = groupScope };
 if (group.Value.Count == 0)
 {

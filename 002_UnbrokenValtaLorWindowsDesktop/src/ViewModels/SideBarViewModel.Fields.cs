@@ -489,7 +489,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         // a controller category (group) of the Controller Support menu, its menu item, and one controller of it ("category / name")
-        private sealed class uh
+        private sealed class ControllerGroup
         {
             public FilterMenu _Menu;
             public KeyValuePair<string, HashSet<string>> _Group;
@@ -503,7 +503,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class ui
         {
-            public uh m_Group;
+            public ControllerGroup m_Group;
             public MenuItem menuItem;
             internal void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
             {
