@@ -59,7 +59,7 @@ groups[groupKey].Add(value);
 foreach (var group in groups.OrderBy(Lambdas.Instance.ControllerGroupSortKey))
 {
 var groupScope = new ControllerGroup { _Menu = this, _Group = group };
-var menuScope = new ui { m_Group = groupScope };
+var menuScope = new ControllerGroupMenu { m_Group = groupScope };
 if (group.Value.Count == 0)
 {
 ContentViewModelBase.AddMenuItem(menuItem, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsChecked) == true, true);

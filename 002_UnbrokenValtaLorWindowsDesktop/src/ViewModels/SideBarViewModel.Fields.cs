@@ -501,7 +501,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 && (filter.Value == _Group.Key || filter.Value.StartsWith(_Group.Key + " / ", StringComparison.Ordinal));
         }
 
-        private sealed class ui
+        private sealed class ControllerGroupMenu
         {
             public ControllerGroup m_Group;
             public MenuItem menuItem;
@@ -516,7 +516,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class uj
         {
-            public ui _GroupMenu;
+            public ControllerGroupMenu _GroupMenu;
             public string _Controller;
             private string Value => _GroupMenu.m_Group._Group.Key + " / " + _Controller;
             internal void OnClick(object sender, RoutedEventArgs e) =>
