@@ -69,7 +69,7 @@ menuScope.menuItem = ContentViewModelBase.AddMenuItem(menuItem, group.Key, null,
 menuScope.menuItem.PreviewMouseLeftButtonUp += menuScope.OnMouseLeftButtonUp;
 foreach (var itemValue in group.Value.OrderBy(Lambdas.Instance.ControllerItemSortKey))
 {
-var itemScope = new uj { _GroupMenu = menuScope, _Controller = itemValue };
+var itemScope = new ControllerItem { _GroupMenu = menuScope, _Controller = itemValue };
 if (itemValue == group.Key) continue;
 ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true, itemScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.IsChecked) == true, true);
 }

@@ -514,7 +514,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private sealed class uj
+        private sealed class ControllerItem
         {
             public ControllerGroupMenu _GroupMenu;
             public string _Controller;
