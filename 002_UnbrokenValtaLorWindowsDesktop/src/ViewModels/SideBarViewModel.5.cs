@@ -129,7 +129,7 @@ groups[groupKey].Add(value);
 }
 foreach (var group in groups.OrderBy(Lambdas.Instance.GenreGroupSortKey))
 {
-var groupScope = new ul { _Menu = this, _Group = group };
+var groupScope = new GenreGroup { _Menu = this, _Group = group };
 var menuScope = new um { _Group = groupScope };
 if (group.Value.Count == 0)
 {

@@ -525,7 +525,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }
 
         // a genre group ("group/sub-genre") of the Genre menu, its menu item, and one sub-genre
-        private sealed class ul
+        private sealed class GenreGroup
         {
             public FilterMenu _Menu;
             public KeyValuePair<string, HashSet<string>> _Group;
@@ -547,7 +547,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class um
         {
-            public ul _Group;
+            public GenreGroup _Group;
             public MenuItem menuItem;
             internal void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
             {
