@@ -130,7 +130,7 @@ groups[groupKey].Add(value);
 foreach (var group in groups.OrderBy(Lambdas.Instance.GenreGroupSortKey))
 {
 var groupScope = new GenreGroup { _Menu = this, _Group = group };
-var menuScope = new um { _Group = groupScope };
+var menuScope = new GenreGroupMenu { _Group = groupScope };
 if (group.Value.Count == 0)
 {
 ContentViewModelBase.AddMenuItem(genreMenu, group.Key, null, null, true, groupScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(groupScope.IsChecked) == true, true);

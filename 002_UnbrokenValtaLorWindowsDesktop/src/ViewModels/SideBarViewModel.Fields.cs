@@ -545,7 +545,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             private static string GetGroup(string genre) => genre.IndexOf('/') is var i && i >= 0 ? genre.Substring(0, i).Trim() : null;
         }
 
-        private sealed class um
+        private sealed class GenreGroupMenu
         {
             public GenreGroup _Group;
             public MenuItem menuItem;
@@ -562,7 +562,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private sealed class un
         {
-            public um _GroupMenu;
+            public GenreGroupMenu _GroupMenu;
             public string m_SubGenre;
             internal void OnClick(object sender, RoutedEventArgs e) =>
                 _GroupMenu._Group._Menu.m_Request._SideBar.ToggleValueFilter(Fields.Genre.Key, _GroupMenu._Group.GetGenre(m_SubGenre));
