@@ -145,7 +145,7 @@ menuScope.menuItem.Items.Add(new Separator());
 }
 foreach (var itemValue in group.Value.OrderBy(Lambdas.Instance.SubGenreSortKey))
 {
-var itemScope = new un { _GroupMenu = menuScope, m_SubGenre = itemValue };
+var itemScope = new SubGenreItem { _GroupMenu = menuScope, m_SubGenre = itemValue };
 if (itemValue == group.Key) continue;
 ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true, itemScope.OnClick, m_Request._SideBar.filterPlaylist?.Filters.Any(itemScope.IsChecked) == true, true);
 }

@@ -560,7 +560,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             internal void OnNoSubGenreClick(object sender, RoutedEventArgs e) => _Group.OnClick(sender, e);
         }
 
-        private sealed class un
+        private sealed class SubGenreItem
         {
             public GenreGroupMenu _GroupMenu;
             public string m_SubGenre;
