@@ -71,7 +71,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private sealed class uz
+        private sealed class NodeSelection
         {
             public System.Guid m_SelectionInstance;
             public SideBarViewModel _SideBar;

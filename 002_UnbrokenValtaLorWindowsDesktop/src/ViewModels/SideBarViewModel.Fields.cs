@@ -303,7 +303,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             Threading.Invoke(new SideBarMenuOpener { m_Placement = placement, _Target = target }.Open, DispatcherPriority.Input);
 
         private void ApplySelectedNode(NodeList.Node node, Guid guid, GameDetailsViewModel gameDetailsViewModel) =>
-            new uz { m_SelectionInstance = guid, _SideBar = this, _GameDetails = gameDetailsViewModel, _Node = node }.Apply();
+            new NodeSelection { m_SelectionInstance = guid, _SideBar = this, _GameDetails = gameDetailsViewModel, _Node = node }.Apply();
 
         private void OpenMenu(UIElement placementTarget, PlacementMode placement, Rect placementRectangle, bool cacheOnly)
         {
