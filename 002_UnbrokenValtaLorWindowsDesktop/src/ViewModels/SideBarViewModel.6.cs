@@ -353,7 +353,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private sealed class va
+        private sealed class HamburgerMenuOpener
         {
             public bool cacheOnly;
             public PlacementMode m_Placement;
