@@ -377,7 +377,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private sealed class vb
+        private sealed class ListLoad
         {
             public bool restoreSelection;
             public SideBarViewModel sideBar;
@@ -822,7 +822,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public NodeList.Node node;
             public double m_ScrollOffset;
-            public SideBarViewModel.vb _Load;
+            public SideBarViewModel.ListLoad _Load;
             internal bool IsNodeCategoryPlatform(
                 PlatformBase p)
             {

@@ -327,7 +327,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 Root.DataManager.Settings.SideBarField = listType;
             }
 
-            var state = new vb { restoreSelection = requireSelectionRestore, sideBar = this, m_ListType = listType, m_ForceNewModel = forceNewModel };
+            var state = new ListLoad { restoreSelection = requireSelectionRestore, sideBar = this, m_ListType = listType, m_ForceNewModel = forceNewModel };
             Threading.Invoke(state.LoadNodes);
         }
 
