@@ -389,7 +389,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public System.Action promptMissingMediaCheckAction;
             internal void LoadNodes()
             {
-                var state = new vc();
+                var state = new ListLoadState();
                 state._Load = this;
                 var previousNode =
                     restoreSelection
@@ -818,7 +818,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private sealed class vc
+        private sealed class ListLoadState
         {
             public NodeList.Node node;
             public double m_ScrollOffset;
