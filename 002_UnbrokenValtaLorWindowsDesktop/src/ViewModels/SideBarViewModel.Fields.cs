@@ -687,7 +687,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             Playlist Playlist { get; }
         }
 
-        private sealed class uyOwner
+        private sealed class PlaylistDialogOwner
         {
             public SideBarViewModel _SideBar;
         }
@@ -696,7 +696,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             public IPlaylistEditor _Editor;
             public Func<string, Playlist> _GetPlaylistFunc;
-            public uyOwner _Owner;
+            public PlaylistDialogOwner _Owner;
         }
     }
 }
