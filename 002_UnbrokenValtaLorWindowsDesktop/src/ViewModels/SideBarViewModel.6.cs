@@ -36,7 +36,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 
 
-        private sealed partial class uy
+        private sealed partial class PlaylistDialogFlow
         {
             internal void ShowPlaylistDialog()
             {

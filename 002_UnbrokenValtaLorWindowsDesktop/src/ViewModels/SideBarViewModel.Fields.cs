@@ -681,7 +681,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             item.Focus();
         }
 
-        // the playlist dialog of the first commit's save-to-playlist flow (uy, .6); no such dialog is in the first commit
+        // the playlist dialog of the first commit's save-to-playlist flow (PlaylistDialogFlow, .6); no such dialog is in the first commit
         private interface IPlaylistEditor
         {
             Playlist Playlist { get; }
@@ -692,7 +692,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public SideBarViewModel _SideBar;
         }
 
-        private sealed partial class uy
+        private sealed partial class PlaylistDialogFlow
         {
             public IPlaylistEditor _Editor;
             public Func<string, Playlist> _GetPlaylistFunc;
