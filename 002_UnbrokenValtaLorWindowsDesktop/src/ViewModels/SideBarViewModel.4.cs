@@ -163,7 +163,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     FilterMenu filterContext = new FilterMenu();
                     filterContext.m_Request = this;
 
-                    if (this._SideBar.listInstance == this.menuInstance)
+                    if (this._SideBar.filterMenuInstance == this.menuInstance)
                     {
                         if (this._SideBar.filterCache != null)
                         {
@@ -188,7 +188,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             this._SideBar.filterCache = filterContext._FilterValues;
                         }
 
-                        if (!this.cacheOnly && this._SideBar.listInstance == this.menuInstance)
+                        if (!this.cacheOnly && this._SideBar.filterMenuInstance == this.menuInstance)
                         {
                             filterContext.m_Menu = null;
                             Threading.Invoke(new Action(filterContext.ShowFilterMenu), DispatcherPriority.Input);

@@ -23,7 +23,7 @@ ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueYes, null, n
 ContentViewModelBase.AddMenuItem(achievementsMenuItem, Strings.ValueNo, null, null, true, m_Request.OnAchievementsNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsAchievementsNoFilter) == true, true);
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Complete.Key, out var completeValues) && completeValues.Count > 1)
 {
@@ -32,7 +32,7 @@ ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueYes, null, null, true, m
 ContentViewModelBase.AddMenuItem(menuItem, Strings.ValueNo, null, null, true, m_Request.OnCompleteNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsCompleteNoFilter) == true, true);
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.ControllerSupport.Key, out var controllerSupportValues) && controllerSupportValues.Count > 1)
 {
@@ -76,7 +76,7 @@ ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Favorite.Key, out var favoriteValues) && favoriteValues.Count > 1)
 {
@@ -85,7 +85,7 @@ ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueYes, null, null, tru
 ContentViewModelBase.AddMenuItem(favoriteMenu, Strings.ValueNo, null, null, true, m_Request.OnFavoriteNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsFavoriteNoFilter) == true, true);
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.GameSaves.Key, out var gameSavesValues))
 {
@@ -101,7 +101,7 @@ ContentViewModelBase.AddMenuItem(gameSavesMenu, saveScope.m_SaveKind?.Label, nul
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Genre.Key, out var genreValues))
 {
@@ -153,7 +153,7 @@ ContentViewModelBase.AddMenuItem(menuScope.menuItem, itemValue, null, null, true
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Installed.Key, out var installedValues) && installedValues.Count > 1)
 {
@@ -162,7 +162,7 @@ ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueYes, null, null, tr
 ContentViewModelBase.AddMenuItem(installedMenu, Strings.ValueNo, null, null, true, m_Request.OnInstalledNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsInstalledNoFilter) == true, true);
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.HighScoreSupport.Key, out var highScoreValues) && highScoreValues.Count > 1)
 {
@@ -171,7 +171,7 @@ ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueYes, null, null, tr
 ContentViewModelBase.AddMenuItem(highScoreMenu, Strings.ValueNo, null, null, true, m_Request.OnHighScoreNo, m_Request._SideBar.filterPlaylist?.Filters.Any(Lambdas.Instance.IsHighScoreNoFilter) == true, true);
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.MaxPlayers.Key, out var maxPlayers))
 {
@@ -188,7 +188,7 @@ ContentViewModelBase.AddMenuItem(maxPlayersMenu, maxPlayer, null, null, true, va
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Platform.Key, out var platformValues))
 {
@@ -205,7 +205,7 @@ ContentViewModelBase.AddMenuItem(platformMenu, platform, null, null, true, value
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.PlayMode.Key, out var playModeValues))
 {
@@ -222,7 +222,7 @@ ContentViewModelBase.AddMenuItem(playModeMenu, playMode, null, null, true, value
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Rating.Key, out var ratingValues))
 {
@@ -239,7 +239,7 @@ ContentViewModelBase.AddMenuItem(ratingMenu, rating, null, null, true, valueScop
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Region.Key, out var regionValues))
 {
@@ -256,7 +256,7 @@ ContentViewModelBase.AddMenuItem(regionMenu, region, null, null, true, valueScop
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Series.Key, out var seriesValues))
 {
@@ -273,7 +273,7 @@ ContentViewModelBase.AddMenuItem(seriesMenu, series, null, null, true, valueScop
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Status.Key, out var statusValues))
 {
@@ -290,7 +290,7 @@ ContentViewModelBase.AddMenuItem(statusMenu, status, null, null, true, valueScop
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.TryGetValue(Fields.Storefront.Key, out var storefrontValues))
 {
@@ -302,7 +302,7 @@ ContentViewModelBase.AddMenuItem(storefrontMenu, storefrontScope._Store?.Label, 
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 var anyCustomAdded = false;
 foreach (var e in _FilterValues.Where(Lambdas.Instance.IsCustomField).OrderBy(Lambdas.Instance.CustomFieldSortKey))
@@ -310,7 +310,7 @@ foreach (var e in _FilterValues.Where(Lambdas.Instance.IsCustomField).OrderBy(La
 var fieldScope = new CustomFieldMenu { _Menu = this };
 var (fieldKey, dataDictionary) = e;
 fieldScope.m_FieldKey = fieldKey;
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 var groupMenuItemKey = fieldKey.Substring(7, fieldKey.Length - 7);
 var isCorrectFilter = m_Request._SideBar.SelectedFilterType == groupMenuItemKey;
 if (isCorrectFilter && dataDictionary.Count(m_Request.IsNotSelectedValue) == 0) continue;
@@ -339,7 +339,7 @@ true);
 }
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (m_Request._SideBar.filterPlaylist is not null)
 {
@@ -348,7 +348,7 @@ ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelClearFiltersOptionalPlural
 ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelSaveFiltersToPlaylist, (Image)null, null, m_Request._SideBar.filterPlaylist is not null, m_Request.OnSaveFiltersToPlaylist);
 }
 
-if (m_Request._SideBar.listInstance != m_Request.menuInstance) return;
+if (m_Request._SideBar.filterMenuInstance != m_Request.menuInstance) return;
 
 if (_FilterValues.Count == 0)
 ContentViewModelBase.AddMenuItem(m_Menu, Strings.LabelNoFiltersAvailable, (Image)null, null, false, null);

@@ -307,7 +307,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private void OpenMenu(UIElement placementTarget, PlacementMode placement, Rect placementRectangle, bool cacheOnly)
         {
-            listInstance = Guid.NewGuid();
+            filterMenuInstance = Guid.NewGuid();
             if (selectedNode == null)
             {
                 return;
@@ -315,7 +315,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
             new FilterMenuRequest
             {
-                _SideBar = this, menuInstance = listInstance, cacheOnly = cacheOnly, _Placement = placement,
+                _SideBar = this, menuInstance = filterMenuInstance, cacheOnly = cacheOnly, _Placement = placement,
                 m_PlacementRectangle = placementRectangle, m_PlacementTarget = placementTarget,
             }.OpenFilterMenu();
         }

@@ -848,7 +848,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         private ConcurrentDictionary<string, ConcurrentDictionary<string, object>> filterCache;
 
-        private Guid listInstance;
+        private Guid filterMenuInstance;
 
         private Guid selectionInstance;
 
