@@ -132,7 +132,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return g != null;
 		}
 
-		private string LoginTransformerTask(Game game)
+		private string GetGameSortTitle(Game game)
 		{
 			return game.SortTitleOrTitle;
 		}
