@@ -386,7 +386,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			return !g.MissingBackgroundImage;
 		}
 
-		private string ChangeTransformerConnection(Game game)
+		private string GetSortTitleOrTitle(Game game)
 		{
 			return game.SortTitleOrTitle;
 		}
