@@ -13,8 +13,8 @@ using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
-    // The renamed (.2-.6) half of SideBarViewModel: its field names, the closure classes PlatformItem..MaxPlayersItem of the filter menu (.5),
-    // and the renamed methods the other files call. The renamed fields are the clear-name fields of SideBarViewModel.cs.
+    // Helpers of the decompiled (.2-.6) half of SideBarViewModel: the item classes of the filter menu (.5), PlatformItem..SubGenreItem,
+    // and the methods the other files call. The fields are those of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
         // the missing-media prompt is showing
