@@ -49,7 +49,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     m_BoxColor = Color.FromArgb(value.R, value.G, value.B);
                     this.NotifyOfPropertyChange(() => this.BoxColor);
                     this.NotifyOfPropertyChange(() => this.BoxColorBrush);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -71,7 +71,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_EnableFullScans = value;
                     this.NotifyOfPropertyChange(() => this.EnableFullScans);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -85,7 +85,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_EnableLogoBottom = value;
                     this.NotifyOfPropertyChange(() => this.EnableLogoBottom);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -99,7 +99,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_EnableLogoLeft = value;
                     this.NotifyOfPropertyChange(() => this.EnableLogoLeft);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_EnableLogoRight = value;
                     this.NotifyOfPropertyChange(() => this.EnableLogoRight);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -127,7 +127,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_EnableLogoTop = value;
                     this.NotifyOfPropertyChange(() => this.EnableLogoTop);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -141,7 +141,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_EnableSpineBottom = value;
                     this.NotifyOfPropertyChange(() => this.EnableSpineBottom);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -155,7 +155,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_EnableSpineLeft = value;
                     this.NotifyOfPropertyChange(() => this.EnableSpineLeft);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -169,7 +169,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_EnableSpineRight = value;
                     this.NotifyOfPropertyChange(() => this.EnableSpineRight);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -183,7 +183,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_EnableSpineTop = value;
                     this.NotifyOfPropertyChange(() => this.EnableSpineTop);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -195,7 +195,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 m_ForceBoxColor = value;
                 this.NotifyOfPropertyChange(() => this.ForceBoxColor);
-                SetTransformerProperty();
+                RefreshPreview();
             }
         }
 
@@ -217,7 +217,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         this.NotifyOfPropertyChange(() => this.ModelSizeZ);
                     }
                     this.NotifyOfPropertyChange(() => this.ForceModelSize);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -231,7 +231,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_FullScanIsLandscape = value;
                     this.NotifyOfPropertyChange(() => this.FullScanIsLandscape);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -243,7 +243,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 m_FullScanWidth = value;
                 this.NotifyOfPropertyChange(() => this.FullScanWidth);
-                SetTransformerProperty();
+                RefreshPreview();
             }
         }
 
@@ -256,7 +256,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_LogoRotationBottom = value;
                     this.NotifyOfPropertyChange(() => this.LogoRotationBottom);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -270,7 +270,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_LogoRotationLeft = value;
                     this.NotifyOfPropertyChange(() => this.LogoRotationLeft);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -284,7 +284,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_LogoRotationRight = value;
                     this.NotifyOfPropertyChange(() => this.LogoRotationRight);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_LogoRotationTop = value;
                     this.NotifyOfPropertyChange(() => this.LogoRotationTop);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -310,7 +310,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 m_ModelSizeX = value;
                 this.NotifyOfPropertyChange(() => this.ModelSizeX);
-                SetTransformerProperty();
+                RefreshPreview();
             }
         }
 
@@ -321,7 +321,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 m_ModelSizeY = value;
                 this.NotifyOfPropertyChange(() => this.ModelSizeY);
-                SetTransformerProperty();
+                RefreshPreview();
             }
         }
 
@@ -332,7 +332,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 m_ModelSizeZ = value;
                 this.NotifyOfPropertyChange(() => this.ModelSizeZ);
-                SetTransformerProperty();
+                RefreshPreview();
             }
         }
 
@@ -345,7 +345,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_SpineRotationBottom = value;
                     this.NotifyOfPropertyChange(() => this.SpineRotationBottom);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -359,7 +359,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_SpineRotationLeft = value;
                     this.NotifyOfPropertyChange(() => this.SpineRotationLeft);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -373,7 +373,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_SpineRotationRight = value;
                     this.NotifyOfPropertyChange(() => this.SpineRotationRight);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -387,7 +387,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 {
                     m_SpineRotationTop = value;
                     this.NotifyOfPropertyChange(() => this.SpineRotationTop);
-                    SetTransformerProperty();
+                    RefreshPreview();
                 }
             }
         }
@@ -462,15 +462,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             };
             settings.CoverColor = ForceBoxColor ? (Color?)BoxColor : null;
             settings.ModelSize = ForceModelSize ? (Vector3D?)new Vector3D(ModelSizeX, ModelSizeY, ModelSizeZ) : null;
-            settings.LogoRotation = AddTransformerProperty();
-            settings.SpineRotation = ConnectTransformerProperty();
+            settings.LogoRotation = GetLogoRotation();
+            settings.SpineRotation = GetSpineRotation();
             settings.UseFullScanImages = EnableFullScans;
             settings.FullScanIsLandscape = FullScanIsLandscape;
             settings.FullImageSpineWidth = FullScanWidth;
             return settings;
         }
 
-        private string AddTransformerProperty()
+        private string GetLogoRotation()
         {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             if (!EnableLogoLeft)
@@ -504,7 +504,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             return builder.ToString();
         }
 
-        private string ConnectTransformerProperty()
+        private string GetSpineRotation()
         {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             if (EnableSpineLeft)
@@ -580,7 +580,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             m_EnableSpineTop = settings.ShouldDrawSpine("Top", out TopRotat);
             m_SpineRotationTop = TopRotat;
             Refresh();
-            SetTransformerProperty();
+            RefreshPreview();
         }
 
         public void SetBoxColor()
@@ -599,7 +599,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private void SetTransformerProperty()
+        private void RefreshPreview()
         {
             AddEditGame?.RefreshBoxModel(GetSettings());
             AddEditPlatform?.RefreshBoxModel(GetSettings());
