@@ -20,7 +20,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
                 m_CaseColor = Color.FromArgb(value.R, value.G, value.B);
                 NotifyOfPropertyChange(() => CaseColor);
                 NotifyOfPropertyChange(() => CaseColorBrush);
-                PostTransformerPublisher();
+                RefreshPreview();
             }
         }
     }
@@ -38,7 +38,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
                 m_CoverColor = Color.FromArgb(value.R, value.G, value.B);
                 NotifyOfPropertyChange(() => CoverColor);
                 NotifyOfPropertyChange(() => CoverColorBrush);
-                PostTransformerPublisher();
+                RefreshPreview();
             }
         }
     }
@@ -58,7 +58,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
 
             m_EnableFullScans = value;
             NotifyOfPropertyChange(() => EnableFullScans);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -74,7 +74,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
 
             m_EnableLogoLeft = value;
             NotifyOfPropertyChange(() => EnableLogoLeft);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -90,7 +90,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
 
             m_EnableSpineLeft = value;
             NotifyOfPropertyChange(() => EnableSpineLeft);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -101,7 +101,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
         {
             m_ForceCaseColor = value;
             NotifyOfPropertyChange(() => ForceCaseColor);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -112,7 +112,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
         {
             m_ForceCoverColor = value;
             NotifyOfPropertyChange(() => ForceCoverColor);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -138,7 +138,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
             }
 
             NotifyOfPropertyChange(() => ForceModelSize);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -149,7 +149,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
         {
             m_FullScanWidth = value;
             NotifyOfPropertyChange(() => FullScanWidth);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -165,7 +165,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
 
             m_LogoRotationLeft = value;
             NotifyOfPropertyChange(() => LogoRotationLeft);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -176,7 +176,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
         {
             m_ModelSizeX = value;
             NotifyOfPropertyChange(() => ModelSizeX);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -187,7 +187,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
         {
             m_ModelSizeY = value;
             NotifyOfPropertyChange(() => ModelSizeY);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -198,7 +198,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
         {
             m_ModelSizeZ = value;
             NotifyOfPropertyChange(() => ModelSizeZ);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -214,7 +214,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
 
             m_SpineRotationLeft = value;
             NotifyOfPropertyChange(() => SpineRotationLeft);
-            PostTransformerPublisher();
+            RefreshPreview();
         }
     }
 
@@ -289,7 +289,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
         m_EnableSpineLeft = settings.ShouldDrawSpine("Left", out value);
         m_SpineRotationLeft = value;
         Refresh();
-        PostTransformerPublisher();
+        RefreshPreview();
     }
 
     public void SetCaseColor()
@@ -324,7 +324,7 @@ public sealed class DvdCaseModelSettingsViewModel : ModelSettingsViewModelBase
         }
     }
 
-    private void PostTransformerPublisher()
+    private void RefreshPreview()
     {
         AddEditGame?.RefreshBoxModel(GetSettings());
         AddEditPlatform?.RefreshBoxModel(GetSettings());
