@@ -54,7 +54,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 				_CoverColor = System.Drawing.Color.FromArgb(value.R, value.G, value.B);
 				NotifyOfPropertyChange(() => CoverColor);
 				NotifyOfPropertyChange(() => CoverColorBrush);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -91,7 +91,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			{
 				m_DrawLogoLeft = value;
 				NotifyOfPropertyChange(() => EnableLogoLeft);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -108,7 +108,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			{
 				_DrawLogoRight = value;
 				NotifyOfPropertyChange(() => EnableLogoRight);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -125,7 +125,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			{
 				m_DrawSpineLeft = value;
 				NotifyOfPropertyChange(() => EnableSpineLeft);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -142,7 +142,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			{
 				_DrawSpineRight = value;
 				NotifyOfPropertyChange(() => EnableSpineRight);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -159,7 +159,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			{
 				_ForceCoverColor = value;
 				NotifyOfPropertyChange(() => ForceCoverColor);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -177,7 +177,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 				m_ForceTextLogo = value;
 				NotifyOfPropertyChange(() => ForceTextLogo);
 				NotifyOfPropertyChange(() => DrawLogoLabel);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -195,7 +195,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 				_ForegroundColor = System.Drawing.Color.FromArgb(value.R, value.G, value.B);
 				NotifyOfPropertyChange(() => ForegroundColor);
 				NotifyOfPropertyChange(() => ForegroundColorBrush);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -222,7 +222,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			{
 				_LogoRotationLeft = value;
 				NotifyOfPropertyChange(() => LogoRotationLeft);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -239,7 +239,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			{
 				_LogoRotationRight = value;
 				NotifyOfPropertyChange(() => LogoRotationRight);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -258,7 +258,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			{
 				_SpineRotationLeft = value;
 				NotifyOfPropertyChange(() => SpineRotationLeft);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -275,7 +275,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			{
 				_SpineRotationRight = value;
 				NotifyOfPropertyChange(() => SpineRotationRight);
-				InstantiateTransformerService();
+				RefreshPreview();
 			}
 		}
 	}
@@ -290,7 +290,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 		{
 			m_FontFamilyName = value.Source;
 			NotifyOfPropertyChange(() => TextFontFamily);
-			InstantiateTransformerService();
+			RefreshPreview();
 		}
 	}
 
@@ -351,15 +351,15 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			ModelType = ModelType.LongJewelCase.Name,
 			CoverColor = (ForceCoverColor ? CoverColor : ((System.Drawing.Color?)null)),
 			ModelSize = null,
-			LogoRotation = MapTransformerService(),
-			SpineRotation = PublishTransformerService(),
+			LogoRotation = GetLogoRotation(),
+			SpineRotation = GetSpineRotation(),
 			UseFullScanImages = false,
 			LogoFont = (m_ForceTextLogo ? (m_FontFamilyName ?? "Segoe UI") : null),
 			CaseColor = (m_ForceTextLogo ? new System.Drawing.Color?(ForegroundColor) : ((System.Drawing.Color?)null))
 		};
 	}
 
-	private string MapTransformerService()
+	private string GetLogoRotation()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
 		if (EnableLogoLeft)
@@ -382,7 +382,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 		return stringBuilder.ToString();
 	}
 
-	private string PublishTransformerService()
+	private string GetSpineRotation()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
 		if (!EnableSpineLeft)
@@ -435,7 +435,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 			m_ForceTextLogo = false;
 		}
 		Refresh();
-		InstantiateTransformerService();
+		RefreshPreview();
 	}
 
 	public void SetBoxColor()
@@ -461,7 +461,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 		{
 			m_FontFamilyName = fontDialog.Font.Name;
 			NotifyOfPropertyChange(() => TextFontFamily);
-			InstantiateTransformerService();
+			RefreshPreview();
 		}
 	}
 
@@ -477,7 +477,7 @@ public sealed class LongJewelCaseModelSettingsViewModel : ModelSettingsViewModel
 		}
 	}
 
-	private void InstantiateTransformerService()
+	private void RefreshPreview()
 	{
 		base.AddEditGame?.RefreshBoxModel(GetSettings());
 		base.AddEditPlatform?.RefreshBoxModel(GetSettings());
