@@ -221,7 +221,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
                     var lobbyGrid = this.wrapperRecord.FindName("LobbyGrid") as System.Windows.Controls.DataGrid;
                     if(lobbyGrid != null) {
-                        lobbyGrid.MouseDoubleClick += AssetTransformerCustomer;
+                        lobbyGrid.MouseDoubleClick += LobbyGrid_MouseDoubleClick;
                     }
                 }
 
@@ -231,37 +231,37 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         
         public void JoinLobbyGame() {
             using (new WaitCursor()) {
-                Threading.Invoke(CalcTransformerCustomer, DispatcherPriority.Input);
+                Threading.Invoke(JoinLobbyGameInternal, DispatcherPriority.Input);
             }
         }
 
         public void SpectateGame() {
             using (new WaitCursor()) {
-                Threading.Invoke(CloneTransformerCustomer, DispatcherPriority.Input);
+                Threading.Invoke(SpectateGameInternal, DispatcherPriority.Input);
             }
         }
 
         public void JoinManualGame() {
             using (new WaitCursor()) {
-                Threading.Invoke(ExcludeTransformerCustomer, DispatcherPriority.Input);
+                Threading.Invoke(JoinManualGameInternal, DispatcherPriority.Input);
             }
         }
 
         public void StartHostGame() {
             using (new WaitCursor()) {
-                Threading.Invoke(ValidateTransformerCustomer, DispatcherPriority.Input);
+                Threading.Invoke(StartHostGameInternal, DispatcherPriority.Input);
             }
         }
         
         public void RefreshLobby() {
-            Threading.PriorityQueue(this.ReadTransformerCustomer);
+            Threading.PriorityQueue(this.LoadLobbyGames);
         }
 
-        private void AssetTransformerCustomer(object key, System.Windows.Input.MouseButtonEventArgs attr) {
+        private void LobbyGrid_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e) {
             this.JoinLobbyGame();
         }
 
-        private void CalcTransformerCustomer() {
+        private void JoinLobbyGameInternal() {
             if (this.Nickname == null || this.Nickname.Trim().Length == 0) {
                 MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorNicknameRequired);
                 this.registryRecord?.Focus();
@@ -275,23 +275,23 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                 Root.DataManager.Save(false);
 
                 if (SelectedLobbyGame is RetroArchNetplayLobbyGameFields selectedLobbyGameFields) {
-                    RetroArchNetplay.JoinOrSpectateLobbyGame(this.Nickname, selectedLobbyGameFields, false, PatchTransformerCustomer, ReflectTransformerCustomer);
+                    RetroArchNetplay.JoinOrSpectateLobbyGame(this.Nickname, selectedLobbyGameFields, false, LaunchJoinedLobbyGame, ShowJoinLobbyGameError);
                 } else {
                     MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorSelectGameToJoin);
                 }
             }
         }
 
-        private void PatchTransformerCustomer(Game first, AdditionalApplication cust, Emulator field, string init2) {
+        private void LaunchJoinedLobbyGame(Game game, AdditionalApplication additionalApplication, Emulator emulator, string extraArguments) {
             this.wrapperRecord?.Close();
-            App.MainViewModel.PlayGame(first, cust, field, init2);
+            App.MainViewModel.PlayGame(game, additionalApplication, emulator, extraArguments);
         }
 
-        private void ReflectTransformerCustomer(string config) {
-            MessageBoxManager.ShowError(wrapperRecord, config);
+        private void ShowJoinLobbyGameError(string error) {
+            MessageBoxManager.ShowError(wrapperRecord, error);
         }
 
-        private void CloneTransformerCustomer() {
+        private void SpectateGameInternal() {
             if (this.Nickname == null || this.Nickname.Trim() == "") {
                 MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorNicknameRequired);
                 this.registryRecord?.Focus();
@@ -305,23 +305,23 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                 Root.DataManager.Save(false);
 
                 if (SelectedLobbyGame is RetroArchNetplayLobbyGameFields selectedLobbyGameFields) {
-                    RetroArchNetplay.JoinOrSpectateLobbyGame(this.Nickname, selectedLobbyGameFields, true, LoginTransformerCustomer, IncludeTransformerCustomer);
+                    RetroArchNetplay.JoinOrSpectateLobbyGame(this.Nickname, selectedLobbyGameFields, true, LaunchSpectatedGame, ShowSpectateGameError);
                 } else {
                     MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorSelectGameToSpectate);
                 }
             }
         }
 
-        private void LoginTransformerCustomer(Game ident, AdditionalApplication connection, Emulator tag, string pred2) {
+        private void LaunchSpectatedGame(Game game, AdditionalApplication additionalApplication, Emulator emulator, string extraArguments) {
             this.wrapperRecord?.Close();
-            App.MainViewModel.PlayGame(ident, connection, tag, pred2);
+            App.MainViewModel.PlayGame(game, additionalApplication, emulator, extraArguments);
         }
 
-        private void IncludeTransformerCustomer(string last) {
-            MessageBoxManager.ShowError(this.wrapperRecord, last);
+        private void ShowSpectateGameError(string error) {
+            MessageBoxManager.ShowError(this.wrapperRecord, error);
         }
 
-        private void ExcludeTransformerCustomer() {
+        private void JoinManualGameInternal() {
             // Check nickname
             if (this.Nickname == null || this.Nickname.Trim().Length == 0) {
                 MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorNicknameRequired);
@@ -345,20 +345,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                 Root.DataManager.Settings.RetroArchNetplayLastNickname = this.Nickname.Trim();
                 Root.DataManager.Settings.RetroArchNetplayLastServer = this.HostAddress.Trim();
                 Root.DataManager.Save(false);
-                RetroArchNetplay.JoinManual(this.Nickname.Trim(), this.HostAddress.Trim(), m_ReaderRecord, m_SystemRecord, AwakeTransformerCustomer, PrepareTransformerCustomer);
+                RetroArchNetplay.JoinManual(this.Nickname.Trim(), this.HostAddress.Trim(), m_ReaderRecord, m_SystemRecord, LaunchManualGame, ShowJoinManualGameError);
             }
         }
         
-        private void AwakeTransformerCustomer(Game param, Emulator counter, string c) {
+        private void LaunchManualGame(Game game, Emulator emulator, string extraArguments) {
             this.wrapperRecord?.Close();
-            App.MainViewModel.PlayGame(param, null, counter, c);
+            App.MainViewModel.PlayGame(game, null, emulator, extraArguments);
         }
 
-        private void PrepareTransformerCustomer(string def) {
-            MessageBoxManager.ShowError(this.wrapperRecord, def);
+        private void ShowJoinManualGameError(string error) {
+            MessageBoxManager.ShowError(this.wrapperRecord, error);
         }
 
-        private void ValidateTransformerCustomer() {
+        private void StartHostGameInternal() {
             // Check nickname
             if (this.Nickname == null || this.Nickname.Trim().Length == 0) {
                 MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorNicknameRequired);
@@ -372,20 +372,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
             } else {
                 Root.DataManager.Settings.RetroArchNetplayLastNickname = this.Nickname.Trim();
                 Root.DataManager.Save(false);
-                RetroArchNetplay.Host(this.Nickname?.Trim(), m_ReaderRecord, m_SystemRecord, CollectTransformerCustomer, DestroyTransformerCustomer);
+                RetroArchNetplay.Host(this.Nickname?.Trim(), m_ReaderRecord, m_SystemRecord, LaunchHostedGame, ShowHostGameError);
             }
         }
 
-        private void CollectTransformerCustomer(Game task, Emulator map, string dir) {
+        private void LaunchHostedGame(Game game, Emulator emulator, string extraArguments) {
             this.wrapperRecord?.Close();
-            App.MainViewModel.PlayGame(task, null, map, dir);
+            App.MainViewModel.PlayGame(game, null, emulator, extraArguments);
         }
 
-        private void DestroyTransformerCustomer(string init) {
-            MessageBoxManager.ShowError(this.wrapperRecord, init);
+        private void ShowHostGameError(string error) {
+            MessageBoxManager.ShowError(this.wrapperRecord, error);
         }
 
-        private void ReadTransformerCustomer() {
+        private void LoadLobbyGames() {
             using (new WaitCursor()) {
                 RetroArchNetplayLobbyGame[] lobbyGames;
 
