@@ -9,19 +9,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
     using Unbroken.ValtaLor.Windows.Desktop.Commands;
 
     public class RetroArchNetplayViewModel : ViewModelBase {
-        private readonly Game m_ReaderRecord;
-        private readonly Emulator m_SystemRecord;
-        private Window wrapperRecord;
-        private System.Windows.Controls.TextBox registryRecord;
-        private System.Windows.Controls.TextBox m_ConsumerRecord;
-        private string _TokenizerRecord;
-        private string comparatorRecord;
-        private IEnumerable<RetroArchNetplayLobbyGameFields> exporterRecord;
-        private RetroArchNetplayLobbyGameFields contextRecord;
+        private readonly Game m_Game;
+        private readonly Emulator m_Emulator;
+        private Window m_Window;
+        private System.Windows.Controls.TextBox m_NicknameTextBox;
+        private System.Windows.Controls.TextBox m_HostAddressTextBox;
+        private string m_Nickname;
+        private string m_HostAddress;
+        private IEnumerable<RetroArchNetplayLobbyGameFields> m_LobbyGames;
+        private RetroArchNetplayLobbyGameFields m_SelectedLobbyGame;
 
         public RetroArchNetplayViewModel(Game game, Emulator emulator) {
-            m_ReaderRecord = game;
-            m_SystemRecord = emulator;
+            m_Game = game;
+            m_Emulator = emulator;
             this.Nickname = Root.DataManager.Settings.RetroArchNetplayLastNickname;
             this.HostAddress = Root.DataManager.Settings.RetroArchNetplayLastServer;
         }
@@ -35,8 +35,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
             get {
                 string title;
 
-                if(this.m_ReaderRecord != null) {
-                    title = String.Format(System.Globalization.CultureInfo.CurrentCulture, Properties.Strings.LabelRetroArchNetplayWithGame, m_ReaderRecord.Title);
+                if(this.m_Game != null) {
+                    title = String.Format(System.Globalization.CultureInfo.CurrentCulture, Properties.Strings.LabelRetroArchNetplayWithGame, m_Game.Title);
                 } else {
                     title = Properties.Strings.LabelRetroArchNetplayNoEllipsis;
                 }
@@ -147,7 +147,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
         public Visibility NoGameControlsMessageVisibility {
             get {
-                if(this.m_ReaderRecord != null) {
+                if(this.m_Game != null) {
                     return Visibility.Collapsed;
                 } else {
                     return Visibility.Visible;
@@ -157,7 +157,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
         public Visibility GameControlsVisibility {
             get {
-                if (this.m_ReaderRecord == null) {
+                if (this.m_Game == null) {
                     return Visibility.Collapsed;
                 } else {
                     return Visibility.Visible;
@@ -166,41 +166,41 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         }
 
         public string Nickname {
-            get => this._TokenizerRecord;
+            get => this.m_Nickname;
             set {
-                if(value == this._TokenizerRecord) {
+                if(value == this.m_Nickname) {
                     return;
                 }
                 
-                this._TokenizerRecord = value;
+                this.m_Nickname = value;
                 this.NotifyOfPropertyChange(() => this.Nickname);
             }
         }
 
         public string HostAddress {
-            get => this.comparatorRecord;
+            get => this.m_HostAddress;
             set {
-                if(value == this.comparatorRecord) {
+                if(value == this.m_HostAddress) {
                     return;
                 }
                 
-                this.comparatorRecord = value;
+                this.m_HostAddress = value;
                 this.NotifyOfPropertyChange(() => this.HostAddress);
             }
         }
 
         public IEnumerable<RetroArchNetplayLobbyGameFields> LobbyGames {
-            get => exporterRecord;
+            get => m_LobbyGames;
             set {
-                this.exporterRecord = value;
+                this.m_LobbyGames = value;
                 this.NotifyOfPropertyChange(() => this.LobbyGames);
             }
         }
         
         public RetroArchNetplayLobbyGameFields SelectedLobbyGame {
-            get => contextRecord;
+            get => m_SelectedLobbyGame;
             set {
-                this.contextRecord = value;
+                this.m_SelectedLobbyGame = value;
                 this.NotifyOfPropertyChange(() => this.SelectedLobbyGame);
             }
         }
@@ -208,18 +208,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         public override void AttachView(object view, object context = null) {
             base.AttachView(view, context);
 
-            if(this.wrapperRecord == null) {
-                this.wrapperRecord = view as Window;
+            if(this.m_Window == null) {
+                this.m_Window = view as Window;
 
-                if(this.wrapperRecord != null) {
+                if(this.m_Window != null) {
                     if(view is ThemedWindow themedWindow) {
                         themedWindow.MinMaxVisibility = Visibility.Collapsed;
                     }
 
-                    this.registryRecord = this.wrapperRecord.FindName("NicknameTextBox") as System.Windows.Controls.TextBox;
-                    this.m_ConsumerRecord = this.wrapperRecord.FindName("HostAddressTextBox") as System.Windows.Controls.TextBox;
+                    this.m_NicknameTextBox = this.m_Window.FindName("NicknameTextBox") as System.Windows.Controls.TextBox;
+                    this.m_HostAddressTextBox = this.m_Window.FindName("HostAddressTextBox") as System.Windows.Controls.TextBox;
 
-                    var lobbyGrid = this.wrapperRecord.FindName("LobbyGrid") as System.Windows.Controls.DataGrid;
+                    var lobbyGrid = this.m_Window.FindName("LobbyGrid") as System.Windows.Controls.DataGrid;
                     if(lobbyGrid != null) {
                         lobbyGrid.MouseDoubleClick += LobbyGrid_MouseDoubleClick;
                     }
@@ -263,13 +263,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
         private void JoinLobbyGameInternal() {
             if (this.Nickname == null || this.Nickname.Trim().Length == 0) {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorNicknameRequired);
-                this.registryRecord?.Focus();
-                this.registryRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorNicknameRequired);
+                this.m_NicknameTextBox?.Focus();
+                this.m_NicknameTextBox?.SelectAll();
             } else if (this.Nickname.Trim().Contains(" ")) {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorSpacesNotAllowed);
-                this.registryRecord?.Focus();
-                this.registryRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorSpacesNotAllowed);
+                this.m_NicknameTextBox?.Focus();
+                this.m_NicknameTextBox?.SelectAll();
             } else {
                 Root.DataManager.Settings.RetroArchNetplayLastNickname = this.Nickname;
                 Root.DataManager.Save(false);
@@ -277,29 +277,29 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                 if (SelectedLobbyGame is RetroArchNetplayLobbyGameFields selectedLobbyGameFields) {
                     RetroArchNetplay.JoinOrSpectateLobbyGame(this.Nickname, selectedLobbyGameFields, false, LaunchJoinedLobbyGame, ShowJoinLobbyGameError);
                 } else {
-                    MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorSelectGameToJoin);
+                    MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorSelectGameToJoin);
                 }
             }
         }
 
         private void LaunchJoinedLobbyGame(Game game, AdditionalApplication additionalApplication, Emulator emulator, string extraArguments) {
-            this.wrapperRecord?.Close();
+            this.m_Window?.Close();
             App.MainViewModel.PlayGame(game, additionalApplication, emulator, extraArguments);
         }
 
         private void ShowJoinLobbyGameError(string error) {
-            MessageBoxManager.ShowError(wrapperRecord, error);
+            MessageBoxManager.ShowError(m_Window, error);
         }
 
         private void SpectateGameInternal() {
             if (this.Nickname == null || this.Nickname.Trim() == "") {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorNicknameRequired);
-                this.registryRecord?.Focus();
-                this.registryRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorNicknameRequired);
+                this.m_NicknameTextBox?.Focus();
+                this.m_NicknameTextBox?.SelectAll();
             } else if (this.Nickname.Trim().Contains(" ")) {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorSpacesNotAllowed);
-                this.registryRecord?.Focus();
-                this.registryRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorSpacesNotAllowed);
+                this.m_NicknameTextBox?.Focus();
+                this.m_NicknameTextBox?.SelectAll();
             } else {
                 Root.DataManager.Settings.RetroArchNetplayLastNickname = this.Nickname.Trim();
                 Root.DataManager.Save(false);
@@ -307,82 +307,82 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                 if (SelectedLobbyGame is RetroArchNetplayLobbyGameFields selectedLobbyGameFields) {
                     RetroArchNetplay.JoinOrSpectateLobbyGame(this.Nickname, selectedLobbyGameFields, true, LaunchSpectatedGame, ShowSpectateGameError);
                 } else {
-                    MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorSelectGameToSpectate);
+                    MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorSelectGameToSpectate);
                 }
             }
         }
 
         private void LaunchSpectatedGame(Game game, AdditionalApplication additionalApplication, Emulator emulator, string extraArguments) {
-            this.wrapperRecord?.Close();
+            this.m_Window?.Close();
             App.MainViewModel.PlayGame(game, additionalApplication, emulator, extraArguments);
         }
 
         private void ShowSpectateGameError(string error) {
-            MessageBoxManager.ShowError(this.wrapperRecord, error);
+            MessageBoxManager.ShowError(this.m_Window, error);
         }
 
         private void JoinManualGameInternal() {
             // Check nickname
             if (this.Nickname == null || this.Nickname.Trim().Length == 0) {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorNicknameRequired);
-                this.registryRecord?.Focus();
-                this.registryRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorNicknameRequired);
+                this.m_NicknameTextBox?.Focus();
+                this.m_NicknameTextBox?.SelectAll();
             } else if (this.Nickname.Trim().Contains(" ")) {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorSpacesNotAllowed);
-                this.registryRecord?.Focus();
-                this.registryRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorSpacesNotAllowed);
+                this.m_NicknameTextBox?.Focus();
+                this.m_NicknameTextBox?.SelectAll();
             // Check host address
             } else if (this.HostAddress == null || this.HostAddress.Trim().Length == 0) {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorHostAddressRequired);
-                this.m_ConsumerRecord?.Focus();
-                this.m_ConsumerRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorHostAddressRequired);
+                this.m_HostAddressTextBox?.Focus();
+                this.m_HostAddressTextBox?.SelectAll();
             } else if (this.HostAddress.Trim().Contains(" ")) {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorSpacesNotAllowed);
-                this.m_ConsumerRecord?.Focus();
-                this.m_ConsumerRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorSpacesNotAllowed);
+                this.m_HostAddressTextBox?.Focus();
+                this.m_HostAddressTextBox?.SelectAll();
             // Connect
             } else {
                 Root.DataManager.Settings.RetroArchNetplayLastNickname = this.Nickname.Trim();
                 Root.DataManager.Settings.RetroArchNetplayLastServer = this.HostAddress.Trim();
                 Root.DataManager.Save(false);
-                RetroArchNetplay.JoinManual(this.Nickname.Trim(), this.HostAddress.Trim(), m_ReaderRecord, m_SystemRecord, LaunchManualGame, ShowJoinManualGameError);
+                RetroArchNetplay.JoinManual(this.Nickname.Trim(), this.HostAddress.Trim(), m_Game, m_Emulator, LaunchManualGame, ShowJoinManualGameError);
             }
         }
         
         private void LaunchManualGame(Game game, Emulator emulator, string extraArguments) {
-            this.wrapperRecord?.Close();
+            this.m_Window?.Close();
             App.MainViewModel.PlayGame(game, null, emulator, extraArguments);
         }
 
         private void ShowJoinManualGameError(string error) {
-            MessageBoxManager.ShowError(this.wrapperRecord, error);
+            MessageBoxManager.ShowError(this.m_Window, error);
         }
 
         private void StartHostGameInternal() {
             // Check nickname
             if (this.Nickname == null || this.Nickname.Trim().Length == 0) {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorNicknameRequired);
-                this.registryRecord?.Focus();
-                this.registryRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorNicknameRequired);
+                this.m_NicknameTextBox?.Focus();
+                this.m_NicknameTextBox?.SelectAll();
             } else if (this.Nickname.Trim().Contains(" ")) {
-                MessageBoxManager.ShowError(this.wrapperRecord, Properties.Strings.ErrorSpacesNotAllowed);
-                this.registryRecord?.Focus();
-                this.registryRecord?.SelectAll();
+                MessageBoxManager.ShowError(this.m_Window, Properties.Strings.ErrorSpacesNotAllowed);
+                this.m_NicknameTextBox?.Focus();
+                this.m_NicknameTextBox?.SelectAll();
             // Host
             } else {
                 Root.DataManager.Settings.RetroArchNetplayLastNickname = this.Nickname.Trim();
                 Root.DataManager.Save(false);
-                RetroArchNetplay.Host(this.Nickname?.Trim(), m_ReaderRecord, m_SystemRecord, LaunchHostedGame, ShowHostGameError);
+                RetroArchNetplay.Host(this.Nickname?.Trim(), m_Game, m_Emulator, LaunchHostedGame, ShowHostGameError);
             }
         }
 
         private void LaunchHostedGame(Game game, Emulator emulator, string extraArguments) {
-            this.wrapperRecord?.Close();
+            this.m_Window?.Close();
             App.MainViewModel.PlayGame(game, null, emulator, extraArguments);
         }
 
         private void ShowHostGameError(string error) {
-            MessageBoxManager.ShowError(this.wrapperRecord, error);
+            MessageBoxManager.ShowError(this.m_Window, error);
         }
 
         private void LoadLobbyGames() {
@@ -392,7 +392,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                 try {
                     lobbyGames = RetroArchNetplay.GetCurrentLobbyGames();
                 } catch (System.Exception err) {
-                    MessageBoxManager.ShowError(this.wrapperRecord, String.Format(System.Globalization.CultureInfo.CurrentCulture, Properties.Strings.ErrorCouldNotRetrieveRetroArchLobbyGames, err.Message));
+                    MessageBoxManager.ShowError(this.m_Window, String.Format(System.Globalization.CultureInfo.CurrentCulture, Properties.Strings.ErrorCouldNotRetrieveRetroArchLobbyGames, err.Message));
                     return;
                 }
 
