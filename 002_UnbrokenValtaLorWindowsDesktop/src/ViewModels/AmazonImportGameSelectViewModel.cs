@@ -48,9 +48,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public string CheckNotInstalledLabel { get { return Strings.LabelCheckNotInstalled; } }
 
-        public ICommand ContextDeselect { get { return new InlineCommand(ConnectTransformerAnnotation); } }
+        public ICommand ContextDeselect { get { return new InlineCommand(DeselectHighlighted); } }
 
-        public ICommand ContextSelect { get { return new InlineCommand(SetTransformerAnnotation); } }
+        public ICommand ContextSelect { get { return new InlineCommand(SelectHighlighted); } }
 
         public string DeselectContextLabel { get { return Strings.LabelUncheckHighlighted; } }
 
@@ -156,7 +156,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
             finally
             {
-                Root.DataManager.BackgroundReloadSave(RemoveTransformerAnnotation);
+                Root.DataManager.BackgroundReloadSave(SaveImportDefaults);
             }
 
             return null;
@@ -168,7 +168,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             Games.AddRange(
                 (WizardViewModel?.GetPage<AmazonImportAccountParseViewModel>()?.Games ??
                 new List<AmazonGame>())
-            .Select(RevertTransformerAnnotation));
+            .Select(CreateGameRecord));
 
             UpdateGameCount();
         }
@@ -199,28 +199,28 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             return true;
         }
 
-        private void AddTransformerAnnotation(bool comparelast)
+        private void SetHighlightedSelected(bool value)
         {
             var grid = FindVisualChildren<DataGrid>(View)?.FirstOrDefault();
             if (grid == null) { return; }
 
             foreach (var game in grid.SelectedCells.Select(delegate(DataGridCellInfo c) { return c.Item as GameRecord; }))
             {
-                if (game != null) { game.IsSelected = comparelast; }
+                if (game != null) { game.IsSelected = value; }
             }
         }
 
-        private void ConnectTransformerAnnotation()
+        private void DeselectHighlighted()
         {
-            AddTransformerAnnotation(false);
+            SetHighlightedSelected(false);
         }
 
-        private void SetTransformerAnnotation()
+        private void SelectHighlighted()
         {
-            AddTransformerAnnotation(true);
+            SetHighlightedSelected(true);
         }
 
-        private void RemoveTransformerAnnotation()
+        private void SaveImportDefaults()
         {
             var images = WizardViewModel?.GetPage<ImportWizardImageTypesViewModel>()?.ImageTypes?.ToList() ?? new List<ImportWizardImageTypesViewModel.ImageTypeDownload>();
             foreach (var i in images)
@@ -258,9 +258,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             Root.DataManager.Settings.ImportDefaultMediaLimit = WizardViewModel?.GetPage<ImportWizardImageTypesViewModel>()?.MediaLimit;
         }
 
-        private GameRecord RevertTransformerAnnotation(AmazonGame reference)
+        private GameRecord CreateGameRecord(AmazonGame game)
         {
-            return new GameRecord(this, reference);
+            return new GameRecord(this, game);
         }
         #endregion //Methods
         
