@@ -33,7 +33,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         #region Fields
 
-        private bool m_PageError;
+        private bool m_Updating;
         private readonly BindableCollection<GameRecord> _Games;
 
         #endregion //Fields
@@ -75,31 +75,31 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public void CheckAll()
         {
-            m_PageError = true;
+            m_Updating = true;
 
             foreach (var game in Games) { game.IsSelected = true; }
 
-            m_PageError = false;
+            m_Updating = false;
             UpdateGameCount();
         }
 
         public void CheckInstalled()
         {
-            m_PageError = true;
+            m_Updating = true;
 
             foreach (var game in Games) { game.IsSelected = game.IsInstalled; }
 
-            m_PageError = false;
+            m_Updating = false;
             UpdateGameCount();
         }
 
         public void CheckNotInstalled()
         {
-            m_PageError = true;
+            m_Updating = true;
 
             foreach (var game in Games) { game.IsSelected = !game.IsInstalled; }
 
-            m_PageError = false;
+            m_Updating = false;
             UpdateGameCount();
         }
 
@@ -107,15 +107,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             try
             {
-                var recordGetter = WizardViewModel.GetPage<ImportWizardPlatformSelectViewModel>();
-                if (recordGetter == null) { return null; }
+                var platformPage = WizardViewModel.GetPage<ImportWizardPlatformSelectViewModel>();
+                if (platformPage == null) { return null; }
 
-                if (!string.IsNullOrWhiteSpace(recordGetter.ScrapeAs))
+                if (!string.IsNullOrWhiteSpace(platformPage.ScrapeAs))
                 {
                     //Change Platform Metadata
                     Root.DataManager.BackgroundReloadSave(delegate
                     {
-                        Root.DataManager.Platforms.GetOrAdd(recordGetter.Platform.Trim(), delegate(string s) { return new Platform(s); }).ScrapeAs = recordGetter.ScrapeAs.Trim();
+                        Root.DataManager.Platforms.GetOrAdd(platformPage.Platform.Trim(), delegate(string s) { return new Platform(s); }).ScrapeAs = platformPage.ScrapeAs.Trim();
                     });
                 }
 
@@ -136,7 +136,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
                 var task = new AmazonImportTask(importDuplicates, searchLocalDb, media, images, imagesPresent, removeRoughMatches, mediaLimit);
 
-                var platform = string.IsNullOrWhiteSpace(recordGetter.Platform) ? "Windows" : recordGetter.Platform;
+                var platform = string.IsNullOrWhiteSpace(platformPage.Platform) ? "Windows" : platformPage.Platform;
                 if (!task.Operations.ContainsKey(platform))
                 {
                     task.Operations.TryAdd(platform, new ConcurrentBag<ImportOperation>());
@@ -179,17 +179,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         public void UncheckAll()
         {
-            m_PageError = true;
+            m_Updating = true;
 
             foreach (var game in Games) { game.IsSelected = false; }
 
-            m_PageError = false;
+            m_Updating = false;
             UpdateGameCount();
         }
 
         public void UpdateGameCount()
         {
-            if (m_PageError) { return; }
+            if (m_Updating) { return; }
 
             NotifyOfPropertyChange(() => GameCount);
         }
@@ -269,35 +269,35 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public GameRecord(AmazonImportGameSelectViewModel parentModel, AmazonGame game)
                 : base()
             {
-                _RuleGetter = parentModel;
-                propertyGetter = game;
+                _ParentModel = parentModel;
+                _Game = game;
                 Title = game.Title;
-                m_ExceptionGetter = game.IsInstalled;
+                _IsInstalled = game.IsInstalled;
                 IsSelected = game.IsInstalled;
             }
 
-            private readonly AmazonImportGameSelectViewModel _RuleGetter;
-            private bool _AnnotationGetter;
-            private readonly AmazonGame propertyGetter;
-            private readonly bool m_ExceptionGetter;
-            private string _ErrorGetter;
+            private readonly AmazonImportGameSelectViewModel _ParentModel;
+            private bool _IsSelected;
+            private readonly AmazonGame _Game;
+            private readonly bool _IsInstalled;
+            private string _Title;
 
-            public AmazonGame Game { get { return propertyGetter; } }
+            public AmazonGame Game { get { return _Game; } }
 
-            public bool IsInstalled { get { return m_ExceptionGetter; } }
+            public bool IsInstalled { get { return _IsInstalled; } }
 
             public bool IsSelected
             {
                 get
                 {
-                    return _AnnotationGetter;
+                    return _IsSelected;
                 }
                 set
                 {
-                    _AnnotationGetter = value;
+                    _IsSelected = value;
                     NotifyOfPropertyChange(() => IsSelected);
 
-                    _RuleGetter?.UpdateGameCount();
+                    _ParentModel?.UpdateGameCount();
                 }
             }
 
@@ -305,11 +305,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             {
                 get
                 {
-                    return _ErrorGetter;
+                    return _Title;
                 }
                 set
                 {
-                    _ErrorGetter = value;
+                    _Title = value;
                 }
             }
         }
