@@ -35,7 +35,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 MessageBoxManager.ShowError(Strings.ErrorExistingProcessRunningWaitToImport);
                 return;
             }
-            RemoveTransformerObserver();
+            ShowImportWizard();
         }
 
         public static void Go()
@@ -43,14 +43,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             new ImportUplayGamesMenuAction().OnSelect();
         }
 
-        private void RemoveTransformerObserver()
+        private void ShowImportWizard()
         {
             List<WizardPageViewModelBase> pages = new List<WizardPageViewModelBase>
             {
                 new WizardTextPageViewModel(Strings.MessageWelcomeImportUplayUbisoftConnectGamesWizard, Strings.MessageWelcomeDescriptionImportUplayUbisoftConnectGamesWizard, false, true),
                 new ImportWizardPlatformSelectViewModel("Windows"),
                 new UbisoftImportMetadataOptionsViewModel(),
-                new ImportWizardImageTypesViewModel(RevertTransformerObserver()),
+                new ImportWizardImageTypesViewModel(GetImageTypeDefaults()),
                 new ImportWizardEmuMoviesViewModel(),
                 new UbisoftImportCustomOptionsViewModel(),
                 new UbisoftImportAccountParseViewModel(),
@@ -84,7 +84,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     {
                         try
                         {
-                            RegisterTransformerInfo(task);
+                            RunImport(task);
                         }
                         catch (Exception e)
                         {
@@ -101,7 +101,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         }
 
                         Thread.Sleep(100);
-                        SetupTransformerInfo(task);
+                        FinishImport(task);
 
                         if (BulkImageDownloader.RequiresProcessing)
                         {
@@ -113,7 +113,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             });
         }
 
-        private static KeyValuePair<string, bool>[] RevertTransformerObserver()
+        private static KeyValuePair<string, bool>[] GetImageTypeDefaults()
         {
             List<KeyValuePair<string, bool>> list = new List<KeyValuePair<string, bool>>();
             foreach (string imageTypesAndCategory in ImageTypes.GetList())
@@ -137,7 +137,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             return list.ToArray();
         }
 
-        private void RegisterTransformerInfo(UplayImportTask value)
+        private void RunImport(UplayImportTask value)
         {
             string errMsg = null;
             Dictionary<string, List<string>> bigboxCinmatixVideoIds = null;
@@ -244,7 +244,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             }
         }
 
-        private static void SetupTransformerInfo(object item)
+        private static void FinishImport(object item)
         {
             UplayImportTask uplayImportTask = (UplayImportTask)item;
             if (uplayImportTask.Cancelled)
