@@ -29,11 +29,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     return;
                 }
 
-                QueryTransformerObserver();
+                ShowImportWizard();
             }
         }
 
-        private void QueryTransformerObserver()
+        private void ShowImportWizard()
         {
             var wizardPages = new List<WizardPageViewModelBase>
             {
@@ -47,7 +47,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 new GogImportMetadataOptionsViewModel(),
 
                 // Image types
-                new ImportWizardImageTypesViewModel(MapTransformerObserver()),
+                new ImportWizardImageTypesViewModel(GetImageTypeDefaults()),
 
                 // EmuMovies media types
                 new ImportWizardEmuMoviesViewModel(),
@@ -120,7 +120,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             }, System.Windows.Threading.DispatcherPriority.Input);
         }
 
-        private static KeyValuePair<string, bool>[] MapTransformerObserver()
+        private static KeyValuePair<string, bool>[] GetImageTypeDefaults()
         {
             var results = new List<KeyValuePair<string, bool>>();
             foreach (var kvp in ImageTypes.GetList())
