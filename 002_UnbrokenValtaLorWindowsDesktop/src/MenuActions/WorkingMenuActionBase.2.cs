@@ -89,7 +89,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 {
                     var executableFiles =
                         Paths.GetFolderFiles(gogImportOperation.FolderPath, "*.lnk", SearchOption.AllDirectories);
-                    var gogGameStart = ReadTransformerInfo(executableFiles);
+                    var gogGameStart = GetGogStartShortcut(executableFiles);
                     if (!string.IsNullOrEmpty(gogGameStart))
                     {
                         setGame.ApplicationPath = FileHelper.GetRelativePath(gogGameStart);
@@ -181,7 +181,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         romImportOperation.CombinedRomFileNames.Count > 1 &&
                         task.CopyMode == ImportCopyMode.None)
                     {
-                        var fileDescriptorResults = romImportOperation.CombinedRomFileNames.Select(ComputeTransformerDescriptor)
+                        var fileDescriptorResults = romImportOperation.CombinedRomFileNames.Select(GetCombinedMameFileResult)
                             .ToList();
                         fileDescriptorResults = RomFile.PrioritizeMameFiles(fileDescriptorResults, Root.DataManager.Settings.Regions);
                         var priorityNumber = 1;
@@ -247,7 +247,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     romImportOperation.CombinedRomFileNames.Count > 1 &&
                     task.CopyMode == ImportCopyMode.None)
                 {
-                    var fileDescriptorResults = romImportOperation.CombinedRomFileNames.Select(WriteTransformerDescriptor)
+                    var fileDescriptorResults = romImportOperation.CombinedRomFileNames.Select(CreateCombinedRomFile)
                         .ToList();
                     fileDescriptorResults = RomFile.PrioritizeFiles(fileDescriptorResults, Root.DataManager.Settings.Regions);
                     var priorityNumber = 1;
@@ -438,7 +438,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                             gogImportTask.RecordsUpdated++;
                         }
 
-                        foreach (var app in game1.AdditionalApplications.Where(CheckTransformerDescriptor))
+                        foreach (var app in game1.AdditionalApplications.Where(IsGogAdditionalApplication))
                         {
                             app.Installed = !string.IsNullOrWhiteSpace(gogImportOperation.FolderPath);
                             app.ApplicationPath = setGame.ApplicationPath;
@@ -1945,7 +1945,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 {
                     if (romImportOperation?.CombinedRomFileNames != null && romImportOperation.CombinedRomFileNames.Count > 1)
                     {
-                        var fileDescriptorResults = romImportOperation.CombinedRomFileNames.Select(CalcTransformerDescriptor)
+                        var fileDescriptorResults = romImportOperation.CombinedRomFileNames.Select(GetCombinedMameFileResultForCopy)
                             .ToList();
                         fileDescriptorResults = RomFile.PrioritizeMameFiles(fileDescriptorResults, Root.DataManager.Settings.Regions);
                         var priorityNumber = 1;
@@ -2010,7 +2010,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 else if (romImportOperation?.CombinedRomFileNames != null &&
                     romImportOperation.CombinedRomFileNames.Count > 1)
                 {
-                    var fileDescriptorResults = romImportOperation.CombinedRomFileNames.Select(PatchTransformerDescriptor)
+                    var fileDescriptorResults = romImportOperation.CombinedRomFileNames.Select(CreateCombinedRomFileForCopy)
                         .ToList();
                     fileDescriptorResults = RomFile.PrioritizeFiles(fileDescriptorResults, Root.DataManager.Settings.Regions);
                     var priorityNumber = 1;

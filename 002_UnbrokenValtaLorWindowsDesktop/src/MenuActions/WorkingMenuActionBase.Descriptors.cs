@@ -16,7 +16,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
 		// The GOG game's start shortcut among the .lnk files of its folder: the first one
 		// that is not a manual, uninstaller or support link (shortest path first, i.e. the top folder).
-		private static string ReadTransformerInfo(IEnumerable<string> executableFiles)
+		private static string GetGogStartShortcut(IEnumerable<string> executableFiles)
 		{
 			var files = executableFiles?.Where(f => !string.IsNullOrWhiteSpace(f)).ToList() ?? new List<string>();
 			if (files.Count == 0)
@@ -31,31 +31,31 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 		}
 
 		// MAME data for one file of a combined rom set (UseMameData, no copy).
-		private static MameFileResult ComputeTransformerDescriptor(string filePath)
+		private static MameFileResult GetCombinedMameFileResult(string filePath)
 		{
 			return LocalDb.GetMameFileResult(filePath, false, null);
 		}
 
 		// MAME data for one file of a combined rom set (UseMameData, files copied or moved).
-		private static MameFileResult CalcTransformerDescriptor(string filePath)
+		private static MameFileResult GetCombinedMameFileResultForCopy(string filePath)
 		{
 			return LocalDb.GetMameFileResult(filePath, false, null);
 		}
 
 		// One file of a combined (multi-disc / multi-version) rom set, no copy.
-		private static RomFile WriteTransformerDescriptor(string filePath)
+		private static RomFile CreateCombinedRomFile(string filePath)
 		{
 			return new RomFile(Path.GetFileNameWithoutExtension(filePath), filePath, null, null);
 		}
 
 		// One file of a combined rom set, files copied or moved.
-		private static RomFile PatchTransformerDescriptor(string filePath)
+		private static RomFile CreateCombinedRomFileForCopy(string filePath)
 		{
 			return new RomFile(Path.GetFileNameWithoutExtension(filePath), filePath, null, null);
 		}
 
 		// The additional applications of an existing GOG game that belong to GOG (refreshed on re-import).
-		private static bool CheckTransformerDescriptor(AdditionalApplicationBase app)
+		private static bool IsGogAdditionalApplication(AdditionalApplicationBase app)
 		{
 			return app is AdditionalApplication gogApp && !string.IsNullOrWhiteSpace(gogApp.GogAppId);
 		}
