@@ -170,7 +170,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             return;
         }
 
-        private static void PatchTransformerObserver(object spec)
+        private static void QueueSteamTrailerVideo(object spec)
         {
             if (!(spec is Unbroken.ValtaLor.Windows.Data.Game game) ||
                 !string.IsNullOrEmpty(((IGame)spec).GetVideoPath(false)))
@@ -199,7 +199,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             }
         }
 
-        private static KeyValuePair<string, bool>[] ReflectTransformerObserver(IReadOnlyCollection<string> gameIds)
+        private static KeyValuePair<string, bool>[] GetImageTypeOptions(IReadOnlyCollection<string> gameIds)
         {
             List<KeyValuePair<string, bool>> typeOptions = new List<KeyValuePair<string, bool>>();
             foreach (string imageType in ImageTypes.GetList())

@@ -19,7 +19,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
         /// <summary>
         /// Submits the selected games to be processed; the games database is searched when Options allow the metadata search.
         /// </summary>
-        private void LoginTransformerObserver()
+        private void DownloadWithDefaults()
         {
             var p = m_Games?.Select( g => g.Id ).ToList();
 

@@ -158,7 +158,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                         var pages = new List<WizardPageViewModelBase> { 
                             new WizardTextPageViewModel(Strings.MessageWelcomeDownloadMetadataMediaWizard,
                             gameIds.Count != 0 ? string.Format(CultureInfo.CurrentCulture, Strings.MessageDownloadMetadataWelcome, gameIds.Count) : Strings.MessageWelcomeDescriptionDownloadMetadataMediaWizard, false, true),
-                            new DownloadMetadataMediaMetadataSourcePageViewModel(gameIds), new ImportWizardImageTypesViewModel(ReflectTransformerObserver(games != null ? gameIds : null)), 
+                            new DownloadMetadataMediaMetadataSourcePageViewModel(gameIds), new ImportWizardImageTypesViewModel(GetImageTypeOptions(games != null ? gameIds : null)), 
                             new ImportWizardEmuMoviesViewModel() };
                         if (games != null)
                         {
@@ -202,7 +202,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     }
                     else
                     {
-                        Threading.PriorityQueue(new Action(LoginTransformerObserver));
+                        Threading.PriorityQueue(new Action(DownloadWithDefaults));
                     }
                 }
                 else
