@@ -18,10 +18,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     {
         private sealed partial class nm
         {
-            internal void OrderTransformerState()
+            internal void LoadExtendedDetails()
             {
                 m_ComparatorGlobal.Game.UpdateGameSaves();
-                foreach (ItemViewModelBase item in App.MainViewModel.ContentViewModel.Items.Where(fieldGlobal ?? (fieldGlobal = CountTransformerState)))
+                foreach (ItemViewModelBase item in App.MainViewModel.ContentViewModel.Items.Where(fieldGlobal ?? (fieldGlobal = IsItemOfGame)))
                 {
                     item.Refresh();
                 }
@@ -61,12 +61,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 }
             }
 
-            internal bool CountTransformerState(ItemViewModelBase item)
+            internal bool IsItemOfGame(ItemViewModelBase item)
             {
                 return item.Game == m_ComparatorGlobal.Game;
             }
 
-            internal void RestartTransformerState()
+            internal void InitializeVisuals()
             {
                 m_ComparatorGlobal.CompleteBrush = _ContextGlobal.Completed ? new SolidColorBrush(Color.FromRgb(0, 187, 0)) : m_ComparatorGlobal.ForegroundBrush;
                 m_ComparatorGlobal.FavoriteBrush = _ContextGlobal.Favorite ? new SolidColorBrush(Color.FromRgb(187, 0, 11)) : m_ComparatorGlobal.ForegroundBrush;
