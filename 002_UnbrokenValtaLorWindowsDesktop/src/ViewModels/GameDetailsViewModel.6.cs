@@ -16,61 +16,61 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
     public partial class GameDetailsViewModel : ViewModelBase
     {
-        private sealed partial class nm
+        private sealed partial class DetailsLoader
         {
             internal void LoadExtendedDetails()
             {
-                m_ComparatorGlobal.Game.UpdateGameSaves();
-                foreach (ItemViewModelBase item in App.MainViewModel.ContentViewModel.Items.Where(fieldGlobal ?? (fieldGlobal = IsItemOfGame)))
+                viewModel.Game.UpdateGameSaves();
+                foreach (ItemViewModelBase item in App.MainViewModel.ContentViewModel.Items.Where(itemFilter ?? (itemFilter = IsItemOfGame)))
                 {
                     item.Refresh();
                 }
 
-                if (Root.DataManager.Settings.DownloadMameCommunityHighScores && m_ComparatorGlobal.Game.GetIsMameGame() && !string.IsNullOrWhiteSpace(m_ComparatorGlobal.Game.ApplicationPath))
+                if (Root.DataManager.Settings.DownloadMameCommunityHighScores && viewModel.Game.GetIsMameGame() && !string.IsNullOrWhiteSpace(viewModel.Game.ApplicationPath))
                 {
-                    string romName = Path.GetFileNameWithoutExtension(m_ComparatorGlobal.Game.ApplicationPath);
+                    string romName = Path.GetFileNameWithoutExtension(viewModel.Game.ApplicationPath);
                     if (Root.DataManager.Settings.ShowDetailMameAllTimeCommunityLeaderboard || Root.DataManager.Settings.ShowDetailMameYearlyCommunityLeaderboard || Root.DataManager.Settings.ShowDetailMameMonthlyCommunityLeaderboard || Root.DataManager.Settings.ShowDetailMameWeeklyCommunityLeaderboard)
                     {
-                        if (m_ComparatorGlobal.Game.HasMameHighScoreSupport)
+                        if (viewModel.Game.HasMameHighScoreSupport)
                         {
-                            m_ComparatorGlobal.HighScoresSupportedVisibility = Visibility.Visible;
-                            m_ComparatorGlobal.HighScoresNotSupportedVisibility = Visibility.Collapsed;
+                            viewModel.HighScoresSupportedVisibility = Visibility.Visible;
+                            viewModel.HighScoresNotSupportedVisibility = Visibility.Collapsed;
                         }
                         else
                         {
-                            m_ComparatorGlobal.HighScoresNotSupportedVisibility = Visibility.Visible;
-                            m_ComparatorGlobal.HighScoresSupportedVisibility = Visibility.Collapsed;
+                            viewModel.HighScoresNotSupportedVisibility = Visibility.Visible;
+                            viewModel.HighScoresSupportedVisibility = Visibility.Collapsed;
                         }
                     }
                     if (Root.DataManager.Settings.ShowDetailMameAllTimeCommunityLeaderboard)
                     {
-                        m_ComparatorGlobal.PopulateTopMameLeaderboard(romName);
+                        viewModel.PopulateTopMameLeaderboard(romName);
                     }
                     if (Root.DataManager.Settings.ShowDetailMameYearlyCommunityLeaderboard)
                     {
-                        m_ComparatorGlobal.PopulateTopMameLeaderboardYearly(romName);
+                        viewModel.PopulateTopMameLeaderboardYearly(romName);
                     }
                     if (Root.DataManager.Settings.ShowDetailMameMonthlyCommunityLeaderboard)
                     {
-                        m_ComparatorGlobal.PopulateTopMameLeaderboardMonthly(romName);
+                        viewModel.PopulateTopMameLeaderboardMonthly(romName);
                     }
                     if (Root.DataManager.Settings.ShowDetailMameWeeklyCommunityLeaderboard)
                     {
-                        m_ComparatorGlobal.LoadMameLeaderboardWeekly(romName);
+                        viewModel.LoadMameLeaderboardWeekly(romName);
                     }
                 }
             }
 
             internal bool IsItemOfGame(ItemViewModelBase item)
             {
-                return item.Game == m_ComparatorGlobal.Game;
+                return item.Game == viewModel.Game;
             }
 
             internal void InitializeVisuals()
             {
-                m_ComparatorGlobal.CompleteBrush = _ContextGlobal.Completed ? new SolidColorBrush(Color.FromRgb(0, 187, 0)) : m_ComparatorGlobal.ForegroundBrush;
-                m_ComparatorGlobal.FavoriteBrush = _ContextGlobal.Favorite ? new SolidColorBrush(Color.FromRgb(187, 0, 11)) : m_ComparatorGlobal.ForegroundBrush;
-                m_ComparatorGlobal.BackgroundBrush = m_ExporterGlobal ?? new SolidColorBrush(Color.FromArgb((byte)Root.DataManager.Settings.BoxBackgroundOpacity, 0, 0, 0));
+                viewModel.CompleteBrush = game.Completed ? new SolidColorBrush(Color.FromRgb(0, 187, 0)) : viewModel.ForegroundBrush;
+                viewModel.FavoriteBrush = game.Favorite ? new SolidColorBrush(Color.FromRgb(187, 0, 11)) : viewModel.ForegroundBrush;
+                viewModel.BackgroundBrush = background ?? new SolidColorBrush(Color.FromArgb((byte)Root.DataManager.Settings.BoxBackgroundOpacity, 0, 0, 0));
             }
         }
 

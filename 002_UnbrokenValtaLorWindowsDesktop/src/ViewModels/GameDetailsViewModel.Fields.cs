@@ -6,13 +6,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
     public partial class GameDetailsViewModel
     {
-        // the captured variables of the closure class nm (GameDetailsViewModel.6.cs)
-        private sealed partial class nm
+        // the captured variables of the closure class DetailsLoader (GameDetailsViewModel.6.cs)
+        private sealed partial class DetailsLoader
         {
-            public GameDetailsViewModel m_ComparatorGlobal;
-            public Game _ContextGlobal;
-            public Brush m_ExporterGlobal;
-            public Func<ItemViewModelBase, bool> fieldGlobal;
+            public GameDetailsViewModel viewModel;
+            public Game game;
+            public Brush background;
+            public Func<ItemViewModelBase, bool> itemFilter;
         }
     }
 }

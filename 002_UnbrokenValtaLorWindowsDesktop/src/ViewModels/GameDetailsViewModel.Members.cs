@@ -608,14 +608,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             if (isDisposed || Game == null)
                 return;
-            new nm { m_ComparatorGlobal = this, _ContextGlobal = Game }.LoadExtendedDetails();
+            new DetailsLoader { viewModel = this, game = Game }.LoadExtendedDetails();
         }
 
         private void InitializeVisuals(Brush background)
         {
             if (isDisposed || Game == null)
                 return;
-            new nm { m_ComparatorGlobal = this, _ContextGlobal = Game, m_ExporterGlobal = background }.InitializeVisuals();
+            new DetailsLoader { viewModel = this, game = Game, background = background }.InitializeVisuals();
         }
 
         #endregion
