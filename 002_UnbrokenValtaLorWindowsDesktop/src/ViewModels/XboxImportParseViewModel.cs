@@ -35,7 +35,7 @@ public class XboxImportParseViewModel : WizardPageViewModelBase
         m_IsWorking = true;
         Games = null;
 
-        Threading.PriorityQueue(InvokeTransformerConfiguration);
+        Threading.PriorityQueue(LoadGames);
     }
 
     public override void OnCancelled()
@@ -46,7 +46,7 @@ public class XboxImportParseViewModel : WizardPageViewModelBase
     public override void OnDeactivated()
     { }
 
-    private void InvokeTransformerConfiguration()
+    private void LoadGames()
     {
 
         var forceNewLogin = WizardViewModel?.GetPage<XboxImportCustomOptionsViewModel>()?.ForceNewLogin ?? false;
