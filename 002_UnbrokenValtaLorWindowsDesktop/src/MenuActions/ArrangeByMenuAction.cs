@@ -7,20 +7,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {
     public class ArrangeByMenuAction : MenuActionBase
     {
-        private readonly string _ComparatorBridge;
+        private readonly string _ArrangeBy;
 
         public ArrangeByMenuAction(string arrangeBy)
         {
-            _ComparatorBridge = arrangeBy;
+            _ArrangeBy = arrangeBy;
         }
 
         public override void OnSelect()
         {
             using (new WaitCursor())
             {
-                if (!App.MainViewModel.ArrangeBy.Equals(_ComparatorBridge))
+                if (!App.MainViewModel.ArrangeBy.Equals(_ArrangeBy))
                 {
-                    App.MainViewModel.ArrangeBy = _ComparatorBridge;
+                    App.MainViewModel.ArrangeBy = _ArrangeBy;
                 }
                 else
                 {
