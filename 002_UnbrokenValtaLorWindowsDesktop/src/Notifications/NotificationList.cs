@@ -8,19 +8,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 {
     public partial class NotificationList : Popup
     {
-        readonly NotificationListViewModel _Reader;
+        readonly NotificationListViewModel _ViewModel;
 
         public NotificationList()
         {
             InitializeComponent();
-            _Reader = new NotificationListViewModel();
-            if (ViewLocator.LocateForModel(_Reader, null, null) is not FrameworkElement view)
+            _ViewModel = new NotificationListViewModel();
+            if (ViewLocator.LocateForModel(_ViewModel, null, null) is not FrameworkElement view)
                 return;
 
-            ViewModelBinder.Bind(_Reader, view, null);
+            ViewModelBinder.Bind(_ViewModel, view, null);
             Presenter.Content = view;
         }
 
-        public void MarkAllRead() => _Reader?.MarkAllRead();
+        public void MarkAllRead() => _ViewModel?.MarkAllRead();
     }
 }
