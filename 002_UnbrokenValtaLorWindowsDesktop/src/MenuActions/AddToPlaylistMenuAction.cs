@@ -11,11 +11,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {
     public class AddToPlaylistMenuAction : MenuActionBase
     {
-        private readonly string m_TokenizerBridge;
+        private readonly string m_PlaylistName;
 
         public AddToPlaylistMenuAction(IEnumerable<Game> games, string playlistName) : base(games)
         {
-            m_TokenizerBridge = playlistName;
+            m_PlaylistName = playlistName;
         }
 
         public override void OnSelect()
@@ -25,11 +25,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 if (Games != null && Games.Any())
                 {
                     Root.DataManager.ReloadIfNeeded();
-                    if (!string.IsNullOrEmpty(m_TokenizerBridge))
+                    if (!string.IsNullOrEmpty(m_PlaylistName))
                     {
 
                         var pl = Root.DataManager.Playlists.Values
-                            .FirstOrDefault(instance => instance.Name == m_TokenizerBridge);
+                            .FirstOrDefault(instance => instance.Name == m_PlaylistName);
 
                         if (pl != null)
                         {
