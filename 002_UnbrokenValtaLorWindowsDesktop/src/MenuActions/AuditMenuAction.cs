@@ -5,11 +5,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {
     public class AuditMenuAction : DownloadMetadataAndMediaMenuAction
     {
-        private readonly string exporterBridge;
+        private readonly string platformName;
 
         public AuditMenuAction(string platform) : base(null, null)
         {
-            exporterBridge = platform;
+            platformName = platform;
         }
 
         public override void OnSelect()
@@ -23,9 +23,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 }
 
                 Data.Platform platform;
-                if (!string.IsNullOrWhiteSpace(exporterBridge))
+                if (!string.IsNullOrWhiteSpace(platformName))
                 {
-                    platform = (Platform) Root.DataManager.Platforms.GetOrAdd(exporterBridge,
+                    platform = (Platform) Root.DataManager.Platforms.GetOrAdd(platformName,
                         s => new Platform(s));
                 }
                 else
