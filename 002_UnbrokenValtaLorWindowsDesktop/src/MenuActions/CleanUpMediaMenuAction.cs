@@ -13,11 +13,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {
     public class CleanUpMediaMenuAction : MenuActionBase
     {
-        private readonly Unbroken.ValtaLor.Windows.Data.Platform _ObjectBridge;
+        private readonly Unbroken.ValtaLor.Windows.Data.Platform _Platform;
 
         public CleanUpMediaMenuAction(string platform = null)
         {
-            _ObjectBridge = string.IsNullOrWhiteSpace(platform) ? null : Root.DataManager.Platforms.Values.FirstOrDefault(p => p.Name == platform) as Unbroken.ValtaLor.Windows.Data.Platform;
+            _Platform = string.IsNullOrWhiteSpace(platform) ? null : Root.DataManager.Platforms.Values.FirstOrDefault(p => p.Name == platform) as Unbroken.ValtaLor.Windows.Data.Platform;
         }
 
         public override void OnSelect()
@@ -30,13 +30,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             {
                 try
                 {
-                    var animatedSettingsViewModel = new CleanUpMediaViewModel(_ObjectBridge);
+                    var animatedSettingsViewModel = new CleanUpMediaViewModel(_Platform);
                     var windowManager = new WindowManager();
                     windowManager.ShowDialog(animatedSettingsViewModel);
                     if (!animatedSettingsViewModel.Cancelled)
                     {
                         Root.DataManager.ReloadIfNeeded();
-                        var spinWipeTransitionViewModel = new CleanUpMediaGridViewModel(animatedSettingsViewModel.Images, animatedSettingsViewModel.Videos, animatedSettingsViewModel.Manuals, animatedSettingsViewModel.Music, animatedSettingsViewModel.ScanRough, _ObjectBridge);
+                        var spinWipeTransitionViewModel = new CleanUpMediaGridViewModel(animatedSettingsViewModel.Images, animatedSettingsViewModel.Videos, animatedSettingsViewModel.Manuals, animatedSettingsViewModel.Music, animatedSettingsViewModel.ScanRough, _Platform);
                         windowManager.ShowDialog(spinWipeTransitionViewModel);
                         App.MainViewModel.SideBarViewModel.Repopulate(true, true);
                     }
