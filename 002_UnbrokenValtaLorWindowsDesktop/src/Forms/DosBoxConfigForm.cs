@@ -12,14 +12,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
     {
         #region Fields
 
-        private readonly IniFile importerPage;
+        private readonly IniFile confFile;
 
         #endregion
 
         public DosBoxConfigForm(string confFilePath)
         {
             InitializeComponent();
-            this.importerPage = new IniFile(confFilePath);
+            this.confFile = new IniFile(confFilePath);
             LoadComboBoxes();
             this.Icon = Icon.FromHandle(Resources.DosBox.GetHicon());
             mainTabControl.Padding = inputTabControl.Padding = audioTabControl.Padding = new Point((int) (6f*Rendering.DpiRatio), (int) (3f*Rendering.DpiRatio));
@@ -34,7 +34,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
             comboBox.ValueMember = "Key";
             comboBox.DataSource = new BindingSource(defItemsDictionary, null);
 
-            string userValue = this.importerPage.ReadValue(section, key);
+            string userValue = this.confFile.ReadValue(section, key);
             if(!string.IsNullOrEmpty(userValue))
             {
                 userValue = userValue.Trim();
@@ -63,17 +63,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
         {
             if(comboBox.DropDownStyle == ComboBoxStyle.DropDownList)
             {
-                this.importerPage.WriteValue(section, key, comboBox.SelectedValue.ToString());
+                this.confFile.WriteValue(section, key, comboBox.SelectedValue.ToString());
             }
             else
             {
                 if(comboBox.SelectedValue != null)
                 {
-                    this.importerPage.WriteValue(section, key, comboBox.SelectedValue.ToString());
+                    this.confFile.WriteValue(section, key, comboBox.SelectedValue.ToString());
                 }
                 else
                 {
-                    this.importerPage.WriteValue(section, key, comboBox.Text);
+                    this.confFile.WriteValue(section, key, comboBox.Text);
                 }
             }
         }
@@ -87,7 +87,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
             ((ComboBox)this.priorityGroupBox.Controls["activePriorityComboBox"]).DataSource = new BindingSource(DosBox.ActivePriorities, null);
             ((ComboBox)this.priorityGroupBox.Controls["inactivePriorityComboBox"]).DataSource = new BindingSource(DosBox.InactivePriorities, null);
 
-            string userValue = this.importerPage.ReadValue("sdl", "priority");
+            string userValue = this.confFile.ReadValue("sdl", "priority");
             if(string.IsNullOrEmpty(userValue) == false)
             {
                 string[] values = userValue.Split(',');
@@ -115,12 +115,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
 
         private void SaveDualComboBoxesWithKeyValue()
         {
-            this.importerPage.WriteValue("sdl", "priority", ((ComboBox)this.priorityGroupBox.Controls["activePriorityComboBox"]).SelectedValue + "," + ((ComboBox)this.priorityGroupBox.Controls["inactivePriorityComboBox"]).SelectedValue);
+            this.confFile.WriteValue("sdl", "priority", ((ComboBox)this.priorityGroupBox.Controls["activePriorityComboBox"]).SelectedValue + "," + ((ComboBox)this.priorityGroupBox.Controls["inactivePriorityComboBox"]).SelectedValue);
         }
 
         private void LoadNumericUpDown(NumericUpDown numericUpDown, string section, string key, int defaultValue)
         {
-            string userValue = this.importerPage.ReadValue(section, key);
+            string userValue = this.confFile.ReadValue(section, key);
             if(string.IsNullOrEmpty(userValue) == false)
             {
                 int newNumericValue;
@@ -142,12 +142,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
 
         private void SaveNumericUpDown(NumericUpDown numericUpDown, string section, string key)
         {
-            this.importerPage.WriteValue(section, key, numericUpDown.Value.ToString(CultureInfo.InvariantCulture));
+            this.confFile.WriteValue(section, key, numericUpDown.Value.ToString(CultureInfo.InvariantCulture));
         }
 
         private void LoadCheckBox(CheckBox checkBox, string section, string key, bool defaultValue)
         {
-            string userValue = this.importerPage.ReadValue(section, key);
+            string userValue = this.confFile.ReadValue(section, key);
             if(string.IsNullOrEmpty(userValue) == false)
             {
                 bool newBoolValue;
@@ -164,12 +164,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
 
         private void SaveCheckBox(CheckBox checkBox, string section, string key)
         {
-            this.importerPage.WriteValue(section, key, checkBox.Checked.ToString(CultureInfo.InvariantCulture).ToLowerInvariant());
+            this.confFile.WriteValue(section, key, checkBox.Checked.ToString(CultureInfo.InvariantCulture).ToLowerInvariant());
         }
 
         private void LoadTextBox(TextBox textBox, string section, string key, string defaultValue)
         {
-            string userValue = this.importerPage.ReadValue(section, key);
+            string userValue = this.confFile.ReadValue(section, key);
             if(string.IsNullOrEmpty(userValue) == false)
             {
                 userValue = userValue.Trim();
@@ -183,12 +183,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
 
         private void SaveTextBox(TextBox textBox, string section, string key)
         {
-            this.importerPage.WriteValue(section, key, textBox.Text.Trim());
+            this.confFile.WriteValue(section, key, textBox.Text.Trim());
         }
 
         private void LoadRadioButtons(string section, string key, string defaultValue, params RadioButton[] radioButtons)
         {
-            string userValue = this.importerPage.ReadValue(section, key);
+            string userValue = this.confFile.ReadValue(section, key);
             if(string.IsNullOrEmpty(userValue) == false)
             {
                 userValue = userValue.Trim();
@@ -210,7 +210,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
             {
                 if(radioButton.Checked)
                 {
-                    this.importerPage.WriteValue(section, key, radioButton.Tag.ToString());
+                    this.confFile.WriteValue(section, key, radioButton.Tag.ToString());
                     break;
                 }
             }
@@ -273,7 +273,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
             LoadCheckBox(this.dosTabPage.Controls["ramSupportGroupBox"].Controls["enableXmsCheckBox"] as CheckBox, "dos", "xms", true);
             LoadCheckBox(this.dosTabPage.Controls["ramSupportGroupBox"].Controls["enableEmsCheckBox"] as CheckBox, "dos", "ems", true);
             LoadCheckBox(this.dosTabPage.Controls["ramSupportGroupBox"].Controls["enableUmbCheckBox"] as CheckBox, "dos", "umb", true);
-            this.dosTabPage.Controls["autoexecGroupBox"].Controls["autoexecTextBox"].Text = this.importerPage.ReadAutoexec();
+            this.dosTabPage.Controls["autoexecGroupBox"].Controls["autoexecTextBox"].Text = this.confFile.ReadAutoexec();
         }
 
         private void SaveComboBoxes()
@@ -334,7 +334,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Forms
             SaveCheckBox(this.dosTabPage.Controls["ramSupportGroupBox"].Controls["enableXmsCheckBox"] as CheckBox, "dos", "xms");
             SaveCheckBox(this.dosTabPage.Controls["ramSupportGroupBox"].Controls["enableEmsCheckBox"] as CheckBox, "dos", "ems");
             SaveCheckBox(this.dosTabPage.Controls["ramSupportGroupBox"].Controls["enableUmbCheckBox"] as CheckBox, "dos", "umb");
-            this.importerPage.WriteAutoexec(this.dosTabPage.Controls["autoexecGroupBox"].Controls["autoexecTextBox"].Text.Trim());
+            this.confFile.WriteAutoexec(this.dosTabPage.Controls["autoexecGroupBox"].Controls["autoexecTextBox"].Text.Trim());
         }
 
         private void okButton_Click(object sender, EventArgs e)
