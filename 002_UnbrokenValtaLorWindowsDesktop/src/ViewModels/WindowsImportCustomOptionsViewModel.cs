@@ -6,16 +6,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
     public class WindowsImportCustomOptionsViewModel : WizardPageViewModelBase
     {
-		private bool m_DatabaseMessage;
+		private bool m_ImportDuplicates;
 		public bool ImportDuplicates
 		{
 			get
 			{
-				return this.m_DatabaseMessage;
+				return this.m_ImportDuplicates;
 			}
 			set
 			{
-				this.m_DatabaseMessage = value;
+				this.m_ImportDuplicates = value;
 			}
 		}
 		public string ImportDuplicatesLabel
