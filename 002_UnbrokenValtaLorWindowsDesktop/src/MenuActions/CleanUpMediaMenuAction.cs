@@ -30,14 +30,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             {
                 try
                 {
-                    var animatedSettingsViewModel = new CleanUpMediaViewModel(_Platform);
+                    var optionsViewModel = new CleanUpMediaViewModel(_Platform);
                     var windowManager = new WindowManager();
-                    windowManager.ShowDialog(animatedSettingsViewModel);
-                    if (!animatedSettingsViewModel.Cancelled)
+                    windowManager.ShowDialog(optionsViewModel);
+                    if (!optionsViewModel.Cancelled)
                     {
                         Root.DataManager.ReloadIfNeeded();
-                        var spinWipeTransitionViewModel = new CleanUpMediaGridViewModel(animatedSettingsViewModel.Images, animatedSettingsViewModel.Videos, animatedSettingsViewModel.Manuals, animatedSettingsViewModel.Music, animatedSettingsViewModel.ScanRough, _Platform);
-                        windowManager.ShowDialog(spinWipeTransitionViewModel);
+                        var gridViewModel = new CleanUpMediaGridViewModel(optionsViewModel.Images, optionsViewModel.Videos, optionsViewModel.Manuals, optionsViewModel.Music, optionsViewModel.ScanRough, _Platform);
+                        windowManager.ShowDialog(gridViewModel);
                         App.MainViewModel.SideBarViewModel.Repopulate(true, true);
                     }
                 }
