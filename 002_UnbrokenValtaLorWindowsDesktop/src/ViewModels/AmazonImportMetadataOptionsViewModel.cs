@@ -19,13 +19,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
         #region Fields
 
-        private bool _DecoratorError;
+        private bool _SearchLocalDb;
 
         #endregion //Fields
 
         #region Properties
 
-        public bool SearchLocalDb { get { return _DecoratorError; } set { _DecoratorError = value; } }
+        public bool SearchLocalDb { get { return _SearchLocalDb; } set { _SearchLocalDb = value; } }
 
         public string SearchLocalDbLabel { get { return Strings.LabelSearchForGameInfoInGamesDB; } }
         #endregion //Properties
