@@ -113,16 +113,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private string m_TrendingStatusLabel;
+        private string m_MostPopularStatusLabel;
 
         public string MostPopularStatusLabel
         {
-            get { return this.m_TrendingStatusLabel; }
+            get { return this.m_MostPopularStatusLabel; }
             set
             {
-                if (value != this.m_TrendingStatusLabel)
+                if (value != this.m_MostPopularStatusLabel)
                 {
-                    this.m_TrendingStatusLabel = value;
+                    this.m_MostPopularStatusLabel = value;
                     this.NotifyOfPropertyChange(() => this.MostPopularStatusLabel);
                 }
             }
