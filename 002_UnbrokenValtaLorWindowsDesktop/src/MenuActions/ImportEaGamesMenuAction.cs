@@ -27,9 +27,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {
     public class ImportEaGamesMenuAction : WorkingMenuActionBase
     {
-        private static void CompleteImport(object asset)
+        private static void CompleteImport(object state)
         {
-            EaImportTask task = (EaImportTask)asset;
+            EaImportTask task = (EaImportTask)state;
 
             if (task.Cancelled)
             {

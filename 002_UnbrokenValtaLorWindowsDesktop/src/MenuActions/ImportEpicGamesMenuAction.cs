@@ -152,7 +152,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             return defaults.ToArray();
         }
 
-        internal void ImportGames(EpicGamesImportTask task, bool iscust = false)
+        internal void ImportGames(EpicGamesImportTask task, bool skipDbUpdate = false)
         {
             string sourceUrl = null;
             Dictionary<string, List<string>> gameThemeGames = null;
@@ -178,7 +178,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
             if (task.SearchLocalDb)
             {
-                if (LocalDbWindows.NeedsUpdate && !iscust)
+                if (LocalDbWindows.NeedsUpdate && !skipDbUpdate)
                 {
                     App.MainViewModel.WorkingViewModel.ReportIndeterminate(
                         Strings.MessageRefreshingLocalMetadata);

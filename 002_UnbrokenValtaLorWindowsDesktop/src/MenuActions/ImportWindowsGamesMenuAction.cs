@@ -125,9 +125,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             return entries.ToArray();
         }
 
-        private static void FinishImport(object setup)
+        private static void FinishImport(object state)
         {
-            var first = (ImportTask)setup;
+            var first = (ImportTask)state;
 
             if (first.Cancelled)
             {

@@ -107,9 +107,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             App.MainViewModel.PlayGame((App.MainViewModel?.ContentViewModel?.SelectedItems)?.FirstOrDefault()?.Game);
         }
 
-        private bool MatchesGameApplicationPath(AdditionalApplicationBase config)
+        private bool MatchesGameApplicationPath(AdditionalApplicationBase app)
         {
-            return FileHelper.GetFullPath(config.ApplicationPath) == FileHelper.GetFullPath(Game.ApplicationPath);
+            return FileHelper.GetFullPath(app.ApplicationPath) == FileHelper.GetFullPath(Game.ApplicationPath);
         }
     }
 }

@@ -207,9 +207,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             }
         }
 
-        private bool IsRequestedPlaylist( Playlist spec )
+        private bool IsRequestedPlaylist( Playlist playlist )
         {
-            return spec.Name == filterName;
+            return playlist.Name == filterName;
         }
     }
 }

@@ -146,9 +146,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 			DateRead = null;
 		}
 
-		private NotificationButton CreateButton(KeyValuePair<string, Action> reference)
+		private NotificationButton CreateButton(KeyValuePair<string, Action> button)
 		{
-			return new NotificationButton(this, reference.Key, reference.Value);
+			return new NotificationButton(this, button.Key, button.Value);
 		}
 
 		public class NotificationButton

@@ -259,15 +259,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                 : NamingHelper.RootFolder;
         }
 
-        private void HandleAdditionalAppMadeDefault(AdditionalApplication res)
+        private void HandleAdditionalAppMadeDefault(AdditionalApplication additionalApplication)
         {
-            if (res == null)
+            if (additionalApplication == null)
             {
                 return;
             }
 
             // Check for built in DOSBox emulation
-            if (res.UseDosBox)
+            if (additionalApplication.UseDosBox)
             {
                 DosboxEnabled = true;
                 UseDosbox = true;

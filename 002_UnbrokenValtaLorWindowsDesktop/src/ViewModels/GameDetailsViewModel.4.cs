@@ -9,9 +9,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
 	public partial class GameDetailsViewModel : ViewModelBase
 	{
-		private void PopulateTopMameLeaderboard(string regId)
+		private void PopulateTopMameLeaderboard(string romName)
 		{
-			dynamic leaderboard = GamesDatabase.DownloadMameGameLeaderboard(regId);
+			dynamic leaderboard = GamesDatabase.DownloadMameGameLeaderboard(romName);
 			if (leaderboard == null || leaderboard.Count == 0)
 			{
 				return;
@@ -21,9 +21,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			HighScoresNotSupportedVisibility = Visibility.Collapsed;
 			HighScoresSupportedVisibility = Visibility.Collapsed;
 		}
-		private void PopulateTopMameLeaderboardYearly(string year)
+		private void PopulateTopMameLeaderboardYearly(string romName)
 		{
-			dynamic leaderboard = GamesDatabase.DownloadMameGameLeaderboardYearly(year);
+			dynamic leaderboard = GamesDatabase.DownloadMameGameLeaderboardYearly(romName);
 			if (leaderboard == null || leaderboard.Count == 0)
 			{
 				return;
@@ -33,9 +33,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			HighScoresNotSupportedVisibility = Visibility.Collapsed;
 			HighScoresSupportedVisibility = Visibility.Collapsed;
 		}
-		private void PopulateTopMameLeaderboardMonthly(string month)
+		private void PopulateTopMameLeaderboardMonthly(string romName)
 		{
-			dynamic leaderboard = GamesDatabase.DownloadMameGameLeaderboardMonthly(month);
+			dynamic leaderboard = GamesDatabase.DownloadMameGameLeaderboardMonthly(romName);
 			if (leaderboard == null || leaderboard.Count == 0)
 			{
 				return;

@@ -16,9 +16,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
     public partial class GameDetailsViewModel : ViewModelBase
     {
-        private void LoadMameLeaderboardWeekly(string collection)
+        private void LoadMameLeaderboardWeekly(string romName)
         {
-            var mameLeaderboardWeekly = GamesDatabase.DownloadMameGameLeaderboardWeekly(collection);
+            var mameLeaderboardWeekly = GamesDatabase.DownloadMameGameLeaderboardWeekly(romName);
             if (mameLeaderboardWeekly == null || mameLeaderboardWeekly.Count == 0)
                 return;
 

@@ -144,9 +144,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
         }
 
-        private void PathBrowseFolderAction(string asset)
+        private void PathBrowseFolderAction(string folder)
         {
-            Path = System.IO.Path.Combine(asset, BuildDefaultFilename());
+            Path = System.IO.Path.Combine(folder, BuildDefaultFilename());
         }
 
         public override bool Validate()

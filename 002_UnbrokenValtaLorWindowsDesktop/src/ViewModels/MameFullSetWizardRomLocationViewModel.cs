@@ -178,9 +178,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             return false;
         }
 
-        private void OnFolderSelected(string first)
+        private void OnFolderSelected(string folderPath)
         {
-            FolderPath = FileHelper.GetRelativePath(first);
+            FolderPath = FileHelper.GetRelativePath(folderPath);
             NotifyOfPropertyChange(() => FolderPath);
         }
 

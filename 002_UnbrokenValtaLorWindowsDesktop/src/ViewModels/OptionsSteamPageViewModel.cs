@@ -119,9 +119,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private void HandleDisableCheevoWarningChanged(bool isv)
+        private void HandleDisableCheevoWarningChanged(bool value)
         {
-            _disableCheevoWarnings = isv;
+            _disableCheevoWarnings = value;
             NotifyOfPropertyChange(() => DisableCheevoWarnings);
         }
 

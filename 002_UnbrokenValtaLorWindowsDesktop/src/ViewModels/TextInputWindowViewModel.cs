@@ -124,7 +124,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         }//AttachView()
 
         //==================================================================================================================
-        private void AppWindow_Closed(object task, EventArgs connection)
+        private void AppWindow_Closed(object sender, EventArgs e)
         {
             Threading.Invoke(ReleaseDialogBodyFocusIssue, DispatcherPriority.Input); 
         }//AppWindowClosed()
