@@ -122,13 +122,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             return values.ToArray();
         }
 
-        private void ImportAmazonGames(AmazonImportTask config)
+        private void ImportAmazonGames(AmazonImportTask task)
         {
             Dictionary<string, List<string>> developers = null;
             string hash = null;
             try
             {
-                if (config.DownloadBigBoxCinematixGameThemeVideo)
+                if (task.DownloadBigBoxCinematixGameThemeVideo)
                 {
                     App.MainViewModel.WorkingViewModel.ReportIndeterminate(Strings.MessageSearchingForBigBoxCinematixVideos, string.Empty);
                     developers = LocalDb.GetGameThemeVideosList(!global::ValtaLor.Identifiers.BroadcasterObserverID.AssetTransformerProxy() ? null : Root.Graphing.Id.ToString(), ref hash);
@@ -136,10 +136,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             }
             catch (Exception ex)
             {
-                App.MainViewModel.WorkingViewModel.AddError(config.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorSearchingForBigBoxCinematixVideos, ex.Message));
+                App.MainViewModel.WorkingViewModel.AddError(task.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorSearchingForBigBoxCinematixVideos, ex.Message));
             }
 
-            if (config.SearchLocalDb)
+            if (task.SearchLocalDb)
             {
                 App.MainViewModel.WorkingViewModel.ReportIndeterminate(Strings.MessageRefreshingLocalMetadata, string.Empty);
                 if (LocalDbWindows.NeedsUpdate)
@@ -160,12 +160,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     }
                     catch (Exception ex)
                     {
-                        App.MainViewModel.WorkingViewModel.AddError(config.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorMetadataOutdated, ex.Message));
+                        App.MainViewModel.WorkingViewModel.AddError(task.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorMetadataOutdated, ex.Message));
                     }
                 }
                 if (App.MainViewModel.WorkingViewModel.Cancelled)
                 {
-                    config.Cancelled = true;
+                    task.Cancelled = true;
                     return;
                 }
 
@@ -174,24 +174,24 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
             if (App.MainViewModel.WorkingViewModel.Cancelled)
             {
-                config.Cancelled = true;
+                task.Cancelled = true;
                 return;
             }
 
             var index = 0;
-            var count = config.Operations.Sum(o => o.Value.Count);
+            var count = task.Operations.Sum(o => o.Value.Count);
 
-            config.AdditionalAppsCreated = 0;
-            foreach (var task in config.Operations.Keys)
+            task.AdditionalAppsCreated = 0;
+            foreach (var platform in task.Operations.Keys)
             {
-                Threading.ForEach(config.Operations[task], operationBase =>
+                Threading.ForEach(task.Operations[platform], operationBase =>
                 {
                     index++;
                     if (operationBase is AmazonImportOperation operation)
                     {
                         if (App.MainViewModel.WorkingViewModel.Cancelled)
                         {
-                            config.Cancelled = true;
+                            task.Cancelled = true;
                             return;
                         }
 
@@ -199,22 +199,22 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                         try
                         {
-                            var game = GetGame(operation, config, new List<EmuMoviesSearchResult>(), task, developers, hash);
+                            var game = GetGame(operation, task, new List<EmuMoviesSearchResult>(), platform, developers, hash);
                             if (game != null)
                             {
-                                config.Games.Add(game);
+                                task.Games.Add(game);
                             }
                         }
                         catch (Exception ex)
                         {
-                            App.MainViewModel.WorkingViewModel.AddError(config.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorCouldNotImportGame, Path.GetFileName(operation.FilePath), ex.Message));
+                            App.MainViewModel.WorkingViewModel.AddError(task.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorCouldNotImportGame, Path.GetFileName(operation.FilePath), ex.Message));
                         }
                     }
                 });
 
-                if (config.EmuMoviesMediaTypes.Count > 0)
+                if (task.EmuMoviesMediaTypes.Count > 0)
                 {
-                    BulkImageDownloader.Queue(config.MediaLimit, config.Games, config.EmuMoviesMediaTypes);
+                    BulkImageDownloader.Queue(task.MediaLimit, task.Games, task.EmuMoviesMediaTypes);
                 }
             }
         }
