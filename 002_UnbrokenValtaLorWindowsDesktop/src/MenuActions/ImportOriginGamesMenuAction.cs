@@ -236,11 +236,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             }
         }
 
-        private static void CompleteImport(OriginImportTask instance)
+        private static void CompleteImport(OriginImportTask task)
         {
-            if (instance.Cancelled)
+            if (task.Cancelled)
             {
-                if (instance.Games.Count != 0)
+                if (task.Games.Count != 0)
                 {
                     MessageBoxResult promptResult = MessageBoxResult.None;
                     Threading.Invoke(() =>
@@ -261,9 +261,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     return;
                 }
             }
-            if (instance.Errors.Count > 0)
+            if (task.Errors.Count > 0)
             {
-                using (ErrorsKeepForm form = new ErrorsKeepForm(Strings.MessageFollowingErrorsOccurred, Strings.MessageLikeToKeepImportedGamesDespiteErrors, instance.Errors.ToArray()))
+                using (ErrorsKeepForm form = new ErrorsKeepForm(Strings.MessageFollowingErrorsOccurred, Strings.MessageLikeToKeepImportedGamesDespiteErrors, task.Errors.ToArray()))
                 {
                     if (form.ShowDialog() == System.Windows.Forms.DialogResult.No)
                     {
@@ -274,7 +274,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 }
             }
             Root.DataManager.ReloadIfNeeded();
-            foreach (Game game in instance.Games)
+            foreach (Game game in task.Games)
             {
                 if (game != null)
                 {
@@ -289,35 +289,35 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             {
                 Threading.PriorityQueue(() =>
                 {
-                    if (instance.AdditionalAppsCreated > 0 || instance.RecordsUpdated > 0)
+                    if (task.AdditionalAppsCreated > 0 || task.RecordsUpdated > 0)
                     {
                         Threading.Invoke(() =>
                         {
-                            MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesAppsUpdatesImportedSuccessfullyDownloadingMedia, instance.Games.Count, instance.AdditionalAppsCreated, instance.RecordsUpdated));
+                            MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesAppsUpdatesImportedSuccessfullyDownloadingMedia, task.Games.Count, task.AdditionalAppsCreated, task.RecordsUpdated));
                         }, DispatcherPriority.Input);
                     }
                     else
                     {
                         Threading.Invoke(() =>
                         {
-                            MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesImportedSuccessfullyDownloadingMedia, instance.Games.Count));
+                            MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesImportedSuccessfullyDownloadingMedia, task.Games.Count));
                         }, DispatcherPriority.Input);
                     }
                 });
                 ImageDownloaderHelp.ProcessQueue();
             }
-            else if (instance.AdditionalAppsCreated > 0 || instance.RecordsUpdated > 0)
+            else if (task.AdditionalAppsCreated > 0 || task.RecordsUpdated > 0)
             {
                 Threading.Invoke(() =>
                 {
-                    MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesAppsUpdatesImportedSuccessfully, instance.Games.Count, instance.AdditionalAppsCreated, instance.RecordsUpdated));
+                    MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesAppsUpdatesImportedSuccessfully, task.Games.Count, task.AdditionalAppsCreated, task.RecordsUpdated));
                 }, DispatcherPriority.Input);
             }
             else
             {
                 Threading.Invoke(() =>
                 {
-                    MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesImportedSuccessfully, instance.Games.Count));
+                    MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesImportedSuccessfully, task.Games.Count));
                 }, DispatcherPriority.Input);
             }
         }

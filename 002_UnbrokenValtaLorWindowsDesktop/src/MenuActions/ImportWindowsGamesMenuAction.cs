@@ -127,11 +127,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
         private static void FinishImport(object state)
         {
-            var first = (ImportTask)state;
+            var task = (ImportTask)state;
 
-            if (first.Cancelled)
+            if (task.Cancelled)
             {
-                if (first.Games.Count != 0)
+                if (task.Games.Count != 0)
                 {
                     var r = MessageBoxResult.None;
                     Threading.Invoke(() =>
@@ -154,10 +154,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 }
             }
 
-            if (first.Errors.Count > 0)
+            if (task.Errors.Count > 0)
             {
                 using (var form = new ErrorsKeepForm(Strings.MessageFollowingErrorsOccurred,
-                    Strings.MessageLikeToKeepImportedGamesDespiteErrors, first.Errors.ToArray()))
+                    Strings.MessageLikeToKeepImportedGamesDespiteErrors, task.Errors.ToArray()))
                 {
                     var result = form.ShowDialog();
                     if (result == DialogResult.No)
@@ -171,7 +171,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
             Root.DataManager.ReloadIfNeeded();
 
-            foreach (var game in first.Games)
+            foreach (var game in task.Games)
             {
                 Root.DataManager.Games.TryAdd(game.Id, game);
             }
@@ -186,19 +186,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             {
                 Threading.Invoke(() =>
                 {
-                    MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesImportedSuccessfullyDownloadingMedia, first.Games.Count.ToString(CultureInfo.CurrentCulture)));
+                    MessageBoxManager.ShowInfo(string.Format(CultureInfo.CurrentCulture, Strings.MessageGamesImportedSuccessfullyDownloadingMedia, task.Games.Count.ToString(CultureInfo.CurrentCulture)));
                 }, DispatcherPriority.Input);
             });
         }
 
-        private void RunImport(ImportTask first)
+        private void RunImport(ImportTask task)
         {
             App.MainViewModel.WorkingViewModel.ShowIndeterminate(Strings.LabelInitializingImportProcess);
 
             string gameThemeKey = null;
             Dictionary<string, List<string>> mediaHelper = null;
 
-            if (first.DownloadBigBoxCinematixGameThemeVideo)
+            if (task.DownloadBigBoxCinematixGameThemeVideo)
             {
                 try
                 {
@@ -208,11 +208,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                 }
                 catch (Exception e)
                 {
-                    App.MainViewModel.WorkingViewModel.AddError(first.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorSearchingForBigBoxCinematixVideos, e.Message));
+                    App.MainViewModel.WorkingViewModel.AddError(task.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorSearchingForBigBoxCinematixVideos, e.Message));
                 }
             }
 
-            if (first.SearchLocalDb)
+            if (task.SearchLocalDb)
             {
                 App.MainViewModel.WorkingViewModel.ReportIndeterminate(Strings.MessageRefreshingLocalMetadata);
 
@@ -234,13 +234,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
                     }
                     catch (Exception e)
                     {
-                        App.MainViewModel.WorkingViewModel.AddError(first.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorMetadataOutdated, e.Message));
+                        App.MainViewModel.WorkingViewModel.AddError(task.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorMetadataOutdated, e.Message));
                     }
                 }
 
                 if (App.MainViewModel.WorkingViewModel.Cancelled)
                 {
-                    first.Cancelled = true;
+                    task.Cancelled = true;
                     return;
                 }
 
@@ -250,17 +250,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             if (!App.MainViewModel.WorkingViewModel.Cancelled)
             {
                 var c = 0;
-                var all = first.Operations.Sum(o => o.Value.Count);
+                var all = task.Operations.Sum(o => o.Value.Count);
 
-                foreach (var computerId in first.Operations.Keys)
+                foreach (var computerId in task.Operations.Keys)
                 {
-                    foreach (var operation in first.Operations[computerId])
+                    foreach (var operation in task.Operations[computerId])
                     {
                         c++;
 
                         if (App.MainViewModel.WorkingViewModel.Cancelled)
                         {
-                            first.Cancelled = true;
+                            task.Cancelled = true;
                             return;
                         }
 
@@ -268,29 +268,29 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 
                         try
                         {
-                            var match = GetGame(operation, first, new List<EmuMoviesSearchResult>(), computerId, mediaHelper, gameThemeKey);
+                            var match = GetGame(operation, task, new List<EmuMoviesSearchResult>(), computerId, mediaHelper, gameThemeKey);
 
                             if ((object)match != null)
                             {
-                                first.Games.Add(match);
+                                task.Games.Add(match);
                             }
                         }
                         catch (Exception ex)
                         {
-                            App.MainViewModel.WorkingViewModel.AddError(first.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorCouldNotImportGame, Path.GetFileName(operation.FilePath), ex.Message));
+                            App.MainViewModel.WorkingViewModel.AddError(task.Errors, string.Format(CultureInfo.CurrentCulture, Strings.ErrorCouldNotImportGame, Path.GetFileName(operation.FilePath), ex.Message));
                         }
                     }
                 }
 
-                if (first.EmuMoviesMediaTypes.Count > 0)
+                if (task.EmuMoviesMediaTypes.Count > 0)
                 {
-                    BulkImageDownloader.Queue(first.MediaLimit, first.Games, first.EmuMoviesMediaTypes);
+                    BulkImageDownloader.Queue(task.MediaLimit, task.Games, task.EmuMoviesMediaTypes);
                 }
 
                 return;
             }
 
-            first.Cancelled = true;
+            task.Cancelled = true;
             return;
         }
     }
