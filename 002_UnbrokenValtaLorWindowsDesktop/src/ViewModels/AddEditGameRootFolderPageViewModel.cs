@@ -101,24 +101,24 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             if (!string.IsNullOrWhiteSpace(RootFolder))
                 return;
 
-            var game = mLaunchingPageViewModel == null || string.IsNullOrWhiteSpace(mLaunchingPageViewModel.ApplicationPath) || mLaunchingPageViewModel.ApplicationPath.StartsWith("steam://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ApplicationPath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ApplicationPath.StartsWith("https://", StringComparison.OrdinalIgnoreCase) ? null : FileHelper.GetFullPath(mLaunchingPageViewModel.ApplicationPath);
+            var applicationPath = mLaunchingPageViewModel == null || string.IsNullOrWhiteSpace(mLaunchingPageViewModel.ApplicationPath) || mLaunchingPageViewModel.ApplicationPath.StartsWith("steam://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ApplicationPath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ApplicationPath.StartsWith("https://", StringComparison.OrdinalIgnoreCase) ? null : FileHelper.GetFullPath(mLaunchingPageViewModel.ApplicationPath);
             var addEditGameLaunchingPageViewModel = mLaunchingPageViewModel;
-            var setup = string.IsNullOrWhiteSpace(addEditGameLaunchingPageViewModel != null ? addEditGameLaunchingPageViewModel.ConfigurationPath : null) || mLaunchingPageViewModel.ConfigurationPath.StartsWith("steam://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ConfigurationPath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ConfigurationPath.StartsWith("https://", StringComparison.OrdinalIgnoreCase) ? null : FileHelper.GetFullPath(mLaunchingPageViewModel.ConfigurationPath);
-            if (!string.IsNullOrWhiteSpace(game))
+            var configurationPath = string.IsNullOrWhiteSpace(addEditGameLaunchingPageViewModel != null ? addEditGameLaunchingPageViewModel.ConfigurationPath : null) || mLaunchingPageViewModel.ConfigurationPath.StartsWith("steam://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ConfigurationPath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || mLaunchingPageViewModel.ConfigurationPath.StartsWith("https://", StringComparison.OrdinalIgnoreCase) ? null : FileHelper.GetFullPath(mLaunchingPageViewModel.ConfigurationPath);
+            if (!string.IsNullOrWhiteSpace(applicationPath))
             {
-                var str = FileHelper.GetRelativePath(Path.GetDirectoryName(game));
+                var str = FileHelper.GetRelativePath(Path.GetDirectoryName(applicationPath));
                 var full = FileHelper.GetFullPath(str);
-                if (File.Exists(game) && (setup == null || !File.Exists(setup) || setup.StartsWith(full, StringComparison.OrdinalIgnoreCase)))
+                if (File.Exists(applicationPath) && (configurationPath == null || !File.Exists(configurationPath) || configurationPath.StartsWith(full, StringComparison.OrdinalIgnoreCase)))
                 {
                     RootFolder = str;
                     return;
                 }
             }
-            if (string.IsNullOrWhiteSpace(setup))
+            if (string.IsNullOrWhiteSpace(configurationPath))
                 return;
-            var str1 = FileHelper.GetRelativePath(Path.GetDirectoryName(setup));
+            var str1 = FileHelper.GetRelativePath(Path.GetDirectoryName(configurationPath));
             var full1 = FileHelper.GetFullPath(str1);
-            if (!File.Exists(setup) || game != null && File.Exists(game) && !game.StartsWith(full1, StringComparison.OrdinalIgnoreCase))
+            if (!File.Exists(configurationPath) || applicationPath != null && File.Exists(applicationPath) && !applicationPath.StartsWith(full1, StringComparison.OrdinalIgnoreCase))
                 return;
             RootFolder = str1;
         }
