@@ -170,19 +170,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
             return;
         }
 
-        private static void QueueSteamTrailerVideo(object spec)
+        private static void QueueSteamTrailerVideo(object state)
         {
-            if (!(spec is Unbroken.ValtaLor.Windows.Data.Game game) ||
-                !string.IsNullOrEmpty(((IGame)spec).GetVideoPath(false)))
+            if (!(state is Unbroken.ValtaLor.Windows.Data.Game game) ||
+                !string.IsNullOrEmpty(((IGame)state).GetVideoPath(false)))
             {
                 return;
             }
 
-            if (((IGame)spec).ApplicationPath != null &&
-                ((IGame)spec).ApplicationPath.Trim()
+            if (((IGame)state).ApplicationPath != null &&
+                ((IGame)state).ApplicationPath.Trim()
                 .StartsWith("steam://rungameid/", StringComparison.OrdinalIgnoreCase))
             {
-                var steamId = ((IGame)spec).ApplicationPath.Trim().Replace("steam://rungameid/", string.Empty);
+                var steamId = ((IGame)state).ApplicationPath.Trim().Replace("steam://rungameid/", string.Empty);
                 var trailerVideoUrl = SteamGame.GetTrailerVideoUrl(steamId);
                 if (!string.IsNullOrEmpty(trailerVideoUrl))
                 {

@@ -127,9 +127,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             Locations.AddRange(param);
         }
 
-        void OnFolderSelected(string param)
+        void OnFolderSelected(string folder)
         {
-            Locations.Add(param);
+            Locations.Add(folder);
         }
 
         void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
