@@ -123,7 +123,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                         if (!string.IsNullOrWhiteSpace(_userProfile.RecentlyPlayed[i].ImageIcon))
                         {
                             _imagesLoaded++;
-                            Delegate testPredicate = new Action<BitmapSource>(
+                            Delegate onImageLoaded = new Action<BitmapSource>(
                                 source =>
                                 {
                                     Threading.Invoke(
@@ -136,7 +136,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     );
                                 }
                             );
-                            ImageLoader.Enqueue($"http://i.retroachievements.org{_userProfile.RecentlyPlayed[i].ImageIcon}", (Action<BitmapSource>)testPredicate);
+                            ImageLoader.Enqueue($"http://i.retroachievements.org{_userProfile.RecentlyPlayed[i].ImageIcon}", (Action<BitmapSource>)onImageLoaded);
                         }
                         tempList.Add(prototype);
                     }
@@ -164,7 +164,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                     };
                     tempLeaderboard.Add(prototype);
                     _imagesLoaded++;
-                    Delegate testPredicate = new Action<BitmapSource>(
+                    Delegate onImageLoaded = new Action<BitmapSource>(
                         source =>
                         {
                             Threading.Invoke(
@@ -177,7 +177,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             );
                         }
                     );
-                    ImageLoader.Enqueue(prototype.PlayerIconPath, (Action<BitmapSource>)testPredicate);
+                    ImageLoader.Enqueue(prototype.PlayerIconPath, (Action<BitmapSource>)onImageLoaded);
                 }
                 if (tempLeaderboard.Count > 0)
                 {
@@ -196,7 +196,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             tempLeaderboard.Add(userProto);
 
                             _imagesLoaded++;
-                            Delegate testPredicate = new Action<BitmapSource>(
+                            Delegate onImageLoaded = new Action<BitmapSource>(
                                 source =>
                                 {
                                     Threading.Invoke(
@@ -209,7 +209,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                                     );
                                 }
                             );
-                            ImageLoader.Enqueue($"http://www.retroachievements.org{userProto.PlayerIconPath}", (Action<BitmapSource>)testPredicate);
+                            ImageLoader.Enqueue($"http://www.retroachievements.org{userProto.PlayerIconPath}", (Action<BitmapSource>)onImageLoaded);
                         }
                     }
                 }

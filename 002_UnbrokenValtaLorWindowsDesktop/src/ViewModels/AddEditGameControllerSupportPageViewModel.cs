@@ -32,8 +32,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				get { return _Level; }
 				set
 				{					
-                    SupportLevel empty = _Level;
-					if (empty?.Index == value?.Index)
+                    SupportLevel previous = _Level;
+					if (previous?.Index == value?.Index)
 						return;
 					_Level = ((value != null) && (value.Index == -1) ? 
                         null : 
