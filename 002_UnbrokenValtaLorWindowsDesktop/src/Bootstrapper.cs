@@ -72,12 +72,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				{
 					resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + ".xaml");
 					if (File.Exists(resultBundleSelector))
-						return DefineTransformerCandidate(resultBundleSelector);
+						return LoadXamlView(resultBundleSelector);
 					if (!String.IsNullOrWhiteSpace(selectedPlatform.ScrapeAs))
 					{
 						resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + ".xaml");
 						if (File.Exists(resultBundleSelector))
-							return DefineTransformerCandidate(resultBundleSelector);
+							return LoadXamlView(resultBundleSelector);
 					}
 				}
 			}
@@ -87,18 +87,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				{
 					resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedCategory.Name) + ".xaml");
 					if (File.Exists(resultBundleSelector))
-						return DefineTransformerCandidate(resultBundleSelector);
+						return LoadXamlView(resultBundleSelector);
                     var actualPlatformFromThisOrParents = selectedCategory.GetActualPlatformFromThisOrParents();
 					if (actualPlatformFromThisOrParents != null)
 					{
 						resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + ".xaml");
 						if (File.Exists(resultBundleSelector))
-							return DefineTransformerCandidate(resultBundleSelector);
+							return LoadXamlView(resultBundleSelector);
 						if (!String.IsNullOrWhiteSpace(actualPlatformFromThisOrParents.ScrapeAs))
 						{
 							resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + ".xaml");
 							if (File.Exists(resultBundleSelector))
-								return DefineTransformerCandidate(resultBundleSelector);
+								return LoadXamlView(resultBundleSelector);
 						}
 					}
 				}
@@ -123,18 +123,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 									{
 										resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + ".xaml");
 										if (File.Exists(resultBundleSelector))
-											return DefineTransformerCandidate(resultBundleSelector);
+											return LoadXamlView(resultBundleSelector);
 									}
 								}
 								else
 								{
-									return DefineTransformerCandidate(resultBundleSelector);
+									return LoadXamlView(resultBundleSelector);
 								}
 							}
 						}
 						else
 						{
-							return DefineTransformerCandidate(resultBundleSelector);
+							return LoadXamlView(resultBundleSelector);
 						}
 					}
 				}
@@ -142,14 +142,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 			platformName = App.MainViewModel?.GameBeingPlayed?.Platform;
 			if (!String.IsNullOrEmpty(platformName) && File.Exists(resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(platformName) + ".xaml")))
-				return DefineTransformerCandidate(resultBundleSelector);
+				return LoadXamlView(resultBundleSelector);
 			if (!File.Exists(resultBundleSelector = Path.Combine(bootstrapperLocatorService, "Default.xaml")))
 			{
 				if (!File.Exists(resultBundleSelector = Path.Combine(NamingHelper.RootFolder, "PauseThemes", "Default", "Default.xaml")))
 					return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create PauseView.") };
-				return DefineTransformerCandidate(resultBundleSelector);
+				return LoadXamlView(resultBundleSelector);
 			}
-			return DefineTransformerCandidate(resultBundleSelector);
+			return LoadXamlView(resultBundleSelector);
 		}
 
 		private static UIElement ResolveTransformerCandidate()
@@ -171,12 +171,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				{
 					resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + ".xaml");
 					if (File.Exists(resultBundleSelector))
-						return DefineTransformerCandidate(resultBundleSelector);
+						return LoadXamlView(resultBundleSelector);
 					if (!String.IsNullOrWhiteSpace(selectedPlatform.ScrapeAs))
 					{
 						resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + ".xaml");
 						if (File.Exists(resultBundleSelector))
-							return DefineTransformerCandidate(resultBundleSelector);
+							return LoadXamlView(resultBundleSelector);
 					}
 				}
 			}
@@ -192,18 +192,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 						{
 							resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + ".xaml");
 							if (File.Exists(resultBundleSelector))
-								return DefineTransformerCandidate(resultBundleSelector);
+								return LoadXamlView(resultBundleSelector);
 							if (!String.IsNullOrWhiteSpace(actualPlatformFromThisOrParents.ScrapeAs))
 							{
 								resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + ".xaml");
 								if (File.Exists(resultBundleSelector))
-									return DefineTransformerCandidate(resultBundleSelector);
+									return LoadXamlView(resultBundleSelector);
 							}
 						}
 					}
 					else
 					{
-						return DefineTransformerCandidate(resultBundleSelector);
+						return LoadXamlView(resultBundleSelector);
 					}
 				}
 			}
@@ -227,18 +227,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 									{
 										resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + ".xaml");
 										if (File.Exists(resultBundleSelector))
-											return DefineTransformerCandidate(resultBundleSelector);
+											return LoadXamlView(resultBundleSelector);
 									}
 								}
 								else
 								{
-									return DefineTransformerCandidate(resultBundleSelector);
+									return LoadXamlView(resultBundleSelector);
 								}
 							}
 						}
 						else
 						{
-							return DefineTransformerCandidate(resultBundleSelector);
+							return LoadXamlView(resultBundleSelector);
 						}
 					}
 				}
@@ -246,14 +246,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 			platformName = App.MainViewModel?.GameBeingPlayed?.Platform;
 			if (!String.IsNullOrEmpty(platformName) && File.Exists(resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(platformName) + ".xaml")))
-				return DefineTransformerCandidate(resultBundleSelector);
+				return LoadXamlView(resultBundleSelector);
 			if (!File.Exists(resultBundleSelector = Path.Combine(packageResolver, "Default.xaml")))
 			{
 				if (!File.Exists(resultBundleSelector = Path.Combine(NamingHelper.RootFolder, "StartupThemes", "Default", "Default.xaml")))
 					return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create StartupView.") };
-				return DefineTransformerCandidate(resultBundleSelector);
+				return LoadXamlView(resultBundleSelector);
 			}
-			return DefineTransformerCandidate(resultBundleSelector);
+			return LoadXamlView(resultBundleSelector);
 		}
 
 		private static UIElement CallTransformerCandidate()
@@ -275,12 +275,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				{
 					resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + " Shutdown.xaml");
 					if (File.Exists(resultBundleSelector))
-						return DefineTransformerCandidate(resultBundleSelector);
+						return LoadXamlView(resultBundleSelector);
 					if (!String.IsNullOrWhiteSpace(selectedPlatform.ScrapeAs))
 					{
 						resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + " Shutdown.xaml");
 						if (File.Exists(resultBundleSelector))
-							return DefineTransformerCandidate(resultBundleSelector);
+							return LoadXamlView(resultBundleSelector);
 					}
 				}
 			}
@@ -290,18 +290,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				{
 					resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedCategory.Name) + " Shutdown.xaml");
 					if (File.Exists(resultBundleSelector))
-						return DefineTransformerCandidate(resultBundleSelector);
+						return LoadXamlView(resultBundleSelector);
                     var actualPlatformFromThisOrParents = selectedCategory.GetActualPlatformFromThisOrParents();
 					if (actualPlatformFromThisOrParents != null)
 					{
 						resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + " Shutdown.xaml");
 						if (File.Exists(resultBundleSelector))
-							return DefineTransformerCandidate(resultBundleSelector);
+							return LoadXamlView(resultBundleSelector);
 						if (!String.IsNullOrWhiteSpace(actualPlatformFromThisOrParents.ScrapeAs))
 						{
 							resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + " Shutdown.xaml");
 							if (File.Exists(resultBundleSelector))
-								return DefineTransformerCandidate(resultBundleSelector);
+								return LoadXamlView(resultBundleSelector);
 						}
 					}
 				}
@@ -326,18 +326,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 									{
 										resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + " Shutdown.xaml");
 										if (File.Exists(resultBundleSelector))
-											return DefineTransformerCandidate(resultBundleSelector);
+											return LoadXamlView(resultBundleSelector);
 									}
 								}
 								else
 								{
-									return DefineTransformerCandidate(resultBundleSelector);
+									return LoadXamlView(resultBundleSelector);
 								}
 							}
 						}
 						else
 						{
-							return DefineTransformerCandidate(resultBundleSelector);
+							return LoadXamlView(resultBundleSelector);
 						}
 					}
 				}
@@ -345,14 +345,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 			platformName = App.MainViewModel?.GameBeingPlayed?.Platform;
 			if (!String.IsNullOrEmpty(platformName) && File.Exists(resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(platformName) + " Shutdown.xaml")))
-				return DefineTransformerCandidate(resultBundleSelector);
+				return LoadXamlView(resultBundleSelector);
 			if (!File.Exists(resultBundleSelector = Path.Combine(layoutHandler, "Default Shutdown.xaml")))
 			{
 				if (File.Exists(resultBundleSelector = Path.Combine(NamingHelper.RootFolder, "StartupThemes", "Default", "Default Shutdown.xaml")))
-					return DefineTransformerCandidate(resultBundleSelector);
+					return LoadXamlView(resultBundleSelector);
 				return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create StartupView.") };
 			}
-			return DefineTransformerCandidate(resultBundleSelector);
+			return LoadXamlView(resultBundleSelector);
 		}
 
 		static UIElement SelectTransformerCandidate(Type config)
@@ -393,7 +393,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 					try
 					{
-						return DefineTransformerCandidate(resultBundleSelector);
+						return LoadXamlView(resultBundleSelector);
 					}
 					catch (Exception ex)
 					{
@@ -415,7 +415,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 				resultBundleSelector = PostTransformerCandidate("Default", config.Name);
 				if (File.Exists(resultBundleSelector))
-					return DefineTransformerCandidate(resultBundleSelector);
+					return LoadXamlView(resultBundleSelector);
 
 				var instance = IoC.GetAllInstances(config)?.FirstOrDefault();
 				if (instance is UIElement view)
@@ -439,14 +439,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 		static string PostTransformerCandidate(string param, string pred) => Path.Combine(NamingHelper.RootFolder, "LBThemes", param, "Views", pred + ".xaml");
 
-		static UIElement DefineTransformerCandidate(string task)
+		static UIElement LoadXamlView(string xamlPath)
 		{
-			var xaml = File.ReadAllText(task);
+			var xaml = File.ReadAllText(xamlPath);
 			xaml = xaml.Replace("VALTALOR_ROOT_FOLDER", "file:///" + NamingHelper.RootFolder.Replace('\\', '/'));
 			xaml = xaml.Replace("Unbroken.ValtaLor.Desktop", "Unbroken.ValtaLor.Windows.Desktop");
 			xaml = xaml.Replace("Unbroken.ValtaLor.Wpf", "Unbroken.ValtaLor.Windows");
 			xaml = xaml.Replace("pack://siteoforigin:,,,", "file:///" + NamingHelper.RootFolder.Replace('\\', '/'));
-			var parentInfo = Directory.GetParent(Path.GetDirectoryName(task));
+			var parentInfo = Directory.GetParent(Path.GetDirectoryName(xamlPath));
 			while (parentInfo?.Parent != null && !parentInfo.Parent.Name.Equals("LBThemes", StringComparison.InvariantCultureIgnoreCase))
 				parentInfo = parentInfo.Parent;
 			var dir = parentInfo?.FullName;
