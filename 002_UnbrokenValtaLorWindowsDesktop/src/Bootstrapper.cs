@@ -26,7 +26,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 		{
 			Initialize();
 
-			Caliburn.Micro.ViewLocator.GetOrCreateViewType = SelectTransformerCandidate;
+			Caliburn.Micro.ViewLocator.GetOrCreateViewType = GetOrCreateView;
 			Caliburn.Micro.ViewLocator.AddSubNamespaceMapping("Unbroken.ValtaLor.Windows.ViewModels", "Unbroken.ValtaLor.Windows.Views", "View");
 			Caliburn.Micro.ViewLocator.AddSubNamespaceMapping("Unbroken.ValtaLor.Windows.ViewModels", "Unbroken.ValtaLor.Windows.Desktop.Views", "View");
 		}
@@ -355,11 +355,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			return LoadXamlView(resultBundleSelector);
 		}
 
-		static UIElement SelectTransformerCandidate(Type config)
+		static UIElement GetOrCreateView(Type viewType)
 		{
-			if (Root.DataManager?.Settings != null && config != null)
+			if (Root.DataManager?.Settings != null && viewType != null)
 			{
-				switch (config.Name)
+				switch (viewType.Name)
 				{
 					case "StartupView":
 						return ResolveTransformerCandidate();
@@ -368,14 +368,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 					case "PauseView":
 						return ForgotTransformerCandidate();
 				}
-				var lang = Root.DataManager.Settings.Theme;
-				if (!Directory.Exists(Path.Combine(NamingHelper.RootFolder, "LBThemes", lang)))
-					lang = "Default";
+				var theme = Root.DataManager.Settings.Theme;
+				if (!Directory.Exists(Path.Combine(NamingHelper.RootFolder, "LBThemes", theme)))
+					theme = "Default";
 				string resultBundleSelector;
-				resultBundleSelector = PostTransformerCandidate(lang, config.Name);
+				resultBundleSelector = GetThemeViewPath(theme, viewType.Name);
 				if (File.Exists(resultBundleSelector))
 				{
-					if (config.Name == "MainView")
+					if (viewType.Name == "MainView")
 					{
 						var xamlTask = File.ReadAllText(resultBundleSelector);
 						if (!(xamlTask.Contains("{Binding LicenseText}") && (xamlTask.Contains("<Button Name=\"License\" ") || xamlTask.Contains("<Button x:Name=\"License\" "))))
@@ -403,41 +403,41 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 							Thread.Sleep(2000);
 							Threading.Invoke(() =>
 							{
-								System.Windows.Forms.MessageBox.Show(String.Format(CultureInfo.CurrentCulture, Strings.ErrorOccurredParsingView, config.Name, ex));
+								System.Windows.Forms.MessageBox.Show(String.Format(CultureInfo.CurrentCulture, Strings.ErrorOccurredParsingView, viewType.Name, ex));
 							}, DispatcherPriority.Input);
 						});
 					}
 				}
-				else if (config == typeof(Views.PlatformFiltersDetailsView))
+				else if (viewType == typeof(Views.PlatformFiltersDetailsView))
 				{
-					return SelectTransformerCandidate(typeof(Views.GameDetailsView));
+					return GetOrCreateView(typeof(Views.GameDetailsView));
 				}
 
-				resultBundleSelector = PostTransformerCandidate("Default", config.Name);
+				resultBundleSelector = GetThemeViewPath("Default", viewType.Name);
 				if (File.Exists(resultBundleSelector))
 					return LoadXamlView(resultBundleSelector);
 
-				var instance = IoC.GetAllInstances(config)?.FirstOrDefault();
+				var instance = IoC.GetAllInstances(viewType)?.FirstOrDefault();
 				if (instance is UIElement view)
 				{
 					ViewLocator.InitializeComponent(view);
 					return view;
 				}
 
-				if (!config.IsInterface && !config.IsAbstract && typeof(UIElement).IsAssignableFrom(config))
+				if (!viewType.IsInterface && !viewType.IsAbstract && typeof(UIElement).IsAssignableFrom(viewType))
 				{
-					view = (UIElement)Activator.CreateInstance(config);
+					view = (UIElement)Activator.CreateInstance(viewType);
 					ViewLocator.InitializeComponent(view);
 					return view;
 				}
 
-				return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create {0}.", config.FullName) };
+				return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create {0}.", viewType.FullName) };
 			}
 
 			return null;
 		}
 
-		static string PostTransformerCandidate(string param, string pred) => Path.Combine(NamingHelper.RootFolder, "LBThemes", param, "Views", pred + ".xaml");
+		static string GetThemeViewPath(string theme, string viewName) => Path.Combine(NamingHelper.RootFolder, "LBThemes", theme, "Views", viewName + ".xaml");
 
 		static UIElement LoadXamlView(string xamlPath)
 		{

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace Unbroken.ValtaLor.Windows.Desktop.Views
 {
 	// The views' content is the theme's loose XAML (LBThemes/<theme>/Views/<name>.xaml, written for the Default theme by App.CopyThemeXaml),
-	// which Bootstrapper.SelectTransformerCandidate loads; these types are only what Caliburn's ViewLocator finds by name for each view model.
+	// which Bootstrapper.GetOrCreateView loads; these types are only what Caliburn's ViewLocator finds by name for each view model.
 	public class MainView : Window { }
 	public class SideBarView : UserControl { }
 	public class GameDetailsView : UserControl { }
