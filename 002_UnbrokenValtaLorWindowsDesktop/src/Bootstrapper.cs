@@ -52,7 +52,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			DisplayRootViewFor<ViewModels.MainViewModel>();
 		}
 
-		private static UIElement ForgotTransformerCandidate()
+		private static UIElement CreatePauseView()
 		{
 			var settings = Root.DataManager.Settings.PauseTheme;
 			if (facadeToken != settings)
@@ -152,7 +152,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			return LoadXamlView(resultBundleSelector);
 		}
 
-		private static UIElement ResolveTransformerCandidate()
+		private static UIElement CreateStartupView()
 		{
 			var setting = Root.DataManager.Settings.StartupTheme;
 			if (m_PublisherToken != setting)
@@ -256,7 +256,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			return LoadXamlView(resultBundleSelector);
 		}
 
-		private static UIElement CallTransformerCandidate()
+		private static UIElement CreateShutdownView()
 		{
 			var setting = Root.DataManager.Settings.StartupTheme;
 			if (m_PublisherToken != setting)
@@ -362,11 +362,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				switch (viewType.Name)
 				{
 					case "StartupView":
-						return ResolveTransformerCandidate();
+						return CreateStartupView();
 					case "ShutdownView":
-						return CallTransformerCandidate();
+						return CreateShutdownView();
 					case "PauseView":
-						return ForgotTransformerCandidate();
+						return CreatePauseView();
 				}
 				var theme = Root.DataManager.Settings.Theme;
 				if (!Directory.Exists(Path.Combine(NamingHelper.RootFolder, "LBThemes", theme)))
