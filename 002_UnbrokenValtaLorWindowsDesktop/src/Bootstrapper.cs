@@ -18,8 +18,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 {
 	public class Bootstrapper : BootstrapperBase
 	{
-		private static string m_PublisherToken;
-		private static string facadeToken;
+		private static string m_CopiedStartupTheme;
+		private static string copiedPauseTheme;
 
 		public Bootstrapper()
 			: base(useApplication: true)
@@ -54,14 +54,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 		private static UIElement CreatePauseView()
 		{
-			var settings = Root.DataManager.Settings.PauseTheme;
-			if (facadeToken != settings)
+			var pauseTheme = Root.DataManager.Settings.PauseTheme;
+			if (copiedPauseTheme != pauseTheme)
 			{
-				App.CopyPauseThemeXaml(settings);
-				facadeToken = settings;
+				App.CopyPauseThemeXaml(pauseTheme);
+				copiedPauseTheme = pauseTheme;
 			}
 
-			var bootstrapperLocatorService = Path.Combine(NamingHelper.RootFolder, "PauseThemes", settings);
+			var bootstrapperLocatorService = Path.Combine(NamingHelper.RootFolder, "PauseThemes", pauseTheme);
 
 			string platformName;
 			string resultBundleSelector;
@@ -154,13 +154,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 		private static UIElement CreateStartupView()
 		{
-			var setting = Root.DataManager.Settings.StartupTheme;
-			if (m_PublisherToken != setting)
+			var startupTheme = Root.DataManager.Settings.StartupTheme;
+			if (m_CopiedStartupTheme != startupTheme)
 			{
-				App.CopyStartupThemeXaml(setting);
-				m_PublisherToken = setting;
+				App.CopyStartupThemeXaml(startupTheme);
+				m_CopiedStartupTheme = startupTheme;
 			}
-			var packageResolver = Path.Combine(NamingHelper.RootFolder, "StartupThemes", setting);
+			var packageResolver = Path.Combine(NamingHelper.RootFolder, "StartupThemes", startupTheme);
 
 			string platformName;
 			string resultBundleSelector;
@@ -258,13 +258,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 		private static UIElement CreateShutdownView()
 		{
-			var setting = Root.DataManager.Settings.StartupTheme;
-			if (m_PublisherToken != setting)
+			var startupTheme = Root.DataManager.Settings.StartupTheme;
+			if (m_CopiedStartupTheme != startupTheme)
 			{
-				App.CopyStartupThemeXaml(setting);
-				m_PublisherToken = setting;
+				App.CopyStartupThemeXaml(startupTheme);
+				m_CopiedStartupTheme = startupTheme;
 			}
-			var layoutHandler = Path.Combine(NamingHelper.RootFolder, "StartupThemes", setting);
+			var layoutHandler = Path.Combine(NamingHelper.RootFolder, "StartupThemes", startupTheme);
 
 			string platformName;
 			string resultBundleSelector;
