@@ -61,23 +61,23 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				copiedPauseTheme = pauseTheme;
 			}
 
-			var bootstrapperLocatorService = Path.Combine(NamingHelper.RootFolder, "PauseThemes", pauseTheme);
+			var themeFolder = Path.Combine(NamingHelper.RootFolder, "PauseThemes", pauseTheme);
 
 			string platformName;
-			string resultBundleSelector;
+			string xamlPath;
 			var sideBarViewModel = App.MainViewModel?.SideBarViewModel;
 			if (sideBarViewModel?.SelectedFilterType == FilterTypes.Platform)
 			{
 				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.Platforms.TryGetValue(sideBarViewModel.SelectedFilterValue, out var selectedPlatform))
 				{
-					resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + ".xaml");
-					if (File.Exists(resultBundleSelector))
-						return LoadXamlView(resultBundleSelector);
+					xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + ".xaml");
+					if (File.Exists(xamlPath))
+						return LoadXamlView(xamlPath);
 					if (!String.IsNullOrWhiteSpace(selectedPlatform.ScrapeAs))
 					{
-						resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + ".xaml");
-						if (File.Exists(resultBundleSelector))
-							return LoadXamlView(resultBundleSelector);
+						xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + ".xaml");
+						if (File.Exists(xamlPath))
+							return LoadXamlView(xamlPath);
 					}
 				}
 			}
@@ -85,20 +85,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			{
 				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.PlatformCategories.TryGetValue(sideBarViewModel.SelectedFilterValue, out PlatformCategory selectedCategory))
 				{
-					resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedCategory.Name) + ".xaml");
-					if (File.Exists(resultBundleSelector))
-						return LoadXamlView(resultBundleSelector);
+					xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedCategory.Name) + ".xaml");
+					if (File.Exists(xamlPath))
+						return LoadXamlView(xamlPath);
                     var actualPlatformFromThisOrParents = selectedCategory.GetActualPlatformFromThisOrParents();
 					if (actualPlatformFromThisOrParents != null)
 					{
-						resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + ".xaml");
-						if (File.Exists(resultBundleSelector))
-							return LoadXamlView(resultBundleSelector);
+						xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + ".xaml");
+						if (File.Exists(xamlPath))
+							return LoadXamlView(xamlPath);
 						if (!String.IsNullOrWhiteSpace(actualPlatformFromThisOrParents.ScrapeAs))
 						{
-							resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + ".xaml");
-							if (File.Exists(resultBundleSelector))
-								return LoadXamlView(resultBundleSelector);
+							xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + ".xaml");
+							if (File.Exists(xamlPath))
+								return LoadXamlView(xamlPath);
 						}
 					}
 				}
@@ -110,46 +110,46 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 					var selectedPlaylist = Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Name == sideBarViewModel.SelectedFilterValue);
 					if (selectedPlaylist != null)
 					{
-						resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(selectedPlaylist.Name) + ".xaml");
-						if (!File.Exists(resultBundleSelector))
+						xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedPlaylist.Name) + ".xaml");
+						if (!File.Exists(xamlPath))
 						{
 							var actualPlatform = selectedPlaylist.GetActualPlatformFromThisOrParents();
 							if (actualPlatform != null)
 							{
-								resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatform.Name) + ".xaml");
-								if (!File.Exists(resultBundleSelector))
+								xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatform.Name) + ".xaml");
+								if (!File.Exists(xamlPath))
 								{
 									if (!String.IsNullOrWhiteSpace(actualPlatform.ScrapeAs))
 									{
-										resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + ".xaml");
-										if (File.Exists(resultBundleSelector))
-											return LoadXamlView(resultBundleSelector);
+										xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + ".xaml");
+										if (File.Exists(xamlPath))
+											return LoadXamlView(xamlPath);
 									}
 								}
 								else
 								{
-									return LoadXamlView(resultBundleSelector);
+									return LoadXamlView(xamlPath);
 								}
 							}
 						}
 						else
 						{
-							return LoadXamlView(resultBundleSelector);
+							return LoadXamlView(xamlPath);
 						}
 					}
 				}
 			}
 
 			platformName = App.MainViewModel?.GameBeingPlayed?.Platform;
-			if (!String.IsNullOrEmpty(platformName) && File.Exists(resultBundleSelector = Path.Combine(bootstrapperLocatorService, NamingHelper.CoerceValidFileName(platformName) + ".xaml")))
-				return LoadXamlView(resultBundleSelector);
-			if (!File.Exists(resultBundleSelector = Path.Combine(bootstrapperLocatorService, "Default.xaml")))
+			if (!String.IsNullOrEmpty(platformName) && File.Exists(xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(platformName) + ".xaml")))
+				return LoadXamlView(xamlPath);
+			if (!File.Exists(xamlPath = Path.Combine(themeFolder, "Default.xaml")))
 			{
-				if (!File.Exists(resultBundleSelector = Path.Combine(NamingHelper.RootFolder, "PauseThemes", "Default", "Default.xaml")))
+				if (!File.Exists(xamlPath = Path.Combine(NamingHelper.RootFolder, "PauseThemes", "Default", "Default.xaml")))
 					return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create PauseView.") };
-				return LoadXamlView(resultBundleSelector);
+				return LoadXamlView(xamlPath);
 			}
-			return LoadXamlView(resultBundleSelector);
+			return LoadXamlView(xamlPath);
 		}
 
 		private static UIElement CreateStartupView()
@@ -160,23 +160,23 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				App.CopyStartupThemeXaml(startupTheme);
 				m_CopiedStartupTheme = startupTheme;
 			}
-			var packageResolver = Path.Combine(NamingHelper.RootFolder, "StartupThemes", startupTheme);
+			var themeFolder = Path.Combine(NamingHelper.RootFolder, "StartupThemes", startupTheme);
 
 			string platformName;
-			string resultBundleSelector;
+			string xamlPath;
 			var sideBarViewModel = App.MainViewModel?.SideBarViewModel;
 			if (sideBarViewModel?.SelectedFilterType == FilterTypes.Platform)
 			{
 				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.Platforms.TryGetValue(sideBarViewModel.SelectedFilterValue, out var selectedPlatform))
 				{
-					resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + ".xaml");
-					if (File.Exists(resultBundleSelector))
-						return LoadXamlView(resultBundleSelector);
+					xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + ".xaml");
+					if (File.Exists(xamlPath))
+						return LoadXamlView(xamlPath);
 					if (!String.IsNullOrWhiteSpace(selectedPlatform.ScrapeAs))
 					{
-						resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + ".xaml");
-						if (File.Exists(resultBundleSelector))
-							return LoadXamlView(resultBundleSelector);
+						xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + ".xaml");
+						if (File.Exists(xamlPath))
+							return LoadXamlView(xamlPath);
 					}
 				}
 			}
@@ -184,26 +184,26 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			{
 				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.PlatformCategories.TryGetValue(sideBarViewModel.SelectedFilterValue, out PlatformCategory selectedCategory))
 				{
-					resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedCategory.Name) + ".xaml");
-					if (!File.Exists(resultBundleSelector))
+					xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedCategory.Name) + ".xaml");
+					if (!File.Exists(xamlPath))
 					{
                         var actualPlatformFromThisOrParents = selectedCategory.GetActualPlatformFromThisOrParents();
 						if (actualPlatformFromThisOrParents != null)
 						{
-							resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + ".xaml");
-							if (File.Exists(resultBundleSelector))
-								return LoadXamlView(resultBundleSelector);
+							xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + ".xaml");
+							if (File.Exists(xamlPath))
+								return LoadXamlView(xamlPath);
 							if (!String.IsNullOrWhiteSpace(actualPlatformFromThisOrParents.ScrapeAs))
 							{
-								resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + ".xaml");
-								if (File.Exists(resultBundleSelector))
-									return LoadXamlView(resultBundleSelector);
+								xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + ".xaml");
+								if (File.Exists(xamlPath))
+									return LoadXamlView(xamlPath);
 							}
 						}
 					}
 					else
 					{
-						return LoadXamlView(resultBundleSelector);
+						return LoadXamlView(xamlPath);
 					}
 				}
 			}
@@ -214,46 +214,46 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 					var selectedPlaylist = Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Name == sideBarViewModel.SelectedFilterValue);
 					if (selectedPlaylist != null)
 					{
-						resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(selectedPlaylist.Name) + ".xaml");
-						if (!File.Exists(resultBundleSelector))
+						xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedPlaylist.Name) + ".xaml");
+						if (!File.Exists(xamlPath))
 						{
 							var actualPlatform = selectedPlaylist.GetActualPlatformFromThisOrParents();
 							if (actualPlatform != null)
 							{
-								resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatform.Name) + ".xaml");
-								if (!File.Exists(resultBundleSelector))
+								xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatform.Name) + ".xaml");
+								if (!File.Exists(xamlPath))
 								{
 									if (!String.IsNullOrWhiteSpace(actualPlatform.ScrapeAs))
 									{
-										resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + ".xaml");
-										if (File.Exists(resultBundleSelector))
-											return LoadXamlView(resultBundleSelector);
+										xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + ".xaml");
+										if (File.Exists(xamlPath))
+											return LoadXamlView(xamlPath);
 									}
 								}
 								else
 								{
-									return LoadXamlView(resultBundleSelector);
+									return LoadXamlView(xamlPath);
 								}
 							}
 						}
 						else
 						{
-							return LoadXamlView(resultBundleSelector);
+							return LoadXamlView(xamlPath);
 						}
 					}
 				}
 			}
 
 			platformName = App.MainViewModel?.GameBeingPlayed?.Platform;
-			if (!String.IsNullOrEmpty(platformName) && File.Exists(resultBundleSelector = Path.Combine(packageResolver, NamingHelper.CoerceValidFileName(platformName) + ".xaml")))
-				return LoadXamlView(resultBundleSelector);
-			if (!File.Exists(resultBundleSelector = Path.Combine(packageResolver, "Default.xaml")))
+			if (!String.IsNullOrEmpty(platformName) && File.Exists(xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(platformName) + ".xaml")))
+				return LoadXamlView(xamlPath);
+			if (!File.Exists(xamlPath = Path.Combine(themeFolder, "Default.xaml")))
 			{
-				if (!File.Exists(resultBundleSelector = Path.Combine(NamingHelper.RootFolder, "StartupThemes", "Default", "Default.xaml")))
+				if (!File.Exists(xamlPath = Path.Combine(NamingHelper.RootFolder, "StartupThemes", "Default", "Default.xaml")))
 					return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create StartupView.") };
-				return LoadXamlView(resultBundleSelector);
+				return LoadXamlView(xamlPath);
 			}
-			return LoadXamlView(resultBundleSelector);
+			return LoadXamlView(xamlPath);
 		}
 
 		private static UIElement CreateShutdownView()
@@ -264,23 +264,23 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				App.CopyStartupThemeXaml(startupTheme);
 				m_CopiedStartupTheme = startupTheme;
 			}
-			var layoutHandler = Path.Combine(NamingHelper.RootFolder, "StartupThemes", startupTheme);
+			var themeFolder = Path.Combine(NamingHelper.RootFolder, "StartupThemes", startupTheme);
 
 			string platformName;
-			string resultBundleSelector;
+			string xamlPath;
 			var sideBarViewModel = App.MainViewModel?.SideBarViewModel;
 			if (sideBarViewModel?.SelectedFilterType == FilterTypes.Platform)
 			{
 				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.Platforms.TryGetValue(sideBarViewModel.SelectedFilterValue, out var selectedPlatform))
 				{
-					resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + " Shutdown.xaml");
-					if (File.Exists(resultBundleSelector))
-						return LoadXamlView(resultBundleSelector);
+					xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedPlatform.Name) + " Shutdown.xaml");
+					if (File.Exists(xamlPath))
+						return LoadXamlView(xamlPath);
 					if (!String.IsNullOrWhiteSpace(selectedPlatform.ScrapeAs))
 					{
-						resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + " Shutdown.xaml");
-						if (File.Exists(resultBundleSelector))
-							return LoadXamlView(resultBundleSelector);
+						xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedPlatform.ScrapeAs) + " Shutdown.xaml");
+						if (File.Exists(xamlPath))
+							return LoadXamlView(xamlPath);
 					}
 				}
 			}
@@ -288,20 +288,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			{
 				if (!String.IsNullOrEmpty(sideBarViewModel?.SelectedFilterValue) && Root.DataManager.PlatformCategories.TryGetValue(sideBarViewModel.SelectedFilterValue, out PlatformCategory selectedCategory))
 				{
-					resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedCategory.Name) + " Shutdown.xaml");
-					if (File.Exists(resultBundleSelector))
-						return LoadXamlView(resultBundleSelector);
+					xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedCategory.Name) + " Shutdown.xaml");
+					if (File.Exists(xamlPath))
+						return LoadXamlView(xamlPath);
                     var actualPlatformFromThisOrParents = selectedCategory.GetActualPlatformFromThisOrParents();
 					if (actualPlatformFromThisOrParents != null)
 					{
-						resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + " Shutdown.xaml");
-						if (File.Exists(resultBundleSelector))
-							return LoadXamlView(resultBundleSelector);
+						xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.Name) + " Shutdown.xaml");
+						if (File.Exists(xamlPath))
+							return LoadXamlView(xamlPath);
 						if (!String.IsNullOrWhiteSpace(actualPlatformFromThisOrParents.ScrapeAs))
 						{
-							resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + " Shutdown.xaml");
-							if (File.Exists(resultBundleSelector))
-								return LoadXamlView(resultBundleSelector);
+							xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatformFromThisOrParents.ScrapeAs) + " Shutdown.xaml");
+							if (File.Exists(xamlPath))
+								return LoadXamlView(xamlPath);
 						}
 					}
 				}
@@ -313,46 +313,46 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 					var selectedPlaylist = Root.DataManager.Playlists.Values.FirstOrDefault(p => p.Name == sideBarViewModel.SelectedFilterValue);
 					if (selectedPlaylist != null)
 					{
-						resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(selectedPlaylist.Name) + " Shutdown.xaml");
-						if (!File.Exists(resultBundleSelector))
+						xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(selectedPlaylist.Name) + " Shutdown.xaml");
+						if (!File.Exists(xamlPath))
 						{
 							var actualPlatform = selectedPlaylist.GetActualPlatformFromThisOrParents();
 							if (actualPlatform != null)
 							{
-								resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatform.Name) + " Shutdown.xaml");
-								if (!File.Exists(resultBundleSelector))
+								xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatform.Name) + " Shutdown.xaml");
+								if (!File.Exists(xamlPath))
 								{
 									if (!String.IsNullOrWhiteSpace(actualPlatform.ScrapeAs))
 									{
-										resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + " Shutdown.xaml");
-										if (File.Exists(resultBundleSelector))
-											return LoadXamlView(resultBundleSelector);
+										xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(actualPlatform.ScrapeAs) + " Shutdown.xaml");
+										if (File.Exists(xamlPath))
+											return LoadXamlView(xamlPath);
 									}
 								}
 								else
 								{
-									return LoadXamlView(resultBundleSelector);
+									return LoadXamlView(xamlPath);
 								}
 							}
 						}
 						else
 						{
-							return LoadXamlView(resultBundleSelector);
+							return LoadXamlView(xamlPath);
 						}
 					}
 				}
 			}
 
 			platformName = App.MainViewModel?.GameBeingPlayed?.Platform;
-			if (!String.IsNullOrEmpty(platformName) && File.Exists(resultBundleSelector = Path.Combine(layoutHandler, NamingHelper.CoerceValidFileName(platformName) + " Shutdown.xaml")))
-				return LoadXamlView(resultBundleSelector);
-			if (!File.Exists(resultBundleSelector = Path.Combine(layoutHandler, "Default Shutdown.xaml")))
+			if (!String.IsNullOrEmpty(platformName) && File.Exists(xamlPath = Path.Combine(themeFolder, NamingHelper.CoerceValidFileName(platformName) + " Shutdown.xaml")))
+				return LoadXamlView(xamlPath);
+			if (!File.Exists(xamlPath = Path.Combine(themeFolder, "Default Shutdown.xaml")))
 			{
-				if (File.Exists(resultBundleSelector = Path.Combine(NamingHelper.RootFolder, "StartupThemes", "Default", "Default Shutdown.xaml")))
-					return LoadXamlView(resultBundleSelector);
+				if (File.Exists(xamlPath = Path.Combine(NamingHelper.RootFolder, "StartupThemes", "Default", "Default Shutdown.xaml")))
+					return LoadXamlView(xamlPath);
 				return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create StartupView.") };
 			}
-			return LoadXamlView(resultBundleSelector);
+			return LoadXamlView(xamlPath);
 		}
 
 		static UIElement GetOrCreateView(Type viewType)
@@ -371,13 +371,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				var theme = Root.DataManager.Settings.Theme;
 				if (!Directory.Exists(Path.Combine(NamingHelper.RootFolder, "LBThemes", theme)))
 					theme = "Default";
-				string resultBundleSelector;
-				resultBundleSelector = GetThemeViewPath(theme, viewType.Name);
-				if (File.Exists(resultBundleSelector))
+				string xamlPath;
+				xamlPath = GetThemeViewPath(theme, viewType.Name);
+				if (File.Exists(xamlPath))
 				{
 					if (viewType.Name == "MainView")
 					{
-						var xamlTask = File.ReadAllText(resultBundleSelector);
+						var xamlTask = File.ReadAllText(xamlPath);
 						if (!(xamlTask.Contains("{Binding LicenseText}") && (xamlTask.Contains("<Button Name=\"License\" ") || xamlTask.Contains("<Button x:Name=\"License\" "))))
 						{
 							App.SplashForm?.Invoke(new System.Windows.Forms.MethodInvoker(() =>
@@ -393,7 +393,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 					try
 					{
-						return LoadXamlView(resultBundleSelector);
+						return LoadXamlView(xamlPath);
 					}
 					catch (Exception ex)
 					{
@@ -413,9 +413,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 					return GetOrCreateView(typeof(Views.GameDetailsView));
 				}
 
-				resultBundleSelector = GetThemeViewPath("Default", viewType.Name);
-				if (File.Exists(resultBundleSelector))
-					return LoadXamlView(resultBundleSelector);
+				xamlPath = GetThemeViewPath("Default", viewType.Name);
+				if (File.Exists(xamlPath))
+					return LoadXamlView(xamlPath);
 
 				var instance = IoC.GetAllInstances(viewType)?.FirstOrDefault();
 				if (instance is UIElement view)
