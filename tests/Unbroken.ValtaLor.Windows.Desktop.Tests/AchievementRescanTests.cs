@@ -30,8 +30,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
             var loaded = new DataManager(m_Root);
             Root.DataManager = loaded;
 
-            Assert.True(WatcherAdapterWriter.ResolveTransformerObserver(loaded.Games.Values.Cast<Game>().ToList()));
-            Assert.False(WatcherAdapterWriter.ResolveTransformerObserver(new[] { (Game)loaded.Games[scanned.Id] }));
+            Assert.True(AchievementScanner.NeedsScan(loaded.Games.Values.Cast<Game>().ToList()));
+            Assert.False(AchievementScanner.NeedsScan(new[] { (Game)loaded.Games[scanned.Id] }));
         }
     }
 }

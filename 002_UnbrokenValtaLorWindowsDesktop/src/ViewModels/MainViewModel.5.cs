@@ -508,7 +508,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     private void CallTransformerThread()
     {
-        if (global::ValtaLor.Writers.WatcherAdapterWriter.ResolveTransformerObserver(this.ContentViewModel?.Items?.Where(o => o is ListItemViewModel or BoxItemViewModel).Select(o => o.Game).ToList()!))
+        if (global::ValtaLor.Writers.AchievementScanner.NeedsScan(this.ContentViewModel?.Items?.Where(o => o is ListItemViewModel or BoxItemViewModel).Select(o => o.Game).ToList()!))
         {
             Threading.Invoke(SelectTransformerThread);
         }
@@ -534,7 +534,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         Root.DataManager.Settings!.DisableCheevoWarnings = dialog.IsChecked;
         if (scanNow)
         {
-            new global::ValtaLor.Writers.WatcherAdapterWriter().OnSelect();
+            new global::ValtaLor.Writers.AchievementScanner().OnSelect();
         }
         else
         {

@@ -113,7 +113,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             if (OptionsPageViewModelBase.CheckAchievementScan())
             {
-                new global::ValtaLor.Writers.WatcherAdapterWriter(null, false).OnSelect();
+                new global::ValtaLor.Writers.AchievementScanner(null, false).OnSelect();
             }
         }
 

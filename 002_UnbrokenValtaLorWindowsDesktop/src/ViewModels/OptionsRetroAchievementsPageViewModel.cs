@@ -236,7 +236,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		{
 			if (CheckAchievementScan())
 			{
-				global::ValtaLor.Writers.WatcherAdapterWriter scanner = new global::ValtaLor.Writers.WatcherAdapterWriter(null, false);
+				global::ValtaLor.Writers.AchievementScanner scanner = new global::ValtaLor.Writers.AchievementScanner(null, false);
 				scanner.OnSelect();
 			}
 		}

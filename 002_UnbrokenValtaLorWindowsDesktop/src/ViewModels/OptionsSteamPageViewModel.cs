@@ -136,7 +136,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             if (CheckAchievementScan())
             {
-                WatcherAdapterWriter writer = new WatcherAdapterWriter(null, false);
+                AchievementScanner writer = new AchievementScanner(null, false);
                 writer.OnSelect();
             }
         }

@@ -119,8 +119,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
                             BadgeManager
                                 .ActiveIds.Contains(
                                     cheevoBadge.UniqueId) &&
-                            WatcherAdapterWriter
-                                .ResolveTransformerObserver(
+                            AchievementScanner
+                                .NeedsScan(
                                     games))
                         {
                             BadgeManager.ToggleBadge(

@@ -10,17 +10,17 @@ using RetroAchievements = Unbroken.ValtaLor.Integrations.RetroAchievements;
 
 namespace ValtaLor.Writers
 {
-    internal class WatcherAdapterWriter : Unbroken.ValtaLor.Windows.Desktop.MenuActions.MenuActionBase
+    internal class AchievementScanner : Unbroken.ValtaLor.Windows.Desktop.MenuActions.MenuActionBase
     {
         internal readonly bool m_RegistryBridge;
         internal readonly object consumerBridge;
 
-        internal WatcherAdapterWriter(string spec, bool nosecond)
+        internal AchievementScanner(string spec, bool nosecond)
         {
             consumerBridge = spec; m_RegistryBridge = nosecond;
         }
 
-        internal WatcherAdapterWriter() : this(null, false) { }
+        internal AchievementScanner() : this(null, false) { }
         
         public override void OnSelect()
         {
@@ -242,7 +242,7 @@ namespace ValtaLor.Writers
             }
         }
 
-        public static bool ResolveTransformerObserver(IList<Unbroken.ValtaLor.Windows.Data.Game> task)
+        public static bool NeedsScan(IList<Unbroken.ValtaLor.Windows.Data.Game> task)
         {
             if (task == null)
             {
