@@ -12,12 +12,12 @@ namespace ValtaLor.Writers
 {
     internal class AchievementScanner : Unbroken.ValtaLor.Windows.Desktop.MenuActions.MenuActionBase
     {
-        internal readonly bool m_RegistryBridge;
-        internal readonly object consumerBridge;
+        internal readonly bool m_ForceUpdate;
+        internal readonly object m_PlatformName;
 
-        internal AchievementScanner(string spec, bool nosecond)
+        internal AchievementScanner(string platformName, bool forceUpdate)
         {
-            consumerBridge = spec; m_RegistryBridge = nosecond;
+            m_PlatformName = platformName; m_ForceUpdate = forceUpdate;
         }
 
         internal AchievementScanner() : this(null, false) { }
@@ -53,9 +53,9 @@ namespace ValtaLor.Writers
                             allGameProgress = new Dictionary<string, GameCompletionProgress>();
                         }
 
-                        if (!string.IsNullOrWhiteSpace((string) consumerBridge))
+                        if (!string.IsNullOrWhiteSpace((string) m_PlatformName))
                         {
-                            var platformName = (string) consumerBridge;
+                            var platformName = (string) m_PlatformName;
 
                             if (Dr.DataManager.Platforms.TryGetValue(platformName, out var platform))
                             {
@@ -118,7 +118,7 @@ namespace ValtaLor.Writers
                                     if (raIntegration && cheevosConsoleId != null)
                                     {
                                         RetroAchievements.RetroAchievements.UpdateRetroAchievementFields(username,
-                                            apiKey, game, m_RegistryBridge, cheevosConsoleId);
+                                            apiKey, game, m_ForceUpdate, cheevosConsoleId);
                                         if (game.RetroAchievementsId != null)
                                         {
                                             if (allGameProgress.TryGetValue(game.RetroAchievementsId, out var gameProgress))
@@ -203,7 +203,7 @@ namespace ValtaLor.Writers
                                     else if (raIntegration && cheevosConsoleId != null)
                                     {
                                         RetroAchievements.RetroAchievements.UpdateRetroAchievementFields(username, apiKey,
-                                            game, m_RegistryBridge, cheevosConsoleId);
+                                            game, m_ForceUpdate, cheevosConsoleId);
                                         if (game.RetroAchievementsId != null)
                                         {
                                             if (allGameProgress.TryGetValue(game.RetroAchievementsId, out var gameProgress))
@@ -242,9 +242,9 @@ namespace ValtaLor.Writers
             }
         }
 
-        public static bool NeedsScan(IList<Unbroken.ValtaLor.Windows.Data.Game> task)
+        public static bool NeedsScan(IList<Unbroken.ValtaLor.Windows.Data.Game> games)
         {
-            if (task == null)
+            if (games == null)
             {
                 return false;
             }
@@ -253,7 +253,7 @@ namespace ValtaLor.Writers
             var raIntegration = !string.IsNullOrWhiteSpace(username) && !string.IsNullOrWhiteSpace(apiKey)
                                 && RetroAchievementsApi.TestCredentials(username, apiKey);
             var ConsoleTracking = new Dictionary<string, bool>();
-            foreach (var game in task)
+            foreach (var game in games)
             {
                 if (game.HasSteamAppId(out _, true) && game.HasSteamAchievements == null || game.HasGogAppId(out _, true) && game.HasGogAchievements == null)
                 {
