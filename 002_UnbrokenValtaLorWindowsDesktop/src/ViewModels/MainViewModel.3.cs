@@ -168,7 +168,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		{
 			get
 			{
-				if (messageConfiguration is not null && messageConfiguration.WindowState == WindowState.Maximized)
+				if (mainWindow is not null && mainWindow.WindowState == WindowState.Maximized)
 				{
 					return Visibility.Collapsed;
 				}
@@ -181,7 +181,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		{
 			get
 			{
-				if (messageConfiguration is not null && messageConfiguration.WindowState == WindowState.Maximized)
+				if (mainWindow is not null && mainWindow.WindowState == WindowState.Maximized)
 				{
 					return Visibility.Visible;
 				}
@@ -502,7 +502,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		{
 			get
 			{
-				if (messageConfiguration is not null && messageConfiguration.WindowState == WindowState.Maximized)
+				if (mainWindow is not null && mainWindow.WindowState == WindowState.Maximized)
 				{
 					return new Thickness(0);
 				}
@@ -603,7 +603,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			set => accountConfiguration = value;
 		}
 
-		public bool WindowHidden => messageConfiguration?.Visibility == Visibility.Hidden;
+		public bool WindowHidden => mainWindow?.Visibility == Visibility.Hidden;
 
 		public object ContentBackgroundView
 		{

@@ -108,7 +108,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
 
     private void AddKeyBinding(ModifierKeys modifiers, Key key, Action action)
     {
-        messageConfiguration.InputBindings.Add(new KeyBinding(new InlineCommand(action), key, modifiers));
+        mainWindow.InputBindings.Add(new KeyBinding(new InlineCommand(action), key, modifiers));
     }
 
     private void RegisterKeyBindings()
@@ -224,7 +224,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     {
         base.AttachView(view, context);
 
-        if (messageConfiguration != null)
+        if (mainWindow != null)
         {
             return;
         }
@@ -241,27 +241,27 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         mapperConfiguration = ((FrameworkElement) View).FindName("BadgesDropDown") as System.Windows.Controls.Button;
         _GlobalConfiguration = ((FrameworkElement) View).FindName("MenuDropDown") as System.Windows.Controls.Button;
 
-        messageConfiguration = window;
+        mainWindow = window;
 
-        if (messageConfiguration.TaskbarItemInfo == null)
+        if (mainWindow.TaskbarItemInfo == null)
         {
-            messageConfiguration.TaskbarItemInfo = new TaskbarItemInfo();
-            messageConfiguration.TaskbarItemInfo.ProgressState = TaskbarItemProgressState.None;
+            mainWindow.TaskbarItemInfo = new TaskbarItemInfo();
+            mainWindow.TaskbarItemInfo.ProgressState = TaskbarItemProgressState.None;
         }
 
-        m_ParamsConfiguration = messageConfiguration.TaskbarItemInfo.Description;
-        m_QueueConfiguration = messageConfiguration.TaskbarItemInfo.ProgressState;
-        _FactoryConfiguration = messageConfiguration.TaskbarItemInfo.ProgressValue;
+        m_ParamsConfiguration = mainWindow.TaskbarItemInfo.Description;
+        m_QueueConfiguration = mainWindow.TaskbarItemInfo.ProgressState;
+        _FactoryConfiguration = mainWindow.TaskbarItemInfo.ProgressValue;
 
-        System.Windows.Data.BindingOperations.SetBinding(messageConfiguration.TaskbarItemInfo, TaskbarItemInfo.ProgressStateProperty,
+        System.Windows.Data.BindingOperations.SetBinding(mainWindow.TaskbarItemInfo, TaskbarItemInfo.ProgressStateProperty,
             new System.Windows.Data.Binding {Source = this, Path = new PropertyPath("TaskbarState")});
-        System.Windows.Data.BindingOperations.SetBinding(messageConfiguration.TaskbarItemInfo, TaskbarItemInfo.ProgressValueProperty,
+        System.Windows.Data.BindingOperations.SetBinding(mainWindow.TaskbarItemInfo, TaskbarItemInfo.ProgressValueProperty,
             new System.Windows.Data.Binding {Source = this, Path = new PropertyPath("TaskbarProgress")});
-        System.Windows.Data.BindingOperations.SetBinding(messageConfiguration.TaskbarItemInfo, TaskbarItemInfo.DescriptionProperty,
+        System.Windows.Data.BindingOperations.SetBinding(mainWindow.TaskbarItemInfo, TaskbarItemInfo.DescriptionProperty,
             new System.Windows.Data.Binding {Source = this, Path = new PropertyPath("TaskbarDescription")});
 
-        App.MainView = messageConfiguration;
-        Root.MainWindowHandle = new WindowInteropHelper(messageConfiguration).Handle;
+        App.MainView = mainWindow;
+        Root.MainWindowHandle = new WindowInteropHelper(mainWindow).Handle;
 
         NotifyOfPropertyChange(() => MaximizeVisibility);
 
@@ -272,26 +272,26 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         RegisterKeyBindings();
         StartGameControllerPolling();
 
-        ((FrameworkElement) messageConfiguration).SizeChanged +=
+        ((FrameworkElement) mainWindow).SizeChanged +=
             PostTransformerThread;
-        ((FrameworkElement) messageConfiguration).Loaded +=
+        ((FrameworkElement) mainWindow).Loaded +=
             DefineTransformerThread;
-        messageConfiguration.StateChanged +=
+        mainWindow.StateChanged +=
             PrintTransformerThread;
-        messageConfiguration.SourceInitialized +=
+        mainWindow.SourceInitialized +=
             ListTransformerThread;
-        messageConfiguration.Deactivated +=
+        mainWindow.Deactivated +=
             InitTransformerThread;
-        messageConfiguration.Activated +=
+        mainWindow.Activated +=
             WriteTransformerThread;
-        messageConfiguration.Closing +=
+        mainWindow.Closing +=
             CheckTransformerThread;
-        messageConfiguration.Closed +=
+        mainWindow.Closed +=
             AssetTransformerThread;
 
-        ((UIElement) messageConfiguration).AllowDrop = true;
-        ((UIElement) messageConfiguration).DragOver += RegisterTransformerMethod;
-        ((UIElement) messageConfiguration).Drop += SetupTransformerMethod;
+        ((UIElement) mainWindow).AllowDrop = true;
+        ((UIElement) mainWindow).DragOver += RegisterTransformerMethod;
+        ((UIElement) mainWindow).Drop += SetupTransformerMethod;
 
         LocalDb.GetPlatforms();
 
@@ -312,7 +312,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
             return;
         }
 
-        if (!((UIElement) messageConfiguration).IsFocused)
+        if (!((UIElement) mainWindow).IsFocused)
         {
             Threading.PriorityQueue(DisableTransformerMethod);
         }
@@ -455,15 +455,15 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         Root.DataManager.Settings.SideBarValueId = this.SideBarViewModel.SelectedFilterValueId;
         Root.DataManager.Settings.ShowTextOnAllGames = this.ControlsViewModel.TextEnabled;
 
-        if (messageConfiguration.WindowState != WindowState.Minimized)
+        if (mainWindow.WindowState != WindowState.Minimized)
         {
-            Root.DataManager.Settings.FormLocationX = (int) messageConfiguration.Left;
-            Root.DataManager.Settings.FormLocationY = (int) messageConfiguration.Top;
-            Root.DataManager.Settings.FormSizeX = (int) ((FrameworkElement) messageConfiguration).Width;
-            Root.DataManager.Settings.FormSizeY = (int) ((FrameworkElement) messageConfiguration).Height;
+            Root.DataManager.Settings.FormLocationX = (int) mainWindow.Left;
+            Root.DataManager.Settings.FormLocationY = (int) mainWindow.Top;
+            Root.DataManager.Settings.FormSizeX = (int) ((FrameworkElement) mainWindow).Width;
+            Root.DataManager.Settings.FormSizeY = (int) ((FrameworkElement) mainWindow).Height;
         }
 
-        Root.DataManager.Settings.FormMaximized = messageConfiguration.WindowState ==
+        Root.DataManager.Settings.FormMaximized = mainWindow.WindowState ==
                                                   WindowState.Maximized;
 
         if (_RecordConfiguration?.Window is { } detailsWindow)

@@ -38,15 +38,15 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         SizeChangedEventArgs? e)
     {
         Root.Logging.PublishInfo($"{GetType()}.window.SizeChanged Start");
-        if (messageConfiguration!.ActualWidth >= 900.0D)
+        if (mainWindow!.ActualWidth >= 900.0D)
         {
             Root.Logging.PublishInfo($"{GetType()}.window.SizeChanged Before Set Side Bar Max Width to 800 Less");
-            SideBarMaxWidth = messageConfiguration.ActualWidth - 800.0D;
+            SideBarMaxWidth = mainWindow.ActualWidth - 800.0D;
         }
-        else if (messageConfiguration.ActualWidth >= 200.0D)
+        else if (mainWindow.ActualWidth >= 200.0D)
         {
             Root.Logging.PublishInfo($"{GetType()}.window.SizeChanged Before Set Side Bar Max Width to 100 Less");
-            SideBarMaxWidth = messageConfiguration.ActualWidth - 100.0D;
+            SideBarMaxWidth = mainWindow.ActualWidth - 100.0D;
         }
         else
         {
@@ -76,18 +76,18 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         IsLoaded = true;
         // Add the hook
         HwndSource
-            .FromHwnd(new WindowInteropHelper(messageConfiguration).Handle)!.AddHook(LogoutTransformerService);
+            .FromHwnd(new WindowInteropHelper(mainWindow).Handle)!.AddHook(LogoutTransformerService);
 
         // Move the window to the location
         if (Root.DataManager.Settings.FormLocationX is not null && Root.DataManager.Settings.FormLocationY is not null)
         {
-            messageConfiguration!.Left = (double) Root.DataManager.Settings.FormLocationX;
-            messageConfiguration.Top = (double) Root.DataManager.Settings.FormLocationY;
+            mainWindow!.Left = (double) Root.DataManager.Settings.FormLocationX;
+            mainWindow.Top = (double) Root.DataManager.Settings.FormLocationY;
         }
         else
         {
-            messageConfiguration!.Left = System.Windows.Forms.Screen.PrimaryScreen!.Bounds.Left;
-            messageConfiguration.Top = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Top;
+            mainWindow!.Left = System.Windows.Forms.Screen.PrimaryScreen!.Bounds.Left;
+            mainWindow.Top = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Top;
         }
 
         // Resize the window
@@ -97,29 +97,29 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
             int y = Root.DataManager.Settings.FormSizeY.Value;
             if (x > 900 && y > 500)
             {
-                messageConfiguration.Width = x;
-                messageConfiguration.Height = y;
+                mainWindow.Width = x;
+                mainWindow.Height = y;
             }
             else
             {
-                messageConfiguration.Width = 900;
-                messageConfiguration.Height = 500;
+                mainWindow.Width = 900;
+                mainWindow.Height = 500;
             }
         }
         else
         {
-            messageConfiguration.Width = System.Windows.Forms.Screen.PrimaryScreen!.WorkingArea.Width;
-            messageConfiguration.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
+            mainWindow.Width = System.Windows.Forms.Screen.PrimaryScreen!.WorkingArea.Width;
+            mainWindow.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
         }
 
-        messageConfiguration.WindowState = Root.DataManager.Settings.FormMaximized is true
+        mainWindow.WindowState = Root.DataManager.Settings.FormMaximized is true
             ? WindowState.Maximized
             : WindowState.Normal;
         NotifyOfPropertyChange<Visibility>(() => MaximizeVisibility);
         NotifyOfPropertyChange<Visibility>(() => RestoreVisibility);
         NotifyOfPropertyChange<Thickness>(() => WindowControlsMargin);
 
-        WindowBorderVisibility = messageConfiguration.WindowState == WindowState.Maximized
+        WindowBorderVisibility = mainWindow.WindowState == WindowState.Maximized
             ? Visibility.Hidden
             : Visibility.Visible;
         NotifyOfPropertyChange<Visibility>(() => WindowBorderVisibility);
@@ -171,12 +171,12 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         Root.Logging.PublishInfo($"{GetType()}.window.StateChanged Before Notify Window Controls Margin");
         NotifyOfPropertyChange<Thickness>(() => WindowControlsMargin);
         Root.Logging.PublishInfo($"{GetType()}.window.StateChanged Before Set Window Border Visibility");
-        WindowBorderVisibility = messageConfiguration!.WindowState == WindowState.Maximized
+        WindowBorderVisibility = mainWindow!.WindowState == WindowState.Maximized
             ? Visibility.Hidden
             : Visibility.Visible;
         Root.Logging.PublishInfo($"{GetType()}.window.StateChanged Before Notify Window Border Visibility");
         NotifyOfPropertyChange<Visibility>(() => WindowBorderVisibility);
-        if (messageConfiguration.WindowState == WindowState.Minimized && Root.DataManager.Settings.MinimizeToSystemTray)
+        if (mainWindow.WindowState == WindowState.Minimized && Root.DataManager.Settings.MinimizeToSystemTray)
             SendToTray();
         Root.Logging.PublishInfo($"{GetType()}.window.StateChanged Completed");
     }
@@ -192,7 +192,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     {
         Root.Logging.PublishInfo($"{GetType()}.window.SourceInitialized Start");
 
-        nint handle = new WindowInteropHelper(messageConfiguration!).Handle;
+        nint handle = new WindowInteropHelper(mainWindow!).Handle;
         Root.Logging.PublishInfo($"{GetType()}.window.SourceInitialized Before Add Hook");
         if (HwndSource.FromHwnd(handle) is { } source)
         {

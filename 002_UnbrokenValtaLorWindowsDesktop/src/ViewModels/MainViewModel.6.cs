@@ -82,7 +82,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         }
 
         private void DownloadAndUpdate(string url, string file, bool background) {
-            this.messageConfiguration.Activate();
+            this.mainWindow.Activate();
             
             var doc = new UpdaterViewModel(new Uri(url), file);
             BackgroundUpdater.KillBackgroundUpdaterThread();
@@ -128,7 +128,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
             }
 
             ResetPasswordViewModel.ShowForgotYourPasswordWindow(false, () => {
-                this.messageConfiguration.Activate();
+                this.mainWindow.Activate();
                 hackFunc?.Invoke();
             });
             if (State.EmbeddedBroswerWindow != null) {
@@ -331,7 +331,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
         #region WindowListeners
         private void ShowOptions() {
-            this.messageConfiguration.Activate();
+            this.mainWindow.Activate();
             SettingsViewModel.ShowSettings(Root.DataManager.Settings, SettingsPageName.General, true);
         }
         #endregion // END WindowListeners

@@ -76,8 +76,8 @@ public sealed partial class MainViewModel
             BigBoxOnClose = true;
         m_Exiting = true;
 
-        if (messageConfiguration != null)
-            messageConfiguration.Close();
+        if (mainWindow != null)
+            mainWindow.Close();
         else
         {
             StartBigBoxIfAsked();
@@ -144,7 +144,7 @@ public sealed partial class MainViewModel
     public void PopOutGameDetails()
     {
         var width = GameDetailsWidth > 0 ? GameDetailsWidth : Root.DataManager.Settings.FiltersWidth ?? 460;
-        var height = messageConfiguration?.ActualHeight > 0 ? messageConfiguration.ActualHeight : 700;
+        var height = mainWindow?.ActualHeight > 0 ? mainWindow.ActualHeight : 700;
         PopOutGameDetails(height, width);
     }
 
@@ -152,10 +152,10 @@ public sealed partial class MainViewModel
     public void PopOutGameDetails(double height, double width)
     {
         double left = 0, top = 0;
-        if (messageConfiguration != null)
+        if (mainWindow != null)
         {
-            left = messageConfiguration.Left + Math.Max(0, messageConfiguration.ActualWidth - width);
-            top = messageConfiguration.Top;
+            left = mainWindow.Left + Math.Max(0, mainWindow.ActualWidth - width);
+            top = mainWindow.Top;
         }
         PopOutGameDetails(left, top, width, height, false);
     }

@@ -204,18 +204,18 @@ public sealed partial class MainViewModel
 
     public void Restore()
     {
-        if (messageConfiguration == null)
+        if (mainWindow == null)
             return;
-        messageConfiguration.Show();
-        if (messageConfiguration.WindowState == WindowState.Minimized)
-            messageConfiguration.WindowState = Root.DataManager.Settings.FormMaximized is true ? WindowState.Maximized : WindowState.Normal;
-        messageConfiguration.Activate();
+        mainWindow.Show();
+        if (mainWindow.WindowState == WindowState.Minimized)
+            mainWindow.WindowState = Root.DataManager.Settings.FormMaximized is true ? WindowState.Maximized : WindowState.Normal;
+        mainWindow.Activate();
     }
 
     public void Minimize()
     {
-        if (messageConfiguration != null)
-            messageConfiguration.WindowState = WindowState.Minimized;
+        if (mainWindow != null)
+            mainWindow.WindowState = WindowState.Minimized;
     }
 
     public string NotificationsText => Strings.LabelNotifications.ToUpper(CultureInfo.CurrentCulture);
@@ -256,15 +256,15 @@ public sealed partial class MainViewModel
     /// <summary>After the window is placed: give it the focus as soon as it is shown.</summary>
     private void FindTransformerService()
     {
-        if (messageConfiguration.IsVisible)
+        if (mainWindow.IsVisible)
             Threading.PriorityQueue(DisableTransformerMethod);
         else
-            messageConfiguration.IsVisibleChanged += CompareTransformerService;
+            mainWindow.IsVisibleChanged += CompareTransformerService;
     }
 
     private void DisableTransformerMethod()
     {
-        Threading.Invoke(() => messageConfiguration?.Activate(), DispatcherPriority.Input);
+        Threading.Invoke(() => mainWindow?.Activate(), DispatcherPriority.Input);
     }
 
     /// <summary>After the details went back into the main window: show them again.</summary>
@@ -317,7 +317,7 @@ public sealed partial class MainViewModel
     private void SendToTray()
     {
         App.CreateTaskbarIcon();
-        messageConfiguration.Hide();
+        mainWindow.Hide();
         NotificationCenter.SendSentToTrayNotification();
     }
 
@@ -426,7 +426,7 @@ public sealed partial class MainViewModel
     /// <summary>The user chose to download an update (the notification passes the version, then the address): the updater window downloads it, then its installer runs.</summary>
     private void FillTransformerMethod(string version, string url)
     {
-        messageConfiguration?.Activate();
+        mainWindow?.Activate();
         var fileName = "ValtaLor-" + NamingHelper.CoerceValidFileName(version ?? "Update") + ".exe";
         var updater = new UpdaterViewModel(new Uri(url), fileName);
         if (new WindowManager().ShowDialog(updater) == true)

@@ -24,7 +24,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private GameDetailsViewModel _ConfigConfiguration;
     private GameDetailsWindowViewModel _RecordConfiguration;
 
-    private Window messageConfiguration;
+    private Window mainWindow;
 
     private double _BridgeConfiguration;
     private double schemaConfiguration;
