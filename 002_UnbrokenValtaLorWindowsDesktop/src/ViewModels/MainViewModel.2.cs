@@ -61,9 +61,9 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
         HideGamesMissingScreenshotImage = Root.DataManager.Settings.HideGamesMissingScreenshotImage;
         HideGamesMissingVideos = Root.DataManager.Settings.HideGamesMissingVideos;
         
-        _CollectionConfiguration = new SideBarViewModel();
+        _SideBarViewModel = new SideBarViewModel();
 
-        m_IteratorConfiguration = new ControlsViewModel { TextEnabled = Root.DataManager.Settings.ShowTextOnAllGames };
+        m_ControlsViewModel = new ControlsViewModel { TextEnabled = Root.DataManager.Settings.ShowTextOnAllGames };
 
         ContentViewModelBase contentVM;
         if (!ListView)
@@ -79,7 +79,7 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
         SideBarViewModel.ShowMenu(null, PlacementMode.Absolute, Rect.Empty, true);
 
-        m_ProductConfiguration = new WorkingViewModel();
+        m_WorkingViewModel = new WorkingViewModel();
         
         GameDetailsViewModel ??= new GameDetailsViewModel(null, null, null);
 

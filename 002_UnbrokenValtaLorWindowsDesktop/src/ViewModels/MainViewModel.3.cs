@@ -31,7 +31,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 	{
 		internal Window ValidateTransformerThread()
 		{
-			return this._RecordConfiguration?.Window;
+			return this._GameDetailsWindowViewModel?.Window;
 		}
 
 		/// <summary>
@@ -98,11 +98,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public string DownArrowText => "\uE0A1";
 
-		public SideBarViewModel SideBarViewModel => _CollectionConfiguration;
+		public SideBarViewModel SideBarViewModel => _SideBarViewModel;
 
-		public ControlsViewModel ControlsViewModel => m_IteratorConfiguration;
+		public ControlsViewModel ControlsViewModel => m_ControlsViewModel;
 
-		public WorkingViewModel WorkingViewModel => m_ProductConfiguration;
+		public WorkingViewModel WorkingViewModel => m_WorkingViewModel;
 
 		/// <summary>
 		/// The game being played in valtalor
@@ -440,7 +440,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				}
 				else
 				{
-					if (_RecordConfiguration is not null)
+					if (_GameDetailsWindowViewModel is not null)
 					{
 						PopInGameDetails(true);
 					}
@@ -516,11 +516,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		/// </summary>
 		public GameDetailsViewModel GameDetailsViewModel
 		{
-			get => _ConfigConfiguration;
+			get => _GameDetailsViewModel;
 
 			set
 			{ 
-				if (value == _ConfigConfiguration)
+				if (value == _GameDetailsViewModel)
 				{
 					return;
 				}
@@ -532,15 +532,15 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				}
 
 				VideoControl.Stop();
-				var oldDetails = _ConfigConfiguration;
-				_ConfigConfiguration = value;
+				var oldDetails = _GameDetailsViewModel;
+				_GameDetailsViewModel = value;
 
 				NotifyOfPropertyChange(() => GameDetailsViewModel);
 				NotifyOfPropertyChange(()=>GameDetailsView);
 
-				if (_RecordConfiguration is not null)
+				if (_GameDetailsWindowViewModel is not null)
 				{
-					_RecordConfiguration.BaseModel = _ConfigConfiguration;	
+					_GameDetailsWindowViewModel.BaseModel = _GameDetailsViewModel;	
 				}
 
 				if (oldDetails == null)
@@ -555,7 +555,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		{
 			get
 			{
-				if (_RecordConfiguration is null)
+				if (_GameDetailsWindowViewModel is null)
 				{
 					if (GameDetailsViewModel is not null)
 					{
@@ -574,17 +574,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public ContentBackgroundViewModel ContentBackgroundViewModel
 		{
-			get => m_InfoConfiguration;
+			get => m_ContentBackgroundViewModel;
 
 			set
 			{ 
-				if (value is null && m_InfoConfiguration is null || value is not null && m_InfoConfiguration is not null && value.ImagePath == m_InfoConfiguration.ImagePath)
+				if (value is null && m_ContentBackgroundViewModel is null || value is not null && m_ContentBackgroundViewModel is not null && value.ImagePath == m_ContentBackgroundViewModel.ImagePath)
 				{
 					return;
 				}
 
-				var oldValue = m_InfoConfiguration;
-				m_InfoConfiguration = value;
+				var oldValue = m_ContentBackgroundViewModel;
+				m_ContentBackgroundViewModel = value;
 
 				NotifyOfPropertyChange(() => ContentBackgroundViewModel);
 				NotifyOfPropertyChange(() => ContentBackgroundView);
@@ -623,19 +623,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public ContentViewModelBase ContentViewModel
 		{
-			get => m_ObserverConfiguration;
+			get => m_ContentViewModel;
 
 			set
 			{ 
-				if (m_ObserverConfiguration == value)
+				if (m_ContentViewModel == value)
 				{
 					return;
 				}
 
-				var oldContent = m_ObserverConfiguration;
+				var oldContent = m_ContentViewModel;
 
 				ItemViewModelBase.ClearImages();
-				m_ObserverConfiguration = value;
+				m_ContentViewModel = value;
 
 				if (value is not null)
 				{

@@ -466,7 +466,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         Root.DataManager.Settings.FormMaximized = mainWindow.WindowState ==
                                                   WindowState.Maximized;
 
-        if (_RecordConfiguration?.Window is { } detailsWindow)
+        if (_GameDetailsWindowViewModel?.Window is { } detailsWindow)
         {
             Root.DataManager.Settings.DetailsLocationX = detailsWindow.Left;
             Root.DataManager.Settings.DetailsLocationY = detailsWindow.Top;

@@ -555,19 +555,19 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         bool maximized)
     {
         // Avoid this if there is something wrong
-        if (_RecordConfiguration != null)
+        if (_GameDetailsWindowViewModel != null)
         {
             return;
         }
 
         // Minor adjustments
-        _RecordConfiguration = new GameDetailsWindowViewModel(
+        _GameDetailsWindowViewModel = new GameDetailsWindowViewModel(
             locationX,
             locationY,
             width,
             height,
             maximized);
-        new WindowManager().ShowWindow(_RecordConfiguration);
+        new WindowManager().ShowWindow(_GameDetailsWindowViewModel);
         GameDetailsGridSplitterWidth = 0.0D;
         GameDetailsMinWidth = 0.0D;
         GameDetailsWidth = 0.0D;
@@ -593,7 +593,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     public void PopInGameDetails(bool closeWindow)
     {
         // Okay we're done
-        if (_RecordConfiguration == null)
+        if (_GameDetailsWindowViewModel == null)
         {
             return;
         }
@@ -601,15 +601,15 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         // We're outta here
         if (closeWindow)
         {
-            _RecordConfiguration.Close();
+            _GameDetailsWindowViewModel.Close();
             return;
         }
 
-        _ConfigConfiguration?.UnregisterWindow();
+        _GameDetailsViewModel?.UnregisterWindow();
 
         // Adjustments
         GameDetailsVisibility = Visibility.Visible;
-        _RecordConfiguration = null;
+        _GameDetailsWindowViewModel = null;
         GameDetailsGridSplitterWidth = 5.0D;
         GameDetailsMinWidth = 200.0D;
         GameDetailsWidth = Root.DataManager.Settings.FiltersWidth ?? 460;

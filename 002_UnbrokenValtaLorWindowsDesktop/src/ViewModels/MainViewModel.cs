@@ -19,10 +19,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     : ViewModelBase
     ,IValtaLorMainViewModel
   {
-    private ContentViewModelBase m_ObserverConfiguration;
-    private ContentBackgroundViewModel m_InfoConfiguration;
-    private GameDetailsViewModel _ConfigConfiguration;
-    private GameDetailsWindowViewModel _RecordConfiguration;
+    private ContentViewModelBase m_ContentViewModel;
+    private ContentBackgroundViewModel m_ContentBackgroundViewModel;
+    private GameDetailsViewModel _GameDetailsViewModel;
+    private GameDetailsWindowViewModel _GameDetailsWindowViewModel;
 
     private Window mainWindow;
 
@@ -79,9 +79,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
     private bool printerConfiguration;
 
-    private readonly SideBarViewModel _CollectionConfiguration;
-    private readonly ControlsViewModel m_IteratorConfiguration;
-    private readonly WorkingViewModel m_ProductConfiguration;
+    private readonly SideBarViewModel _SideBarViewModel;
+    private readonly ControlsViewModel m_ControlsViewModel;
+    private readonly WorkingViewModel m_WorkingViewModel;
     private Data.Game composerConfiguration;
     private Data.Emulator m_SpecificationConfiguration;
 
