@@ -791,7 +791,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			{
 				ContextMenu menu = ToolsMenu.Instance;
 				menu.Placement = PlacementMode.Bottom;
-				menu.PlacementTarget = interpreterConfiguration;
+				menu.PlacementTarget = toolsDropDownButton;
 				menu.IsOpen = true;
 			}
 		}
@@ -850,7 +850,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 			{
 				ContextMenu menu = ViewMenu.Instance;
 				menu.Placement = PlacementMode.Bottom;
-				menu.PlacementTarget = modelConfiguration;
+				menu.PlacementTarget = viewDropDownButton;
 				menu.IsOpen = true;
 			}
 		}

@@ -74,7 +74,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         {
             var contextMenu = BadgeMenu.Instance;
             contextMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.Bottom;
-            contextMenu.PlacementTarget = mapperConfiguration;
+            contextMenu.PlacementTarget = badgesDropDownButton;
             contextMenu.IsOpen = true;
         }
     }
@@ -85,7 +85,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         {
             var contextMenu = ImageGroupMenu.Instance;
             contextMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.Bottom;
-            contextMenu.PlacementTarget = _TaskConfiguration;
+            contextMenu.PlacementTarget = _ImageGroupDropDownButton;
             contextMenu.IsOpen = true;
         }
     }
@@ -96,7 +96,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         {
             var contextMenu = ArrangeByMenu.Instance;
             contextMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.Bottom;
-            contextMenu.PlacementTarget = _ConnectionConfiguration;
+            contextMenu.PlacementTarget = _ArrangeByDropDownButton;
             contextMenu.IsOpen = true;
         }
     }
@@ -234,12 +234,12 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
             return;
         }
 
-        interpreterConfiguration = ((FrameworkElement) View).FindName("ToolsDropDown") as System.Windows.Controls.Button;
-        modelConfiguration = ((FrameworkElement) View).FindName("ViewDropDown") as System.Windows.Controls.Button;
-        _ConnectionConfiguration = ((FrameworkElement) View).FindName("ArrangeByDropDown") as System.Windows.Controls.Button;
-        _TaskConfiguration = ((FrameworkElement) View).FindName("ImageGroupDropDown") as System.Windows.Controls.Button;
-        mapperConfiguration = ((FrameworkElement) View).FindName("BadgesDropDown") as System.Windows.Controls.Button;
-        _GlobalConfiguration = ((FrameworkElement) View).FindName("MenuDropDown") as System.Windows.Controls.Button;
+        toolsDropDownButton = ((FrameworkElement) View).FindName("ToolsDropDown") as System.Windows.Controls.Button;
+        viewDropDownButton = ((FrameworkElement) View).FindName("ViewDropDown") as System.Windows.Controls.Button;
+        _ArrangeByDropDownButton = ((FrameworkElement) View).FindName("ArrangeByDropDown") as System.Windows.Controls.Button;
+        _ImageGroupDropDownButton = ((FrameworkElement) View).FindName("ImageGroupDropDown") as System.Windows.Controls.Button;
+        badgesDropDownButton = ((FrameworkElement) View).FindName("BadgesDropDown") as System.Windows.Controls.Button;
+        _MenuDropDownButton = ((FrameworkElement) View).FindName("MenuDropDown") as System.Windows.Controls.Button;
 
         mainWindow = window;
 

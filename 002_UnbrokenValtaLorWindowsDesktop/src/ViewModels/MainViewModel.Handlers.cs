@@ -248,7 +248,7 @@ public sealed partial class MainViewModel
         {
             var menu = MainMenu.Instance;
             menu.Placement = PlacementMode.Bottom;
-            menu.PlacementTarget = _GlobalConfiguration;
+            menu.PlacementTarget = _MenuDropDownButton;
             menu.IsOpen = true;
         }
     }

@@ -46,12 +46,12 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private Visibility indexerConfiguration;
     private Visibility _StubConfiguration;
     private Visibility _MethodConfiguration;
-    private Button interpreterConfiguration;
-    private Button modelConfiguration;
-    private Button _TaskConfiguration;
-    private Button _ConnectionConfiguration;
-    private Button mapperConfiguration;
-    private Button _GlobalConfiguration;
+    private Button toolsDropDownButton;
+    private Button viewDropDownButton;
+    private Button _ImageGroupDropDownButton;
+    private Button _ArrangeByDropDownButton;
+    private Button badgesDropDownButton;
+    private Button _MenuDropDownButton;
     private string _ClientConfiguration;
     private string advisorConfiguration;
     private string m_ResolverConfiguration;
