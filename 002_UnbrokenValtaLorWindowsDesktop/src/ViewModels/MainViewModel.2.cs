@@ -372,15 +372,15 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
     public double BoxSize
     {
-        get => filterConfiguration;
+        get => boxSize;
         set
         {
-            if (value.Equals(filterConfiguration))
+            if (value.Equals(boxSize))
             {
                 return;
             }
 
-            filterConfiguration = value;
+            boxSize = value;
             ControlsViewModel?.NotifyOfPropertyChange(() => ControlsViewModel.BoxSize);
             ContentViewModel?.NotifyOfPropertyChange(() => ContentViewModel.BoxChildSize);
             BoxImageCache.ClearCacheForOtherSizes();

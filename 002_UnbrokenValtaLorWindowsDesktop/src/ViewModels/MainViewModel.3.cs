@@ -458,44 +458,44 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public double SideBarGridSplitterWidth
 		{
-			get => _ContextConfiguration;
-			set => _ContextConfiguration = value;
+			get => _SideBarGridSplitterWidth;
+			set => _SideBarGridSplitterWidth = value;
 		}
 
 		public double ControlsBarGridSplitterHeight
 		{
-			get => _FieldConfiguration;
-			set => _FieldConfiguration = value;
+			get => _ControlsBarGridSplitterHeight;
+			set => _ControlsBarGridSplitterHeight = value;
 		}
 
 		public double GameDetailsGridSplitterWidth
 		{
-			get => _RefConfiguration;
-			set => _RefConfiguration = value;
+			get => _GameDetailsGridSplitterWidth;
+			set => _GameDetailsGridSplitterWidth = value;
 		}
 
 		public double SideBarMinWidth
 		{
-			get => objectConfiguration;
-			set => objectConfiguration = value;
+			get => sideBarMinWidth;
+			set => sideBarMinWidth = value;
 		}
 
 		public double SideBarMaxWidth
 		{
-			get => _StatusConfiguration;
-			set => _StatusConfiguration = value;
+			get => _SideBarMaxWidth;
+			set => _SideBarMaxWidth = value;
 		}
 
 		public double GameDetailsMinWidth
 		{
-			get => _RepositoryConfiguration;
-			set => _RepositoryConfiguration = value;
+			get => _GameDetailsMinWidth;
+			set => _GameDetailsMinWidth = value;
 		}
 
 		public double ControlsBarMinHeight
 		{
-			get => creatorConfiguration;
-			set => creatorConfiguration = value;
+			get => controlsBarMinHeight;
+			set => controlsBarMinHeight = value;
 		}
 
 		public Thickness WindowControlsMargin
@@ -692,43 +692,43 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public double GameDetailsWidth
 		{
-			get => pageConfiguration;
+			get => gameDetailsWidth;
 
 			set
 			{ 
-				if (Math.Abs(pageConfiguration - value) < 0.01)
+				if (Math.Abs(gameDetailsWidth - value) < 0.01)
 				{
 					return;
 				}
 
-				pageConfiguration = value;
+				gameDetailsWidth = value;
 				NotifyOfPropertyChange(() => GameDetailsWidth);
 			}
 		}
 
 		public double SideBarWidth
 		{
-			get => _BridgeConfiguration;
+			get => _SideBarWidth;
 
 			set
 			{ 
-				if (Math.Abs(_BridgeConfiguration - value) < 0.01)
+				if (Math.Abs(_SideBarWidth - value) < 0.01)
 				{
 					return;
 				}
 
-				_BridgeConfiguration = value;
+				_SideBarWidth = value;
 				NotifyOfPropertyChange(() => SideBarWidth);
 			}
 		}
 
 		public double ControlsBarHeight
 		{
-			get => schemaConfiguration;
+			get => controlsBarHeight;
 
 			set
 			{ 
-				schemaConfiguration = value;
+				controlsBarHeight = value;
 				NotifyOfPropertyChange(() => ControlsBarHeight);
 			}
 		}
@@ -826,8 +826,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		/// </summary>
 		public Size SizeBeforeCollapse
 		{
-			get => listenerConfiguration;
-			private set => listenerConfiguration = value;
+			get => sizeBeforeCollapse;
+			private set => sizeBeforeCollapse = value;
 		}			
 
 		public ActionCommand EnterImageViewCommand => new(MenuActions.ImagesViewMenuAction.Go);

@@ -26,10 +26,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
     private Window mainWindow;
 
-    private double _BridgeConfiguration;
-    private double schemaConfiguration;
-    private double pageConfiguration;
-    private double filterConfiguration;
+    private double _SideBarWidth;
+    private double controlsBarHeight;
+    private double gameDetailsWidth;
+    private double boxSize;
 
     private bool m_DecoratorConfiguration;
     private bool mockConfiguration;
@@ -106,16 +106,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private bool comparatorConfiguration;
     private bool exporterConfiguration;
 
-    private double _ContextConfiguration;
-    private double _FieldConfiguration;
-    private double _RefConfiguration;
-    private double objectConfiguration;
-    private double _StatusConfiguration;
-    private double _RepositoryConfiguration;
-    private double creatorConfiguration;
+    private double _SideBarGridSplitterWidth;
+    private double _ControlsBarGridSplitterHeight;
+    private double _GameDetailsGridSplitterWidth;
+    private double sideBarMinWidth;
+    private double _SideBarMaxWidth;
+    private double _GameDetailsMinWidth;
+    private double controlsBarMinHeight;
     private Visibility accountConfiguration;
     private bool _CallbackConfiguration;
-    private Size listenerConfiguration;
+    private Size sizeBeforeCollapse;
 
     [DllImport("User32", EntryPoint = "MonitorFromWindow")]
     internal static extern IntPtr RemoveTransformerService(IntPtr hwnd, int flags);
