@@ -45,13 +45,13 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
         ImageGroup = Root.DataManager.Settings.DefaultImageGroup;
         ShowGameIconsOnHover = Root.DataManager.Settings.ShowIconsOnHover ?? true;
-        m_VisitorConfiguration = Root.DataManager.Settings.ShowHiddenGames;
-        dispatcherConfiguration = Root.DataManager.Settings.ShowBrokenGames;
+        m_ShowHiddenGames = Root.DataManager.Settings.ShowHiddenGames;
+        showBrokenGames = Root.DataManager.Settings.ShowBrokenGames;
         ShowVersions = Root.DataManager.Settings.ShowVersions ?? false;
         AutoPlayMusic = Root.DataManager.Settings.AutoPlayMusic ?? true;
         ShuffleMusic = Root.DataManager.Settings.ShuffleMusic;
-        _ClientConfiguration = !string.IsNullOrWhiteSpace(Root.DataManager.Settings.SortBy) ? Root.DataManager.Settings.SortBy : "Title";
-        mockConfiguration = Root.DataManager.Settings.SortByDesc;
+        _ArrangeBy = !string.IsNullOrWhiteSpace(Root.DataManager.Settings.SortBy) ? Root.DataManager.Settings.SortBy : "Title";
+        arrangeByDesc = Root.DataManager.Settings.SortByDesc;
         AutoPlayVideos = Root.DataManager.Settings.AutoPlayDetailsVideo;
         ListView = Root.DataManager.Settings.ListView;
         ShowSidebarIcons = Root.DataManager.Settings.ShowSidebarIcons ?? true;
@@ -341,17 +341,17 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
     public bool ListView
     {
-        get => m_DescriptorConfiguration;
+        get => m_ListView;
         set
         {
-            if (m_DescriptorConfiguration == value)
+            if (m_ListView == value)
             {
                 return;
             }
 
             Telemetry.ViewChanged(value ? "List View" : "Grid View");
 
-            m_DescriptorConfiguration = value;
+            m_ListView = value;
             NotifyOfPropertyChange(() => ListView);
         }
     }
@@ -403,31 +403,31 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
     
     public string ArrangeBy
     {
-        get => _ClientConfiguration;
+        get => _ArrangeBy;
         set
         {
-            if (_ClientConfiguration == value)
+            if (_ArrangeBy == value)
             {
                 return;
             }
 
-            _ClientConfiguration = value;
-            mockConfiguration = false;
+            _ArrangeBy = value;
+            arrangeByDesc = false;
             SideBarViewModel.Repopulate();
         }
     }
 
     public bool ArrangeByDesc
     {
-        get => mockConfiguration;
+        get => arrangeByDesc;
         set
         {
-            if (mockConfiguration == value)
+            if (arrangeByDesc == value)
             {
                 return;
             }
 
-            mockConfiguration = value;
+            arrangeByDesc = value;
             SideBarViewModel.Repopulate();
         }
     }

@@ -142,8 +142,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public string ImageGroup
 		{
-			get => invocationConfiguration;
-			set => invocationConfiguration = value;
+			get => imageGroup;
+			set => imageGroup = value;
 		}
 
 		public Visibility ControlsVisibility
@@ -219,108 +219,108 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public bool ShowGameIconsOnHover
 		{
-			get => m_ItemConfiguration;
-			set =>  m_ItemConfiguration = value;
+			get => m_ShowGameIconsOnHover;
+			set =>  m_ShowGameIconsOnHover = value;
 		}
 
 		public bool ShowHiddenGames
 		{
-			get => m_VisitorConfiguration;
+			get => m_ShowHiddenGames;
 
 			set
 			{ 
-				if (value == m_VisitorConfiguration)
+				if (value == m_ShowHiddenGames)
 				{
 					return;
 				}
 
-				m_VisitorConfiguration = value;
+				m_ShowHiddenGames = value;
 				SideBarViewModel.Repopulate();
 			}
 		}
 
 		public bool ShowBrokenGames
 		{
-			get => dispatcherConfiguration;
+			get => showBrokenGames;
 
 			set
 			{ 
-				if (value == dispatcherConfiguration)
+				if (value == showBrokenGames)
 				{
 					return;
 				}
 
-				dispatcherConfiguration = value;
+				showBrokenGames = value;
 				SideBarViewModel.Repopulate();
 			}
 		}
 
 		public bool HideGamesMissingVideos
 		{
-			get => definitionConfiguration;
-			set => definitionConfiguration = value;
+			get => hideGamesMissingVideos;
+			set => hideGamesMissingVideos = value;
 		}
 
 		public bool HideGamesMissingBoxFrontImage
 		{
-			get => m_AttrConfiguration;
-			set => m_AttrConfiguration = value;
+			get => m_HideGamesMissingBoxFrontImage;
+			set => m_HideGamesMissingBoxFrontImage = value;
 		}
 
 		public bool HideGamesMissingScreenshotImage
 		{
-			get => _ReaderConfiguration;
-			set => _ReaderConfiguration = value;
+			get => _HideGamesMissingScreenshotImage;
+			set => _HideGamesMissingScreenshotImage = value;
 		}
 
 		public bool HideGamesMissingClearLogoImage
 		{
-			get => _SystemConfiguration;
-			set => _SystemConfiguration = value;
+			get => _HideGamesMissingClearLogoImage;
+			set => _HideGamesMissingClearLogoImage = value;
 		}
 
 		public bool HideGamesMissingBackgroundImage
 		{
-			get => _WrapperConfiguration;
-			set => _WrapperConfiguration = value;
+			get => _HideGamesMissingBackgroundImage;
+			set => _HideGamesMissingBackgroundImage = value;
 		}
 
 		public bool ShowVersions
 		{
-			get => _RegistryConfiguration;
-			set => _RegistryConfiguration = value;
+			get => _ShowVersions;
+			set => _ShowVersions = value;
 		}
 
 		public bool AutoPlayMusic
 		{
-			get => m_ConsumerConfiguration;
-			set => m_ConsumerConfiguration = value;
+			get => m_AutoPlayMusic;
+			set => m_AutoPlayMusic = value;
 		}
 
 		public bool ShuffleMusic
 		{
-			get => m_TokenizerConfiguration;
-			set => m_TokenizerConfiguration = value;
+			get => m_ShuffleMusic;
+			set => m_ShuffleMusic = value;
 		}
 
 		public bool AutoPlayVideos
 		{
-			get => comparatorConfiguration;
-			set => comparatorConfiguration = value;
+			get => autoPlayVideos;
+			set => autoPlayVideos = value;
 		}
 
 		public bool ShowScrollBar
 		{
-			get => paramConfiguration;
+			get => showScrollBar;
 
 			set
 			{ 
-				if (paramConfiguration == value)
+				if (showScrollBar == value)
 				{
 					return;
 				}
 
-				paramConfiguration = value;
+				showScrollBar = value;
 				SideBarViewModel.ScrollBarVisibility = ContentViewModel.ScrollBarVisibility = value ? System.Windows.Controls.ScrollBarVisibility.Auto : System.Windows.Controls.ScrollBarVisibility.Hidden;
 				GameDetailsViewModel gameDetails = GameDetailsViewModel;
 
@@ -334,16 +334,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public bool ShowSideBar
 		{
-			get => broadcasterConfiguration;
+			get => showSideBar;
 
 			set
 			{ 
-				if (broadcasterConfiguration == value)
+				if (showSideBar == value)
 				{
 					return;
 				}
 
-				broadcasterConfiguration = value;
+				showSideBar = value;
 
 				if (value)
 				{
@@ -372,22 +372,22 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public bool ShowSidebarIcons
 		{
-			get => exporterConfiguration;
-			set => exporterConfiguration = value;
+			get => showSidebarIcons;
+			set => showSidebarIcons = value;
 		}
 
 		public bool ShowControlsBar
 		{
-			get => _RulesConfiguration;
+			get => _ShowControlsBar;
 
 			set
 			{ 
-				if (_RulesConfiguration == value)
+				if (_ShowControlsBar == value)
 				{
 					return;
 				}
 
-				_RulesConfiguration = value;
+				_ShowControlsBar = value;
 
 				if (!value)
 				{
@@ -418,16 +418,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		/// </summary>
 		public bool ShowGameDetails
 		{
-			get => m_ExpressionConfiguration;
+			get => m_ShowGameDetails;
 
 			set
 			{ 
-				if (m_ExpressionConfiguration == value)
+				if (m_ShowGameDetails == value)
 				{
 					return;
 				}
 
-				m_ExpressionConfiguration = value;
+				m_ShowGameDetails = value;
 
 				if (value)
 				{

@@ -32,14 +32,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private double boxSize;
 
     private bool m_DecoratorConfiguration;
-    private bool mockConfiguration;
+    private bool arrangeByDesc;
     private bool m_MerchantConfiguration;
-    private bool _RulesConfiguration;
-    private bool paramConfiguration;
-    private bool m_VisitorConfiguration = false;
-    private bool dispatcherConfiguration = false;
-    private bool m_ExpressionConfiguration;
-    private bool broadcasterConfiguration;
+    private bool _ShowControlsBar;
+    private bool showScrollBar;
+    private bool m_ShowHiddenGames = false;
+    private bool showBrokenGames = false;
+    private bool m_ShowGameDetails;
+    private bool showSideBar;
     private bool m_GetterConfiguration;
     private bool stateConfiguration;
 
@@ -52,7 +52,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private Button _ArrangeByDropDownButton;
     private Button badgesDropDownButton;
     private Button _MenuDropDownButton;
-    private string _ClientConfiguration;
+    private string _ArrangeBy;
     private string advisorConfiguration;
     private string m_ResolverConfiguration;
 
@@ -63,7 +63,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private DateTime _TagConfiguration = DateTime.MinValue;
 
     private bool m_RequestConfiguration;
-    private bool m_DescriptorConfiguration;
+    private bool m_ListView;
     private TaskbarItemProgressState m_QueueConfiguration;
 
     private string m_ParamsConfiguration;
@@ -89,22 +89,22 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
     private bool m_ManagerConfiguration;
 
-    private string invocationConfiguration;
+    private string imageGroup;
 
     private Visibility m_ImporterConfiguration;
     private Visibility templateConfiguration;
     private Visibility m_CodeConfiguration;
-    private bool m_ItemConfiguration;
-    private bool definitionConfiguration;
-    private bool m_AttrConfiguration = false;
-    private bool _ReaderConfiguration;
-    private bool _SystemConfiguration;
-    private bool _WrapperConfiguration;
-    private bool _RegistryConfiguration;
-    private bool m_ConsumerConfiguration;
-    private bool m_TokenizerConfiguration;
-    private bool comparatorConfiguration;
-    private bool exporterConfiguration;
+    private bool m_ShowGameIconsOnHover;
+    private bool hideGamesMissingVideos;
+    private bool m_HideGamesMissingBoxFrontImage = false;
+    private bool _HideGamesMissingScreenshotImage;
+    private bool _HideGamesMissingClearLogoImage;
+    private bool _HideGamesMissingBackgroundImage;
+    private bool _ShowVersions;
+    private bool m_AutoPlayMusic;
+    private bool m_ShuffleMusic;
+    private bool autoPlayVideos;
+    private bool showSidebarIcons;
 
     private double _SideBarGridSplitterWidth;
     private double _ControlsBarGridSplitterHeight;
