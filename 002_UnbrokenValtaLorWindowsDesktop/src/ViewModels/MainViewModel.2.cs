@@ -296,15 +296,15 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
     public Visibility ProcessingVisibility
     {
-        get => _StubConfiguration;
+        get => _ProcessingVisibility;
         set
         {
-            if (_StubConfiguration == value)
+            if (_ProcessingVisibility == value)
             {
                 return;
             }
 
-            _StubConfiguration = value;
+            _ProcessingVisibility = value;
             NotifyOfPropertyChange(() => ProcessingVisibility);
         }
     }

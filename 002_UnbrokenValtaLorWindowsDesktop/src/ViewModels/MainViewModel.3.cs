@@ -87,11 +87,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public Visibility AchievementScoreVisibility
 		{
-			get => _MethodConfiguration;
+			get => _AchievementScoreVisibility;
 
 			set
 			{ 
-				_MethodConfiguration = value;
+				_AchievementScoreVisibility = value;
 				NotifyOfPropertyChange(() => AchievementScoreVisibility);
 			}
 		}
@@ -148,20 +148,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public Visibility ControlsVisibility
 		{
-			get => m_ImporterConfiguration;
-			set => m_ImporterConfiguration = value;
+			get => m_ControlsVisibility;
+			set => m_ControlsVisibility = value;
 		}
 
 		public Visibility GameDetailsVisibility
 		{
-			get => templateConfiguration;
-			set => templateConfiguration = value;
+			get => gameDetailsVisibility;
+			set => gameDetailsVisibility = value;
 		}
 
 		public Visibility SideBarVisibility
 		{
-			get => m_CodeConfiguration;
-			set => m_CodeConfiguration = value;
+			get => m_SideBarVisibility;
+			set => m_SideBarVisibility = value;
 		}
 
 		public Visibility MaximizeVisibility
@@ -194,16 +194,16 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public Visibility WorkingVisibility
 		{
-			get => indexerConfiguration;
+			get => workingVisibility;
 
 			set
 			{ 
-				if (indexerConfiguration == value)
+				if (workingVisibility == value)
 				{
 					return;
 				}
 
-				indexerConfiguration = value;
+				workingVisibility = value;
 				NotifyOfPropertyChange(() => WorkingVisibility);
 				NotifyOfPropertyChange(() => WorkingControlHeight);
 				BoxesContentViewModel contentViewModel = ContentViewModel as BoxesContentViewModel;
@@ -599,8 +599,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public Visibility WindowBorderVisibility
 		{
-			get => accountConfiguration;
-			set => accountConfiguration = value;
+			get => windowBorderVisibility;
+			set => windowBorderVisibility = value;
 		}
 
 		public bool WindowHidden => mainWindow?.Visibility == Visibility.Hidden;

@@ -43,9 +43,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private bool m_GetterConfiguration;
     private bool stateConfiguration;
 
-    private Visibility indexerConfiguration;
-    private Visibility _StubConfiguration;
-    private Visibility _MethodConfiguration;
+    private Visibility workingVisibility;
+    private Visibility _ProcessingVisibility;
+    private Visibility _AchievementScoreVisibility;
     private Button toolsDropDownButton;
     private Button viewDropDownButton;
     private Button _ImageGroupDropDownButton;
@@ -91,9 +91,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
     private string imageGroup;
 
-    private Visibility m_ImporterConfiguration;
-    private Visibility templateConfiguration;
-    private Visibility m_CodeConfiguration;
+    private Visibility m_ControlsVisibility;
+    private Visibility gameDetailsVisibility;
+    private Visibility m_SideBarVisibility;
     private bool m_ShowGameIconsOnHover;
     private bool hideGamesMissingVideos;
     private bool m_HideGamesMissingBoxFrontImage = false;
@@ -113,7 +113,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private double _SideBarMaxWidth;
     private double _GameDetailsMinWidth;
     private double controlsBarMinHeight;
-    private Visibility accountConfiguration;
+    private Visibility windowBorderVisibility;
     private bool _CallbackConfiguration;
     private Size sizeBeforeCollapse;
 
