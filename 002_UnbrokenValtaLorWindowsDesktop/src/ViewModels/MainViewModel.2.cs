@@ -311,30 +311,30 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
     public GridLength ProcessingWidth
     {
-        get => _AttributeConfiguration;
+        get => _ProcessingWidth;
         set
         {
-            if (_AttributeConfiguration == value)
+            if (_ProcessingWidth == value)
             {
                 return;
             }
 
-            _AttributeConfiguration = value;
+            _ProcessingWidth = value;
             NotifyOfPropertyChange(() => ProcessingWidth);
         }
     }
 
     public GridLength ProcessingWidthLeft
     {
-        get => m_SingletonConfiguration;
+        get => m_ProcessingWidthLeft;
         set
         {
-            if (m_SingletonConfiguration == value)
+            if (m_ProcessingWidthLeft == value)
             {
                 return;
             }
 
-            m_SingletonConfiguration = value;
+            m_ProcessingWidthLeft = value;
             NotifyOfPropertyChange(() => ProcessingWidthLeft);
         }
     }

@@ -76,11 +76,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public string AchievementScoreText
 		{
-			get => m_ResolverConfiguration;
+			get => m_AchievementScoreText;
 
 			set
 			{ 
-				m_ResolverConfiguration = value;
+				m_AchievementScoreText = value;
 				NotifyOfPropertyChange(() => AchievementScoreText);
 			}
 		}
@@ -742,9 +742,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 				return;
 			}
 
-			if (roleConfiguration < DateTime.Now.Subtract(new TimeSpan(0, 0, 0, 0, 300)))
+			if (lastProcessingWidthChange < DateTime.Now.Subtract(new TimeSpan(0, 0, 0, 0, 300)))
 			{
-				roleConfiguration = DateTime.Now;
+				lastProcessingWidthChange = DateTime.Now;
 				ProcessingWidth = new GridLength(percentage, GridUnitType.Star);
 				ProcessingWidthLeft = new GridLength(1D - percentage, GridUnitType.Star);
 			}
@@ -754,33 +754,33 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public TaskbarItemProgressState TaskbarState
 		{
-			get => m_QueueConfiguration;
+			get => m_TaskbarState;
 
 			set
 			{ 
-				m_QueueConfiguration = value;
+				m_TaskbarState = value;
 				NotifyOfPropertyChange(() => TaskbarState);
 			}
 		}
 
 		public string TaskbarDescription
 		{
-			get => m_ParamsConfiguration;
+			get => m_TaskbarDescription;
 
 			set
 			{ 
-				m_ParamsConfiguration = value;
+				m_TaskbarDescription = value;
 				NotifyOfPropertyChange(() => TaskbarDescription);
 			}
 		}
 
 		public double TaskbarProgress
 		{
-			get => _FactoryConfiguration;
+			get => _TaskbarProgress;
 
 			set
 			{ 
-				_FactoryConfiguration = value;
+				_TaskbarProgress = value;
 				NotifyOfPropertyChange(() => TaskbarProgress);
 			}
 		}

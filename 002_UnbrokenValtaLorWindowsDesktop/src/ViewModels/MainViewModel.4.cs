@@ -249,9 +249,9 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
             mainWindow.TaskbarItemInfo.ProgressState = TaskbarItemProgressState.None;
         }
 
-        m_ParamsConfiguration = mainWindow.TaskbarItemInfo.Description;
-        m_QueueConfiguration = mainWindow.TaskbarItemInfo.ProgressState;
-        _FactoryConfiguration = mainWindow.TaskbarItemInfo.ProgressValue;
+        m_TaskbarDescription = mainWindow.TaskbarItemInfo.Description;
+        m_TaskbarState = mainWindow.TaskbarItemInfo.ProgressState;
+        _TaskbarProgress = mainWindow.TaskbarItemInfo.ProgressValue;
 
         System.Windows.Data.BindingOperations.SetBinding(mainWindow.TaskbarItemInfo, TaskbarItemInfo.ProgressStateProperty,
             new System.Windows.Data.Binding {Source = this, Path = new PropertyPath("TaskbarState")});

@@ -54,21 +54,21 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private Button _MenuDropDownButton;
     private string _ArrangeBy;
     private string advisorConfiguration;
-    private string m_ResolverConfiguration;
+    private string m_AchievementScoreText;
 
-    private GridLength _AttributeConfiguration;
-    private GridLength m_SingletonConfiguration;
+    private GridLength _ProcessingWidth;
+    private GridLength m_ProcessingWidthLeft;
 
-    private DateTime roleConfiguration;
+    private DateTime lastProcessingWidthChange;
     private DateTime _TagConfiguration = DateTime.MinValue;
 
     private bool m_RequestConfiguration;
     private bool m_ListView;
-    private TaskbarItemProgressState m_QueueConfiguration;
+    private TaskbarItemProgressState m_TaskbarState;
 
-    private string m_ParamsConfiguration;
+    private string m_TaskbarDescription;
 
-    private double _FactoryConfiguration;
+    private double _TaskbarProgress;
     private bool _RegConfiguration;
     private DateTime m_WorkerConfiguration;
     private bool _SerializerConfiguration;
