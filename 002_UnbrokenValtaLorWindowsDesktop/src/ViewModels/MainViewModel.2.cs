@@ -268,8 +268,8 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
     /// </returns>
     public bool IsMoving
     {
-        get => _RegConfiguration;
-        private set => _RegConfiguration = value;
+        get => _IsMoving;
+        private set => _IsMoving = value;
     }
 
     /// <summary>
@@ -280,14 +280,14 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
     /// </returns>
     public DateTime LastActivationTime
     {
-        get => m_WorkerConfiguration;
-        private set => m_WorkerConfiguration = value;
+        get => m_LastActivationTime;
+        private set => m_LastActivationTime = value;
     }
 
     public bool BigBoxOnClose
     {
-        get => _SerializerConfiguration;
-        set => _SerializerConfiguration = value;
+        get => _BigBoxOnClose;
+        set => _BigBoxOnClose = value;
     }
 
     #endregion
@@ -358,8 +358,8 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
     public Guid PopulationInstance
     {
-        get => _StructConfiguration;
-        set => _StructConfiguration = value;
+        get => _PopulationInstance;
+        set => _PopulationInstance = value;
     }
 
     public Brush BackgroundFadeBrush
@@ -389,8 +389,8 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
     public bool LeaveTempFolder
     {
-        get => m_ProcessorConfiguration;
-        set => m_ProcessorConfiguration = value;
+        get => m_LeaveTempFolder;
+        set => m_LeaveTempFolder = value;
     }
     
     public string LicenseText

@@ -40,8 +40,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		/// </summary>
 		public bool OptionsOpen
 		{
-			get => printerConfiguration;
-			set => printerConfiguration = value;
+			get => optionsOpen;
+			set => optionsOpen = value;
 		}
 
 		public string MenuText
@@ -109,8 +109,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		/// </summary>
 		public Game GameBeingPlayed
 		{
-			get => composerConfiguration;
-			private set => composerConfiguration = value;
+			get => gameBeingPlayed;
+			private set => gameBeingPlayed = value;
 		}
 
 		/// <summary>
@@ -118,8 +118,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		/// </summary>
 		public Emulator EmulatorBeingRun
 		{
-			get => m_SpecificationConfiguration;
-			private set => m_SpecificationConfiguration = value;
+			get => m_EmulatorBeingRun;
+			private set => m_EmulatorBeingRun = value;
 		}
 
 		/// <summary>
@@ -127,8 +127,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		/// </summary>
 		public string ExeBeingRun
 		{
-			get => _IssuerConfiguration;
-			private set => _IssuerConfiguration = value;
+			get => _ExeBeingRun;
+			private set => _ExeBeingRun = value;
 		}
 
 		/// <summary>
@@ -136,8 +136,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 		/// </summary>
 		public bool SteamBeingRun
 		{
-			get => m_ManagerConfiguration;
-			private set => m_ManagerConfiguration = value;
+			get => m_SteamBeingRun;
+			private set => m_SteamBeingRun = value;
 		}
 
 		public string ImageGroup
@@ -814,8 +814,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		public bool IsLoaded
 		{
-			get => _CallbackConfiguration;
-			private set => _CallbackConfiguration = value;
+			get => _IsLoaded;
+			private set => _IsLoaded = value;
 		}
 
 		public string MenuLabel => Strings.LabelMenu;

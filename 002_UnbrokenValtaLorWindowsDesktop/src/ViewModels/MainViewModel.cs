@@ -69,25 +69,25 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private string m_TaskbarDescription;
 
     private double _TaskbarProgress;
-    private bool _RegConfiguration;
-    private DateTime m_WorkerConfiguration;
-    private bool _SerializerConfiguration;
+    private bool _IsMoving;
+    private DateTime m_LastActivationTime;
+    private bool _BigBoxOnClose;
 
-    private Guid _StructConfiguration;
+    private Guid _PopulationInstance;
 
-    private bool m_ProcessorConfiguration;
+    private bool m_LeaveTempFolder;
 
-    private bool printerConfiguration;
+    private bool optionsOpen;
 
     private readonly SideBarViewModel _SideBarViewModel;
     private readonly ControlsViewModel m_ControlsViewModel;
     private readonly WorkingViewModel m_WorkingViewModel;
-    private Data.Game composerConfiguration;
-    private Data.Emulator m_SpecificationConfiguration;
+    private Data.Game gameBeingPlayed;
+    private Data.Emulator m_EmulatorBeingRun;
 
-    private string _IssuerConfiguration;
+    private string _ExeBeingRun;
 
-    private bool m_ManagerConfiguration;
+    private bool m_SteamBeingRun;
 
     private string imageGroup;
 
@@ -114,7 +114,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private double _GameDetailsMinWidth;
     private double controlsBarMinHeight;
     private Visibility windowBorderVisibility;
-    private bool _CallbackConfiguration;
+    private bool _IsLoaded;
     private Size sizeBeforeCollapse;
 
     [DllImport("User32", EntryPoint = "MonitorFromWindow")]
