@@ -76,7 +76,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         IsLoaded = true;
         // Add the hook
         HwndSource
-            .FromHwnd(new WindowInteropHelper(mainWindow).Handle)!.AddHook(LogoutTransformerService);
+            .FromHwnd(new WindowInteropHelper(mainWindow).Handle)!.AddHook(MoveSizeHook);
 
         // Move the window to the location
         if (Root.DataManager.Settings.FormLocationX is not null && Root.DataManager.Settings.FormLocationY is not null)
@@ -196,7 +196,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         Root.Logging.PublishInfo($"{GetType()}.window.SourceInitialized Before Add Hook");
         if (HwndSource.FromHwnd(handle) is { } source)
         {
-            source.AddHook(RegisterTransformerThread);
+            source.AddHook(MinMaxInfoHook);
         }
 
         Root.Logging.PublishInfo($"{GetType()}.window.SourceInitialized Completed");
@@ -408,7 +408,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <param name="lParam">The message's second parameter.</param>
     /// <param name="handled">Whether the message was handled.</param>
     /// <returns>IntPtr.Zero</returns>
-    private static nint RegisterTransformerThread(
+    private static nint MinMaxInfoHook(
         nint hwnd,
         int msg,
         nint wParam,
@@ -418,7 +418,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         // WM_GETMINMAXINFO
         if (msg == 0x0024)
         {
-            SetupTransformerThread(hwnd, lParam);
+            SetMaxSizeToWorkArea(hwnd, lParam);
             handled = true;
         }
 

@@ -118,9 +118,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     private Size sizeBeforeCollapse;
 
     [DllImport("User32", EntryPoint = "MonitorFromWindow")]
-    internal static extern IntPtr RemoveTransformerService(IntPtr hwnd, int flags);
+    internal static extern IntPtr MonitorFromWindow(IntPtr hwnd, int flags);
 
-    private IntPtr LogoutTransformerService(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+    private IntPtr MoveSizeHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
     {
       if (msg == 561)
         IsMoving = true;
@@ -131,17 +131,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
     }
 
     [DllImport("User32", EntryPoint = "GetMonitorInfo")]
-    internal static extern bool RevertTransformerService(IntPtr monitor, MONITORINFO info);
+    internal static extern bool GetMonitorInfo(IntPtr monitor, MONITORINFO info);
 
     // WM_GETMINMAXINFO: a maximized borderless window fills the work area of its monitor, not the whole screen
-    private static void SetupTransformerThread(IntPtr hwnd, IntPtr lParam)
+    private static void SetMaxSizeToWorkArea(IntPtr hwnd, IntPtr lParam)
     {
       var mmi = (MINMAXINFO) Marshal.PtrToStructure(lParam, typeof(MINMAXINFO));
-      var monitor = RemoveTransformerService(hwnd, 2);
+      var monitor = MonitorFromWindow(hwnd, 2);
       if (monitor != IntPtr.Zero)
       {
         var info = new MONITORINFO();
-        RevertTransformerService(monitor, info);
+        GetMonitorInfo(monitor, info);
         var work = info.rcWork;
         var screen = info.rcMonitor;
         mmi.ptMaxPosition.x = Math.Abs(work.left - screen.left);
