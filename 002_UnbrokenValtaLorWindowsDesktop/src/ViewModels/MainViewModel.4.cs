@@ -273,25 +273,25 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         StartGameControllerPolling();
 
         ((FrameworkElement) mainWindow).SizeChanged +=
-            PostTransformerThread;
+            OnWindowSizeChanged;
         ((FrameworkElement) mainWindow).Loaded +=
-            DefineTransformerThread;
+            OnWindowLoaded;
         mainWindow.StateChanged +=
-            PrintTransformerThread;
+            OnWindowStateChanged;
         mainWindow.SourceInitialized +=
-            ListTransformerThread;
+            OnWindowSourceInitialized;
         mainWindow.Deactivated +=
-            InitTransformerThread;
+            OnWindowDeactivated;
         mainWindow.Activated +=
-            WriteTransformerThread;
+            OnWindowActivated;
         mainWindow.Closing +=
-            CheckTransformerThread;
+            OnWindowClosing;
         mainWindow.Closed +=
-            AssetTransformerThread;
+            OnWindowClosed;
 
         ((UIElement) mainWindow).AllowDrop = true;
-        ((UIElement) mainWindow).DragOver += RegisterTransformerMethod;
-        ((UIElement) mainWindow).Drop += SetupTransformerMethod;
+        ((UIElement) mainWindow).DragOver += OnWindowDragOver;
+        ((UIElement) mainWindow).Drop += OnWindowDrop;
 
         LocalDb.GetPlatforms();
 

@@ -33,7 +33,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event args.</param>
-    private void PostTransformerThread(
+    private void OnWindowSizeChanged(
         object? sender,
         SizeChangedEventArgs? e)
     {
@@ -64,7 +64,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event args.</param>
-    private void DefineTransformerThread(
+    private void OnWindowLoaded(
         object? sender,
         RoutedEventArgs? e)
     {
@@ -159,7 +159,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event args.</param>
-    private void PrintTransformerThread(
+    private void OnWindowStateChanged(
         object? sender,
         EventArgs? e)
     {
@@ -186,7 +186,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event args.</param>
-    private void ListTransformerThread(
+    private void OnWindowSourceInitialized(
         object? sender,
         EventArgs? e)
     {
@@ -207,7 +207,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event args.</param>
-    private void InitTransformerThread(
+    private void OnWindowDeactivated(
         object? sender,
         EventArgs? e)
     {

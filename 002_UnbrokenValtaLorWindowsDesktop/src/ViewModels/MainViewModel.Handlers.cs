@@ -281,13 +281,13 @@ public sealed partial class MainViewModel
         });
     }
 
-    private void WriteTransformerThread(object sender, EventArgs e)
+    private void OnWindowActivated(object sender, EventArgs e)
     {
         State.MainWindowActive = true;
         LastActivationTime = DateTime.Now;
     }
 
-    private void CheckTransformerThread(object sender, CancelEventArgs e)
+    private void OnWindowClosing(object sender, CancelEventArgs e)
     {
         if (!m_Exiting && Root.DataManager.Settings.CloseToSystemTray)
         {
@@ -321,7 +321,7 @@ public sealed partial class MainViewModel
         NotificationCenter.SendSentToTrayNotification();
     }
 
-    private void AssetTransformerThread(object sender, EventArgs e)
+    private void OnWindowClosed(object sender, EventArgs e)
     {
         m_GameControllers?.Dispose();
         App.CloseTaskbarIcon();
@@ -329,14 +329,14 @@ public sealed partial class MainViewModel
         Application.Current?.Shutdown();
     }
 
-    private void RegisterTransformerMethod(object sender, DragEventArgs e)
+    private void OnWindowDragOver(object sender, DragEventArgs e)
     {
         e.Effects = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
         e.Handled = true;
     }
 
     /// <summary>Files dropped on the window are imported.</summary>
-    private void SetupTransformerMethod(object sender, DragEventArgs e)
+    private void OnWindowDrop(object sender, DragEventArgs e)
     {
         if (e.Data.GetData(DataFormats.FileDrop) is string[] files && files.Length > 0)
         {
