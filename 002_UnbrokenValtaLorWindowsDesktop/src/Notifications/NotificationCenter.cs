@@ -733,7 +733,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 			var n = new UpdateFoundNotification(DefaultImage, messageText, new[]
 			{
 				new KeyValuePair<string, Action>(Strings.LabelDownload,
-					() => App.MainViewModel.CancelTransformerService(url, name))
+					() => App.MainViewModel.DownloadUpdate(url, name))
 			}, 0, false);
 			NewNotification(n);
 
@@ -760,7 +760,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 								return;
 							}
 
-							App.MainViewModel.CancelTransformerService(url, name);
+							App.MainViewModel.DownloadUpdate(url, name);
 						});
 					}
 
@@ -778,7 +778,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 							return;
 						}
 
-						App.MainViewModel.CancelTransformerService(url, name);
+						App.MainViewModel.DownloadUpdate(url, name);
 					});
 					return;
 

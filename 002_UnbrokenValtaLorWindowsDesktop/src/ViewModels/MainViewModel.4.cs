@@ -351,7 +351,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
                 client.CachePolicy =
                     new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.BypassCache);
                 client.Headers.Add("Referer", "Auto-Updates");
-                client.DownloadStringCompleted += PopTransformerMethod;
+                client.DownloadStringCompleted += OnUpdateCheckCompleted;
 
                 m_ShowUpdateProgress = showProgress;
                 if (showProgress)
@@ -374,9 +374,9 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         }
     }
 
-    internal void CancelTransformerService(string primary, string secondary)
+    internal void DownloadUpdate(string primary, string secondary)
     {
-        Threading.Invoke(() => FillTransformerMethod(primary, secondary), DispatcherPriority.Input);
+        Threading.Invoke(() => DownloadAndInstallUpdate(primary, secondary), DispatcherPriority.Input);
     }
 
     internal void OrderTransformerService(Action callback)
@@ -384,7 +384,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         Threading.Invoke(() => ForgotTransformerMethod(callback), DispatcherPriority.Input);
     }
 
-    private void CountTransformerService(string version, string downloadUrl, bool skipBackgroundDownload = false)
+    private void OnUpdateFound(string version, string downloadUrl, bool skipBackgroundDownload = false)
     {
         if (BroadcasterObserverID.AssetTransformerProxy() && Root.Graphing.EDate < DateTime.Now)
         {
@@ -410,7 +410,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
 
         if (Root.DataManager.Settings.BackgroundUpdateDownloads && !skipBackgroundDownload)
         {
-            BackgroundUpdater.Download(version, downloadUrl, ResolveTransformerMethod);
+            BackgroundUpdater.Download(version, downloadUrl, OnUpdateDownloaded);
             return;
         }
 

@@ -396,7 +396,7 @@ public sealed partial class MainViewModel
     /// <summary>
     /// The update check's answer: the new version on the first line and its download address on the second; an empty answer means up to date.
     /// </summary>
-    private void PopTransformerMethod(object sender, DownloadStringCompletedEventArgs e)
+    private void OnUpdateCheckCompleted(object sender, DownloadStringCompletedEventArgs e)
     {
         var showProgress = m_ShowUpdateProgress;
         m_ShowUpdateProgress = false;
@@ -415,7 +415,7 @@ public sealed partial class MainViewModel
             var lines = (e.Result ?? string.Empty).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()).ToArray();
             if (lines.Length >= 2 && lines[0] != Root.Version)
             {
-                CountTransformerService(lines[0], lines[1]);
+                OnUpdateFound(lines[0], lines[1]);
                 return;
             }
             if (showProgress)
@@ -424,7 +424,7 @@ public sealed partial class MainViewModel
     }
 
     /// <summary>The user chose to download an update (the notification passes the version, then the address): the updater window downloads it, then its installer runs.</summary>
-    private void FillTransformerMethod(string version, string url)
+    private void DownloadAndInstallUpdate(string version, string url)
     {
         mainWindow?.Activate();
         var fileName = "ValtaLor-" + NamingHelper.CoerceValidFileName(version ?? "Update") + ".exe";
@@ -436,7 +436,7 @@ public sealed partial class MainViewModel
     private void ForgotTransformerMethod(Action callback) => callback?.Invoke();
 
     /// <summary>An update downloaded in the background: offer to install it now.</summary>
-    private void ResolveTransformerMethod(string filePath, string version)
+    private void OnUpdateDownloaded(string filePath, string version)
     {
         if (string.IsNullOrEmpty(filePath))
             return;
