@@ -142,7 +142,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 				new[]
 				{
 					new KeyValuePair<string, Action>(Strings.LabelManageStorefronts,
-						() => App.MainViewModel.OrderTransformerService(ManageStorefrontsMenuAction.Go))
+						() => App.MainViewModel.InvokeOnUiThread(ManageStorefrontsMenuAction.Go))
 				}, null);
 
 			switch (Root.DataManager?.Settings?.NotificationType ?? 0)
@@ -202,7 +202,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 				new[]
 				{
 					new KeyValuePair<string, Action>(Strings.LabelViewResults,
-						() => App.MainViewModel.OrderTransformerService(() =>
+						() => App.MainViewModel.InvokeOnUiThread(() =>
 						{
 							Threading.PriorityQueue(() =>
 							{
@@ -269,7 +269,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 				new[]
 				{
 					new KeyValuePair<string, Action>(Strings.LabelOpenGamesFolder,
-						() => App.MainViewModel.OrderTransformerService(OpenValtaLorGamesFolderMenuAction.Go))
+						() => App.MainViewModel.InvokeOnUiThread(OpenValtaLorGamesFolderMenuAction.Go))
 				}, null);
 
 			switch (Root.DataManager?.Settings?.NotificationType ?? 0)
@@ -330,7 +330,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 					new KeyValuePair<string, Action>(Strings.LabelScanNow, () =>
 					{
 						var importer = new CheevoDiscriminateMenuAction(null, false);
-						App.MainViewModel.OrderTransformerService(importer.OnSelect);
+						App.MainViewModel.InvokeOnUiThread(importer.OnSelect);
 					})
 				});
 
@@ -346,7 +346,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 					}
 					else
 					{
-						App.MainViewModel.OrderTransformerService(() =>
+						App.MainViewModel.InvokeOnUiThread(() =>
 						{
 							var result = MessageBoxManager.PromptYesNo(
 								Strings.MessageAchievementBadgeDisabledScanRequiredWouldYouLikeToScanNow);
@@ -363,7 +363,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 					return;
 
 				case (int) NotificationTypes.MessageBoxes:
-					App.MainViewModel.OrderTransformerService(() =>
+					App.MainViewModel.InvokeOnUiThread(() =>
 					{
 						var result = MessageBoxManager.PromptYesNo(
 							Strings.MessageAchievementBadgeDisabledScanRequiredWouldYouLikeToScanNow);
@@ -408,7 +408,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 				new[]
 				{
 					new KeyValuePair<string, Action>(Strings.LabelManageStorefronts,
-						() => { App.MainViewModel.OrderTransformerService(ManageStorefrontsMenuAction.Go); })
+						() => { App.MainViewModel.InvokeOnUiThread(ManageStorefrontsMenuAction.Go); })
 				}, null);
 
 			switch (Root.DataManager?.Settings?.NotificationType ?? 0)
@@ -671,7 +671,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 			var n = new Notification(DefaultImage, text, new[]
 			{
 				new KeyValuePair<string, Action>(Strings.LabelOpenPluginManager,
-					() => App.MainViewModel.OrderTransformerService(PluginManagerViewModel.OpenToHasUpdates))
+					() => App.MainViewModel.InvokeOnUiThread(PluginManagerViewModel.OpenToHasUpdates))
 			}, 0, false);
 			NewNotification(n);
 
@@ -687,13 +687,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 					}
 					else
 					{
-						App.MainViewModel.OrderTransformerService(PluginManagerViewModel.OpenToHasUpdates);
+						App.MainViewModel.InvokeOnUiThread(PluginManagerViewModel.OpenToHasUpdates);
 					}
 
 					return;
 
 				case (int) NotificationTypes.MessageBoxes:
-					App.MainViewModel.OrderTransformerService(PluginManagerViewModel.OpenToHasUpdates);
+					App.MainViewModel.InvokeOnUiThread(PluginManagerViewModel.OpenToHasUpdates);
 					return;
 
 				default:
@@ -752,7 +752,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 						messageText = url.Contains("Beta")
 							? Strings.MessageNewBetaUpdate
 							: Strings.MessageNewOfficialUpdate;
-						App.MainViewModel.OrderTransformerService(() =>
+						App.MainViewModel.InvokeOnUiThread(() =>
 						{
 							var result = MessageBoxManager.PromptYesNo(messageText);
 							if (result != MessageBoxResult.Yes)
@@ -770,7 +770,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 					messageText = url.Contains("Beta")
 						? Strings.MessageNewBetaUpdate
 						: Strings.MessageNewOfficialUpdate;
-					App.MainViewModel.OrderTransformerService(() =>
+					App.MainViewModel.InvokeOnUiThread(() =>
 					{
 						var result = MessageBoxManager.PromptYesNo(messageText);
 						if (result != MessageBoxResult.Yes)

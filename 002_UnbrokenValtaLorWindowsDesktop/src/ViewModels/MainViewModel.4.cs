@@ -379,9 +379,9 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         Threading.Invoke(() => DownloadAndInstallUpdate(primary, secondary), DispatcherPriority.Input);
     }
 
-    internal void OrderTransformerService(Action callback)
+    internal void InvokeOnUiThread(Action callback)
     {
-        Threading.Invoke(() => ForgotTransformerMethod(callback), DispatcherPriority.Input);
+        Threading.Invoke(() => InvokeCallback(callback), DispatcherPriority.Input);
     }
 
     private void OnUpdateFound(string version, string downloadUrl, bool skipBackgroundDownload = false)

@@ -433,7 +433,7 @@ public sealed partial class MainViewModel
             RunInstaller(updater.FilePath);
     }
 
-    private void ForgotTransformerMethod(Action callback) => callback?.Invoke();
+    private void InvokeCallback(Action callback) => callback?.Invoke();
 
     /// <summary>An update downloaded in the background: offer to install it now.</summary>
     private void OnUpdateDownloaded(string filePath, string version)
