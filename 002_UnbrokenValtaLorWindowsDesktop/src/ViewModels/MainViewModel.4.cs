@@ -295,17 +295,17 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
 
         LocalDb.GetPlatforms();
 
-        Threading.Queue(MoveTransformerMethod);
+        Threading.Queue(ShowContentBackground);
     }
 
-    private void CompareTransformerService(object item, DependencyPropertyChangedEventArgs e)
+    private void OnWindowIsVisibleChanged(object item, DependencyPropertyChangedEventArgs e)
     {
         if (!(item is Window { } window))
         {
             return;
         }
 
-        window.IsVisibleChanged -= CompareTransformerService;
+        window.IsVisibleChanged -= OnWindowIsVisibleChanged;
 
         if (e.OldValue is bool wasVisible && wasVisible)
         {
@@ -314,7 +314,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
 
         if (!((UIElement) mainWindow).IsFocused)
         {
-            Threading.PriorityQueue(DisableTransformerMethod);
+            Threading.PriorityQueue(ActivateWindow);
         }
     }
 

@@ -124,22 +124,22 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
             : Visibility.Visible;
         NotifyOfPropertyChange<Visibility>(() => WindowBorderVisibility);
 
-        FindTransformerService();
-        Threading.PriorityQueue(InsertTransformerThread);
+        ActivateWindowWhenShown();
+        Threading.PriorityQueue(InvokeFinishLoading);
     }
 
     /// <summary>
     /// Tell main thread to sort out game details hookup.
     /// </summary>
-    private void InsertTransformerThread()
+    private void InvokeFinishLoading()
     {
-        Threading.Invoke(ManageTransformerThread);
+        Threading.Invoke(FinishLoading);
     }
 
     /// <summary>
     /// Sort out game details hookup in main thread.
     /// </summary>
-    private void ManageTransformerThread()
+    private void FinishLoading()
     {
         if (Root.DataManager.Settings.DetailsMaximized != null)
         {

@@ -254,15 +254,15 @@ public sealed partial class MainViewModel
     }
 
     /// <summary>After the window is placed: give it the focus as soon as it is shown.</summary>
-    private void FindTransformerService()
+    private void ActivateWindowWhenShown()
     {
         if (mainWindow.IsVisible)
-            Threading.PriorityQueue(DisableTransformerMethod);
+            Threading.PriorityQueue(ActivateWindow);
         else
-            mainWindow.IsVisibleChanged += CompareTransformerService;
+            mainWindow.IsVisibleChanged += OnWindowIsVisibleChanged;
     }
 
-    private void DisableTransformerMethod()
+    private void ActivateWindow()
     {
         Threading.Invoke(() => mainWindow?.Activate(), DispatcherPriority.Input);
     }
@@ -346,7 +346,7 @@ public sealed partial class MainViewModel
     }
 
     /// <summary>After the window is attached: the background image of the current selection.</summary>
-    private void MoveTransformerMethod()
+    private void ShowContentBackground()
     {
         Threading.Invoke(() => UpdateContentBackgroundImage(null));
     }
