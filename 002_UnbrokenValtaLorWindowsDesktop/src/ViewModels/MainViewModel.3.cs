@@ -29,7 +29,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
 	public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewModel
 	{
-		internal Window ValidateTransformerThread()
+		internal Window GetGameDetailsWindow()
 		{
 			return this._GameDetailsWindowViewModel?.Window;
 		}

@@ -220,7 +220,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
             Root.Logging.PublishInfo($"{GetType()}.window.Deactivated Before Pause Video/Music");
             Music.Pause();
             Threading.Queue(
-                ComputeTransformerThread);
+                KeepPausingMedia);
         }
 
         Root.Logging.PublishInfo($"{GetType()}.window.Deactivated Completed");
@@ -229,7 +229,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Pause music and video from another thread.
     /// </summary>
-    private void ComputeTransformerThread()
+    private void KeepPausingMedia()
     {
         Root.Logging.PublishInfo($"{GetType()}.window.Deactivated Before Pause Video/Music Thread");
         Thread.Sleep(200);
@@ -430,7 +430,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event args.</param>
-    private void FillTransformerThread(
+    private void RestoreAfterGameExit(
         object? sender,
         EventArgs? e)
     {
@@ -455,7 +455,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event args.</param>
-    private void PopTransformerThread(
+    private void MinimizeForGameLaunch(
         object? sender,
         EventArgs? e)
     {
@@ -473,7 +473,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Refreshes the game details of the current content.
     /// </summary>
-    private void ForgotTransformerThread()
+    private void RefreshContentGameDetails()
     {
         if (ContentViewModel is not null)
         {
@@ -618,7 +618,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         Root.DataManager.Settings.DetailsLocationY = default;
         Root.DataManager.Settings.DetailsHeight = default;
         Root.DataManager.Settings.DetailsWidth = default;
-        Threading.PriorityQueue(PatchTransformerThread);
+        Threading.PriorityQueue(ShowPoppedInGameDetails);
     }
 
     #endregion GameDetailsPopout

@@ -128,7 +128,7 @@ public sealed partial class MainViewModel
             foreach (var item in content.Items)
                 item.Refresh();
         }
-        ForgotTransformerThread();
+        RefreshContentGameDetails();
     }
 
     /// <summary>

@@ -80,14 +80,14 @@ public sealed partial class MainViewModel
         }
         m_MusicPausedForGame = Music.IsPlaying;
         Music.Pause();
-        PopTransformerThread(sender, e);
+        MinimizeForGameLaunch(sender, e);
     }
 
     private void OnCurrentGameEmulatorStopped(object sender, EventArgs e)
     {
         if (m_PauseViewModel != null)
             Threading.Invoke(GamePause);
-        FillTransformerThread(sender, e);
+        RestoreAfterGameExit(sender, e);
         GameBeingPlayed = null;
         EmulatorBeingRun = null;
         ExeBeingRun = null;
@@ -194,7 +194,7 @@ public sealed partial class MainViewModel
     /// <summary>New MAME high scores were sent: the badges and the details of the games may change.</summary>
     private void OnHighScoresUploaded()
     {
-        Threading.Invoke(ForgotTransformerThread);
+        Threading.Invoke(RefreshContentGameDetails);
         SideBarViewModel?.Repopulate(true, true, null);
     }
 
@@ -268,7 +268,7 @@ public sealed partial class MainViewModel
     }
 
     /// <summary>After the details went back into the main window: show them again.</summary>
-    private void PatchTransformerThread()
+    private void ShowPoppedInGameDetails()
     {
         Threading.Invoke(() =>
         {
@@ -277,7 +277,7 @@ public sealed partial class MainViewModel
             NotifyOfPropertyChange(() => GameDetailsGridSplitterWidth);
             NotifyOfPropertyChange(() => GameDetailsVisibility);
             NotifyOfPropertyChange(() => GameDetailsView);
-            ForgotTransformerThread();
+            RefreshContentGameDetails();
         });
     }
 
