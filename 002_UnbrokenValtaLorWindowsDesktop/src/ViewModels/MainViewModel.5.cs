@@ -495,7 +495,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
             // We got new achievements, and we need to actually scan them for any new badges
             if (Root.DataManager?.Settings?.DisableCheevoWarnings is not true)
             {
-                Threading.PriorityQueue(CallTransformerThread);
+                Threading.PriorityQueue(OfferAchievementScan);
                 return;
             }
         }
@@ -506,11 +506,11 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Offers the chance to scan for badges.
     /// </summary>
-    private void CallTransformerThread()
+    private void OfferAchievementScan()
     {
         if (global::ValtaLor.Writers.AchievementScanner.NeedsScan(this.ContentViewModel?.Items?.Where(o => o is ListItemViewModel or BoxItemViewModel).Select(o => o.Game).ToList()!))
         {
-            Threading.Invoke(SelectTransformerThread);
+            Threading.Invoke(ShowAchievementScanDialog);
         }
         else
         {
@@ -521,7 +521,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Opens the dialog.
     /// </summary>
-    private void SelectTransformerThread()
+    private void ShowAchievementScanDialog()
     {
         bool scanNow = false;
         CheckboxDialogViewModel dialog = new(
