@@ -417,7 +417,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         NotificationCenter.SendUpdateFoundNotification(version, downloadUrl);
     }
 
-    private void RestartTransformerService()
+    private void SaveLayoutAndSettings()
     {
         if (ShowControlsBar)
         {

@@ -295,7 +295,7 @@ public sealed partial class MainViewModel
             SendToTray();
             return;
         }
-        RestartTransformerService();
+        SaveLayoutAndSettings();
         Music.Stop();
     }
 
