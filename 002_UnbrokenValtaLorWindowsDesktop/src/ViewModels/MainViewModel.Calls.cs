@@ -135,7 +135,7 @@ public sealed partial class MainViewModel
     /// The side bar starts a new population of the content: the one still running (if any) is marked outdated, so that it
     /// stops at its next check; the new population then sets its own instance.
     /// </summary>
-    public void AddTransformerService()
+    public void RenewPopulationInstance()
     {
         PopulationInstance = Guid.NewGuid();
     }

@@ -80,7 +80,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 
 		private void BeginRepopulate()
 		{
-			App.MainViewModel?.AddTransformerService();
+			App.MainViewModel?.RenewPopulationInstance();
 			NotifyOfPropertyChange(() => ListTypeItems);
 			if (App.MainViewModel?.ContentView is UIElement contentView)
 				contentView.IsHitTestVisible = false;
