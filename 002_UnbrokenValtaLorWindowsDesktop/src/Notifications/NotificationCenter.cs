@@ -721,19 +721,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 			}
 		}
 
-		public static void SendUpdateFoundNotification(string fileUrl, string fileName)
+		public static void SendUpdateFoundNotification(string version, string downloadUrl)
 		{
-			var url = fileUrl;
-			var name = fileName;
 
-			var messageText = url.Contains("Beta")
+			var messageText = version.Contains("Beta")
 				? Strings.MessageNewBetaUpdateNotification
 				: Strings.MessageNewOfficialUpdateNotification;
 
 			var n = new UpdateFoundNotification(DefaultImage, messageText, new[]
 			{
 				new KeyValuePair<string, Action>(Strings.LabelDownload,
-					() => App.MainViewModel.DownloadUpdate(url, name))
+					() => App.MainViewModel.DownloadUpdate(version, downloadUrl))
 			}, 0, false);
 			NewNotification(n);
 
@@ -745,11 +743,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 				case (int) NotificationTypes.WindowsNotifications:
 					if (Environment.OSVersion.Version.Major >= 10)
 					{
-						Win10Notifications.SendUpdateFoundNotification(url, name);
+						Win10Notifications.SendUpdateFoundNotification(version, downloadUrl);
 					}
 					else
 					{
-						messageText = url.Contains("Beta")
+						messageText = version.Contains("Beta")
 							? Strings.MessageNewBetaUpdate
 							: Strings.MessageNewOfficialUpdate;
 						App.MainViewModel.InvokeOnUiThread(() =>
@@ -760,14 +758,14 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 								return;
 							}
 
-							App.MainViewModel.DownloadUpdate(url, name);
+							App.MainViewModel.DownloadUpdate(version, downloadUrl);
 						});
 					}
 
 					return;
 
 				case (int) NotificationTypes.MessageBoxes:
-					messageText = url.Contains("Beta")
+					messageText = version.Contains("Beta")
 						? Strings.MessageNewBetaUpdate
 						: Strings.MessageNewOfficialUpdate;
 					App.MainViewModel.InvokeOnUiThread(() =>
@@ -778,7 +776,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 							return;
 						}
 
-						App.MainViewModel.DownloadUpdate(url, name);
+						App.MainViewModel.DownloadUpdate(version, downloadUrl);
 					});
 					return;
 

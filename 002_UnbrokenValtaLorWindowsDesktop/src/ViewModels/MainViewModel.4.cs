@@ -374,9 +374,9 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
         }
     }
 
-    internal void DownloadUpdate(string primary, string secondary)
+    internal void DownloadUpdate(string version, string downloadUrl)
     {
-        Threading.Invoke(() => DownloadAndInstallUpdate(primary, secondary), DispatcherPriority.Input);
+        Threading.Invoke(() => DownloadAndInstallUpdate(version, downloadUrl), DispatcherPriority.Input);
     }
 
     internal void InvokeOnUiThread(Action callback)
