@@ -7,18 +7,18 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
     using Unbroken.ValtaLor.Windows.Desktop.DialogTheming.Controls;
 
     public class ProgressDialogViewModel : ViewModelBase {
-        private bool productRecord;
-        private bool _ComposerRecord;
-        private bool specificationRecord;
-        private double _IssuerRecord;
-        private double managerRecord;
-        private double _InvocationRecord;
-        private string _ImporterRecord;
-        private string _TemplateRecord;
+        private bool cancelEnabled;
+        private bool _IsIndeterminate;
+        private bool showCancel;
+        private double _ProgressMin;
+        private double progressMax;
+        private double _ProgressValue;
+        private string _BottomText;
+        private string _TopText;
         private Action<System.ComponentModel.CancelEventArgs> m_CodeRecord;
-        private bool m_ItemRecord;
-        private readonly string _DefinitionRecord;
-        private Window _AttrRecord;
+        private bool m_Cancelled;
+        private readonly string _Title;
+        private Window _Window;
 
         public event Action<System.ComponentModel.CancelEventArgs> Closing
         {
@@ -47,9 +47,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         }
 
         public string BottomText {
-            get => _ImporterRecord;
+            get => _BottomText;
             set {
-                _ImporterRecord = value;
+                _BottomText = value;
                 NotifyOfPropertyChange(() => BottomText);
                 NotifyOfPropertyChange(() => BottomVisibility);
             }
@@ -65,9 +65,9 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         }
 
         public bool CancelEnabled {
-            get => productRecord;
+            get => cancelEnabled;
             set {
-                productRecord = value;
+                cancelEnabled = value;
                 NotifyOfPropertyChange(() => CancelEnabled);
             }
         }
@@ -79,8 +79,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
         public bool Cancelled
         {
-            get => m_ItemRecord;
-            set => m_ItemRecord = value;
+            get => m_Cancelled;
+            set => m_Cancelled = value;
         }
 
         public Visibility CancelVisibility {
@@ -93,53 +93,53 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         }
 
         public bool IsIndeterminate {
-            get => _ComposerRecord;
+            get => _IsIndeterminate;
             set {
-                _ComposerRecord = value;
+                _IsIndeterminate = value;
                 NotifyOfPropertyChange(() => IsIndeterminate);
             }
         }
 
         public double ProgressMax {
-            get => managerRecord;
+            get => progressMax;
             set {
-                managerRecord = value;
+                progressMax = value;
                 NotifyOfPropertyChange(() => ProgressMax);
             }
         }
 
         public double ProgressMin
         {
-            get => _IssuerRecord;
+            get => _ProgressMin;
             set {
-                _IssuerRecord = value;
+                _ProgressMin = value;
                 NotifyOfPropertyChange(() => ProgressMin);
             }
         }
 
         public double ProgressValue
         {
-            get => _InvocationRecord;
+            get => _ProgressValue;
             set {
-                _InvocationRecord = value;
+                _ProgressValue = value;
                 NotifyOfPropertyChange(() => ProgressValue);
             }
         }
 
         public bool ShowCancel
         {
-            get => specificationRecord;
+            get => showCancel;
             set {
-                specificationRecord = value;
+                showCancel = value;
                 NotifyOfPropertyChange(() => ShowCancel);
             }
         }
 
         public string TopText
         {
-            get => _TemplateRecord;
+            get => _TopText;
             set {
-                _TemplateRecord = value;
+                _TopText = value;
                 NotifyOfPropertyChange(() => TopText);
                 NotifyOfPropertyChange(() => TopVisibility);
             }
@@ -156,17 +156,17 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
         public string Title
         {
-            get => _DefinitionRecord;
+            get => _Title;
         }
 
         public Window Window
         {
-            get => _AttrRecord;
-            private set => _AttrRecord = value;
+            get => _Window;
+            private set => _Window = value;
         }
 
         public ProgressDialogViewModel(string title, string text, bool onTop = true, bool canCancel = true) {
-            _DefinitionRecord = title;
+            _Title = title;
             IsIndeterminate = true;
             ShowCancel = true;
             CancelEnabled = canCancel;
