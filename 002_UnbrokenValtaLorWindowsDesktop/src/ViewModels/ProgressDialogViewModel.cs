@@ -15,7 +15,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         private double _ProgressValue;
         private string _BottomText;
         private string _TopText;
-        private Action<System.ComponentModel.CancelEventArgs> m_CodeRecord;
+        private Action<System.ComponentModel.CancelEventArgs> m_Closing;
         private bool m_Cancelled;
         private readonly string _Title;
         private Window _Window;
@@ -25,24 +25,24 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
             add
             {
                 Action<System.ComponentModel.CancelEventArgs> objB2;
-                Action<System.ComponentModel.CancelEventArgs> m_CodeViewRecord = m_CodeRecord;
+                Action<System.ComponentModel.CancelEventArgs> current = m_Closing;
                 do
                 {
-                    objB2 = m_CodeViewRecord;
+                    objB2 = current;
                     Action<System.ComponentModel.CancelEventArgs> objC2 = (Action<System.ComponentModel.CancelEventArgs>)Delegate.Combine(objB2, value);
-                    m_CodeViewRecord = System.Threading.Interlocked.CompareExchange(ref m_CodeRecord, objC2, objB2);
-                } while (m_CodeViewRecord != objB2);
+                    current = System.Threading.Interlocked.CompareExchange(ref m_Closing, objC2, objB2);
+                } while (current != objB2);
             }
             remove
             {
                 Action<System.ComponentModel.CancelEventArgs> objB3;
-                Action<System.ComponentModel.CancelEventArgs> m_CodeViewRecord = m_CodeRecord;
+                Action<System.ComponentModel.CancelEventArgs> current = m_Closing;
                 do
                 {
-                    objB3 = m_CodeViewRecord;
+                    objB3 = current;
                     Action<System.ComponentModel.CancelEventArgs> objC3 = (Action<System.ComponentModel.CancelEventArgs>)Delegate.Remove(objB3, value);
-                    m_CodeViewRecord = System.Threading.Interlocked.CompareExchange(ref m_CodeRecord, objC3, objB3);
-                } while (m_CodeViewRecord != objB3);
+                    current = System.Threading.Interlocked.CompareExchange(ref m_Closing, objC3, objB3);
+                } while (current != objB3);
             }
         }
 
@@ -182,8 +182,8 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
             if(this.Window == null) {
                 if(view is Window windowView) {
                     this.Window = windowView;
-                    this.Window.Closing += InitTransformerCustomer;
-                    this.Window.Closed += ComputeTransformerCustomer;
+                    this.Window.Closing += OnWindowClosing;
+                    this.Window.Closed += OnWindowClosed;
                     if(view is ThemedWindow themedWindow) {
                         themedWindow.MinMaxVisibility = Visibility.Collapsed;
                     }
@@ -197,20 +197,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         }
 
         public void Close() {
-            Threading.Invoke(WriteTransformerCustomer, DispatcherPriority.Input);
+            Threading.Invoke(CloseWindow, DispatcherPriority.Input);
         }
 
-        private void InitTransformerCustomer(object instance, CancelEventArgs vis) {
+        private void OnWindowClosing(object sender, CancelEventArgs e) {
             try {
-                this.m_CodeRecord?.Invoke(vis);
+                this.m_Closing?.Invoke(e);
             } catch {}
         }
 
-        private void ComputeTransformerCustomer(object s, EventArgs second) {
+        private void OnWindowClosed(object sender, EventArgs e) {
             this.Cancelled = true;
         }
 
-        private void WriteTransformerCustomer() {
+        private void CloseWindow() {
             try {
                 var window = this.Window;
                 if(window != null) {
