@@ -68,19 +68,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
         {
             if (this.emulator != null)
             {
-                Threading.Queue(this.CountTransformerCustomer);
+                Threading.Queue(this.PlayInEmulator);
             }
             else if (this.app == null)
             {
-                Threading.Queue(this.FindTransformerCustomer);
+                Threading.Queue(this.PlayGame);
             }
             else
             {
-                Threading.Queue(this.RestartTransformerCustomer);
+                Threading.Queue(this.LaunchAdditionalApplication);
             }
         }
 
-        private void CountTransformerCustomer()
+        private void PlayInEmulator()
         {
             var view = MainStartupView.Instance;
             this.lastProgressReportedTime = DateTime.Now;
@@ -135,7 +135,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private void RestartTransformerCustomer()
+        private void LaunchAdditionalApplication()
         {
             var view = MainStartupView.Instance;
             this.lastProgressReportedTime = DateTime.Now;
@@ -202,7 +202,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             }
         }
 
-        private void FindTransformerCustomer()
+        private void PlayGame()
         {
             var view = MainStartupView.Instance;
             this.lastProgressReportedTime = DateTime.Now;
