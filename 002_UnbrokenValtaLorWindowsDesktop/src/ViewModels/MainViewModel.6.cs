@@ -187,7 +187,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
             });
         }
 
-        private void InterruptTransform() {
+        private void BroadcastMediaModified() {
             Threading.Invoke(() => {
                 try {
                     NlqIndex.PerformNlqFetch();
@@ -220,19 +220,19 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
             });
         }
 
-        public void GzipTransform(Uri obj) {
-            this.InterruptTransform();
+        public void ChangeContentBackground(Uri backgroundUri) {
+            this.BroadcastMediaModified();
 
             LataObserverID.IsRendererServiceBroadcastNeeded();
 
-            if (obj != null) {
-                this.QueueUpdateBackground(obj);
+            if (backgroundUri != null) {
+                this.QueueUpdateBackground(backgroundUri);
             } else {
                 this.ContentBackgroundViewModel = ContentBackgroundViewModel.Empty();
             }
         }
 
-        public void SerializeFetchHelper(string str) {
+        public void SetContentBackground(string str) {
             this.ContentBackgroundViewModel = new ContentBackgroundViewModel(str);
         }
         #endregion // END BackgroundBoiler
