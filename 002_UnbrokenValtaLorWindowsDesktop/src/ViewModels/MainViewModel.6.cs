@@ -238,39 +238,39 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         #endregion // END BackgroundBoiler
 
         #region PauseMenuWindow
-        private string m_ExportConfig;
+        private string m_PauseScript;
 
-        private string m_ImportConfig;
+        private string m_ResumeScript;
 
-        private string m_GetImageData;
+        private string m_ResetScript;
 
-        private string m_SetImageData;
+        private string m_SaveStateScript;
 
-        private string m_GetVideoData;
+        private string m_LoadStateScript;
 
-        private string m_SetVideoData;
+        private string m_SwapDiscsScript;
 
         private bool m_RemovepreviousWindowInstance;
 
         private bool m_ResetWindowToMemory;
 
         internal void DisplayPauseWindow() {
-            this.m_ExportConfig = LocalDbEmulator.GetPauseAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_ImportConfig = LocalDbEmulator.GetResumeAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_GetImageData = LocalDbEmulator.GetResetAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_SetImageData = LocalDbEmulator.GetSaveStateAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_GetVideoData = LocalDbEmulator.GetLoadStateAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_SetVideoData = LocalDbEmulator.GetSwapDiscsAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_PauseScript = LocalDbEmulator.GetPauseAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_ResumeScript = LocalDbEmulator.GetResumeAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_ResetScript = LocalDbEmulator.GetResetAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_SaveStateScript = LocalDbEmulator.GetSaveStateAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_LoadStateScript = LocalDbEmulator.GetLoadStateAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_SwapDiscsScript = LocalDbEmulator.GetSwapDiscsAutoHotkeyScript("DOSBox")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
         }
 
         private void DisplayPauseWindowScummVM()
         {
-            this.m_ExportConfig = LocalDbEmulator.GetPauseAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_ImportConfig = LocalDbEmulator.GetResumeAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_GetImageData = LocalDbEmulator.GetResetAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_SetImageData  = LocalDbEmulator.GetSaveStateAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_GetVideoData = LocalDbEmulator.GetLoadStateAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
-            this.m_SetVideoData = LocalDbEmulator.GetSwapDiscsAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_PauseScript = LocalDbEmulator.GetPauseAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_ResumeScript = LocalDbEmulator.GetResumeAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_ResetScript = LocalDbEmulator.GetResetAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_SaveStateScript  = LocalDbEmulator.GetSaveStateAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_LoadStateScript = LocalDbEmulator.GetLoadStateAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
+            this.m_SwapDiscsScript = LocalDbEmulator.GetSwapDiscsAutoHotkeyScript("ScummVM")?.Replace("{{{StartupEXE}}}", this.ExeBeingRun);
         }
 
         public void ShowPauseWindow() {
@@ -293,7 +293,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
                 AudioManager.MuteIfNeeded();
             }
 
-            new WindowManager().ShowWindow(new MainPauseViewModel(new PauseViewModel(this.GameBeingPlayed), this.m_ExportConfig, this.m_ImportConfig, this.m_GetImageData, this.m_SetImageData, this.m_GetVideoData, this.m_SetVideoData, ExeBeingRun, m_RemovepreviousWindowInstance, m_ResetWindowToMemory));
+            new WindowManager().ShowWindow(new MainPauseViewModel(new PauseViewModel(this.GameBeingPlayed), this.m_PauseScript, this.m_ResumeScript, this.m_ResetScript, this.m_SaveStateScript, this.m_LoadStateScript, this.m_SwapDiscsScript, ExeBeingRun, m_RemovepreviousWindowInstance, m_ResetWindowToMemory));
         }
         #endregion // END PauseMenuWindow
 
