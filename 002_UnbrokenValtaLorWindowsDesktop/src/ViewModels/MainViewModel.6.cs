@@ -84,11 +84,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
         private void DownloadAndUpdate(string url, string file, bool background) {
             this.mainWindow.Activate();
             
-            var doc = new UpdaterViewModel(new Uri(url), file);
+            var updater = new UpdaterViewModel(new Uri(url), file);
             BackgroundUpdater.KillBackgroundUpdaterThread();
-            if (new WindowManager().ShowDialog(doc) == true) {
+            if (new WindowManager().ShowDialog(updater) == true) {
                 try {
-                    Process.Start(Path.Combine(NamingHelper.RootFolder, "Core", "ValtaLor.exe"), "-update \"" + doc.FilePath + "\"");
+                    Process.Start(Path.Combine(NamingHelper.RootFolder, "Core", "ValtaLor.exe"), "-update \"" + updater.FilePath + "\"");
                 } catch (System.ComponentModel.Win32Exception e) {
                     MessageBoxManager.ShowError(string.Format(CultureInfo.CurrentCulture, Properties.Strings.ErrorValtaLorSetup, e.Message));
                     return;
@@ -144,10 +144,10 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
 
         #region BackgroundBoiler
 
-        private string repository;
+        private string requestedBackgroundPath;
         public void QueueUpdateBackground(Uri pathOrUrl) {
             var path = pathOrUrl.IsAbsoluteUri ? pathOrUrl.ToString().Replace("%20", " ") : Path.GetFullPath(pathOrUrl.ToString());
-            repository = path;
+            requestedBackgroundPath = path;
 
             if (string.IsNullOrEmpty(path)) {
                 return;
@@ -159,13 +159,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
             BitmapSource pendingVideo = null;
 
             Action<BitmapSource> cancelCheck = source => {
-                if (this.repository == path) {
+                if (this.requestedBackgroundPath == path) {
                     this.ContentBackgroundViewModel = new ContentBackgroundViewModel(source as BitmapFrame, null, path, true);
                 }
             };
 
             LataObserverID.DefineGetBitmapThumb(isSearchResult, path, ref cancelCheck, source => {
-                if (this.repository != path) {
+                if (this.requestedBackgroundPath != path) {
                     return;
                 }
 
@@ -176,7 +176,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels {
             });
 
             LataObserverID.CheckThumbVideoOrWhatever(isSearchResult, path, ref cancelCheck, source => {
-                if (this.repository != path) {
+                if (this.requestedBackgroundPath != path) {
                     return;
                 }
 
