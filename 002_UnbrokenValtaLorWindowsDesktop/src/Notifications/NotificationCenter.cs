@@ -214,7 +214,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 						}))
 				});
 
-		    void LocalFunction()
+		    void ShowNotificationTray()
 		    {
 		        {
 		            tray = new NotificationTray(n);
@@ -256,7 +256,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 							return;
 						}
 
-						Threading.Invoke(LocalFunction);
+						Threading.Invoke(ShowNotificationTray);
 					}
 
 					return;
