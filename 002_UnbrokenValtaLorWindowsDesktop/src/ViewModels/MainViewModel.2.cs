@@ -253,8 +253,8 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
 
         AchievementScoreText = "";
         AchievementScoreVisibility = Visibility.Collapsed;
-        this.AddBackupFinder();
-        Threading.PriorityQueue(this.RestartLauncherFinder);
+        this.BackUpDataOncePerDay();
+        Threading.PriorityQueue(this.CheckForUpdatesIfEnabled);
     }
     #endregion
     

@@ -40,7 +40,7 @@ public sealed partial class MainViewModel
     #region Start
 
     /// <summary>Writes the library's Data folder as it was loaded to a backup, Backups/ValtaLor Data Backup &lt;date&gt;.zip, once a day (the .2 constructor's last steps).</summary>
-    private void AddBackupFinder()
+    private void BackUpDataOncePerDay()
     {
         try
         {
@@ -59,7 +59,7 @@ public sealed partial class MainViewModel
     }
 
     /// <summary>Looks for a new version in the background when the settings ask for it (null means yes).</summary>
-    private void RestartLauncherFinder()
+    private void CheckForUpdatesIfEnabled()
     {
         if (Root.DataManager.Settings.CheckForUpdates ?? true)
             CheckForUpdates(false, false, false);
