@@ -97,10 +97,10 @@ public sealed partial class MainViewModel : ViewModelBase, IValtaLorMainViewMode
         #region "Music"
 
         Music.NotificationAction = this.ShowMusicNotification;
-        Music.TrackListAction = this.SaveMusicTrackList;
-        Music.ResumeAction = this.SaveMusicResume;
-        Music.StopAction = this.WipeMusicResume;
-        Music.PauseAction = this.LoadMusicResume;
+        Music.TrackListAction = this.OnMusicTrackListChanged;
+        Music.ResumeAction = this.OnMusicResumed;
+        Music.StopAction = this.OnMusicStopped;
+        Music.PauseAction = this.OnMusicPaused;
 
         #endregion
 

@@ -256,7 +256,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <param name="songs">The songs.</param>
     /// <param name="toolTip">The tool tip for the play button.</param>
     /// <param name="count">The number of songs.</param>
-    private void SaveMusicTrackList(
+    private void OnMusicTrackListChanged(
         string[]? songs,
         string? toolTip,
         int count)
@@ -286,7 +286,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Shows the pause button instead of the play button.
     /// </summary>
-    private void SaveMusicResume()
+    private void OnMusicResumed()
     {
         ControlsViewModel.PlayVisibility = Visibility.Collapsed;
         ControlsViewModel.PauseVisibility = Visibility.Visible;
@@ -295,7 +295,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Shows the play button instead of the pause button.
     /// </summary>
-    private void WipeMusicResume()
+    private void OnMusicStopped()
     {
         ControlsViewModel.PlayVisibility = Visibility.Visible;
         ControlsViewModel.PauseVisibility = Visibility.Collapsed;
@@ -304,7 +304,7 @@ public sealed partial class MainViewModel : ViewModelBase, Plugins.Data.IValtaLo
     /// <summary>
     /// Shows the play button instead of the pause button.
     /// </summary>
-    private void LoadMusicResume()
+    private void OnMusicPaused()
     {
         ControlsViewModel.PlayVisibility = Visibility.Visible;
         ControlsViewModel.PauseVisibility = Visibility.Collapsed;
