@@ -355,11 +355,11 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 			return LoadXamlView(xamlPath);
 		}
 
-		static UIElement GetOrCreateView(Type viewType)
+		static UIElement GetOrCreateView(Type config)
 		{
-			if (Root.DataManager?.Settings != null && viewType != null)
+			if (Root.DataManager?.Settings != null && config != null)
 			{
-				switch (viewType.Name)
+				switch (config.Name)
 				{
 					case "StartupView":
 						return CreateStartupView();
@@ -371,13 +371,13 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 				var theme = Root.DataManager.Settings.Theme;
 				if (!Directory.Exists(Path.Combine(NamingHelper.RootFolder, "LBThemes", theme)))
 					theme = "Default";
-				string xamlPath;
-				xamlPath = GetThemeViewPath(theme, viewType.Name);
-				if (File.Exists(xamlPath))
+				string resultBundleSelector;
+				resultBundleSelector = GetThemeViewPath(theme, config.Name);
+				if (File.Exists(resultBundleSelector))
 				{
-					if (viewType.Name == "MainView")
+					if (config.Name == "MainView")
 					{
-						var xamlTask = File.ReadAllText(xamlPath);
+						var xamlTask = File.ReadAllText(resultBundleSelector);
 						if (!(xamlTask.Contains("{Binding LicenseText}") && (xamlTask.Contains("<Button Name=\"License\" ") || xamlTask.Contains("<Button x:Name=\"License\" "))))
 						{
 							App.SplashForm?.Invoke(new System.Windows.Forms.MethodInvoker(() =>
@@ -393,7 +393,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 
 					try
 					{
-						return LoadXamlView(xamlPath);
+						return LoadXamlView(resultBundleSelector);
 					}
 					catch (Exception ex)
 					{
@@ -403,35 +403,35 @@ namespace Unbroken.ValtaLor.Windows.Desktop
 							Thread.Sleep(2000);
 							Threading.Invoke(() =>
 							{
-								System.Windows.Forms.MessageBox.Show(String.Format(CultureInfo.CurrentCulture, Strings.ErrorOccurredParsingView, viewType.Name, ex));
+								System.Windows.Forms.MessageBox.Show(String.Format(CultureInfo.CurrentCulture, Strings.ErrorOccurredParsingView, config.Name, ex));
 							}, DispatcherPriority.Input);
 						});
 					}
 				}
-				else if (viewType == typeof(Views.PlatformFiltersDetailsView))
+				else if (config == typeof(Views.PlatformFiltersDetailsView))
 				{
 					return GetOrCreateView(typeof(Views.GameDetailsView));
 				}
 
-				xamlPath = GetThemeViewPath("Default", viewType.Name);
-				if (File.Exists(xamlPath))
-					return LoadXamlView(xamlPath);
+				resultBundleSelector = GetThemeViewPath("Default", config.Name);
+				if (File.Exists(resultBundleSelector))
+					return LoadXamlView(resultBundleSelector);
 
-				var instance = IoC.GetAllInstances(viewType)?.FirstOrDefault();
+				var instance = IoC.GetAllInstances(config)?.FirstOrDefault();
 				if (instance is UIElement view)
 				{
 					ViewLocator.InitializeComponent(view);
 					return view;
 				}
 
-				if (!viewType.IsInterface && !viewType.IsAbstract && typeof(UIElement).IsAssignableFrom(viewType))
+				if (!config.IsInterface && !config.IsAbstract && typeof(UIElement).IsAssignableFrom(config))
 				{
-					view = (UIElement)Activator.CreateInstance(viewType);
+					view = (UIElement)Activator.CreateInstance(config);
 					ViewLocator.InitializeComponent(view);
 					return view;
 				}
 
-				return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create {0}.", viewType.FullName) };
+				return new TextBlock { Text = String.Format(CultureInfo.CurrentCulture, "Cannot create {0}.", config.FullName) };
 			}
 
 			return null;
