@@ -329,7 +329,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 				{
 					new KeyValuePair<string, Action>(Strings.LabelScanNow, () =>
 					{
-						var importer = new CheevoDiscriminateMenuAction(null, false);
+						var importer = new global::ValtaLor.Writers.AchievementScanner(null, false);
 						App.MainViewModel.InvokeOnUiThread(importer.OnSelect);
 					})
 				});
@@ -355,7 +355,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 								return;
 							}
 
-							var importer = new CheevoDiscriminateMenuAction(null, false);
+							var importer = new global::ValtaLor.Writers.AchievementScanner(null, false);
 							importer.OnSelect();
 						});
 					}
@@ -372,7 +372,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Notifications
 							return;
 						}
 
-						var importer = new CheevoDiscriminateMenuAction(null, false);
+						var importer = new global::ValtaLor.Writers.AchievementScanner(null, false);
 						importer.OnSelect();
 					});
 					return;
