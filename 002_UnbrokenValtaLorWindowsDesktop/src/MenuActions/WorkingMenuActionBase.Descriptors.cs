@@ -8,7 +8,7 @@ using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
 {
-	// The small helpers that WorkingMenuActionBase.2.cs calls under their renamed names
+	// The small helpers that WorkingMenuActionBase.GetGame.cs calls under their renamed names
 	// (lambda bodies of its Select/Where calls and the GOG start-file choice).
 	public abstract partial class WorkingMenuActionBase
 	{

@@ -6,7 +6,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
     public partial class GameDetailsViewModel
     {
-        // the captured variables of the closure class DetailsLoader (GameDetailsViewModel.6.cs)
+        // the captured variables of the closure class DetailsLoader (GameDetailsViewModel.DetailsLoader.cs)
         private sealed partial class DetailsLoader
         {
             public GameDetailsViewModel viewModel;

@@ -19,7 +19,7 @@ using Unbroken.ValtaLor.Windows.Desktop.Controls;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
-    // The members of the game details that the other partials use: the state the constructor (.2) fills, the
+    // The members of the game details that the other partials use: the state the constructor (GameDetailsViewModel.Constructor.cs) fills, the
     // properties the view binds, the view parts found by name, and the loading steps run after construction.
     public partial class GameDetailsViewModel
     {
@@ -432,7 +432,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             set { scrollBarVisibility = value; NotifyOfPropertyChange(() => ScrollBarVisibility); }
         }
 
-        // Set by the constructor (.2): the play and menu buttons, the star rating and the video show only when there is something to show.
+        // Set by the constructor (GameDetailsViewModel.Constructor.cs): the play and menu buttons, the star rating and the video show only when there is something to show.
         public Visibility PlayVisibility => m_PlayVisibility;
         public Visibility StarRatingVisibility => m_StarRatingVisibility;
         public Visibility VideoVisibility => m_VideoVisibility;

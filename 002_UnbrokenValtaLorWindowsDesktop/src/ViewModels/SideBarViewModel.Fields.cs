@@ -13,7 +13,7 @@ using Unbroken.ValtaLor.Windows.Data;
 
 namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
 {
-    // Helpers of the decompiled (.2-.6) half of SideBarViewModel: the item classes of the filter menu (.5), PlatformItem..SubGenreItem,
+    // Helpers of the decompiled half of SideBarViewModel: the item classes of the filter menu (SideBarViewModel.FilterMenu.cs), PlatformItem..SubGenreItem,
     // and the methods the other files call. The fields are those of SideBarViewModel.cs.
     public partial class SideBarViewModel
     {
@@ -344,7 +344,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
             public static readonly Lambdas Instance = new Lambdas();
             public static Func<NodeList.Node, bool> HasChildNodesPredicate;
 
-            // the lambda bodies of the same singleton that SideBarViewModel.3 also holds as methods
+            // the lambda bodies of the same singleton that SideBarViewModel.Predicates.cs also holds as methods
             internal bool IsAchievementsYesFilter(PlaylistFilter f) => f.FieldKey == Fields.AnyAchievement.Key && f.ComparisonTypeKey == FieldComparisonTypes.AchievementsSupported.Key;
             internal bool IsAchievementsNoFilter(PlaylistFilter f) => f.FieldKey == Fields.AnyAchievement.Key && f.ComparisonTypeKey == FieldComparisonTypes.AchievementsNotSupported.Key;
             internal bool IsCompleteYesFilter(PlaylistFilter f) => f.FieldKey == Fields.Complete.Key && f.ComparisonTypeKey == FieldComparisonTypes.IsTrue.Key;
