@@ -20,7 +20,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.MenuActions
       {
         if (this.Game == null)
           return;
-        string imagePath = (string) null;
+        string imagePath = null;
         if (this.Game.ShowBack)
         {
           imagePath = this.Game.GetActualRandomBackImage();

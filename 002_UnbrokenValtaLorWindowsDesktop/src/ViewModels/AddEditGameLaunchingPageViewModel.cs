@@ -198,7 +198,7 @@ namespace Unbroken.ValtaLor.Windows.Desktop.ViewModels
       this.emulationPage = rootModel.GetChild<AddEditGameEmulationPageViewModel>();
       if(this.emulationPage != null)
         this.emulationPage.OnUseEmulatorChanged += new Action<bool>(this.HandleUseEmulatorChanged);
-      this.gogAppId = string.IsNullOrWhiteSpace(rootModel.Game?.GogAppId) ? (string) null : rootModel.Game.GogAppId;
+      this.gogAppId = string.IsNullOrWhiteSpace(rootModel.Game?.GogAppId) ? null : rootModel.Game.GogAppId;
     }
 
     private string GetGameTitleByApplicationFileName()

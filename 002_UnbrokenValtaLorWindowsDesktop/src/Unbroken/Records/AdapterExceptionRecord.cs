@@ -16,7 +16,7 @@ namespace Unbroken.Records
       out string error,
       Action<string, int, int> progress = null)
         {
-            error = (string)null;
+            error = null;
             if (!string.IsNullOrWhiteSpace((string)saveFolder) && Directory.Exists((string)saveFolder))
             {
                 if (string.IsNullOrWhiteSpace((string)fileName))
@@ -285,7 +285,7 @@ namespace Unbroken.Records
                         }
                         if (string.IsNullOrWhiteSpace(game.Title))
                             continue;
-                        string input1 = (string)null;
+                        string input1 = null;
                         foreach (string str in r.Files)
                         {
                             if (!stringList.Contains(str))
