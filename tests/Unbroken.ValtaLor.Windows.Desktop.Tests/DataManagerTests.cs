@@ -135,6 +135,20 @@ namespace Unbroken.ValtaLor.Windows.Desktop.Tests
         }
 
         [Fact]
+        public void ASettingThatNoLongerReadsKeepsItsDefaultAndTheOthersLoad()
+        {
+            Directory.CreateDirectory(Path.Combine(m_Root, "Data"));
+            File.WriteAllText(Path.Combine(m_Root, "Data", "Settings.xml"),
+                "<Settings><BackgroundFade>4294967296</BackgroundFade><DialogContrastMultiplier>high</DialogContrastMultiplier><Theme>Dark</Theme></Settings>");
+
+            var data = new DataManager(m_Root);
+
+            Assert.Equal("Dark", data.Settings.Theme);
+            Assert.Equal(200, data.Settings.BackgroundFade);
+            Assert.Equal(1.0f, data.Settings.DialogContrastMultiplier);
+        }
+
+        [Fact]
         public void RemovingPlatformRemovesItsTreePlacesAndEmulatorLinks()
         {
             var data = new DataManager(m_Root);

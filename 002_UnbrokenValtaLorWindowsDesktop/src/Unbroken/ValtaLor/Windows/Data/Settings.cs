@@ -334,7 +334,7 @@ namespace Unbroken.ValtaLor.Windows.Data
                 {
                     property.SetValue(this, GetConverter(property.PropertyType).ConvertFromInvariantString(text));
                 }
-                catch (Exception ex) when (ex is FormatException || ex is NotSupportedException || ex is ArgumentException)
+                catch (Exception ex) when (ex is FormatException || ex is NotSupportedException || ex is ArgumentException || ex.InnerException is FormatException || ex.InnerException is OverflowException)
                 {
                     // A value that no longer reads keeps its default.
                 }
